@@ -1,0 +1,35 @@
+using UnityEngine;
+
+namespace Landano.LegalRequirements.Popup.UI
+{
+    /// <summary>
+    /// Scales this RectTransform's height by the screen's height-to-width ratio, only in portrait.
+    /// Width is left as authored.
+    /// </summary>
+    public class AspectRatioHeightScaler : MonoBehaviour
+    {
+        void Awake()
+        {
+            if (IsEqualToScreenOrientation())
+            {
+                RectTransform rectTransform = transform as RectTransform;
+                Vector2 newSize = rectTransform.sizeDelta;
+                float screenRatio = (float)Screen.height / Screen.width;
+                // Vector3.up * ratio zeroes x, so multiply y only and restore x; e.g. 1920x1080
+                // gives ratio 1.78, height 400 becomes about 711.
+                newSize = Vector3.Scale(newSize, Vector3.up * screenRatio);
+                rectTransform.sizeDelta = newSize;
+            }
+        }
+
+        static bool IsEqualToScreenOrientation()
+        {
+            bool isEqual = false;
+            float width = Screen.width;
+            float height = Screen.height;
+            // A square screen counts as not portrait, so no scaling happens.
+            isEqual = height > width;
+            return isEqual;
+        }
+    }
+}

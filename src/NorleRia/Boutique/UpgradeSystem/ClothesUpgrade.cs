@@ -1,0 +1,9 @@
+namespace NorleRia.Boutique.UpgradeSystem
+{
+    /// <summary>
+    /// Clothes upgrade.
+    /// </summary>
+    public class ClothesUpgrade : ClothesUpgrade<ClothesUpgradeInfo>
+    {
+    }
+}

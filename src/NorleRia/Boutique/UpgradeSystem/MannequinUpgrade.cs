@@ -1,0 +1,9 @@
+namespace NorleRia.Boutique.UpgradeSystem
+{
+    /// <summary>
+    /// Mannequin upgrade.
+    /// </summary>
+    public class MannequinUpgrade : MannequinUpgrade<MannequinUpgradeInfo>
+    {
+    }
+}
