@@ -9,7 +9,7 @@ using TelraTia.BelnoTra.Views.Dialogs;
 using NorleRia.Utilities;
 
 // Controls the flow of views in the UI.
-public class FlowManager : SingletonComponent<FlowManager>
+public partial class FlowManager : SingletonComponent<FlowManager>
 {
     #region Template methods
 
@@ -25,7 +25,7 @@ public class FlowManager : SingletonComponent<FlowManager>
     #region Constants
     private const string DEBUDGE_TAG = "FlowManager"; // Debug tag.
 
-    private const string DEFAULT_FLOW_RESOURCE_PATH = "XML/Flow";
+    public const string DEFAULT_FLOW_RESOURCE_PATH = "XML/Flow";
 
     public const float LOADING_DEPTH = -75.0f; // Z coordinate for the loading screen.
 
@@ -655,7 +655,7 @@ public class FlowManager : SingletonComponent<FlowManager>
         string actionOnLoaded = "",
         Dictionary<string,object> actionParameters = null) {
 
-        var flowData = FlowManager.Load(path);
+        var flowData = FlowManager.Load(path ?? DEFAULT_FLOW_RESOURCE_PATH);
         m_Views = flowData.views;
         m_FlowActions = flowData.flowActions;
         m_IsTriggeringAction = false;
@@ -1244,11 +1244,12 @@ public class FlowManager : SingletonComponent<FlowManager>
         // A display just finished... look for action in the queue that were waiting in order to process them
         if (m_QueuedActions != null && m_QueuedActions.Count > 0 && CurrentView != null && CurrentView.HandlesQueuedActions)
         {
-            for (int i = 0; i < m_QueuedActions.Count; ++i)
+            for (int i = 0; i < m_QueuedActions.Count && !IsBusy; ++i)
             {
                 var queuedAction = m_QueuedActions[i];
 
-                // Replaying a queued action calls TriggerAction, which can start a new display.
+                // Replaying a queued action calls TriggerAction, which can start a new display;
+                // replaying stops then, since a busy manager would queue the rest again.
                 // RemoveAt followed by --i keeps the index on the entry that moved into this slot.
                 // The condition accepts actions bound to the current view node and actions bound
                 // to none.

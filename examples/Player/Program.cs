@@ -1,0 +1,52 @@
+// Does what the Unity engine does at the start of the game, on the Unity stand-in (stubs/):
+// loads the first scene, calls the [RuntimeInitializeOnLoadMethod] methods, creates the game's
+// initializer as scene 0 holds it, calls Initialize(), then runs frames until the flow's first
+// view is up or a frame limit is reached. Exits 0 when the start succeeded.
+using System;
+using System.IO;
+using TelraTia.Initialization;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public static class Program
+{
+    private const int MAX_FRAMES = 300;
+
+    public static int Main()
+    {
+        var game = typeof(GameInitializer).Assembly;
+        string saveFile = Path.Combine(Application.persistentDataPath, SaveManager.FILE_NAME);
+        bool hadSave = File.Exists(saveFile);
+        Console.WriteLine("[Player] persistent data: " + Application.persistentDataPath + (hadSave ? " (save file found)" : " (no save file yet)"));
+
+        SceneManager.LoadScene(0);
+        EngineLoop.Frame();
+        EngineLoop.RunInitializeOnLoadMethods(game, RuntimeInitializeLoadType.BeforeSceneLoad);
+        EngineLoop.RunInitializeOnLoadMethods(game, RuntimeInitializeLoadType.AfterSceneLoad);
+        Console.WriteLine("[Player] scene 0 active: " + SceneManager.GetActiveScene().name);
+
+        var initializer = Resources.Load<GameInitializer>("Initialization/GameInitializer");
+        Console.WriteLine("[Player] initializer: " + initializer.GetType().Name);
+        initializer.Initialize();
+        Console.WriteLine("[Player] initialized: " + initializer.IsInitialized);
+        Console.WriteLine("[Player] culture: " + System.Globalization.CultureInfo.CurrentCulture.Name);
+        Console.WriteLine("[Player] save file: " + saveFile + (File.Exists(saveFile) ? " (signed)" : " (missing)") + ", first launch: " + SaveManager.Instance.IsFirstLaunch);
+        Console.WriteLine("[Player] language: " + LocalizationManager.Instance.Language + ", CONFIRM_BUTTON_MSG = \"" + LocalizationManager.Instance.GetLocalizedString("CONFIRM_BUTTON_MSG") + "\"");
+
+        var flow = FlowManager.Instance;
+        Console.WriteLine("[Player] flow " + FlowManager.DEFAULT_FLOW_RESOURCE_PATH + ": " + FlowManager.Load(FlowManager.DEFAULT_FLOW_RESOURCE_PATH).views.Count + " views");
+        string firstScene = null;
+        SceneManager.sceneLoaded += (scene, mode) => { firstScene = firstScene ?? scene.name; };
+        int frames = EngineLoop.RunUntil(() => firstScene != null && !flow.IsBusy, MAX_FRAMES);
+        Console.WriteLine("[Player] frames run: " + frames);
+
+        if (firstScene == null)
+        {
+            Console.WriteLine("[Player] FAILED: the flow loaded no view scene");
+            return 1;
+        }
+        Console.WriteLine("[Player] first view scene loaded: " + firstScene + (flow.CurrentView != null ? ", view " + flow.CurrentView.Key + " up" : " (scene files are not written: it holds no view)"));
+        Console.WriteLine("[Player] start succeeded");
+        return 0;
+    }
+}

@@ -1,0 +1,42 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in is one static world: the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Test helpers: a clean engine per test and access to serialized fields, as a scene would set them.
+    /// </summary>
+    public static class Engine
+    {
+        /// <summary>
+        /// One persistent data folder for the whole run, since the save manager keeps its path.
+        /// </summary>
+        public static readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+
+        public static void Reset()
+        {
+            EngineLoop.Reset();
+            EngineLoop.PersistentDataPath = DataPath;
+        }
+
+        public static void SetField(object target, string name, object value)
+        {
+            for (var type = target.GetType(); type != null; type = type.BaseType)
+            {
+                var field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (field != null)
+                {
+                    field.SetValue(target, value);
+                    return;
+                }
+            }
+            throw new ArgumentException(name);
+        }
+    }
+}

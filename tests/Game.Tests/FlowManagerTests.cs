@@ -1,0 +1,175 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class FlowManagerTests
+    {
+        [Fact]
+        public void LoadBuildsViewsFromTheirBaseAndKeepsTheFirstDuplicate()
+        {
+            Engine.Reset();
+            var data = FlowManager.Load("XML/TestFlow");
+
+            Assert.Equal(new[] { "HOME", "CHILD" }, data.views.Keys);
+            Assert.Null(data.flowActions["CLOSE"].View);
+            var child = data.views["CHILD"];
+            Assert.Equal("ChildView", child.Name);
+            Assert.Equal("CLOSE", child.DefaultAction);
+            Assert.Equal(4, child.Parameters["LEVEL"]);
+            Assert.Equal("Home", child.Parameters["TITLE"]);
+            Assert.True(child.GetAction("GO_TO_CHILD").Popup);
+            Assert.Equal("HOME", child.GetAction("GO_TO_HOME").View);
+            Assert.Equal("HomeView", data.views["HOME"].Name);
+        }
+
+        /// <summary>
+        /// Scene files are not written: each loaded view scene gets its view here, a dialog popup
+        /// for the dialog scene and a plain view for the others.
+        /// </summary>
+        private static FlowManager LaunchGameFlow()
+        {
+            Engine.Reset();
+            LocalizationManager.Instance.InitWithSavedLanguage();
+            SceneManager.sceneLoaded += PutViewInScene;
+            var flow = FlowManager.Instance;
+            flow.Initialize(FlowManager.DEFAULT_FLOW_RESOURCE_PATH, "BOUTIQUE");
+            flow.Launch();
+            RunUntilIdle(flow);
+            return flow;
+        }
+
+        private static void PutViewInScene(Scene scene, LoadSceneMode mode)
+        {
+            var go = new GameObject(scene.name);
+            SceneManager.MoveGameObjectToScene(go, scene);
+            if (scene.name == "NorleRiaDialogPopup")
+            {
+                var popup = go.AddComponent<NorleRiaDialogPopup>();
+                foreach (var field in new[] { "m_TitleText", "m_MessageText", "m_ConfirmButtonText" })
+                {
+                    Engine.SetField(popup, field, new GameObject(field).AddComponent<LocalizedText>());
+                }
+                foreach (var field in new[] { "m_CloseButton", "m_FullScreenCloseButton", "m_ConfirmButton" })
+                {
+                    Engine.SetField(popup, field, new GameObject(field).AddComponent<UIButton>());
+                }
+            }
+            else
+            {
+                go.AddComponent<View>();
+            }
+        }
+
+        private static void RunUntilIdle(FlowManager flow)
+        {
+            EngineLoop.Frame();
+            EngineLoop.RunUntil(() => !flow.IsBusy, 50);
+            EngineLoop.Frame();
+        }
+
+        [Fact]
+        public void ActionsPushOpenPopupsAndCloseBack()
+        {
+            var flow = LaunchGameFlow();
+            try
+            {
+                Assert.Equal("BOUTIQUE", flow.CurrentView.Key);
+
+                Assert.True(flow.TriggerAction("GO_TO_DRESS_UP"));
+                RunUntilIdle(flow);
+                Assert.Equal("DRESS_UP", flow.CurrentView.Key);
+                Assert.False(flow.IsViewOnTheStack("BOUTIQUE"));
+                Assert.False(SceneManager.GetSceneByName("BoutiqueView").isLoaded);
+                Assert.Equal("BOUTIQUE", flow.LastActiveViewKey);
+
+                bool closed = false;
+                var parameters = new Dictionary<string, object>
+                {
+                    { NorleRiaDialogPopup.MESSAGE_PARAMETER, "Hello" },
+                    { NorleRiaDialogPopup.CLOSE_ACTION_PARAMTER, (Action)(() => closed = true) },
+                };
+                Assert.True(flow.TriggerAction("GO_TO_NORLERIA_DIALOG_PROMPT", parameters));
+                RunUntilIdle(flow);
+                var popup = (NorleRiaDialogPopup)flow.CurrentView;
+                var dressUp = FindView("DressUpView");
+                Assert.True(flow.IsViewOnTheStack("DRESS_UP"));
+                Assert.Equal(View.eStateId.FOCUS_LOST, dressUp.State);
+                Assert.Equal(-4f, popup.transform.localPosition.z);
+                Assert.Equal("Hello", GetText(popup, "m_MessageText"));
+                Assert.False(GetLabel(popup, "m_TitleText").gameObject.activeSelf);
+
+                GetButton(popup, "m_ConfirmButton").OnTap();
+                RunUntilIdle(flow);
+                Assert.True(closed);
+                Assert.Equal("DRESS_UP", flow.CurrentView.Key);
+                Assert.Equal(View.eStateId.OPENED, dressUp.State);
+                Assert.False(SceneManager.GetSceneByName("NorleRiaDialogPopup").isLoaded);
+            }
+            finally
+            {
+                SceneManager.sceneLoaded -= PutViewInScene;
+            }
+        }
+
+        [Fact]
+        public void ActionsArrivingWhileBusyAreQueuedOnlyWhenMarkedSo()
+        {
+            var flow = LaunchGameFlow();
+            try
+            {
+                Assert.True(flow.TriggerAction("GO_TO_DRESS_UP"));
+                Assert.True(flow.IsBusy);
+                Assert.False(flow.TriggerAction("GO_TO_DEBUG_MENU"));
+                Assert.False(flow.TriggerAction("GO_TO_NORLERIA_DIALOG_PROMPT"));
+                Assert.False(flow.TriggerAction("GO_TO_NORLERIA_DIALOG_PROMPT"));
+
+                RunUntilIdle(flow);
+                RunUntilIdle(flow);
+
+                Assert.Equal("NORLERIA_DIALOG_PROMPT", flow.CurrentView.Key);
+                Assert.True(flow.IsViewOnTheStack("DRESS_UP"));
+                Assert.False(flow.IsViewOnTheStack("DEBUG_MENU"));
+            }
+            finally
+            {
+                SceneManager.sceneLoaded -= PutViewInScene;
+            }
+        }
+
+        private static View FindView(string name)
+        {
+            foreach (var view in UnityEngine.Object.FindObjectsOfType<View>())
+            {
+                if (view.name == name)
+                {
+                    return view;
+                }
+            }
+            return null;
+        }
+
+        private static object GetField(object target, string name)
+        {
+            return target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(target);
+        }
+
+        private static LocalizedText GetLabel(NorleRiaDialogPopup popup, string field)
+        {
+            return (LocalizedText)GetField(popup, field);
+        }
+
+        private static string GetText(NorleRiaDialogPopup popup, string field)
+        {
+            return GetLabel(popup, field).Value;
+        }
+
+        private static UIButton GetButton(NorleRiaDialogPopup popup, string field)
+        {
+            return (UIButton)GetField(popup, field);
+        }
+    }
+}
