@@ -1,7 +1,9 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using TelraTia.Configurations;
 using TelraTia.JsonUtilities;
+using TelraTia.Localization;
 using UnityEngine;
 
 /// <summary>
@@ -51,6 +53,8 @@ public class LocalizationManager : Singleton<LocalizationManager>
 
     private Hashtable m_Strings = new Hashtable();
 
+    private LocalizationManagerConfiguration m_Configuration;
+
     #endregion
 
     #region Properties
@@ -98,6 +102,10 @@ public class LocalizationManager : Singleton<LocalizationManager>
 
         m_Language = language;
         m_Strings = strings;
+        if (m_Configuration == null)
+        {
+            m_Configuration = DynamicConfiguration.Create<LocalizationManagerConfiguration>();
+        }
         Debug.Log("Language set to " + m_Language + " (" + m_Strings.Count + " strings)");
 
         if (LocaleChanged != null)
@@ -107,11 +115,16 @@ public class LocalizationManager : Singleton<LocalizationManager>
     }
 
     /// <summary>
-    /// Returns the text of a key, or an empty string when the key is missing.
+    /// Returns the text of a key, as the remote configuration overrides it, or an empty string
+    /// when the key is missing.
     /// </summary>
     public string GetLocalizedString(string key)
     {
-        string text = key != null ? m_Strings[key] as string : null;
+        string text;
+        if (key == null || m_Configuration == null || !m_Configuration.Overrides.TryGetValue(key, out text))
+        {
+            text = key != null ? m_Strings[key] as string : null;
+        }
         if (text == null)
         {
             Debug.LogWarning("Missing localized string for " + key + " in " + m_Language);

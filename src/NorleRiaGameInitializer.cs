@@ -27,6 +27,13 @@ public class NorleRiaGameInitializer : GameInitializer
 
     protected override void InitializeGame()
     {
+        // The remote resources SDK lives in the initialization scene, so configurations loaded by
+        // the modules get its values.
+        if (SwrveComponent.IsInstanceNull)
+        {
+            new GameObject(typeof(SwrveComponent).Name).AddComponent<SwrveComponent>();
+        }
+
         foreach (ModuleInitializer module in m_ModuleInitializers)
         {
             module.Initialize();

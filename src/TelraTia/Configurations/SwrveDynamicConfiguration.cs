@@ -1,5 +1,4 @@
 using TelraTia.JsonUtilities;
-using TelraTia.DataServerClientModule.Extensions;
 using TelraTia.Configurations.Filtering;
 
 namespace TelraTia.Configurations

@@ -42,7 +42,7 @@ namespace TelraTia.Initialization
         protected virtual void OnSuccess()
         {
             m_IsInitialized = true;
-            Debug.Log(name + " initialized");
+            UnityEngine.Debug.Log(name + " initialized");
         }
 
         /// <summary>
@@ -51,7 +51,7 @@ namespace TelraTia.Initialization
         protected virtual void OnFailure()
         {
             m_IsInitialized = false;
-            Debug.LogError(name + " failed to initialize");
+            UnityEngine.Debug.LogError(name + " failed to initialize");
         }
 
         #endregion

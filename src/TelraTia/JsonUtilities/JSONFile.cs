@@ -340,6 +340,18 @@ namespace TelraTia.JsonUtilities
         public string GetHash() { return GetStringValue(HASH_KEY, string.Empty); }
 
         /// <summary>
+        /// A copy of this file, with its own copy of the values.
+        /// </summary>
+        public JSONFile Clone()
+        {
+            JSONFile clone = CreateInstance<JSONFile>();
+            clone.m_DataFilePath = m_DataFilePath;
+            clone.m_FileKey = m_FileKey;
+            clone.m_Values = m_Values != null ? LandanoJsonExtensions.hashtableFromJson(ToJson()) : null;
+            return clone;
+        }
+
+        /// <summary>
         /// Gets the string value of the data within this JSON File combined with the values from Swrve.
         /// </summary>
         /// <param name="resourceVersion"></param>

@@ -1,0 +1,9 @@
+namespace TelraTia.Configurations.Filtering
+{
+    /// <summary>
+    /// A dynamic configuration whose values the remote service may replace.
+    /// </summary>
+    public abstract class FilterableConfiguration : DynamicConfiguration
+    {
+    }
+}
