@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using TelraTia.Configurations;
 using TelraTia.JsonUtilities;
 using TelraTia.Localization;
@@ -60,9 +61,28 @@ public class LocalizationManager : Singleton<LocalizationManager>
     #region Properties
 
     /// <summary>
-    /// Whether the language saved by the player is used instead of the device's.
+    /// Whether the texts of the device's region (CustomLocale) are used where the language has them.
     /// </summary>
     public bool UseCustomLocale { get; set; }
+
+    /// <summary>
+    /// The device's region code, such as "BR": a language's regional texts are found under
+    /// "{language}_{region}".
+    /// </summary>
+    public string CustomLocale
+    {
+        get
+        {
+            try
+            {
+                return new RegionInfo(CultureInfo.InstalledUICulture.Name).TwoLetterISORegionName;
+            }
+            catch (ArgumentException)
+            {
+                return string.Empty;
+            }
+        }
+    }
 
     /// <summary>
     /// The code of the current language.
@@ -82,18 +102,19 @@ public class LocalizationManager : Singleton<LocalizationManager>
     #region Public methods
 
     /// <summary>
-    /// Sets the saved language when custom locales are used, else the device's; a language
-    /// without a string table falls back to the default one.
+    /// Sets the language the player saved, else the device's, with the regional texts when custom
+    /// locales are used and the region has them; a language without a string table falls back to
+    /// the default one.
     /// </summary>
     public void InitWithSavedLanguage()
     {
-        string language = GetLanguageCodeFromSystemLanguage(CurrentSystemLanguage, DEFAULT_LANGUAGE);
-        if (UseCustomLocale)
-        {
-            language = SaveManager.Instance.Load(LANGUAGE_SAVE_KEY, language);
-        }
+        string language = SaveManager.Instance.Load(LANGUAGE_SAVE_KEY, GetLanguageCodeFromSystemLanguage(CurrentSystemLanguage, DEFAULT_LANGUAGE));
 
-        Hashtable strings = LoadStrings(language);
+        Hashtable strings = UseCustomLocale && !string.IsNullOrEmpty(CustomLocale) ? LoadStrings(language + "_" + CustomLocale) : null;
+        if (strings == null)
+        {
+            strings = LoadStrings(language);
+        }
         if (strings == null)
         {
             language = DEFAULT_LANGUAGE;

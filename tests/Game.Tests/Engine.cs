@@ -19,10 +19,14 @@ namespace Game.Tests
         /// </summary>
         public static readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 
+        /// <summary>
+        /// Clears the engine and loads the save data, as the start does before anything reads it.
+        /// </summary>
         public static void Reset()
         {
             EngineLoop.Reset();
             EngineLoop.PersistentDataPath = DataPath;
+            SaveManager.Instance.Load();
         }
 
         public static void SetField(object target, string name, object value)

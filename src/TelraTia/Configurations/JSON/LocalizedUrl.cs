@@ -1,5 +1,4 @@
 using Landano;
-using Landano.Localization;
 
 using UnityEngine;
 
