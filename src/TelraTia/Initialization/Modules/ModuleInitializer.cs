@@ -3,7 +3,7 @@ using UnityEngine;
 namespace TelraTia.Initialization.Modules
 {
     /// <summary>
-    /// Initializes one module, once: a module that is already initialized reports success at once.
+    /// Initializes one module, then checks that the module reports itself initialized.
     /// </summary>
     public abstract class ModuleInitializer : ScriptableInitializer
     {
@@ -11,13 +11,10 @@ namespace TelraTia.Initialization.Modules
 
         public override void Initialize()
         {
-            if (IsModuleInitialized())
+            InitializeModule();
+            if (!IsModuleInitialized())
             {
-                OnSuccess();
-            }
-            else
-            {
-                InitializeModule();
+                OnFailure();
             }
         }
 
@@ -31,7 +28,7 @@ namespace TelraTia.Initialization.Modules
         protected abstract void InitializeModule();
 
         /// <summary>
-        /// Whether the module is already up.
+        /// Whether the module is up.
         /// </summary>
         protected abstract bool IsModuleInitialized();
 
