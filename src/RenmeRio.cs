@@ -1,7 +1,7 @@
-using UnityEngine;
+using Landano;
 
 /// <summary>
-/// Tells whether the device can reach the internet.
+/// Tells whether the device can reach the internet; hands on to LandanoInternetReachability.
 /// </summary>
 public class RenmeRio : Singleton<RenmeRio>
 {
@@ -9,7 +9,7 @@ public class RenmeRio : Singleton<RenmeRio>
 
     public bool IsInternetReachable
     {
-        get { return Application.internetReachability != NetworkReachability.NotReachable; }
+        get { return LandanoInternetReachability.Instance.IsInternetReachable; }
     }
 
     #endregion

@@ -123,6 +123,15 @@ public class View : Subject
         return true;
     }
 
+    /// <summary>
+    /// The value of a parameter of the last flow call, or null.
+    /// </summary>
+    public object GetParameter(string key)
+    {
+        object value;
+        return m_Parameters.TryGetValue(key, out value) ? value : null;
+    }
+
     #endregion
 
     #region Sequences

@@ -191,6 +191,9 @@ namespace UnityEngine
             RenderTexture.active = null;
             Application.LastOpenedUrl = null;
             AndroidJavaObject.Calls.Clear();
+            global::AppLovin.Reset();
+            global::MoPubAndroid.Reset();
+            Purchasing.UnityPurchasing.Reset();
         }
 
         internal static void ScheduleDestroy(Object obj, float when) => s_TimedDestroys.Add(new KeyValuePair<Object, float>(obj, when));

@@ -19,3 +19,34 @@ namespace TMPro
         public Color color { get; set; } = Color.white;
     }
 }
+
+namespace UnityEngine
+{
+    /// <summary>Stand-in for Unity's RectTransform: holds its size.</summary>
+    public class RectTransform : Transform
+    {
+        public Vector2 sizeDelta { get; set; }
+    }
+
+    /// <summary>Stand-in for Unity's LineRenderer: holds its points.</summary>
+    public class LineRenderer : Renderer
+    {
+        private Vector3[] m_Positions = new Vector3[2];
+
+        public int positionCount
+        {
+            get { return m_Positions.Length; }
+            set { System.Array.Resize(ref m_Positions, value); }
+        }
+
+        public void SetPosition(int index, Vector3 position)
+        {
+            m_Positions[index] = position;
+        }
+
+        public Vector3 GetPosition(int index)
+        {
+            return m_Positions[index];
+        }
+    }
+}

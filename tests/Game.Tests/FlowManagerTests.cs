@@ -26,42 +26,16 @@ namespace Game.Tests
             Assert.Equal("HomeView", data.views["HOME"].Name);
         }
 
-        /// <summary>
-        /// Scene files are not written: each loaded view scene gets its view here, a dialog popup
-        /// for the dialog scene and a plain view for the others.
-        /// </summary>
         private static FlowManager LaunchGameFlow()
         {
             Engine.Reset();
             LocalizationManager.Instance.InitWithSavedLanguage();
-            SceneManager.sceneLoaded += PutViewInScene;
+            SceneManager.sceneLoaded += Scenes.PutViewInScene;
             var flow = FlowManager.Instance;
             flow.Initialize(FlowManager.DEFAULT_FLOW_RESOURCE_PATH, "BOUTIQUE");
             flow.Launch();
             RunUntilIdle(flow);
             return flow;
-        }
-
-        private static void PutViewInScene(Scene scene, LoadSceneMode mode)
-        {
-            var go = new GameObject(scene.name);
-            SceneManager.MoveGameObjectToScene(go, scene);
-            if (scene.name == "NorleRiaDialogPopup")
-            {
-                var popup = go.AddComponent<NorleRiaDialogPopup>();
-                foreach (var field in new[] { "m_TitleText", "m_MessageText", "m_ConfirmButtonText" })
-                {
-                    Engine.SetField(popup, field, new GameObject(field).AddComponent<LocalizedText>());
-                }
-                foreach (var field in new[] { "m_CloseButton", "m_FullScreenCloseButton", "m_ConfirmButton" })
-                {
-                    Engine.SetField(popup, field, new GameObject(field).AddComponent<UIButton>());
-                }
-            }
-            else
-            {
-                go.AddComponent<View>();
-            }
         }
 
         private static void RunUntilIdle(FlowManager flow)
@@ -102,7 +76,7 @@ namespace Game.Tests
                 Assert.Equal("Hello", GetText(popup, "m_MessageText"));
                 Assert.False(GetLabel(popup, "m_TitleText").gameObject.activeSelf);
 
-                GetButton(popup, "m_ConfirmButton").OnTap();
+                GetButton(popup, "m_ConfirmButton").OnTouchUp();
                 RunUntilIdle(flow);
                 Assert.True(closed);
                 Assert.Equal("DRESS_UP", flow.CurrentView.Key);
@@ -111,7 +85,7 @@ namespace Game.Tests
             }
             finally
             {
-                SceneManager.sceneLoaded -= PutViewInScene;
+                SceneManager.sceneLoaded -= Scenes.PutViewInScene;
             }
         }
 
@@ -136,7 +110,7 @@ namespace Game.Tests
             }
             finally
             {
-                SceneManager.sceneLoaded -= PutViewInScene;
+                SceneManager.sceneLoaded -= Scenes.PutViewInScene;
             }
         }
 

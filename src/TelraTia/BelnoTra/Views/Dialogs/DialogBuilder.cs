@@ -4,8 +4,9 @@ using System.Collections.Generic;
 namespace TelraTia.BelnoTra.Views.Dialogs
 {
     /// <summary>
-    /// Collects a dialog's texts and callbacks, then shows it through the flow's dialog prompt.
-    /// The prompt has one button: it confirms when a confirm text is set, else it cancels.
+    /// Collects a dialog's texts and callbacks, then shows it through a flow action: by default
+    /// the game's one-button dialog prompt, which confirms when a confirm text is set, else cancels.
+    /// The dialog answers through Confirm or Cancel.
     /// </summary>
     public class DialogBuilder
     {
@@ -28,9 +29,21 @@ namespace TelraTia.BelnoTra.Views.Dialogs
         #region Properties
 
         /// <summary>
+        /// The flow action that shows the dialog.
+        /// </summary>
+        public string FlowAction { get; set; } = SHOW_DIALOG_ACTION;
+
+        /// <summary>
+        /// More parameters handed to the dialog's view.
+        /// </summary>
+        public Dictionary<string, object> FlowParameters { get; } = new Dictionary<string, object>();
+
+        /// <summary>
         /// Whether the texts are localization keys.
         /// </summary>
         public bool IsLocalized { get; set; }
+
+        public bool IsCloseButtonActive { get; set; }
 
         public string TitleText { get; set; }
 
@@ -47,26 +60,33 @@ namespace TelraTia.BelnoTra.Views.Dialogs
         public bool ShowDialog()
         {
             bool isConfirm = !string.IsNullOrEmpty(ConfirmButtonText);
-            Action onClose = () =>
-            {
-                Action answer = isConfirm ? Confirmed : Cancelled;
-                if (answer != null)
-                {
-                    answer();
-                }
-                if (Closed != null)
-                {
-                    Closed();
-                }
-            };
 
-            Dictionary<string, object> parameters = new Dictionary<string, object>();
+            Dictionary<string, object> parameters = new Dictionary<string, object>(FlowParameters);
             AddText(parameters, NorleRiaDialogPopup.TITLE_PARAMETER, TitleText);
             AddText(parameters, NorleRiaDialogPopup.MESSAGE_PARAMETER, MessageText);
             AddText(parameters, NorleRiaDialogPopup.CONFIRM_TEXT_PARAMETER, isConfirm ? ConfirmButtonText : CancelButtonText);
-            parameters.Add(NorleRiaDialogPopup.CLOSE_ACTION_PARAMTER, onClose);
+            parameters[NorleRiaDialogPopup.CLOSE_ACTION_PARAMTER] = isConfirm ? (Action)Confirm : Cancel;
+            parameters[DialogPromptView.BUILDER_PARAMETER] = this;
 
-            return SingletonComponent<FlowManager>.Instance.TriggerAction(SHOW_DIALOG_ACTION, parameters);
+            return SingletonComponent<FlowManager>.Instance.TriggerAction(FlowAction, parameters);
+        }
+
+        /// <summary>
+        /// Answers the dialog with its confirm button.
+        /// </summary>
+        public void Confirm()
+        {
+            Raise(Confirmed);
+            Raise(Closed);
+        }
+
+        /// <summary>
+        /// Answers the dialog with its cancel or close button.
+        /// </summary>
+        public void Cancel()
+        {
+            Raise(Cancelled);
+            Raise(Closed);
         }
 
         #endregion
@@ -77,7 +97,15 @@ namespace TelraTia.BelnoTra.Views.Dialogs
         {
             if (!string.IsNullOrEmpty(text))
             {
-                parameters.Add(key, IsLocalized ? LocalizationManager.Instance.GetLocalizedString(text) : text);
+                parameters[key] = IsLocalized ? LocalizationManager.Instance.GetLocalizedString(text) : text;
+            }
+        }
+
+        private static void Raise(Action action)
+        {
+            if (action != null)
+            {
+                action();
             }
         }
 
