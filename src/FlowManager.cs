@@ -1249,16 +1249,17 @@ public partial class FlowManager : SingletonComponent<FlowManager>
                 var queuedAction = m_QueuedActions[i];
 
                 // Replaying a queued action calls TriggerAction, which can start a new display;
-                // replaying stops then, since a busy manager would queue the rest again.
-                // RemoveAt followed by --i keeps the index on the entry that moved into this slot.
-                // The condition accepts actions bound to the current view node and actions bound
-                // to none.
+                // replaying stops then, since a busy manager would queue the rest again. The entry
+                // is removed before it replays, since a display that ends at once checks the queue
+                // again. RemoveAt followed by --i keeps the index on the entry that moved into
+                // this slot. The condition accepts actions bound to the current view node and
+                // actions bound to none.
                 if ((queuedAction.ViewNode != null && queuedAction.ViewNode == CurrentViewNode) ||
                     queuedAction.ViewNode == null)
                 {
-                    queuedAction.Action();
                     m_QueuedActions.RemoveAt(i);
                     --i;
+                    queuedAction.Action();
                 }
             }
         }

@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
+using Landano.Telemetry.Amplitude;
 using TelraTia.Initialization;
 using TelraTia.Initialization.Modules;
+using TelraTia.Telemetry;
+using TelraTia.Telemetry.Services;
 using UnityEngine;
 
 /// <summary>
@@ -11,6 +14,15 @@ using UnityEngine;
 [CreateAssetMenu(fileName = "GameInitializer", menuName = "ScriptableObjects/Initialization/Game Initializer")]
 public class NorleRiaGameInitializer : GameInitializer
 {
+    #region Constants
+
+    /// <summary>
+    /// The save manager key of the telemetry services; each appends its name.
+    /// </summary>
+    private const string TELEMETRY_SAVE_MANAGER_KEY = "Telemetry";
+
+    #endregion
+
     #region Fields
 
     [Tooltip("The module initializers, run in this order.")]
@@ -20,6 +32,10 @@ public class NorleRiaGameInitializer : GameInitializer
     [Tooltip("The key of the flow's first view.")]
     [SerializeField]
     private string m_InitialViewKey = string.Empty;
+
+    [Tooltip("The platform's Flurry key.")]
+    [SerializeField]
+    private string m_FlurryKey = string.Empty;
 
     #endregion
 
@@ -43,8 +59,38 @@ public class NorleRiaGameInitializer : GameInitializer
             }
         }
 
+        InitializeTelemetry();
+
         SingletonComponent<FlowManager>.Instance.Initialize(FlowManager.DEFAULT_FLOW_RESOURCE_PATH, m_InitialViewKey);
         AppFlow.Launch();
+    }
+
+    #endregion
+
+    #region Private methods
+
+    /// <summary>
+    /// Creates the telemetry services once the save manager and the localization are up, so that
+    /// Telemetry events reach every service: the store location for the user properties, Flurry
+    /// when the telemetry configuration enables it, and the Amplitude service, which loads the
+    /// Amplitude wrapper's configuration and starts the SDK.
+    /// </summary>
+    private void InitializeTelemetry()
+    {
+        TelemetryLocationInfo.Initialize();
+
+        if (LandanoTelemetry.Configuration.IsFlurryEnabled)
+        {
+            FlurryTracking.Instance.Initialize(m_FlurryKey);
+        }
+
+        TelemetryServiceManager.CreateService<AmplitudeTelemetryService>(TELEMETRY_SAVE_MANAGER_KEY);
+
+        // The service hears the configuration's responses only from now on: loading it again
+        // lets it take its enabled flag and send the install event on a first launch.
+        AmplitudeWrapper.Configuration.Load();
+
+        TelemetryServiceManager.UpdateUserProperties();
     }
 
     #endregion

@@ -40,6 +40,8 @@ public class SaveManager : Singleton<SaveManager>
     protected override void Initialize()
     {
         m_SaveFile = new SignedSaveFile(Path.Combine(Application.persistentDataPath, FILE_NAME), SALT);
+        // What was saved during play reaches the file when the game quits.
+        Application.quitting += () => Save();
     }
 
     #endregion

@@ -194,6 +194,7 @@ namespace UnityEngine
             global::AppLovin.Reset();
             global::MoPubAndroid.Reset();
             Purchasing.UnityPurchasing.Reset();
+            global::Amplitude.Reset();
         }
 
         internal static void ScheduleDestroy(Object obj, float when) => s_TimedDestroys.Add(new KeyValuePair<Object, float>(obj, when));

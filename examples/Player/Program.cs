@@ -1,9 +1,15 @@
 // Does what the Unity engine does at the start of the game, on the Unity stand-in (stubs/):
 // loads the first scene, calls the [RuntimeInitializeOnLoadMethod] methods, creates the game's
 // initializer as scene 0 holds it, calls Initialize(), then runs frames until the flow's first
-// view is up or a frame limit is reached. Exits 0 when the start succeeded.
+// view is up or a frame limit is reached, and quits. Exits 0 when the start succeeded.
+// Scene files are not written: a loaded view scene is given what it holds in the game, a
+// GameObject named after the scene with the view class of that name, whose serialized references
+// are new child objects.
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using Landano.LegalRequirements.Popup;
 using TelraTia.Initialization;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -25,6 +31,13 @@ public static class Program
         EngineLoop.RunInitializeOnLoadMethods(game, RuntimeInitializeLoadType.AfterSceneLoad);
         Console.WriteLine("[Player] scene 0 active: " + SceneManager.GetActiveScene().name);
 
+        string firstScene = null;
+        SceneManager.sceneLoaded += (scene, mode) =>
+        {
+            firstScene = firstScene ?? scene.name;
+            PutViewInScene(game, scene);
+        };
+
         var initializer = Resources.Load<GameInitializer>("Initialization/GameInitializer");
         Console.WriteLine("[Player] initializer: " + initializer.GetType().Name);
         initializer.Initialize();
@@ -35,18 +48,65 @@ public static class Program
 
         var flow = FlowManager.Instance;
         Console.WriteLine("[Player] flow " + FlowManager.DEFAULT_FLOW_RESOURCE_PATH + ": " + FlowManager.Load(FlowManager.DEFAULT_FLOW_RESOURCE_PATH).views.Count + " views");
-        string firstScene = null;
-        SceneManager.sceneLoaded += (scene, mode) => { firstScene = firstScene ?? scene.name; };
-        int frames = EngineLoop.RunUntil(() => firstScene != null && !flow.IsBusy, MAX_FRAMES);
+        int frames = EngineLoop.RunUntil(() => flow.CurrentView != null && !flow.IsBusy, MAX_FRAMES);
+        frames += EngineLoop.RunUntil(() => !flow.IsBusy, MAX_FRAMES);
         Console.WriteLine("[Player] frames run: " + frames);
-
-        if (firstScene == null)
+        if (firstScene == null || flow.CurrentView == null)
         {
-            Console.WriteLine("[Player] FAILED: the flow loaded no view scene");
+            Console.WriteLine("[Player] FAILED: the flow's first view is not up");
             return 1;
         }
-        Console.WriteLine("[Player] first view scene loaded: " + firstScene + (flow.CurrentView != null ? ", view " + flow.CurrentView.Key + " up" : " (scene files are not written: it holds no view)"));
+        Console.WriteLine("[Player] first view up: " + firstScene + ", now showing " + flow.CurrentView.Key);
+
+        var legal = LegalRequirementsInitializer.Configuration;
+        Console.WriteLine("[Player] legal popup " + (flow.CurrentView is LegalPromptView ? "shown" : "not shown") +
+            ": app version " + Application.version + ", message " + legal.MessageKey +
+            "; last confirmed for version '" + SaveManager.Instance.Load("LastShownAppVersion", string.Empty) +
+            "' and message '" + SaveManager.Instance.Load("LastShownConfigKey", string.Empty) + "'");
+
+        var amplitude = Amplitude.Instance;
+        foreach (var sent in amplitude.Events)
+        {
+            string properties = sent.Value == null ? "" : " {" + string.Join(", ", sent.Value.Select(p => p.Key + "=" + p.Value)) + "}";
+            Console.WriteLine("[Player] telemetry event reached the Amplitude stand-in: " + sent.Key + properties);
+        }
+        Console.WriteLine("[Player] telemetry: Amplitude started with key " + amplitude.ApiKey + ", " + amplitude.Events.Count + " event(s) received, user properties {" + string.Join(", ", amplitude.UserProperties.Select(p => p.Key + "=" + p.Value)) + "}");
+
+        Application.Quit();
         Console.WriteLine("[Player] start succeeded");
         return 0;
+    }
+
+    private static void PutViewInScene(Assembly game, Scene scene)
+    {
+        var type = game.GetTypes().FirstOrDefault(t => t.Name == scene.name && typeof(View).IsAssignableFrom(t));
+        if (type != null && scene.GetRootGameObjects().Length == 0)
+        {
+            var go = new GameObject(scene.name);
+            SceneManager.MoveGameObjectToScene(go, scene);
+            Build(go, type, 0);
+        }
+    }
+
+    private static Component Build(GameObject go, Type type, int depth)
+    {
+        go.SetActive(false);
+        var component = go.AddComponent(type);
+        for (var t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+        {
+            foreach (var field in t.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
+            {
+                bool isSerialized = field.IsPublic || field.IsDefined(typeof(SerializeField));
+                bool isReference = field.FieldType == typeof(GameObject) || field.FieldType == typeof(Transform) || (typeof(MonoBehaviour).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract);
+                if (depth < 3 && isSerialized && isReference && field.GetValue(component) == null)
+                {
+                    var child = new GameObject(field.Name);
+                    child.transform.SetParent(go.transform, false);
+                    field.SetValue(component, field.FieldType == typeof(GameObject) ? child : field.FieldType == typeof(Transform) ? (object)child.transform : Build(child, field.FieldType, depth + 1));
+                }
+            }
+        }
+        go.SetActive(true);
+        return component;
     }
 }

@@ -27,7 +27,7 @@ namespace Game.Tests
             Assert.Equal("OK", LocalizationManager.Instance.GetLocalizedString("CONFIRM_BUTTON_MSG"));
 
             EngineLoop.RunUntil(() => !FlowManager.Instance.IsBusy, 10);
-            Assert.True(SceneManager.GetSceneByName("BoutiqueView").isLoaded);
+            Assert.True(SceneManager.GetSceneByName("LegalView").isLoaded);
         }
     }
 }

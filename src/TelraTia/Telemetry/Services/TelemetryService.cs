@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using TelraTia.Singletons;
-using TelraTia.Utilities;
 using UnityEngine;
 
 namespace TelraTia.Telemetry.Services

@@ -3,9 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
 
-using TelraTia.Telemetry.Services.Events;
 using TelraTia.Telemetry.Services.Properties;
-using TelraTia.Telemetry.Services.Versions;
 
 namespace TelraTia.Telemetry.Services
 {
