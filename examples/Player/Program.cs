@@ -2,13 +2,10 @@
 // loads the first scene, calls the [RuntimeInitializeOnLoadMethod] methods, creates the game's
 // initializer as scene 0 holds it, calls Initialize(), then runs frames until the flow's first
 // view is up or a frame limit is reached, and quits. Exits 0 when the start succeeded.
-// Scene files are not written: a loaded view scene is given what it holds in the game, a
-// GameObject named after the scene with the view class of that name, whose serialized references
-// are new child objects.
+// Scene files are not written: SceneContent gives each loaded view scene its view.
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Landano.LegalRequirements.Popup;
 using TelraTia.Initialization;
 using UnityEngine;
@@ -35,7 +32,7 @@ public static class Program
         SceneManager.sceneLoaded += (scene, mode) =>
         {
             firstScene = firstScene ?? scene.name;
-            PutViewInScene(game, scene);
+            SceneContent.PutViewInScene(scene, null);
         };
 
         var initializer = Resources.Load<GameInitializer>("Initialization/GameInitializer");
@@ -75,38 +72,5 @@ public static class Program
         Application.Quit();
         Console.WriteLine("[Player] start succeeded");
         return 0;
-    }
-
-    private static void PutViewInScene(Assembly game, Scene scene)
-    {
-        var type = game.GetTypes().FirstOrDefault(t => t.Name == scene.name && typeof(View).IsAssignableFrom(t));
-        if (type != null && scene.GetRootGameObjects().Length == 0)
-        {
-            var go = new GameObject(scene.name);
-            SceneManager.MoveGameObjectToScene(go, scene);
-            Build(go, type, 0);
-        }
-    }
-
-    private static Component Build(GameObject go, Type type, int depth)
-    {
-        go.SetActive(false);
-        var component = go.AddComponent(type);
-        for (var t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-        {
-            foreach (var field in t.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
-            {
-                bool isSerialized = field.IsPublic || field.IsDefined(typeof(SerializeField));
-                bool isReference = field.FieldType == typeof(GameObject) || field.FieldType == typeof(Transform) || (typeof(MonoBehaviour).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract);
-                if (depth < 3 && isSerialized && isReference && field.GetValue(component) == null)
-                {
-                    var child = new GameObject(field.Name);
-                    child.transform.SetParent(go.transform, false);
-                    field.SetValue(component, field.FieldType == typeof(GameObject) ? child : field.FieldType == typeof(Transform) ? (object)child.transform : Build(child, field.FieldType, depth + 1));
-                }
-            }
-        }
-        go.SetActive(true);
-        return component;
     }
 }
