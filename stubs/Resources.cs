@@ -74,6 +74,19 @@ namespace UnityEngine
             set => s_RootPath = value;
         }
 
+        /// Stand-in only: Load(path) gives this object from now on, as an asset saved at that path
+        /// would be (prefabs are not written, so a test builds one and puts it here). Reset forgets it.
+        public static void Add(string path, Object asset)
+        {
+            path = path.Replace('\\', '/').Trim('/');
+            List<Object> cached;
+            if (!s_Cache.TryGetValue(path, out cached))
+            {
+                cached = s_Cache[path] = new List<Object>();
+            }
+            cached.Add(asset);
+        }
+
         internal static void ClearCache() => s_Cache.Clear();
 
         internal static void Forget(Object obj)

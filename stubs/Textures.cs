@@ -110,6 +110,8 @@ namespace UnityEngine
 
         public Color[] GetPixels() => (Color[])Pixels.Clone();
         public void SetPixels(Color[] colors) => Array.Copy(colors, Pixels, Math.Min(colors.Length, Pixels.Length));
+        public Color32[] GetPixels32() => Array.ConvertAll(Pixels, c => (Color32)c);
+        public void SetPixels32(Color32[] colors) => SetPixels(Array.ConvertAll(colors, c => (Color)c));
 
         public void Apply()
         {

@@ -1,0 +1,131 @@
+using System.IO;
+using Landano.CrossPromo;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class CrossPromoTests
+    {
+        private const string MAIN_MENU_VISITS_KEY = "TrayOpenFrequencyMainMenu";
+
+        private static T Part<T>(GameObject parent, string name) where T : Component
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            return go.AddComponent<T>();
+        }
+
+        /// <summary>
+        /// Prefabs are not written: builds the tray and its scroll entry as their prefabs hold
+        /// them, under an inactive holder so nothing wakes, puts them where the game loads them
+        /// from, then opens the drawer.
+        /// </summary>
+        private static CrossPromoController OpenDrawer()
+        {
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            var prefabs = new GameObject("Prefabs");
+            prefabs.SetActive(false);
+
+            var entry = Part<ScrollDataItem>(prefabs, "CrossPromoScrollDataItem");
+            var item = Part<CrossPromoItem>(entry.gameObject, "CrossPromoItem");
+            var image = Part<MeshRenderer>(item.gameObject, "Image");
+            image.sharedMaterial = new Material(Shader.Find("Standard"));
+            Engine.SetField(item, "m_Image", image);
+            entry.m_ToBeDisplayed = item.gameObject;
+            Resources.Add("CrossPromoScrollDataItem", entry.gameObject);
+
+            var tray = Part<CrossPromoController>(prefabs, "CrossPromoController");
+            var scroll = Part<ScrollItemController>(tray.gameObject, "Scroll");
+            scroll.m_InitialScrollData = Part<ScrollData>(scroll.gameObject, "ScrollData");
+            Engine.SetField(tray, "m_ScrollItemController", scroll);
+            Engine.SetField(tray, "m_Background", Part<MeshRenderer>(tray.gameObject, "Background"));
+            Engine.SetField(tray, "m_Borders", new[] { Part<MeshRenderer>(tray.gameObject, "Border") });
+            foreach (string field in new[] { "m_Panel", "m_TopPanel", "m_BottomPanel" })
+            {
+                Engine.SetField(tray, field, Part<UIPanel>(tray.gameObject, field));
+            }
+            foreach (string field in new[] { "m_Root", "m_TopScreenAnchor", "m_BottomScreenAnchor", "m_TopButtonAnchor", "m_BottomButtonAnchor", "m_HideButtonAnchor", "m_ShowButtonAnchor", "m_HideOffscreenAnchor" })
+            {
+                Engine.SetField(tray, field, Part<Transform>(tray.gameObject, field));
+            }
+            var trayButton = Part<UIButton>(tray.gameObject, "TrayButton");
+            trayButton.gameObject.AddComponent<BoxCollider>();
+            Engine.SetField(tray, "m_TrayButton", trayButton);
+            Engine.SetField(tray, "m_TrayButtonSprite", Part<AlriLix>(trayButton.gameObject, "Sprite"));
+            Engine.SetField(tray, "m_HideButton", Part<UIButton>(tray.gameObject, "HideButton"));
+            Resources.Add("Prefabs/CrossPromoController", tray);
+
+            return CrossPromoDrawer.Instance.Controller;
+        }
+
+        private static T Get<T>(object target, string field)
+        {
+            return (T)target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(target);
+        }
+
+        [Fact]
+        public void TrayOpensOnEveryNthMainMenuVisit()
+        {
+            Engine.Reset();
+            var tray = OpenDrawer();
+            var panel = Get<UIPanel>(tray, "m_Panel");
+            var traySprite = Get<AlriLix>(tray, "m_TrayButtonSprite");
+            int frequency = CrossPromoDrawer.Instance.Configuration.TrayOpenFrequencyMainMenu;
+            EngineLoop.RunUntil(() => tray.TrayHasContent, 5);
+            Assert.True(tray.TrayHasContent);
+            Assert.True(frequency > 1);
+
+            for (int visit = 0; visit < 2 * frequency; visit++)
+            {
+                int count = SaveManager.Instance.Load(MAIN_MENU_VISITS_KEY, 0);
+                tray.SceneTrigger(CrossPromoController.eSceneTrigger.MAIN_MENU_ENTER);
+
+                bool opens = count % frequency == 0;
+                Assert.Equal(opens, !panel.IsHidden);
+                Assert.Equal(opens ? "MoreLandanoButton_LaunchScreen_OpenedState" : "MoreLandanoButton_LaunchScreen_ClosedState", traySprite.CurrentSprite);
+                Assert.Equal(count + 1, SaveManager.Instance.Load(MAIN_MENU_VISITS_KEY, 0));
+
+                tray.SceneTrigger(CrossPromoController.eSceneTrigger.MAIN_MENU_LEAVE);
+                Assert.True(panel.IsHidden);
+            }
+        }
+
+        /// <summary>
+        /// The shipped configuration has one app with local art and one whose art is downloaded
+        /// from the persistent data folder.
+        /// </summary>
+        [Fact]
+        public void AnAppJoinsTheTrayOnlyOnceItsIconDownloads()
+        {
+            Engine.Reset();
+            string folder = Path.Combine(Engine.DataPath, "CrossPromo", "PromoAppB");
+            if (Directory.Exists(folder))
+            {
+                Directory.Delete(folder, true);
+            }
+            var tray = OpenDrawer();
+            var scrollData = Get<ScrollItemController>(tray, "m_ScrollItemController").m_InitialScrollData;
+            EngineLoop.Frame();
+            EngineLoop.Frame();
+
+            Assert.True(tray.TrayHasContent);
+            Assert.Equal(new[] { "PromoAppA" }, scrollData.ComponentList.ConvertAll(i => i.ItemId));
+            Assert.Equal(eDownloadResult.FAILED, CrossPromoImageDownloader.GetImageDataForApp("PromoAppB/icon.png").Result);
+
+            Directory.CreateDirectory(folder);
+            File.WriteAllBytes(Path.Combine(folder, "icon.png"), new Texture2D(16, 16).EncodeToPNG());
+            CrossPromoDrawer.Instance.Configuration.Load();
+            EngineLoop.Frame();
+            EngineLoop.Frame();
+
+            var listed = scrollData.ComponentList.ConvertAll(i => i.ItemId);
+            listed.Sort(string.CompareOrdinal);
+            Assert.Equal(new[] { "PromoAppA", "PromoAppB" }, listed);
+            var appB = scrollData.ComponentList.Find(i => i.ItemId == "PromoAppB");
+            var icon = appB.GetComponentInChildren<CrossPromoItem>().GetComponentInChildren<MeshRenderer>().material.GetTexture("_MainTex");
+            Assert.Equal(CrossPromoImageDownloader.GetImageDataForApp("PromoAppB/icon.png").Image, icon);
+            Assert.Equal((int)CrossPromoItem.GetButtonResolution().x, icon.width);
+        }
+    }
+}
