@@ -59,18 +59,13 @@ namespace Game.Tests
             return CrossPromoDrawer.Instance.Controller;
         }
 
-        private static T Get<T>(object target, string field)
-        {
-            return (T)target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(target);
-        }
-
         [Fact]
         public void TrayOpensOnEveryNthMainMenuVisit()
         {
             Engine.Reset();
             var tray = OpenDrawer();
-            var panel = Get<UIPanel>(tray, "m_Panel");
-            var traySprite = Get<AlriLix>(tray, "m_TrayButtonSprite");
+            var panel = Engine.GetField<UIPanel>(tray, "m_Panel");
+            var traySprite = Engine.GetField<AlriLix>(tray, "m_TrayButtonSprite");
             int frequency = CrossPromoDrawer.Instance.Configuration.TrayOpenFrequencyMainMenu;
             EngineLoop.RunUntil(() => tray.TrayHasContent, 5);
             Assert.True(tray.TrayHasContent);
@@ -105,7 +100,7 @@ namespace Game.Tests
                 Directory.Delete(folder, true);
             }
             var tray = OpenDrawer();
-            var scrollData = Get<ScrollItemController>(tray, "m_ScrollItemController").m_InitialScrollData;
+            var scrollData = Engine.GetField<ScrollItemController>(tray, "m_ScrollItemController").m_InitialScrollData;
             EngineLoop.Frame();
             EngineLoop.Frame();
 

@@ -31,13 +31,22 @@ namespace Game.Tests
 
         public static void SetField(object target, string name, object value)
         {
+            FindField(target, name).SetValue(target, value);
+        }
+
+        public static T GetField<T>(object target, string name)
+        {
+            return (T)FindField(target, name).GetValue(target);
+        }
+
+        private static FieldInfo FindField(object target, string name)
+        {
             for (var type = target.GetType(); type != null; type = type.BaseType)
             {
                 var field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                 if (field != null)
                 {
-                    field.SetValue(target, value);
-                    return;
+                    return field;
                 }
             }
             throw new ArgumentException(name);

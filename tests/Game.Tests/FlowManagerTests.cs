@@ -73,10 +73,10 @@ namespace Game.Tests
                 Assert.True(flow.IsViewOnTheStack("DRESS_UP"));
                 Assert.Equal(View.eStateId.FOCUS_LOST, dressUp.State);
                 Assert.Equal(-4f, popup.transform.localPosition.z);
-                Assert.Equal("Hello", GetText(popup, "m_MessageText"));
-                Assert.False(GetLabel(popup, "m_TitleText").gameObject.activeSelf);
+                Assert.Equal("Hello", Engine.GetField<LocalizedText>(popup, "m_MessageText").Value);
+                Assert.False(Engine.GetField<LocalizedText>(popup, "m_TitleText").gameObject.activeSelf);
 
-                GetButton(popup, "m_ConfirmButton").OnTouchUp();
+                Engine.GetField<UIButton>(popup, "m_ConfirmButton").OnTouchUp();
                 RunUntilIdle(flow);
                 Assert.True(closed);
                 Assert.Equal("DRESS_UP", flow.CurrentView.Key);
@@ -124,26 +124,6 @@ namespace Game.Tests
                 }
             }
             return null;
-        }
-
-        private static object GetField(object target, string name)
-        {
-            return target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(target);
-        }
-
-        private static LocalizedText GetLabel(NorleRiaDialogPopup popup, string field)
-        {
-            return (LocalizedText)GetField(popup, field);
-        }
-
-        private static string GetText(NorleRiaDialogPopup popup, string field)
-        {
-            return GetLabel(popup, field).Value;
-        }
-
-        private static UIButton GetButton(NorleRiaDialogPopup popup, string field)
-        {
-            return (UIButton)GetField(popup, field);
         }
     }
 }

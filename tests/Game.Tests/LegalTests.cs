@@ -49,8 +49,8 @@ namespace Game.Tests
 
             Assert.Equal("LEGAL_PROMPT", StartOnLegalStep());
             var prompt = (DialogPromptView)FlowManager.Instance.CurrentView;
-            Assert.Equal(2, ((Transform)typeof(LegalPromptView).GetField("m_LinkAnchor", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(prompt)).childCount);
-            var confirm = (UIButton)typeof(DialogPromptView).GetField("m_ConfirmButton", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(prompt);
+            Assert.Equal(2, Engine.GetField<Transform>(prompt, "m_LinkAnchor").childCount);
+            var confirm = Engine.GetField<UIButton>(prompt, "m_ConfirmButton");
             SceneManager.sceneLoaded += Scenes.PutViewInScene;
             confirm.OnTouchUp();
             EngineLoop.RunUntil(() => !FlowManager.Instance.IsBusy, 50);
