@@ -110,7 +110,8 @@ public class LocalizationManager : Singleton<LocalizationManager>
     {
         string language = SaveManager.Instance.Load(LANGUAGE_SAVE_KEY, GetLanguageCodeFromSystemLanguage(CurrentSystemLanguage, DEFAULT_LANGUAGE));
 
-        Hashtable strings = UseCustomLocale && !string.IsNullOrEmpty(CustomLocale) ? LoadStrings(language + "_" + CustomLocale) : null;
+        string region = UseCustomLocale ? CustomLocale : string.Empty;
+        Hashtable strings = !string.IsNullOrEmpty(region) ? LoadStrings(language + "_" + region) : null;
         if (strings == null)
         {
             strings = LoadStrings(language);
