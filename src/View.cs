@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -145,6 +146,16 @@ public class View : Subject
 
     protected virtual void StartClosingSequence()
     {
+        StartCoroutine(EndClosingSequence());
+    }
+
+    /// <summary>
+    /// A closing sequence lasts a frame at least, as its animation would: an action arriving
+    /// meanwhile (the second CLOSE of a dialog's button) finds the flow busy.
+    /// </summary>
+    private IEnumerator EndClosingSequence()
+    {
+        yield return null;
         SetState(eStateId.CLOSED, m_Parameters);
         OnViewClosed();
         SingletonComponent<FlowManager>.Instance.OnViewClosedOrFocusLost(m_Parameters);

@@ -35,16 +35,26 @@ public static class SceneContent
             foreach (var field in t.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
             {
                 bool isSerialized = field.IsPublic || field.IsDefined(typeof(SerializeField));
-                bool isReference = field.FieldType == typeof(GameObject) || field.FieldType == typeof(Transform) || (typeof(MonoBehaviour).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract);
+                bool isReference = field.FieldType == typeof(GameObject) || field.FieldType == typeof(Transform) || field.FieldType == typeof(MeshRenderer) || (typeof(MonoBehaviour).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract);
                 if (depth < 3 && isSerialized && isReference && field.GetValue(component) == null)
                 {
                     var child = new GameObject(field.Name);
                     child.transform.SetParent(go.transform, false);
-                    field.SetValue(component, field.FieldType == typeof(GameObject) ? child : field.FieldType == typeof(Transform) ? (object)child.transform : Build(child, field.FieldType, depth + 1));
+                    field.SetValue(component, field.FieldType == typeof(GameObject) ? child : field.FieldType == typeof(Transform) ? child.transform : field.FieldType == typeof(MeshRenderer) ? Renderer(child) : Build(child, field.FieldType, depth + 1));
                 }
             }
         }
         go.SetActive(true);
         return component;
+    }
+
+    /// <summary>
+    /// A renderer with its material, as the scene's renderers have.
+    /// </summary>
+    private static Component Renderer(GameObject go)
+    {
+        var renderer = go.AddComponent<MeshRenderer>();
+        renderer.sharedMaterial = new Material(Shader.Find("Standard"));
+        return renderer;
     }
 }

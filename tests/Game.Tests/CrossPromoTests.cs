@@ -1,6 +1,9 @@
+using System.Collections.Generic;
 using System.IO;
 using Landano.CrossPromo;
+using TelraTia.AgeGates;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
@@ -32,6 +35,7 @@ namespace Game.Tests
             var image = Part<MeshRenderer>(item.gameObject, "Image");
             image.sharedMaterial = new Material(Shader.Find("Standard"));
             Engine.SetField(item, "m_Image", image);
+            Engine.SetField(item, "m_Button", Part<UIButton>(item.gameObject, "Button"));
             entry.m_ToBeDisplayed = item.gameObject;
             Resources.Add("CrossPromoScrollDataItem", entry.gameObject);
 
@@ -121,6 +125,65 @@ namespace Game.Tests
             var icon = appB.GetComponentInChildren<CrossPromoItem>().GetComponentInChildren<MeshRenderer>().material.GetTexture("_MainTex");
             Assert.Equal(CrossPromoImageDownloader.GetImageDataForApp("PromoAppB/icon.png").Image, icon);
             Assert.Equal((int)CrossPromoItem.GetButtonResolution().x, icon.width);
+        }
+    
+        private static void RunUntilIdle(FlowManager flow)
+        {
+            EngineLoop.Frame();
+            EngineLoop.RunUntil(() => !flow.IsBusy, 50);
+            EngineLoop.Frame();
+        }
+
+        /// <summary>
+        /// Taps the app's tray icon, then answers the age gate it opens: the right code, a wrong
+        /// one, or the close button.
+        /// </summary>
+        private static string TapAppAndAnswerGate(CrossPromoItem app, bool isRight, bool isCancelled)
+        {
+            var flow = FlowManager.Instance;
+            Application.OpenURL(null);
+            Engine.GetField<UIButton>(app, "m_Button").OnTouchUp();
+            RunUntilIdle(flow);
+            var gate = (AgeGateChallengeView)flow.CurrentView;
+            Assert.Equal("AGE_GATE", gate.Key);
+            if (isCancelled)
+            {
+                Engine.GetField<UIButton>(gate, "m_CloseButton").OnTouchUp();
+            }
+            foreach (int answer in isCancelled ? new List<int>() : Engine.GetField<List<int>>(gate, "m_Code"))
+            {
+                var answers = Engine.GetField<Transform>(gate, "m_AnswerAnchor");
+                answers.GetChild(isRight ? answer : (answer + 1) % answers.childCount).GetComponent<UIButton>().OnTouchUp();
+            }
+            RunUntilIdle(flow);
+            Assert.Equal("BOUTIQUE", flow.CurrentView.Key);
+            return Application.LastOpenedUrl;
+        }
+
+        [Fact]
+        public void AnAppsStorePageOpensOnlyPastTheAgeGate()
+        {
+            Engine.Reset();
+            LocalizationManager.Instance.InitWithSavedLanguage();
+            var tray = OpenDrawer();
+            EngineLoop.Frame();
+            var app = Engine.GetField<ScrollItemController>(tray, "m_ScrollItemController").m_InitialScrollData.ComponentList
+                .Find(i => i.ItemId == "PromoAppA").GetComponentInChildren<CrossPromoItem>();
+            SceneManager.sceneLoaded += Scenes.PutViewInScene;
+            try
+            {
+                FlowManager.Instance.Initialize(FlowManager.DEFAULT_FLOW_RESOURCE_PATH, "BOUTIQUE");
+                FlowManager.Instance.Launch();
+                RunUntilIdle(FlowManager.Instance);
+
+                Assert.Null(TapAppAndAnswerGate(app, false, false));
+                Assert.Null(TapAppAndAnswerGate(app, true, true));
+                Assert.Equal("https://itunes.apple.com/app/apple-store/id100000001?pt=100000&ct=CrossPromoDrawer_Boutique", TapAppAndAnswerGate(app, true, false));
+            }
+            finally
+            {
+                SceneManager.sceneLoaded -= Scenes.PutViewInScene;
+            }
         }
     }
 }

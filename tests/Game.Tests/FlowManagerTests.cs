@@ -114,6 +114,33 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void ADialogsButtonAnswersOnceAndClosesThatDialogAlone()
+        {
+            var flow = LaunchGameFlow();
+            try
+            {
+                flow.ShowNoWifiPopup();
+                RunUntilIdle(flow);
+                Assert.Equal("NORLERIA_DIALOG_PROMPT", flow.CurrentView.Key);
+                Engine.GetField<UIButton>(flow.CurrentView, "m_ConfirmButton").OnTouchUp();
+                RunUntilIdle(flow);
+                Assert.Equal("BOUTIQUE", flow.CurrentView.Key);
+
+                int confirmed = 0;
+                flow.ShowYesNoMessageBox("Sure?", null, () => confirmed++);
+                RunUntilIdle(flow);
+                Engine.GetField<UIButton>(flow.CurrentView, "m_ConfirmButton").OnTouchUp();
+                RunUntilIdle(flow);
+                Assert.Equal(1, confirmed);
+                Assert.Equal("BOUTIQUE", flow.CurrentView.Key);
+            }
+            finally
+            {
+                SceneManager.sceneLoaded -= Scenes.PutViewInScene;
+            }
+        }
+
         private static View FindView(string name)
         {
             foreach (var view in UnityEngine.Object.FindObjectsOfType<View>())

@@ -13,6 +13,19 @@ namespace Game.Tests
     public class LegalTests
     {
         /// <summary>
+        /// Counts the displays the flow finishes.
+        /// </summary>
+        private class DisplayCounter : IObserver
+        {
+            public int Count;
+
+            public void OnNotify(ISubject subject, object args)
+            {
+                Count++;
+            }
+        }
+
+        /// <summary>
         /// Starts the flow on the legal step, as the game does, and returns the key of the view
         /// that is up once the flow settles.
         /// </summary>
@@ -51,11 +64,16 @@ namespace Game.Tests
             var prompt = (DialogPromptView)FlowManager.Instance.CurrentView;
             Assert.Equal(2, Engine.GetField<Transform>(prompt, "m_LinkAnchor").childCount);
             var confirm = Engine.GetField<UIButton>(prompt, "m_ConfirmButton");
+            var displays = new DisplayCounter();
+            FlowManager.Instance.RegisterObserver(displays);
             SceneManager.sceneLoaded += Scenes.PutViewInScene;
             confirm.OnTouchUp();
             EngineLoop.RunUntil(() => !FlowManager.Instance.IsBusy, 50);
+            EngineLoop.Frame();
+            EngineLoop.RunUntil(() => !FlowManager.Instance.IsBusy, 50);
             SceneManager.sceneLoaded -= Scenes.PutViewInScene;
             Assert.Equal("BOUTIQUE", FlowManager.Instance.CurrentView.Key);
+            Assert.Equal(1, displays.Count);
             Assert.Equal("1.0.0", SaveManager.Instance.Load("LastShownAppVersion", string.Empty));
             Application.Quit();
 

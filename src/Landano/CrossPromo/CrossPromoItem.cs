@@ -179,8 +179,13 @@ namespace Landano.CrossPromo
 
         //---------------------------------------------------------------------
 
+        /// <summary>
+        /// Opens the promoted app's store page with the drawer's campaign and provider tokens.
+        /// </summary>
         private void AgeGateSucceeded()
         {
+            Application.OpenURL(STORE_URL_PREFIX + APP_ID_PREFIX + m_StoreKey + "?" + PROVIDER_TOKEN_PREFIX + m_ProviderToken
+                + "&" + CAMPAIGN_TOKEN_PREFIX + CAMPAIGN_TOKEN_ENTRY_PREFIX + m_AppCampaignToken);
         }
 
         #endregion

@@ -72,12 +72,11 @@ namespace TelraTia.BelnoTra.Views.Dialogs
         }
 
         /// <summary>
-        /// Answers the dialog with its confirm button.
+        /// Answers the dialog with its confirm button. Closed is not raised: a confirm is not a close.
         /// </summary>
         public void Confirm()
         {
             Raise(Confirmed);
-            Raise(Closed);
         }
 
         /// <summary>
