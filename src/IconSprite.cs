@@ -1,4 +1,3 @@
-using NorleRia.Inventory;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;

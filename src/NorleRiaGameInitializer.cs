@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
 using Landano.Telemetry.Amplitude;
+using NorleRia.Benchmarking;
+using NorleRia.Dressup;
+using NorleRia.Dressup.Clothing;
 using TelraTia.Initialization;
 using TelraTia.Initialization.Modules;
 using TelraTia.Telemetry;
@@ -60,6 +63,7 @@ public class NorleRiaGameInitializer : GameInitializer
         }
 
         InitializeTelemetry();
+        InitializeDressup();
 
         SingletonComponent<FlowManager>.Instance.Initialize(FlowManager.DEFAULT_FLOW_RESOURCE_PATH, m_InitialViewKey);
         AppFlow.Launch();
@@ -91,6 +95,17 @@ public class NorleRiaGameInitializer : GameInitializer
         AmplitudeWrapper.Configuration.Load();
 
         TelemetryServiceManager.UpdateUserProperties();
+    }
+
+    /// <summary>
+    /// Starts the device benchmark, whose rendering quality picks the clothing shader, and loads
+    /// the clothing catalogue and the tag table before the first view can show a character.
+    /// </summary>
+    private void InitializeDressup()
+    {
+        Benchmark.RunBenchmarks(null);
+        _ = CatalogueManager.Instance;
+        _ = TagManager.Tags;
     }
 
     #endregion

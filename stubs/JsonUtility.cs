@@ -1,6 +1,7 @@
 // Stand-in for Unity's UnityEngine.JsonUtility on Newtonsoft.Json, with Unity's serialization
 // rules (public fields and [SerializeField] ones, inherited included, no properties, no
-// [NonSerialized]); the same rules drive the field copy that Instantiate makes.
+// [NonSerialized]); the same rules drive the field copy that Instantiate makes, which calls
+// ISerializationCallbackReceiver around it.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -142,6 +143,16 @@ namespace UnityEngine
     }
 
     // Which fields Unity serializes.
+    /// <summary>
+    /// Lets a class turn its own state into serialized fields before a copy and back after it.
+    /// </summary>
+    public interface ISerializationCallbackReceiver
+    {
+        void OnBeforeSerialize();
+
+        void OnAfterDeserialize();
+    }
+
     internal static class SerializationRules
     {
         private static readonly Dictionary<Type, FieldInfo[]> s_Fields = new Dictionary<Type, FieldInfo[]>();
@@ -300,10 +311,12 @@ namespace UnityEngine
 
         private static void CopyFields(object source, object target, Dictionary<object, object> map, int depth)
         {
+            (source as ISerializationCallbackReceiver)?.OnBeforeSerialize();
             foreach (FieldInfo f in FieldsToCopy(source.GetType()))
             {
                 f.SetValue(target, CopyValue(f.GetValue(source), map, depth + 1));
             }
+            (target as ISerializationCallbackReceiver)?.OnAfterDeserialize();
         }
 
         private static FieldInfo[] FieldsToCopy(Type type)

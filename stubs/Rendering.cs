@@ -13,5 +13,9 @@ namespace UnityEngine
     public class BoxCollider : Collider
     {
         public Vector3 center { get; set; }
+        public Vector3 size { get; set; } = Vector3.one;
+
+        /// The box in world space (scaled by the transform, rotation left out).
+        public Bounds bounds => new Bounds(transform.TransformPoint(center), Vector3.Scale(transform.lossyScale, size));
     }
 }

@@ -528,6 +528,15 @@ namespace UnityEngine
 
         public void Render() => RenderCount++;
 
+        public Shader replacementShader { get; private set; }
+        public string replacementTag { get; private set; }
+
+        public void SetReplacementShader(Shader shader, string replacementTag)
+        {
+            replacementShader = shader;
+            this.replacementTag = replacementTag;
+        }
+
         private float HalfHeight(float distance) => orthographic ? orthographicSize : Math.Abs(distance) * (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2f);
 
         // Viewport (0..1, z = distance along the view) to world, and back.

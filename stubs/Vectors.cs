@@ -157,6 +157,7 @@ namespace UnityEngine
         public override bool Equals(object other) => other is Vector3 v && x.Equals(v.x) && y.Equals(v.y) && z.Equals(v.z);
         public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2);
         public override string ToString() => Format.Join(x, y, z);
+        public string ToString(string format) => Format.Join(format, x, y, z);
     }
 
     [Serializable]
@@ -367,12 +368,14 @@ namespace UnityEngine
     // "(1.00, 2.00)" formatting shared by the value types.
     internal static class Format
     {
-        internal static string Join(params float[] values)
+        internal static string Join(params float[] values) => Join("F2", values);
+
+        internal static string Join(string format, params float[] values)
         {
             var parts = new string[values.Length];
             for (int i = 0; i < values.Length; i++)
             {
-                parts[i] = values[i].ToString("F2", CultureInfo.InvariantCulture);
+                parts[i] = values[i].ToString(format, CultureInfo.InvariantCulture);
             }
             return "(" + string.Join(", ", parts) + ")";
         }

@@ -7,6 +7,10 @@ using System;
 using System.IO;
 using System.Linq;
 using Landano.LegalRequirements.Popup;
+using NorleRia.Benchmarking;
+using NorleRia.Dressup;
+using NorleRia.Dressup.Clothing;
+using NorleRia.Dressup.Tags;
 using TelraTia.Initialization;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -35,6 +39,7 @@ public static class Program
             SceneContent.PutViewInScene(scene, null);
         };
 
+        SceneContent.AddPrefabs();
         var initializer = Resources.Load<GameInitializer>("Initialization/GameInitializer");
         Console.WriteLine("[Player] initializer: " + initializer.GetType().Name);
         initializer.Initialize();
@@ -54,6 +59,12 @@ public static class Program
             return 1;
         }
         Console.WriteLine("[Player] first view up: " + firstScene + ", now showing " + flow.CurrentView.Key);
+
+        frames += EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<BenchmarkRunner>() == null, MAX_FRAMES);
+        // Each category's id list starts with NONE and RANDOM; a category the catalogue lacks gives NONE only.
+        int clothing = eClothingCategory.ALL.Sum(c => Math.Max(0, CatalogueManager.Instance.GetClothingIds(c).Length - 2));
+        Console.WriteLine("[Player] catalogue: " + clothing + " clothing items, " + CatalogueManager.Instance.ColourTagData.Count + " colour ramps; tag table: " + TagManager.Tags[eTagCategory.HASHTAG].Count + " hashtags, " + TagManager.Tags[eTagCategory.SUBTYPE].Count + " subtypes");
+        Console.WriteLine("[Player] benchmark qualities: " + string.Join(", ", Enum.GetValues(typeof(Benchmark.eType)).Cast<Benchmark.eType>().Select(t => t + "=" + Benchmark.GetQuality(t))));
 
         var legal = LegalRequirementsInitializer.Configuration;
         Console.WriteLine("[Player] legal popup " + (flow.CurrentView is LegalPromptView ? "shown" : "not shown") +

@@ -26,6 +26,19 @@ public static class SceneContent
         }
     }
 
+    /// <summary>
+    /// Puts the engine prefabs the start loads where Resources finds them, under an inactive
+    /// holder as assets are kept out of the scene: the benchmark runner.
+    /// </summary>
+    public static void AddPrefabs()
+    {
+        var prefabs = new GameObject("Prefabs");
+        prefabs.SetActive(false);
+        var runner = new GameObject("BenchmarkRunner");
+        runner.transform.SetParent(prefabs.transform, false);
+        Resources.Add("Prefabs/Benchmark/BenchmarkRunner", runner.AddComponent<NorleRia.Benchmarking.BenchmarkRunner>());
+    }
+
     private static Component Build(GameObject go, Type type, int depth)
     {
         go.SetActive(false);

@@ -217,7 +217,7 @@ namespace NorleRia.Dressup
         
         /// <summary> Puts on a piece of clothing on a character </summary>
         /// <param name="onClothingLoaded"> A callback which is sent when all the </param>
-        public void PutOnClothing(CharacterPartCache characterCache, ClothingData data, bool isAsync,
+        public void PutOnClothing(CharacterPartCache characterCache, ClothingData data, bool isAsync = false,
             System.Action onClothingLoaded = null)
         {
             eClothingCategory clothingCategory = data.ClothingType;

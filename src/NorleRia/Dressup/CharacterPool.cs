@@ -59,7 +59,7 @@ namespace NorleRia.Dressup
 
 		public bool HasIDSaved(string Id)
 		{
-			return string.IsNullOrEmpty(Id) ? false : !m_SavedCharacters.ContainsKey(Id);
+			return string.IsNullOrEmpty(Id) ? false : m_SavedCharacters.ContainsKey(Id);
 		}
 
 		public Character Get(string Id)

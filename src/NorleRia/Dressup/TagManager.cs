@@ -37,6 +37,13 @@ namespace NorleRia.Dressup
         public static readonly Regex REGEX_HASHTAG_SEARCH_SIMPLE = new Regex(@"#[^#]+#");
 
         /// <summary>
+        /// The regex hash tag search, initial default
+        /// This is the basic regular expression that matches any hashtag
+        /// consisting of alpha-numeric characters and an underscore
+        /// </summary>
+        private static readonly Regex REGEX_HASHTAG_SEARCH_DEFAULT = new Regex(@"#\w+\b");
+
+        /// <summary>
         /// The regex hash tag search.
         /// General purpose hashtag search pattern. This is the
         /// definitive search pattern to use for parsing hashtags.
@@ -44,13 +51,6 @@ namespace NorleRia.Dressup
         /// Any custom hashtag parsing/detection code needs to reuse this pattern
         /// </summary>
         public static Regex REGEX_HASHTAG_SEARCH = REGEX_HASHTAG_SEARCH_DEFAULT;
-
-        /// <summary>
-        /// The regex hash tag search, initial default
-        /// This is the basic regular expression that matches any hashtag
-        /// consisting of alpha-numeric characters and an underscore
-        /// </summary>
-        private static readonly Regex REGEX_HASHTAG_SEARCH_DEFAULT = new Regex(@"#\w+\b");
 
         /// <summary>
         /// The regex hash tag search, localization specific.

@@ -19,5 +19,16 @@ namespace NorleRia.Utilities
             }
             texture = null;
         }
+
+        /// <summary>
+        /// Releases the render texture held in the reference and puts a new one, created, in its
+        /// place.
+        /// </summary>
+        public static void AssignRenderTexture(ref RenderTexture texture, string name, int width, int height, int depth, RenderTextureFormat format, bool useMipMap)
+        {
+            ReleaseRenderTexture(ref texture);
+            texture = new RenderTexture(width, height, depth, format) { name = name, useMipMap = useMipMap };
+            texture.Create();
+        }
     }
 }

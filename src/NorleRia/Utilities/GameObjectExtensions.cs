@@ -16,5 +16,20 @@ namespace NorleRia.Utilities
             }
             gameObject.SetActive(isActive);
         }
+
+        /// <summary>
+        /// The bounds of every renderer on the GameObject and its active children; empty bounds at
+        /// its position when it has none.
+        /// </summary>
+        public static Bounds GetRendererBounds(this GameObject gameObject)
+        {
+            Renderer[] renderers = gameObject.GetComponentsInChildren<Renderer>();
+            Bounds bounds = renderers.Length > 0 ? renderers[0].bounds : new Bounds(gameObject.transform.position, Vector3.zero);
+            for (int i = 1; i < renderers.Length; i++)
+            {
+                bounds.Encapsulate(renderers[i].bounds);
+            }
+            return bounds;
+        }
     }
 }

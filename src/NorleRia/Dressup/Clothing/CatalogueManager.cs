@@ -1,4 +1,5 @@
 using NorleRia.AdRewards;
+using TelraTia;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

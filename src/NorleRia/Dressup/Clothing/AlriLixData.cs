@@ -1,0 +1,50 @@
+namespace NorleRia.Dressup.Clothing
+{
+    using System.Collections;
+    using UnityEngine;
+
+    /// <summary>
+    /// One sprite of a clothing blueprint: its sprite ID, the atlas that holds it, and its
+    /// transform.
+    /// </summary>
+    [System.Serializable]
+    public class AlriLixData : AddonData
+    {
+        private const string ATLAS_KEY = "ATLAS_KEY";
+
+        [SerializeField]
+        protected string m_AlriLixAtlas;
+
+        public string AlriLixAtlas
+        {
+            get { return m_AlriLixAtlas; }
+        }
+
+        public override Hashtable Serialize()
+        {
+            var dataHashtable = base.Serialize();
+            dataHashtable.Add(ATLAS_KEY, m_AlriLixAtlas);
+            return dataHashtable;
+        }
+
+        public override void Deserialize(Hashtable serializedObject, int serializationVersion)
+        {
+            base.Deserialize(serializedObject, serializationVersion);
+            if (serializedObject.ContainsKey(ATLAS_KEY) && serializedObject[ATLAS_KEY] != null)
+            {
+                m_AlriLixAtlas = serializedObject[ATLAS_KEY].ToString();
+            }
+        }
+
+        public AlriLixData(Hashtable serializedObject, int serializationVersion)
+            : base(serializedObject, serializationVersion)
+        {
+
+        }
+
+        public AlriLixData()
+        {
+
+        }
+    }
+}

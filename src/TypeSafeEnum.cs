@@ -1,0 +1,88 @@
+using System;
+using System.Reflection;
+
+/// <summary>
+/// An enumeration of class instances: each value is a static readonly field of the derived class,
+/// and its Value is the name of that field.
+/// </summary>
+public abstract class TypeSafeEnum
+{
+    #region Fields
+
+    private string m_Value;
+
+    #endregion
+
+    #region Properties
+
+    /// <summary>
+    /// The name of the static field holding this instance.
+    /// </summary>
+    public string Value
+    {
+        get
+        {
+            if (m_Value == null)
+            {
+                foreach (FieldInfo field in GetType().GetFields(BindingFlags.Public | BindingFlags.Static))
+                {
+                    if (ReferenceEquals(field.GetValue(null), this))
+                    {
+                        m_Value = field.Name;
+                        break;
+                    }
+                }
+            }
+            return m_Value;
+        }
+    }
+
+    #endregion
+
+    #region Protected methods
+
+    /// <summary>
+    /// The instance of T whose Value is the given text; null for null text. Text that names no
+    /// instance throws.
+    /// </summary>
+    protected static TypeSafeEnum CastedImplicitOperator<T>(string value) where T : TypeSafeEnum
+    {
+        if (value == null)
+        {
+            return null;
+        }
+        foreach (FieldInfo field in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Static))
+        {
+            T instance = field.GetValue(null) as T;
+            if (instance != null && instance.Value == value)
+            {
+                return instance;
+            }
+        }
+        throw new ArgumentException("'" + value + "' is not a " + typeof(T).Name);
+    }
+
+    #endregion
+}
+
+/// <summary>
+/// Marks a string field as holding the Value of a TypeSafeEnum type.
+/// </summary>
+[AttributeUsage(AttributeTargets.Field)]
+public class TypeSafeEnumAttribute : Attribute
+{
+    #region Fields
+
+    private readonly Type m_Type;
+
+    #endregion
+
+    #region Constructors
+
+    public TypeSafeEnumAttribute(Type type)
+    {
+        m_Type = type;
+    }
+
+    #endregion
+}

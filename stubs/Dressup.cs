@@ -1,0 +1,59 @@
+// Stand-in for the Unity pieces the dress-up code calls: MeshFilter (holds its mesh), AssetBundle
+// (only named here: nothing is loaded from bundles) and the UI Dropdown (holds its options and
+// value, and calls its listeners when the value changes).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class MeshFilter : Component
+    {
+        public Mesh sharedMesh { get; set; }
+        public Mesh mesh { get => sharedMesh; set => sharedMesh = value; }
+    }
+
+    public class AssetBundle : Object
+    {
+    }
+}
+
+namespace UnityEngine.UI
+{
+    public class Dropdown : Behaviour
+    {
+        public class OptionData
+        {
+            public OptionData(string text) { this.text = text; }
+            public string text { get; set; }
+        }
+
+        public class DropdownEvent
+        {
+            private readonly List<Action<int>> m_Listeners = new List<Action<int>>();
+            public void AddListener(Action<int> call) => m_Listeners.Add(call);
+            public void Invoke(int value) => m_Listeners.ForEach(l => l(value));
+        }
+
+        private int m_Value;
+
+        public bool interactable { get; set; } = true;
+        public List<OptionData> options { get; set; } = new List<OptionData>();
+        public DropdownEvent onValueChanged { get; } = new DropdownEvent();
+
+        public int value
+        {
+            get => m_Value;
+            set
+            {
+                if (m_Value != value)
+                {
+                    m_Value = value;
+                    onValueChanged.Invoke(value);
+                }
+            }
+        }
+
+        public void ClearOptions() => options.Clear();
+        public void AddOptions(List<string> texts) => texts.ForEach(t => options.Add(new OptionData(t)));
+    }
+}
