@@ -1,0 +1,187 @@
+using System.Collections.Generic;
+using System.Reflection;
+using NorleRia.Benchmarking;
+using NorleRia.Dressup;
+using NorleRia.Dressup.Body;
+using NorleRia.Dressup.Clothing;
+using NorleRia.Dressup.Tags;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class DressupTests
+    {
+        private static T Part<T>(GameObject parent, string name) where T : Component
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            return go.AddComponent<T>();
+        }
+
+        private static sVariationData Variation(GameObject root, List<LandanoAnimationCurveSprite> all, string name)
+        {
+            var variation = new sVariationData();
+            variation.Initialize();
+            variation.VariationPieces.Add(Part<LandanoAnimationCurveSprite>(root, name));
+            all.AddRange(variation.VariationPieces);
+            return variation;
+        }
+
+        /// <summary>
+        /// A character as its prefab holds it: clothing anchors for tops and bottoms, two hair
+        /// styles, eyes with two pupils, skin and hair colour parts, and the dress underwear.
+        /// </summary>
+        private static CharacterPartCache BuildCharacter(List<LandanoAnimationCurveSprite> hair)
+        {
+            var root = new GameObject("Character");
+            var cache = root.AddComponent<CharacterPartCache>();
+            var clothing = new ClothingTypeDataDictionary();
+            foreach (var anchor in new[] { ("TOP", 2), ("BOTTOM", 1) })
+            {
+                var type = new sClothingTypeData();
+                type.Initialize();
+                type.Anchors.Add(new sClothingAnchorData { m_Part = anchor.Item2, m_GreyscaleSprite = Part<AlriLix>(root, anchor.Item1 + "_G"), m_NonGreyscaleSprite = Part<AlriLix>(root, anchor.Item1) });
+                clothing.Add(anchor.Item1, type);
+            }
+            var others = new List<LandanoAnimationCurveSprite>();
+            var features = new BodyFeatureDataDictionary();
+            foreach (var feature in new[] { ("HS", new[] { "V01", "V02" }), ("EY", new[] { "V01" }), ("PU", new[] { "V01", "V02" }) })
+            {
+                var type = new sTypeData();
+                type.Initialize();
+                foreach (string key in feature.Item2)
+                {
+                    type.Variations.Add(key, Variation(root, feature.Item1 == "HS" ? hair : others, feature.Item1 + key));
+                }
+                features.Add(feature.Item1, type);
+            }
+            var colours = new ColouredPartsDictionary();
+            foreach (var part in new[] { CharacterUtilities.eColourRampPart.SKIN, CharacterUtilities.eColourRampPart.HAIR })
+            {
+                colours.Add(part, new sGreyscaleParts { GreyscalePieces = new List<LandanoAnimationCurveSprite> { Part<LandanoAnimationCurveSprite>(root, part.ToString()) } });
+            }
+            var underwear = new UnderwearDataDictionary { { "DRESS", Variation(root, others, "UD") } };
+            cache.Initialize(clothing, features, colours, underwear, Part<Transform>(root, "Resize_child"), root.GetComponentsInChildren<Transform>(), null);
+            return cache;
+        }
+
+        private static void AddAtlas(string name, string sprite)
+        {
+            var atlas = ScriptableObject.CreateInstance<AlriLixAtlasData>();
+            Engine.SetField(atlas, "m_AtlasName", name);
+            Engine.SetField(atlas, "m_Sprites", new List<AlriLixAtlasData.sSpriteData> { new AlriLixAtlasData.sSpriteData { name = sprite, material = "Materials/" + name } });
+            Resources.Add("Atlases/Clothing/" + name, atlas);
+        }
+
+        [Fact]
+        public void CatalogueListsClothingByCategoryAndFindsItemsById()
+        {
+            Engine.Reset();
+            var catalogue = CatalogueManager.Instance;
+            Assert.Equal(new[] { "SHIRT_001", "SHIRT_002" }, catalogue.GetClothing(eClothingCategory.SHIRT).ConvertAll(x => x.ID));
+            Assert.Empty(catalogue.GetClothing(eClothingCategory.BAG));
+            Assert.Equal(new[] { "NONE", "RANDOM", "PANTS_001" }, catalogue.GetClothingIds(eClothingCategory.PANTS));
+            Assert.Same(eClothingCategory.PANTS, catalogue.GetClothingData("PANTS_001").ClothingType);
+            Assert.Equal("JEANS", catalogue.GetClothingData("PANTS_001").GetMainSubtype());
+            Assert.Null(catalogue.GetClothingData("NO_SUCH_ITEM"));
+        }
+
+        [Fact]
+        public void TagManagerMapsSubtypesAndHashtags()
+        {
+            Engine.Reset();
+            Assert.Same(eClothingCategory.PANTS, TagManager.GetClothingCategory("jeans"));
+            Assert.Same(eClothingCategory.NONE, TagManager.GetClothingCategory("CAPE"));
+            Assert.Equal("#Cute", TagManager.GetHashtagText("CUTE"));
+            Assert.Equal((Color)new Color32(0xE8, 0x5A, 0x9B, 255), TagManager.GetHashtagColor("CUTE"));
+            Assert.Equal((Color)new Color32(0xE8, 0x5A, 0x9B, 255), TagManager.GetHashtagColor("Cute"));
+            Assert.Equal("#", TagManager.GetHashtagText("UNKNOWN"));
+            Assert.Equal(Color.white, TagManager.GetHashtagColor("UNKNOWN"));
+        }
+
+        [Fact]
+        public void PutOnClothingDressesTheCharacterAndRemovesPieces()
+        {
+            Engine.Reset();
+            AddAtlas("Tops01", "TO_V01_P02_G");
+            AddAtlas("Bottoms01", "BO_V01_P01_G");
+            var cache = BuildCharacter(new List<LandanoAnimationCurveSprite>());
+            var dressUp = CharacterDressUp.Instance;
+            var shirt = CatalogueManager.Instance.GetClothingData("SHIRT_001");
+            dressUp.PutOnClothing(cache, shirt);
+            dressUp.PutOnClothing(cache, CatalogueManager.Instance.GetClothingData("PANTS_001"));
+
+            Assert.Same(shirt, cache.CharacterClothing[eClothingCategory.SHIRT]);
+            Assert.True(cache.CharacterClothing.ContainsKey(eClothingCategory.PANTS));
+            var top = cache.GetClothingAnchorSprite(eClothingCategory.TOP, 2, true);
+            Assert.Equal("TO_V01_P02_G", top.CurrentSprite);
+            Assert.Equal((3 + 0.5f) / 63f, top.color.g, 4);
+            Assert.Equal("BO_V01_P01_G", cache.GetClothingAnchorSprite(eClothingCategory.BOTTOM, 1, true).CurrentSprite);
+
+            dressUp.RemoveClothingPiece(cache, eClothingCategory.SHIRT);
+            Assert.False(cache.CharacterClothing.ContainsKey(eClothingCategory.SHIRT));
+            Assert.Null(top.AtlasData);
+            Assert.True(cache.CharacterClothing.ContainsKey(eClothingCategory.PANTS));
+
+            cache.UnderwearCache["DRESS"].VariationPieces[0].IsRendererEnabled = 0;
+            dressUp.RemoveAllClothing(cache);
+            Assert.Empty(cache.CharacterClothing);
+            Assert.Equal(1f, cache.UnderwearCache["DRESS"].VariationPieces[0].IsRendererEnabled);
+        }
+
+        [Fact]
+        public void RandomizeCharacterTakesPartsAndColoursFromTheData()
+        {
+            Engine.Reset();
+            var hair = new List<LandanoAnimationCurveSprite>();
+            var cache = BuildCharacter(hair);
+            CharacterGeneration.RandomizeCharacter(cache);
+
+            var data = cache.CharacterData;
+            Assert.Contains(data.BodyParts["HS"], new[] { "V01", "V02" });
+            Assert.Equal(data.BodyParts["HS"], hair.Find(x => x.IsRendererEnabled == 1).name.Substring(2));
+            Assert.Single(hair, x => x.IsRendererEnabled == 1);
+            Assert.Contains(data.BodyParts["PU"], new[] { "V01", "V02" });
+            int skin = data.BodyColours[CharacterUtilities.eColourRampPart.SKIN];
+            Assert.InRange(skin, 2, 4);
+            Assert.Contains(data.BodyColours[CharacterUtilities.eColourRampPart.HAIR], CharacterGeneration.GetColourOptions(CharacterUtilities.eColourRampPart.HAIR, skin));
+            Assert.Equal(1f - CharacterUtilities.GetRampPosition_Y(CharacterUtilities.eColourRampPart.SKIN, skin), cache.ColouredPartsCache[CharacterUtilities.eColourRampPart.SKIN].GreyscalePieces[0].color.g, 4);
+            Assert.InRange(data.BodyScale, 0.95f, 1.05f);
+            Assert.Equal(data.BodyScale, cache.ResizablePart.localScale.x);
+        }
+
+        private static void RestartBenchmark()
+        {
+            typeof(Benchmark).GetField("m_IsInitialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+            ((Dictionary<Benchmark.eType, Benchmark.eQuality>)typeof(Benchmark).GetField("m_Benchmarks", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+        }
+
+        [Fact]
+        public void BenchmarkGivesQualitiesFromThresholdsOrLowestWithoutRunner()
+        {
+            Engine.Reset();
+            RestartBenchmark();
+            bool done = false;
+            Benchmark.RunBenchmarks(() => done = true);
+            Assert.True(done);
+            Assert.All(new[] { Benchmark.eType.LOADING, Benchmark.eType.RENDERING, Benchmark.eType.RAM }, t => Assert.Equal(Benchmark.eQuality.LOWEST, Benchmark.GetQuality(t)));
+
+            Engine.Reset();
+            RestartBenchmark();
+            var prefabs = new GameObject("Prefabs");
+            prefabs.SetActive(false);
+            Resources.Add("Prefabs/Benchmark/BenchmarkRunner", Part<BenchmarkRunner>(prefabs, "BenchmarkRunner"));
+            var configuration = Resources.Load<BenchmarkConfiguration>("ScriptableObjects/Benchmark/BenchmarkConfiguration");
+            JsonUtility.FromJsonOverwrite("{\"m_Thresholds\":[{\"Type\":\"LOADING\",\"Medium\":0,\"Highest\":0},{\"Type\":\"RENDERING\",\"Medium\":0,\"Highest\":9223372036854775807}]}", configuration);
+            done = false;
+            Benchmark.RunBenchmarks(() => done = true);
+            EngineLoop.RunUntil(() => done, 100);
+            Assert.True(done);
+            Assert.Equal(Benchmark.eQuality.HIGHEST, Benchmark.GetQuality(Benchmark.eType.LOADING));
+            Assert.Equal(Benchmark.eQuality.MEDIUM, Benchmark.GetQuality(Benchmark.eType.RENDERING));
+            Assert.Equal(Benchmark.eQuality.LOWEST, Benchmark.GetQuality(Benchmark.eType.RAM));
+            Assert.Null(Object.FindObjectOfType<BenchmarkRunner>());
+        }
+    }
+}
