@@ -1,6 +1,6 @@
 // Stand-in for Unity's graphics assets and components: UnityEngine.Texture, Texture2D (pixels kept
 // in memory, PNG encode/decode), RenderTexture, Sprite, Material, Shader, Font, Mesh, AudioClip,
-// Renderer and Camera. They hold the values code sets and reads back; nothing is drawn.
+// Renderer, Camera, and AnimationClip with its WrapMode. They hold the values code sets and reads back; nothing is drawn.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -427,6 +427,21 @@ namespace UnityEngine
         public Color[] colors { get; set; } = new Color[0];
         public Bounds bounds { get; set; }
         public int vertexCount => vertices.Length;
+    }
+
+    public enum WrapMode
+    {
+        Default,
+        Once,
+        Loop,
+        PingPong,
+        ClampForever,
+    }
+
+    /// An animation clip: its name and length in seconds.
+    public class AnimationClip : Object
+    {
+        public float length { get; set; } = 1f;
     }
 
     public sealed class AudioClip : Object

@@ -1,10 +1,12 @@
 using System.Collections.Generic;
 using System.Reflection;
+using NorleRia;
 using NorleRia.Benchmarking;
 using NorleRia.Dressup;
 using NorleRia.Dressup.Body;
 using NorleRia.Dressup.Clothing;
 using NorleRia.Dressup.Tags;
+using TelraTia.LandanoAnimations;
 using UnityEngine;
 using Xunit;
 
@@ -62,7 +64,11 @@ namespace Game.Tests
                 colours.Add(part, new sGreyscaleParts { GreyscalePieces = new List<LandanoAnimationCurveSprite> { Part<LandanoAnimationCurveSprite>(root, part.ToString()) } });
             }
             var underwear = new UnderwearDataDictionary { { "DRESS", Variation(root, others, "UD") } };
-            cache.Initialize(clothing, features, colours, underwear, Part<Transform>(root, "Resize_child"), root.GetComponentsInChildren<Transform>(), null);
+            var animator = Part<LandanoAnimator>(root, "Animator");
+            Engine.SetField(animator, "m_Root", animator.gameObject);
+            cache.Initialize(clothing, features, colours, underwear, Part<Transform>(root, "Resize_child"), root.GetComponentsInChildren<Transform>(), animator);
+            Engine.SetField(root.AddComponent<Character>(), "m_PartCache", cache);
+            root.AddComponent<CharacterAnimationComponent>();
             return cache;
         }
 
@@ -91,6 +97,7 @@ namespace Game.Tests
         public void TagManagerMapsSubtypesAndHashtags()
         {
             Engine.Reset();
+            LocalizationManager.Instance.InitWithSavedLanguage();
             Assert.Same(eClothingCategory.PANTS, TagManager.GetClothingCategory("jeans"));
             Assert.Same(eClothingCategory.NONE, TagManager.GetClothingCategory("CAPE"));
             Assert.Equal("#Cute", TagManager.GetHashtagText("CUTE"));
@@ -106,7 +113,15 @@ namespace Game.Tests
             Engine.Reset();
             AddAtlas("Tops01", "TO_V01_P02_G");
             AddAtlas("Bottoms01", "BO_V01_P01_G");
-            var cache = BuildCharacter(new List<LandanoAnimationCurveSprite>());
+            var prefabs = new GameObject("Prefabs");
+            prefabs.SetActive(false);
+            var prefab = BuildCharacter(new List<LandanoAnimationCurveSprite>());
+            prefab.transform.SetParent(prefabs.transform, false);
+            Resources.Add("Prefabs/CharacterPrefab", prefab.gameObject);
+            var character = CharacterManager.Instance.GetCharacter("CLIENT_A");
+            Assert.Same(character, CharacterManager.Instance.GetCharacter("CLIENT_A"));
+            var cache = character.PartCache;
+            Assert.NotSame(prefab, cache);
             var dressUp = CharacterDressUp.Instance;
             var shirt = CatalogueManager.Instance.GetClothingData("SHIRT_001");
             dressUp.PutOnClothing(cache, shirt);

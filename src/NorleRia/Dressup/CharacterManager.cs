@@ -1,3 +1,4 @@
+using TelraTia;
 using UnityEngine;
 
 namespace NorleRia.Dressup

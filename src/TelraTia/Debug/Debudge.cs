@@ -22,6 +22,14 @@ namespace TelraTia
             Debug.Debudge.LogWarningFormat(tag, format, parameters);
         }
 
+        /// <summary>
+        /// An untagged error.
+        /// </summary>
+        public static void LogError(object message)
+        {
+            Debug.LogError(message);
+        }
+
         public static void LogError(string tag, object message)
         {
             Debug.Debudge.LogError(tag, message);
