@@ -136,6 +136,7 @@ namespace UnityEngine
                 RunPendingOperations();
                 Lifecycle.RunStarts();
                 Lifecycle.RunMessage("Update");
+                Playables.PlayableDirector.Tick();
                 Coroutines.ResumeFramePass();
                 Lifecycle.RunMessage("LateUpdate");
                 Coroutines.EndOfFramePass();
@@ -181,6 +182,7 @@ namespace UnityEngine
             MonoBehaviour.s_All.Clear();
             ScriptableObject.s_All.Clear();
             Coroutines.Clear();
+            Playables.PlayableDirector.Reset();
             s_TimedDestroys.Clear();
             s_PendingOperations.Clear();
             SceneManager.Reset();

@@ -1,5 +1,5 @@
-// Stand-in for Unity's MeshRenderer and BoxCollider: they hold the values the code sets; nothing
-// is drawn and nothing collides.
+// Stand-in for Unity's MeshRenderer, BoxCollider and BoxCollider2D: they hold the values the code
+// sets; nothing is drawn and nothing collides.
 namespace UnityEngine
 {
     public class MeshRenderer : Renderer
@@ -13,5 +13,21 @@ namespace UnityEngine
     public class BoxCollider : Collider
     {
         public Vector3 center { get; set; }
+
+        public Vector3 size { get; set; } = Vector3.one;
+
+        /// The box in world space, from the transform's position and scale.
+        public Bounds bounds => BoxBounds(transform, center, size);
+
+        internal static Bounds BoxBounds(Transform t, Vector3 center, Vector3 size) => new Bounds(t.TransformPoint(center), Vector3.Scale(size, t.lossyScale));
+    }
+
+    public class BoxCollider2D : Component
+    {
+        public Vector2 offset { get; set; }
+
+        public Vector2 size { get; set; } = Vector2.one;
+
+        public Bounds bounds => BoxCollider.BoxBounds(transform, offset, size);
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for Unity's UI text components (UnityEngine.UI.Text and TextMeshPro's
-// TMPro.TextMeshPro): they only hold the text the code sets; nothing is drawn.
+// Stand-in for Unity's text components (UnityEngine.UI.Text, UnityEngine.TextMesh and
+// TextMeshPro's TMPro.TextMeshPro): they only hold the text the code sets; nothing is drawn.
 using UnityEngine;
 
 namespace UnityEngine.UI
@@ -22,6 +22,12 @@ namespace TMPro
 
 namespace UnityEngine
 {
+    /// <summary>Stand-in for Unity's TextMesh: holds its text.</summary>
+    public class TextMesh : Component
+    {
+        public string text { get; set; } = string.Empty;
+    }
+
     /// <summary>Stand-in for Unity's RectTransform: holds its size.</summary>
     public class RectTransform : Transform
     {
