@@ -1,3 +1,5 @@
+using System;
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -44,6 +46,24 @@ public static class InterpolateValue
     public static float GetValue(EaseType easeType, float change, float ratio, float start)
     {
         return start + change * GetValue(easeType, ratio);
+    }
+
+    /// <summary>
+    /// A coroutine that calls onUpdate every frame with the part of the time gone (0 to 1), then
+    /// onDone; a time of zero or less does both at once.
+    /// </summary>
+    public static IEnumerator Animate(float time, Action<float> onUpdate, Action onDone)
+    {
+        for (float elapsed = 0f; elapsed < time; elapsed += Time.deltaTime)
+        {
+            onUpdate(elapsed / time);
+            yield return null;
+        }
+        onUpdate(1f);
+        if (onDone != null)
+        {
+            onDone();
+        }
     }
 
     #endregion

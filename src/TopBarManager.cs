@@ -1,0 +1,145 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// The bar at the top of the screen: its back button, which also answers the Android back
+/// button, and the rewarded-ads button, whose outcome goes to the handlers registered to it.
+/// </summary>
+public class TopBarManager : SingletonComponent<TopBarManager>
+{
+    #region Fields
+
+    /// <summary>
+    /// Distance between the bar and the view it stands in front of.
+    /// </summary>
+    private const float DEPTH_OFFSET = 1f;
+
+    [SerializeField]
+    private UIButton m_BackButton;
+
+    [SerializeField]
+    private UIButton m_AdsButton;
+
+    /// <summary>
+    /// The flow action of the back button.
+    /// </summary>
+    [SerializeField]
+    private string m_BackAction = "BACK";
+
+    private bool m_IsBackButtonEnabled = true;
+
+    private string m_AdRewardId;
+
+    private Action m_OnAdSuccess;
+
+    private Action m_OnAdFail;
+
+    private Action<bool> m_OnAgeGateResult;
+
+    #endregion
+
+    #region Properties
+
+    public UIButton AdsButton
+    {
+        get { return m_AdsButton; }
+    }
+
+    /// <summary>
+    /// The reward the ads button offers.
+    /// </summary>
+    public string AdRewardId
+    {
+        get { return m_AdRewardId; }
+    }
+
+    #endregion
+
+    #region Hooks
+
+    protected override void Initialize()
+    {
+        if (m_BackButton != null)
+        {
+            m_BackButton.ButtonFiredResponse += OnBackButtonPressed;
+        }
+    }
+
+    #endregion
+
+    #region Public methods
+
+    public void BackButtonIsEnabled(bool isEnabled)
+    {
+        m_IsBackButtonEnabled = isEnabled;
+        if (m_BackButton != null)
+        {
+            m_BackButton.enabled = isEnabled;
+        }
+    }
+
+    /// <summary>
+    /// The ads button is shown when visible, and answers taps when active too.
+    /// </summary>
+    public void SetRewardedAdsActive(bool isActive, bool isVisible)
+    {
+        if (m_AdsButton != null)
+        {
+            m_AdsButton.gameObject.SetActive(isVisible);
+            m_AdsButton.enabled = isActive && isVisible;
+        }
+    }
+
+    /// <summary>
+    /// The Android back button does what the bar's back button does.
+    /// </summary>
+    public void RefreshAndroidBackButtonAction()
+    {
+        FlowManager.Instance.OnBackButtonPressed = OnBackButtonPressed;
+    }
+
+    /// <summary>
+    /// Puts the bar in front of the view.
+    /// </summary>
+    public void RefreshDepth(View view)
+    {
+        if (view != null)
+        {
+            Vector3 position = transform.position;
+            position.z = view.transform.position.z - DEPTH_OFFSET;
+            transform.position = position;
+        }
+    }
+
+    /// <summary>
+    /// The handlers of the outcome of the ad the button offers for that reward.
+    /// </summary>
+    public void RegisterToAdButton(string rewardId, Action onAdSuccess, Action onAdFail, Action<bool> onAgeGateResult)
+    {
+        m_AdRewardId = rewardId;
+        m_OnAdSuccess += onAdSuccess;
+        m_OnAdFail += onAdFail;
+        m_OnAgeGateResult += onAgeGateResult;
+    }
+
+    public void UnregisterFromAdButton(Action onAdSuccess, Action onAdFail, Action<bool> onAgeGateResult)
+    {
+        m_OnAdSuccess -= onAdSuccess;
+        m_OnAdFail -= onAdFail;
+        m_OnAgeGateResult -= onAgeGateResult;
+    }
+
+    #endregion
+
+    #region Private methods
+
+    private void OnBackButtonPressed()
+    {
+        if (m_IsBackButtonEnabled && !string.IsNullOrEmpty(m_BackAction))
+        {
+            FlowManager.Instance.TriggerAction(m_BackAction);
+        }
+    }
+
+    #endregion
+}
