@@ -1,31 +1,36 @@
 using UnityEngine;
 
 /// <summary>
-/// Gives the scene's cameras to the code that draws or places things with them.
+/// Gives the game's cameras: the main camera that looks at the scene and the camera of the UI.
 /// </summary>
-public class CameraManager : Singleton<CameraManager>
+public class CameraManager : SingletonComponent<CameraManager>
 {
     #region Fields
 
+    [SerializeField]
     private Camera m_MainCamera;
+
+    [SerializeField]
+    private Camera m_GUICamera;
 
     #endregion
 
     #region Properties
 
     /// <summary>
-    /// The scene's camera tagged MainCamera, found when first asked for.
+    /// The set main camera, else the camera tagged MainCamera.
     /// </summary>
     public Camera MainCamera
     {
-        get
-        {
-            if (m_MainCamera == null)
-            {
-                m_MainCamera = Camera.main;
-            }
-            return m_MainCamera;
-        }
+        get { return m_MainCamera != null ? m_MainCamera : Camera.main; }
+    }
+
+    /// <summary>
+    /// The set UI camera, else the main camera.
+    /// </summary>
+    public Camera GUICamera
+    {
+        get { return m_GUICamera != null ? m_GUICamera : MainCamera; }
     }
 
     #endregion
@@ -33,7 +38,7 @@ public class CameraManager : Singleton<CameraManager>
     #region Public methods
 
     /// <summary>
-    /// Finds the cameras of the scene just loaded.
+    /// Takes the main camera of the scene just loaded.
     /// </summary>
     public static void Init()
     {
