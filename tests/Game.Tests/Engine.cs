@@ -29,6 +29,17 @@ namespace Game.Tests
             SaveManager.Instance.Load();
         }
 
+        /// <summary>
+        /// A new instance of a save-backed singleton, initialized as the game creates it, from the
+        /// save data as it is now.
+        /// </summary>
+        public static T NewSingleton<T>() where T : new()
+        {
+            var instance = new T();
+            typeof(T).GetMethod("Initialize", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(instance, null);
+            return instance;
+        }
+
         public static void SetField(object target, string name, object value)
         {
             FindField(target, name).SetValue(target, value);

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using NorleRia;
 using NorleRia.Dressup.Requests;
 using UnityEngine;
@@ -9,16 +8,6 @@ namespace Game.Tests
 {
     public class RequestTests
     {
-        /// <summary>
-        /// A request manager as the game creates it, from the save data as it is now.
-        /// </summary>
-        private static RequestManager NewManager()
-        {
-            var manager = new RequestManager();
-            typeof(RequestManager).GetMethod("Initialize", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(manager, null);
-            return manager;
-        }
-
         private static void StartWithNoRequests(bool hasCompletedFirstClient)
         {
             Engine.Reset();
@@ -36,7 +25,7 @@ namespace Game.Tests
         {
             StartWithNoRequests(false);
 
-            var requests = NewManager().GetActiveRequests();
+            var requests = Engine.NewSingleton<RequestManager>().GetActiveRequests();
 
             Assert.Equal(new[] { "CLIENT_01", "CLIENT_02", "CLIENT_03" }, ClientIds(requests));
             Assert.Equal(new[] { 0, 1, 2 }, requests.Select(x => x.RequestData.GenerationNb));
@@ -50,7 +39,7 @@ namespace Game.Tests
             StartWithNoRequests(true);
             Resources.Add("Requests/Requests", new TextAsset("{ \"m_MaxActiveRequests\": 3, \"m_Requests\": [ { \"m_ClientId\": \"CLIENT_01\", \"m_AssociatedFTUX\": 1 }, { \"m_ClientId\": \"CLIENT_02\" } ] }"));
 
-            var manager = NewManager();
+            var manager = Engine.NewSingleton<RequestManager>();
 
             Assert.Equal(new[] { "CLIENT_02" }, ClientIds(manager.GetActiveRequests()));
             Assert.Equal(new[] { "CLIENT_02" }, ClientIds(manager.GetActiveRequests()));
@@ -60,7 +49,7 @@ namespace Game.Tests
         public void ACompletedRequestIsKeptAndTheActiveOnesReturnWithTheirAnchorsAfterARestart()
         {
             StartWithNoRequests(false);
-            var manager = NewManager();
+            var manager = Engine.NewSingleton<RequestManager>();
             var requests = manager.GetActiveRequests();
             var first = requests[0];
             requests[1].AnchorName = "ClientAnchor_2";
@@ -73,7 +62,7 @@ namespace Game.Tests
 
             // The restart reads the save file: the tutorial client does not come back.
             Engine.Reset();
-            var restarted = NewManager();
+            var restarted = Engine.NewSingleton<RequestManager>();
             var active = restarted.GetActiveRequests();
             Assert.Equal(1, restarted.TotalCompleted);
             Assert.True(ProgressManager.Instance.HasCompletedFirstClient);

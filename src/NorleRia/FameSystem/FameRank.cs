@@ -1,0 +1,41 @@
+using System;
+using NorleRia.Rewards;
+using UnityEngine;
+
+namespace NorleRia.FameSystem
+{
+    /// <summary>
+    /// A fame rank of the ranks' data file: the total fame that reaches it and the reward it gives.
+    /// </summary>
+    [Serializable]
+    public class FameRank
+    {
+        #region Fields
+
+        [SerializeField]
+        private int m_Fame;
+        [SerializeField]
+        private BaseRewardData m_Reward;
+
+        #endregion
+
+        #region Properties
+
+        /// <summary>
+        /// The rank's place in the data file; rank 0 is the start and gives no reward.
+        /// </summary>
+        public int RankNumber { get; set; }
+
+        public int Fame
+        {
+            get { return m_Fame; }
+        }
+
+        public BaseRewardData Reward
+        {
+            get { return m_Reward; }
+        }
+
+        #endregion
+    }
+}
