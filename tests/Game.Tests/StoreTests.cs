@@ -1,5 +1,7 @@
 using System.IO;
 using Landano.Advertisements.Utilities;
+using NorleRia.Dressup;
+using NorleRia.Purchasing;
 using NorleRia.StoreScene;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -18,6 +20,20 @@ namespace Game.Tests
 
             Assert.True(UnityPurchasing.CompletePurchase("clothing_pack"));
             Assert.True(AdStoreInfo.IsPaidUser());
+        }
+
+        [Fact]
+        public void PackCategoryLockedWhileUnpaid()
+        {
+            Engine.Reset();
+
+            Assert.True(StoreUtilities.IsLockable(eClothingCategory.BAG));
+            Assert.False(StoreUtilities.IsUnlocked(eClothingCategory.BAG));
+            Assert.False(StoreUtilities.IsLockable(eClothingCategory.SHIRT));
+            Assert.True(StoreUtilities.IsUnlocked(eClothingCategory.SHIRT));
+
+            Assert.True(UnityPurchasing.CompletePurchase("clothing_pack"));
+            Assert.True(StoreUtilities.IsUnlocked(eClothingCategory.BAG));
         }
     
         [Fact]
