@@ -79,12 +79,17 @@ public class TopBarManager : SingletonComponent<TopBarManager>
     }
 
     /// <summary>
-    /// The ads button is shown when visible, and answers taps when active too.
+    /// The ads button is shown when visible, and answers taps when active too. The observers hear
+    /// of each time it comes into view.
     /// </summary>
     public void SetRewardedAdsActive(bool isActive, bool isVisible)
     {
         if (m_AdsButton != null)
         {
+            if (isVisible && !m_AdsButton.gameObject.activeSelf)
+            {
+                NotifyObservers(m_AdsButton);
+            }
             m_AdsButton.gameObject.SetActive(isVisible);
             m_AdsButton.enabled = isActive && isVisible;
         }

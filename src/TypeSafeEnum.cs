@@ -45,7 +45,7 @@ public abstract class TypeSafeEnum
     /// The instance of T whose Value is the given text; null for null text. Text that names no
     /// instance throws.
     /// </summary>
-    protected static TypeSafeEnum CastedImplicitOperator<T>(string value) where T : TypeSafeEnum
+    protected static T CastedImplicitOperator<T>(string value) where T : TypeSafeEnum
     {
         if (value == null)
         {

@@ -3,11 +3,27 @@ using TelraTia.BelnoTra;
 using UnityEngine;
 
 /// <summary>
-/// A button that responds to touches while touches are handled: down, up (which fires it) and
-/// cancel.
+/// A button that responds to touches while touches are handled and it is enabled: down, up (which
+/// fires it) and cancel.
 /// </summary>
 public class UIButton : MonoBehaviour, IBUIButton
 {
+    #region Fields
+
+    /// <summary>
+    /// The button's own sprite.
+    /// </summary>
+    public AlriLix m_Sprite;
+
+    /// <summary>
+    /// The icon drawn on the button.
+    /// </summary>
+    public AlriLix m_IconSprite;
+
+    private bool m_IsEnabled = true;
+
+    #endregion
+
     #region Events
 
     public event Action ButtonDownResponse;
@@ -47,13 +63,18 @@ public class UIButton : MonoBehaviour, IBUIButton
         Respond(ButtonCancelResponse);
     }
 
+    public void SetEnabled(bool isEnabled)
+    {
+        m_IsEnabled = isEnabled;
+    }
+
     #endregion
 
     #region Private methods
 
-    private static void Respond(Action response)
+    private void Respond(Action response)
     {
-        if (TouchManager.Instance.IsHandlingTouches && response != null)
+        if (m_IsEnabled && TouchManager.Instance.IsHandlingTouches && response != null)
         {
             response();
         }

@@ -22,10 +22,14 @@ namespace TMPro
 
 namespace UnityEngine
 {
-    /// <summary>Stand-in for Unity's TextMesh: holds its text.</summary>
+    /// <summary>Stand-in for Unity's TextMesh: holds its text and font settings.</summary>
     public class TextMesh : Component
     {
         public string text { get; set; } = string.Empty;
+        public Font font { get; set; } = new Font();
+        public int fontSize { get; set; }
+        public FontStyle fontStyle { get; set; }
+        public float characterSize { get; set; } = 1f;
     }
 
     /// <summary>Stand-in for Unity's RectTransform: holds its size.</summary>

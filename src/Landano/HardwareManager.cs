@@ -17,6 +17,14 @@ namespace Landano
             get { return UnityEngine.Debug.isDebugBuild; }
         }
 
+        /// <summary>
+        /// The screen's width over its height.
+        /// </summary>
+        public float ScreenRatio
+        {
+            get { return (float)Screen.width / Screen.height; }
+        }
+
         #endregion
     }
 }

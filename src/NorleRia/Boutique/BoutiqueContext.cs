@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Landano;
 using UnityEngine;
 using NorleRia.FameSystem;
 using NorleRia.AdRewards;
@@ -7,11 +8,6 @@ using NorleRia.Boutique.UpgradeSystem;
 using NorleRia.Boutique.Hints;
 using NorleRia.Rewards;
 using NorleRia.Flow;
-using NorleRia.AdRewards.Migration.FTUX;
-using NorleRia.Locking;
-using NorleRia.Analytics;
-using NorleRia.Ads;
-using NorleRia.Dressup.Requests.Migration.FTUX;
 
 namespace NorleRia.Boutique
 {

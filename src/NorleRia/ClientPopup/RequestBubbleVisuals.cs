@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Landano;
 using NorleRia.Dressup;
 using NorleRia.Dressup.Progression;
 using NorleRia.Dressup.Progression.VFX;

@@ -32,6 +32,14 @@ namespace NorleRia.Dressup
 			return m_CharacterPool.Get(Id);
 		}
 
+		/// <summary>
+		/// Whether a character is kept for this id.
+		/// </summary>
+		public bool HasCharacter(string id)
+		{
+			return m_CharacterPool.HasIDSaved(id);
+		}
+
 		public void ResetCharacterTransform(string id, bool reParent = false, bool turnOff = false, bool adjustTransform = true)
 		{
 			if (m_CharacterPool.gameObject != null)

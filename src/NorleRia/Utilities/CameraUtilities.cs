@@ -24,7 +24,7 @@ namespace NorleRia.Utilities
         /// Releases the render texture held in the reference and puts a new one, created, in its
         /// place.
         /// </summary>
-        public static void AssignRenderTexture(ref RenderTexture texture, string name, int width, int height, int depth, RenderTextureFormat format, bool useMipMap)
+        public static void AssignRenderTexture(ref RenderTexture texture, string name, int width, int height, int depth = 24, RenderTextureFormat format = RenderTextureFormat.Default, bool useMipMap = false)
         {
             ReleaseRenderTexture(ref texture);
             texture = new RenderTexture(width, height, depth, format) { name = name, useMipMap = useMipMap };

@@ -169,7 +169,7 @@ namespace NorleRia.Dressup.Progression
 		/// </summary>
 		/// <param name="subCategory">The current hard requirement subcategory.</param>
 		/// <param name="onHardRequirementVFXCompleted">The action to call when the vfx is done completing.</param>
-        public void Initialize(string subCategory, Action onHardRequirementVFXCompleted)
+        public void Initialize(string subCategory, Action onHardRequirementVFXCompleted = null)
 		{
 			// Set the clothing category first
 			// Required to correctly set the button color later
