@@ -99,13 +99,15 @@ public class NorleRiaGameInitializer : GameInitializer
 
     /// <summary>
     /// Starts the device benchmark, whose rendering quality picks the clothing shader, and loads
-    /// the clothing catalogue and the tag table before the first view can show a character.
+    /// the clothing catalogue, the tag table and the character before the first view can show a
+    /// character.
     /// </summary>
     private void InitializeDressup()
     {
         Benchmark.RunBenchmarks(null);
         _ = CatalogueManager.Instance;
         _ = TagManager.Tags;
+        _ = CharacterManager.Instance;
     }
 
     #endregion

@@ -6,6 +6,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using NorleRia.Boutique;
+using TelraTia.BelnoTra.Views.Dialogs;
 using Landano.LegalRequirements.Popup;
 using NorleRia.Benchmarking;
 using NorleRia.Dressup;
@@ -71,6 +74,26 @@ public static class Program
             ": app version " + Application.version + ", message " + legal.MessageKey +
             "; last confirmed for version '" + SaveManager.Instance.Load("LastShownAppVersion", string.Empty) +
             "' and message '" + SaveManager.Instance.Load("LastShownConfigKey", string.Empty) + "'");
+
+        if (flow.CurrentView is LegalPromptView)
+        {
+            // The player accepts the legal prompt, as a first-time player does.
+            ((UIButton)typeof(DialogPromptView).GetField("m_ConfirmButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(flow.CurrentView)).OnTouchUp();
+            Console.WriteLine("[Player] legal prompt confirmed");
+        }
+        BoutiqueContext boutique = null;
+        frames = EngineLoop.RunUntil(() => (boutique = UnityEngine.Object.FindObjectOfType<BoutiqueContext>()) != null && boutique.CurrentState != null && boutique.CurrentState.StateId == eBoutiqueStateId.IDLE_STATE, MAX_FRAMES);
+        if (boutique == null || boutique.CurrentState == null || boutique.CurrentState.StateId != eBoutiqueStateId.IDLE_STATE)
+        {
+            Console.WriteLine("[Player] FAILED: the boutique did not reach its idle state");
+            return 1;
+        }
+        Console.WriteLine("[Player] boutique idle after " + frames + " frames, " + boutique.ClientController.ActiveAnchors.Count + " client(s):");
+        foreach (var client in boutique.ClientController.ActiveAnchors)
+        {
+            var request = client.Request.RequestData;
+            Console.WriteLine("[Player]   " + client.name + ": " + request.Name + " (" + request.ClientId + "), hashtags " + string.Join(" ", request.Hashtags.Select(TagManager.GetHashtagText)) + ", wants " + string.Join(", ", request.Requests));
+        }
 
         var amplitude = Amplitude.Instance;
         foreach (var sent in amplitude.Events)

@@ -21,57 +21,6 @@ namespace Game.Tests
             return go.AddComponent<T>();
         }
 
-        private static sVariationData Variation(GameObject root, List<LandanoAnimationCurveSprite> all, string name)
-        {
-            var variation = new sVariationData();
-            variation.Initialize();
-            variation.VariationPieces.Add(Part<LandanoAnimationCurveSprite>(root, name));
-            all.AddRange(variation.VariationPieces);
-            return variation;
-        }
-
-        /// <summary>
-        /// A character as its prefab holds it: clothing anchors for tops and bottoms, two hair
-        /// styles, eyes with two pupils, skin and hair colour parts, and the dress underwear.
-        /// </summary>
-        private static CharacterPartCache BuildCharacter(List<LandanoAnimationCurveSprite> hair)
-        {
-            var root = new GameObject("Character");
-            var cache = root.AddComponent<CharacterPartCache>();
-            var clothing = new ClothingTypeDataDictionary();
-            foreach (var anchor in new[] { ("TOP", 2), ("BOTTOM", 1) })
-            {
-                var type = new sClothingTypeData();
-                type.Initialize();
-                type.Anchors.Add(new sClothingAnchorData { m_Part = anchor.Item2, m_GreyscaleSprite = Part<AlriLix>(root, anchor.Item1 + "_G"), m_NonGreyscaleSprite = Part<AlriLix>(root, anchor.Item1) });
-                clothing.Add(anchor.Item1, type);
-            }
-            var others = new List<LandanoAnimationCurveSprite>();
-            var features = new BodyFeatureDataDictionary();
-            foreach (var feature in new[] { ("HS", new[] { "V01", "V02" }), ("EY", new[] { "V01" }), ("PU", new[] { "V01", "V02" }) })
-            {
-                var type = new sTypeData();
-                type.Initialize();
-                foreach (string key in feature.Item2)
-                {
-                    type.Variations.Add(key, Variation(root, feature.Item1 == "HS" ? hair : others, feature.Item1 + key));
-                }
-                features.Add(feature.Item1, type);
-            }
-            var colours = new ColouredPartsDictionary();
-            foreach (var part in new[] { CharacterUtilities.eColourRampPart.SKIN, CharacterUtilities.eColourRampPart.HAIR })
-            {
-                colours.Add(part, new sGreyscaleParts { GreyscalePieces = new List<LandanoAnimationCurveSprite> { Part<LandanoAnimationCurveSprite>(root, part.ToString()) } });
-            }
-            var underwear = new UnderwearDataDictionary { { "DRESS", Variation(root, others, "UD") } };
-            var animator = Part<LandanoAnimator>(root, "Animator");
-            Engine.SetField(animator, "m_Root", animator.gameObject);
-            cache.Initialize(clothing, features, colours, underwear, Part<Transform>(root, "Resize_child"), root.GetComponentsInChildren<Transform>(), animator);
-            Engine.SetField(root.AddComponent<Character>(), "m_PartCache", cache);
-            root.AddComponent<CharacterAnimationComponent>();
-            return cache;
-        }
-
         private static void AddAtlas(string name, string sprite)
         {
             var atlas = ScriptableObject.CreateInstance<AlriLixAtlasData>();
@@ -113,15 +62,10 @@ namespace Game.Tests
             Engine.Reset();
             AddAtlas("Tops01", "TO_V01_P02_G");
             AddAtlas("Bottoms01", "BO_V01_P01_G");
-            var prefabs = new GameObject("Prefabs");
-            prefabs.SetActive(false);
-            var prefab = BuildCharacter(new List<LandanoAnimationCurveSprite>());
-            prefab.transform.SetParent(prefabs.transform, false);
-            Resources.Add("Prefabs/CharacterPrefab", prefab.gameObject);
             var character = CharacterManager.Instance.GetCharacter("CLIENT_A");
             Assert.Same(character, CharacterManager.Instance.GetCharacter("CLIENT_A"));
             var cache = character.PartCache;
-            Assert.NotSame(prefab, cache);
+            Assert.NotSame(Resources.Load<GameObject>("Prefabs/CharacterPrefab").GetComponent<CharacterPartCache>(), cache);
             var dressUp = CharacterDressUp.Instance;
             var shirt = CatalogueManager.Instance.GetClothingData("SHIRT_001");
             dressUp.PutOnClothing(cache, shirt);
@@ -149,8 +93,8 @@ namespace Game.Tests
         public void RandomizeCharacterTakesPartsAndColoursFromTheData()
         {
             Engine.Reset();
-            var hair = new List<LandanoAnimationCurveSprite>();
-            var cache = BuildCharacter(hair);
+            var cache = SceneContent.BuildCharacter(null);
+            var hair = new List<LandanoAnimationCurveSprite>(cache.GetComponentsInChildren<LandanoAnimationCurveSprite>()).FindAll(x => x.name.StartsWith("HS"));
             CharacterGeneration.RandomizeCharacter(cache);
 
             var data = cache.CharacterData;

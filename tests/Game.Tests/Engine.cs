@@ -20,12 +20,22 @@ namespace Game.Tests
         public static readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 
         /// <summary>
-        /// Clears the engine and loads the save data, as the start does before anything reads it.
+        /// Clears the engine and the game's plain singletons, as a new start of the game does, puts
+        /// the character prefab where the game loads it and loads the save data, as the start does
+        /// before anything reads it.
         /// </summary>
         public static void Reset()
         {
             EngineLoop.Reset();
             EngineLoop.PersistentDataPath = DataPath;
+            foreach (var type in typeof(View).Assembly.GetTypes())
+            {
+                if (type.BaseType != null && type.BaseType.IsGenericType && type.BaseType.GetGenericTypeDefinition() == typeof(Singleton<>))
+                {
+                    type.BaseType.GetField("s_Instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+                }
+            }
+            SceneContent.AddCharacterPrefab();
             SaveManager.Instance.Load();
         }
 
