@@ -22,7 +22,9 @@ namespace TMPro
 
 namespace UnityEngine
 {
-    /// <summary>Stand-in for Unity's TextMesh: holds its text and font settings.</summary>
+    /// <summary>Stand-in for Unity's TextMesh: holds its text and font settings; like Unity's, it
+    /// comes with the MeshRenderer that draws it.</summary>
+    [RequireComponent(typeof(MeshRenderer))]
     public class TextMesh : Component
     {
         public string text { get; set; } = string.Empty;

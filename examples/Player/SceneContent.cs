@@ -208,7 +208,7 @@ public static class SceneContent
     }
 
     /// <summary>
-    /// A new child object holding a part of that type; a renderer has its material.
+    /// A new child object holding a part of that type; a renderer has its material and mesh.
     /// </summary>
     private static object BuildPart(GameObject parent, string name, Type type, int depth)
     {
@@ -227,9 +227,10 @@ public static class SceneContent
             return Build(child, type, depth + 1);
         }
         var part = child.AddComponent(type == typeof(Renderer) ? typeof(MeshRenderer) : type);
-        if (part is Renderer)
+        if (part is MeshRenderer)
         {
             ((Renderer)part).sharedMaterial = new Material(Shader.Find("Standard"));
+            child.AddComponent<MeshFilter>().sharedMesh = new Mesh();
         }
         return part;
     }
