@@ -18,4 +18,12 @@ public static class Utils
             onClosed(string.IsNullOrEmpty(cancelText));
         }
     }
+
+    /// <summary>
+    /// The device's free storage, in megabytes.
+    /// </summary>
+    public static float GetPreciseDeviceFreeSpace()
+    {
+        return PhotoLibrary.FreeSpaceMB;
+    }
 }

@@ -6,6 +6,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Playables
 {
+    public enum DirectorWrapMode
+    {
+        Hold,
+        Loop,
+        None,
+    }
+
     public class PlayableDirector : Behaviour
     {
         private static readonly List<PlayableDirector> s_Playing = new List<PlayableDirector>();
@@ -14,6 +21,10 @@ namespace UnityEngine.Playables
         public double duration { get; set; } = 1.0;
 
         public double time { get; set; }
+
+        public double initialTime { get; set; }
+
+        public DirectorWrapMode extrapolationMode { get; set; } = DirectorWrapMode.None;
 
         public event Action<PlayableDirector> stopped;
 
@@ -29,6 +40,8 @@ namespace UnityEngine.Playables
         {
             s_Playing.Remove(this);
         }
+
+        public void Resume() => Play();
 
         public void Stop()
         {

@@ -56,6 +56,11 @@ namespace UnityEngine
         {
         }
 
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear)
+            : this(width, height, textureFormat, mipChain)
+        {
+        }
+
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
             this.width = width;

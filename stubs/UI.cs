@@ -30,6 +30,7 @@ namespace UnityEngine
         public int fontSize { get; set; }
         public FontStyle fontStyle { get; set; }
         public float characterSize { get; set; } = 1f;
+        public Color color { get; set; } = Color.white;
     }
 
     /// <summary>Stand-in for Unity's RectTransform: holds its size.</summary>

@@ -1,3 +1,4 @@
+using NorleRia.Utilities;
 using UnityEngine;
 using System.Collections.Generic;
 

@@ -1,5 +1,6 @@
 using NorleRia.Dressup.Progression.VFX;
 using System.Collections.Generic;
+using NorleRia.Utilities;
 using UnityEngine;
 
 namespace NorleRia.FamePayoff
