@@ -1,6 +1,6 @@
 // Stand-in for the Unity pieces the dress-up code calls: MeshFilter (holds its mesh), AssetBundle
-// (only named here: nothing is loaded from bundles) and the UI Dropdown (holds its options and
-// value, and calls its listeners when the value changes).
+// (loaded from a file that exists; it holds the file's name, nothing is read from it) and the UI
+// Dropdown (holds its options and value, and calls its listeners when the value changes).
 using System;
 using System.Collections.Generic;
 
@@ -14,6 +14,17 @@ namespace UnityEngine
 
     public class AssetBundle : Object
     {
+        /// Null when no file is at the path.
+        public static AssetBundle LoadFromFile(string path)
+        {
+            return System.IO.File.Exists(path) ? new AssetBundle { name = System.IO.Path.GetFileName(path) } : null;
+        }
+
+        /// The bundle is gone afterwards, as a destroyed object is.
+        public void Unload(bool unloadAllLoadedObjects)
+        {
+            DestroyImmediate(this);
+        }
     }
 }
 

@@ -137,6 +137,7 @@ namespace UnityEngine
                 Lifecycle.RunStarts();
                 Lifecycle.RunMessage("Update");
                 Playables.PlayableDirector.Tick();
+                ParticleSystem.Tick();
                 Coroutines.ResumeFramePass();
                 Lifecycle.RunMessage("LateUpdate");
                 Coroutines.EndOfFramePass();
@@ -183,6 +184,7 @@ namespace UnityEngine
             ScriptableObject.s_All.Clear();
             Coroutines.Clear();
             Playables.PlayableDirector.Reset();
+            ParticleSystem.Reset();
             s_TimedDestroys.Clear();
             s_PendingOperations.Clear();
             SceneManager.Reset();

@@ -375,6 +375,7 @@ namespace UnityEngine
         public Color GetColor(string name) => Get(name, name == "_Color" ? Color.white : Color.clear);
         public void SetVector(string name, Vector4 value) => m_Properties[name] = value;
         public Vector4 GetVector(string name) => Get(name, Vector4.zero);
+        public void SetMatrix(string name, Matrix4x4 value) => m_Properties[name] = value;
         public void SetTexture(string name, Texture value) => m_Properties[name] = value;
         public Texture GetTexture(string name) => Get<Texture>(name, null);
         public void SetTextureOffset(string name, Vector2 value) => m_Properties[name + "_ST.offset"] = value;

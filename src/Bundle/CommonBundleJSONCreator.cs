@@ -3,7 +3,6 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
-using UnityEditor;
 using TelraTia.JsonUtilities;
 using NorleRia.Dressup.Clothing;
 using Newtonsoft.Json;
