@@ -39,7 +39,43 @@ public abstract class TypeSafeEnum
 
     #endregion
 
+    #region Operators
+
+    /// <summary>
+    /// An instance stands for its Value wherever text is expected; null stays null.
+    /// </summary>
+    public static implicit operator string(TypeSafeEnum typeSafeEnum)
+    {
+        return ReferenceEquals(typeSafeEnum, null) ? null : typeSafeEnum.Value;
+    }
+
+    #endregion
+
     #region Protected methods
+
+    /// <summary>
+    /// The first instance, among all the TypeSafeEnum types of the game, whose Value is the given
+    /// text; null when none is.
+    /// </summary>
+    protected static TypeSafeEnum ImplicitOperator(string value)
+    {
+        foreach (Type type in typeof(TypeSafeEnum).Assembly.GetTypes())
+        {
+            if (!type.IsSubclassOf(typeof(TypeSafeEnum)) || type.ContainsGenericParameters)
+            {
+                continue;
+            }
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Public | BindingFlags.Static))
+            {
+                TypeSafeEnum instance = field.GetValue(null) as TypeSafeEnum;
+                if (instance != null && instance.Value == value)
+                {
+                    return instance;
+                }
+            }
+        }
+        return null;
+    }
 
     /// <summary>
     /// The instance of T whose Value is the given text; null for null text. Text that names no

@@ -38,11 +38,8 @@ namespace UnityEngine.UI
             public string text { get; set; }
         }
 
-        public class DropdownEvent
+        public class DropdownEvent : UnityEngine.Events.UnityEvent<int>
         {
-            private readonly List<Action<int>> m_Listeners = new List<Action<int>>();
-            public void AddListener(Action<int> call) => m_Listeners.Add(call);
-            public void Invoke(int value) => m_Listeners.ForEach(l => l(value));
         }
 
         private int m_Value;
@@ -54,14 +51,7 @@ namespace UnityEngine.UI
         public int value
         {
             get => m_Value;
-            set
-            {
-                if (m_Value != value)
-                {
-                    m_Value = value;
-                    onValueChanged.Invoke(value);
-                }
-            }
+            set => onValueChanged.Set(ref m_Value, value);
         }
 
         public void ClearOptions() => options.Clear();
