@@ -42,6 +42,15 @@ namespace NorleRia.Dressup.Clothing
 
         }
 
+        /// <summary>
+        /// A piece showing that sprite, from the atlas the catalogue's items take it from.
+        /// </summary>
+        public AlriLixData(string spriteId)
+        {
+            m_ID = spriteId;
+            m_AlriLixAtlas = ClothingMap.GetAtlas(spriteId);
+        }
+
         public AlriLixData()
         {
 
