@@ -4,7 +4,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Calls an action later, from a component that lives across scenes.
+/// Calls an action later, from a component that lives across scenes. A call by seconds has an id
+/// that cancels it until it runs.
 /// </summary>
 public class DelayCall : SingletonComponent<DelayCall>
 {
@@ -12,7 +13,7 @@ public class DelayCall : SingletonComponent<DelayCall>
 
     private static int s_NextId;
 
-    private readonly Dictionary<int, Coroutine> m_DelayedCalls = new Dictionary<int, Coroutine>();
+    private static readonly Dictionary<int, Coroutine> s_Calls = new Dictionary<int, Coroutine>();
 
     #endregion
 
@@ -27,24 +28,21 @@ public class DelayCall : SingletonComponent<DelayCall>
     }
 
     /// <summary>
-    /// Calls the action once that many seconds have passed; returns the id that cancels it.
+    /// Calls the action after that many seconds; returns the id that cancels it.
     /// </summary>
     public static int BySeconds(float seconds, Action action)
     {
         int id = s_NextId++;
-        Instance.m_DelayedCalls[id] = Instance.StartCoroutine(CallAfter(id, seconds, action));
+        s_Calls[id] = Instance.StartCoroutine(CallAfterSeconds(id, seconds, action));
         return id;
     }
 
-    /// <summary>
-    /// Cancels the pending call of that id; a call already made or cancelled is ignored.
-    /// </summary>
     public static void CancelWithID(int id)
     {
-        if (Instance.m_DelayedCalls.TryGetValue(id, out Coroutine coroutine))
+        if (s_Calls.TryGetValue(id, out Coroutine call))
         {
-            Instance.StopCoroutine(coroutine);
-            Instance.m_DelayedCalls.Remove(id);
+            s_Calls.Remove(id);
+            Instance.StopCoroutine(call);
         }
     }
 
@@ -52,16 +50,16 @@ public class DelayCall : SingletonComponent<DelayCall>
 
     #region Private methods
 
-    private static IEnumerator CallNextFrame(Action action)
+    private static IEnumerator CallAfterSeconds(int id, float seconds, Action action)
     {
-        yield return null;
+        yield return new WaitForSeconds(seconds);
+        s_Calls.Remove(id);
         action();
     }
 
-    private static IEnumerator CallAfter(int id, float seconds, Action action)
+    private static IEnumerator CallNextFrame(Action action)
     {
-        yield return new WaitForSeconds(seconds);
-        Instance.m_DelayedCalls.Remove(id);
+        yield return null;
         action();
     }
 

@@ -1,5 +1,5 @@
 /// <summary>
-/// Something the PauseManager pauses and resumes with the game.
+/// What stands still while the game's pause is on: told when the pause starts and ends.
 /// </summary>
 public interface IPausable
 {

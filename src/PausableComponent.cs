@@ -1,21 +1,21 @@
 /// <summary>
-/// Registers its owner with the PauseManager on creation, so the owner is paused and resumed with
-/// the game until it unregisters.
+/// Hands the PauseManager's pause and resume on to one pausable, from its creation until it
+/// unregisters.
 /// </summary>
-public class PausableComponent
+public class PausableComponent : IObserver
 {
     #region Fields
 
-    private readonly IPausable m_Owner;
+    private readonly IPausable m_Pausable;
 
     #endregion
 
     #region Constructors
 
-    public PausableComponent(IPausable owner)
+    public PausableComponent(IPausable pausable)
     {
-        m_Owner = owner;
-        PauseManager.Instance.Register(m_Owner);
+        m_Pausable = pausable;
+        PauseManager.Instance.RegisterObserver(this);
     }
 
     #endregion
@@ -24,7 +24,26 @@ public class PausableComponent
 
     public void Unregister()
     {
-        PauseManager.Instance.Unregister(m_Owner);
+        PauseManager.Instance.UnregisterObserver(this);
+    }
+
+    #endregion
+
+    #region IObserver
+
+    /// <summary>
+    /// The PauseManager sends whether the game is paused now.
+    /// </summary>
+    public void OnNotify(ISubject subject, object args)
+    {
+        if ((bool)args)
+        {
+            m_Pausable.OnPause();
+        }
+        else
+        {
+            m_Pausable.OnResume();
+        }
     }
 
     #endregion

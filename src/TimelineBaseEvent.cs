@@ -2,51 +2,53 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Something that happens at a time of a timeline that a TimelineAnimationStarter plays: it is
-/// told when the timeline starts and, every frame, the timeline's time. Events sort by their time.
+/// Something a timeline does at a time of its own: TimelineAnimationStarter hands it the
+/// timeline's time each frame, and it triggers once when that time reaches m_TriggerTime, until
+/// the timeline starts again. Events sort by their time.
 /// </summary>
-public class TimelineBaseEvent : MonoBehaviour, IComparable<TimelineBaseEvent>
+public abstract class TimelineBaseEvent : MonoBehaviour, IComparable<TimelineBaseEvent>
 {
     #region Fields
 
     /// <summary>
-    /// The timeline time, in seconds, the event happens at.
+    /// Seconds from the timeline's start.
     /// </summary>
     [SerializeField]
-    protected float m_Time;
+    protected float m_TriggerTime;
 
-    /// <summary>
-    /// Raised once per play, when the timeline's time reaches m_Time.
-    /// </summary>
-    public event Action Triggered;
-
-    private bool m_HasTriggered;
+    private bool m_IsTriggered;
 
     #endregion
 
     #region Public methods
 
-    public virtual void OnTimelineStarted()
+    /// <summary>
+    /// The timeline starts again: the event can trigger again.
+    /// </summary>
+    public void OnTimelineStarted()
     {
-        m_HasTriggered = false;
+        m_IsTriggered = false;
     }
 
-    public virtual void OnTimelineUpdated(float time)
+    public void OnTimelineUpdated(float time)
     {
-        if (!m_HasTriggered && time >= m_Time)
+        if (!m_IsTriggered && time >= m_TriggerTime)
         {
-            m_HasTriggered = true;
-            if (Triggered != null)
-            {
-                Triggered();
-            }
+            m_IsTriggered = true;
+            Trigger();
         }
     }
 
     public int CompareTo(TimelineBaseEvent other)
     {
-        return other == null ? 1 : m_Time.CompareTo(other.m_Time);
+        return m_TriggerTime.CompareTo(other.m_TriggerTime);
     }
+
+    #endregion
+
+    #region Protected methods
+
+    protected abstract void Trigger();
 
     #endregion
 }

@@ -1,6 +1,6 @@
 // Stand-in for the Unity pieces the dress-up code calls: MeshFilter (holds its mesh), AssetBundle
-// (only named here: nothing is loaded from bundles) and the UI Dropdown (holds its options and
-// value, and calls its listeners when the value changes).
+// (loaded from a file that exists; it holds the file's name, nothing is read from it) and the UI
+// Dropdown (holds its options and value, and calls its listeners when the value changes).
 using System;
 using System.Collections.Generic;
 
@@ -14,6 +14,17 @@ namespace UnityEngine
 
     public class AssetBundle : Object
     {
+        /// Null when no file is at the path.
+        public static AssetBundle LoadFromFile(string path)
+        {
+            return System.IO.File.Exists(path) ? new AssetBundle { name = System.IO.Path.GetFileName(path) } : null;
+        }
+
+        /// The bundle is gone afterwards, as a destroyed object is.
+        public void Unload(bool unloadAllLoadedObjects)
+        {
+            DestroyImmediate(this);
+        }
     }
 }
 
@@ -27,11 +38,8 @@ namespace UnityEngine.UI
             public string text { get; set; }
         }
 
-        public class DropdownEvent
+        public class DropdownEvent : UnityEngine.Events.UnityEvent<int>
         {
-            private readonly List<Action<int>> m_Listeners = new List<Action<int>>();
-            public void AddListener(Action<int> call) => m_Listeners.Add(call);
-            public void Invoke(int value) => m_Listeners.ForEach(l => l(value));
         }
 
         private int m_Value;
@@ -43,14 +51,7 @@ namespace UnityEngine.UI
         public int value
         {
             get => m_Value;
-            set
-            {
-                if (m_Value != value)
-                {
-                    m_Value = value;
-                    onValueChanged.Invoke(value);
-                }
-            }
+            set => onValueChanged.Set(ref m_Value, value);
         }
 
         public void ClearOptions() => options.Clear();

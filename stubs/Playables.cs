@@ -1,6 +1,6 @@
 // Stand-in for Unity's timeline player (UnityEngine.Playables.PlayableDirector): no timeline is
 // evaluated; a played director runs its time over the frames of EngineLoop up to its duration,
-// then stops and raises stopped.
+// then stops and raises stopped; with the Hold wrap mode it holds its last frame instead, playing.
 using System;
 using System.Collections.Generic;
 
@@ -9,7 +9,6 @@ namespace UnityEngine.Playables
     public enum DirectorWrapMode
     {
         Hold,
-        Loop,
         None,
     }
 
@@ -70,7 +69,11 @@ namespace UnityEngine.Playables
                     continue;
                 }
                 d.time += Time.deltaTime;
-                if (d.time >= d.duration)
+                if (d.time >= d.duration && d.extrapolationMode == DirectorWrapMode.Hold)
+                {
+                    d.time = d.duration;
+                }
+                else if (d.time >= d.duration)
                 {
                     d.Stop();
                 }
