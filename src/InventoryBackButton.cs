@@ -1,13 +1,9 @@
 using TelraTia.Patterns;
-using NorleRia.Alerts;
-using NorleRia.GenericLogic.Buttons;
-using NorleRia.Loadouts;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
 
 using NorleRia.Dressup;
-using NorleRia.Monitoring;
 using NorleRia.Utilities;
 
 /// <summary>

@@ -89,6 +89,14 @@ public class ScrollItemController : MonoBehaviour
         MoveTo(0f);
     }
 
+    /// <summary>
+    /// Lets go of the assigned list: the initial one is scrolled until another is assigned.
+    /// </summary>
+    public void ClearScrollController()
+    {
+        ScrollData = null;
+    }
+
     #endregion
 
     #region Private methods

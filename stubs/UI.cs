@@ -22,10 +22,11 @@ namespace TMPro
 
 namespace UnityEngine
 {
-    /// <summary>Stand-in for Unity's TextMesh: holds its text and font settings.</summary>
+    /// <summary>Stand-in for Unity's TextMesh: holds its text, colour and font settings.</summary>
     public class TextMesh : Component
     {
         public string text { get; set; } = string.Empty;
+        public Color color { get; set; } = Color.white;
         public Font font { get; set; } = new Font();
         public int fontSize { get; set; }
         public FontStyle fontStyle { get; set; }

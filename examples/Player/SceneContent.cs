@@ -8,6 +8,8 @@ using NorleRia.Boutique;
 using NorleRia.Boutique.Hints;
 using NorleRia.Dressup;
 using NorleRia.Dressup.Body;
+using NorleRia.Dressup.Clothing;
+using NorleRia.Inventory;
 using TelraTia.LandanoAnimations;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -36,10 +38,18 @@ public static class SceneContent
         {
             var go = new GameObject(scene.name);
             SceneManager.MoveGameObjectToScene(go, scene);
+            if (type == typeof(DressUpView))
+            {
+                AddDressUpStates(go);
+            }
             Build(go, type, 0);
             if (type == typeof(BoutiqueView))
             {
                 LayOutBoutique(go);
+            }
+            if (type == typeof(DressUpView))
+            {
+                LayOutDressUp(go);
             }
         }
     }
@@ -161,6 +171,37 @@ public static class SceneContent
         }
     }
 
+    /// <summary>
+    /// The dress-up's states, put where its view's context is built: the payoff state.
+    /// </summary>
+    private static void AddDressUpStates(GameObject view)
+    {
+        var contextObject = new GameObject("m_Context");
+        contextObject.transform.SetParent(view.transform, false);
+        var stateObject = new GameObject(eDressupStateId.PAYOFF_STATE);
+        stateObject.transform.SetParent(contextObject.transform, false);
+        stateObject.AddComponent<PayoffState>();
+    }
+
+    /// <summary>
+    /// The rest of the dress-up's scene: a category button's anchor per category, the category
+    /// panel, and the view's first scroller under the inventory's shelf builder.
+    /// </summary>
+    private static void LayOutDressUp(GameObject view)
+    {
+        var dressUp = view.GetComponent<DressUpView>();
+        var context = GetField<DressupContext>(dressUp, "m_Context");
+        var selector = GetField<CategorySelector>(context, "m_CategorySelector");
+        selector.gameObject.AddComponent<UIPanel>();
+        var anchors = GetField<List<Transform>>(selector, "m_ButtonAnchors");
+        while (anchors.Count < eClothingCategory.ALL.Count)
+        {
+            anchors.Add(Part<Transform>(selector.gameObject, "m_ButtonAnchors" + anchors.Count));
+        }
+        var builder = GetField<InventoryShelfBuilder>(context, "m_InventoryBuilder");
+        GetField<List<InventoryScrollItemController>>(dressUp, "m_InventoryScrollers")[0].transform.SetParent(builder.transform, false);
+    }
+
     private static Component Build(GameObject go, Type type, int depth)
     {
         go.SetActive(false);
@@ -212,7 +253,7 @@ public static class SceneContent
     /// </summary>
     private static object BuildPart(GameObject parent, string name, Type type, int depth)
     {
-        var child = new GameObject(name);
+        var child = parent.transform.Find(name)?.gameObject ?? new GameObject(name);
         child.transform.SetParent(parent.transform, false);
         if (type == typeof(GameObject))
         {
@@ -230,6 +271,7 @@ public static class SceneContent
         if (part is Renderer)
         {
             ((Renderer)part).sharedMaterial = new Material(Shader.Find("Standard"));
+            child.AddComponent<MeshFilter>().sharedMesh = new Mesh();
         }
         return part;
     }

@@ -38,6 +38,14 @@ namespace Game.Tests
             return flow;
         }
 
+        /// <summary>
+        /// The dress-up opens with a client's request, as the client popup's play button gives it.
+        /// </summary>
+        private static Dictionary<string, object> ClientRequestParameters()
+        {
+            return new Dictionary<string, object> { { "CLIENT_REQUEST", NorleRia.Dressup.Requests.RequestManager.Instance.GetActiveRequests()[0] } };
+        }
+
         private static void RunUntilIdle(FlowManager flow)
         {
             EngineLoop.Frame();
@@ -53,7 +61,7 @@ namespace Game.Tests
             {
                 Assert.Equal("BOUTIQUE", flow.CurrentView.Key);
 
-                Assert.True(flow.TriggerAction("GO_TO_DRESS_UP"));
+                Assert.True(flow.TriggerAction("GO_TO_DRESS_UP", ClientRequestParameters()));
                 RunUntilIdle(flow);
                 Assert.Equal("DRESS_UP", flow.CurrentView.Key);
                 Assert.False(flow.IsViewOnTheStack("BOUTIQUE"));
@@ -95,7 +103,7 @@ namespace Game.Tests
             var flow = LaunchGameFlow();
             try
             {
-                Assert.True(flow.TriggerAction("GO_TO_DRESS_UP"));
+                Assert.True(flow.TriggerAction("GO_TO_DRESS_UP", ClientRequestParameters()));
                 Assert.True(flow.IsBusy);
                 Assert.False(flow.TriggerAction("GO_TO_DEBUG_MENU"));
                 Assert.False(flow.TriggerAction("GO_TO_NORLERIA_DIALOG_PROMPT"));

@@ -55,6 +55,14 @@ namespace NorleRia.AdRewards
         }
 
         /// <summary>
+        /// The ids of the ad rewards earned so far.
+        /// </summary>
+        public HashSet<string> GetUnlockedAdRewards()
+        {
+            return new HashSet<string>(m_UnlockedIds);
+        }
+
+        /// <summary>
         /// The clothing the next ad gives: the rewards come in turn, and round again once all are
         /// earned.
         /// </summary>

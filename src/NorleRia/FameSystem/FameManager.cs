@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using NorleRia.Dressup.Requests;
 using NorleRia.Rewards;
 using UnityEngine;
 
@@ -130,6 +131,42 @@ namespace NorleRia.FameSystem
         {
             FameRank rank = m_File.m_Ranks.Find(x => x.Reward != null && x.Reward.ID == rewardId);
             return rank != null && rank.Fame <= m_PaidFame;
+        }
+
+        /// <summary>
+        /// Whether the clothing can be worn: clothing no rank unlocks is open from the start (level
+        /// 0); otherwise level is the number of the rank that unlocks it, open once that rank is
+        /// paid off.
+        /// </summary>
+        public bool IsClothingUnlocked(string clothingId, out int unlockLevel)
+        {
+            FameRank rank = m_File.m_Ranks.Find(x => x.Clothing.Contains(clothingId));
+            unlockLevel = rank == null ? 0 : rank.RankNumber;
+            return rank == null || rank.Fame <= m_PaidFame;
+        }
+
+        /// <summary>
+        /// The ids of the clothing whose rank is not paid off yet.
+        /// </summary>
+        public HashSet<string> GetAllLockedClothing()
+        {
+            HashSet<string> locked = new HashSet<string>();
+            foreach (FameRank rank in m_File.m_Ranks.FindAll(x => x.Fame > m_PaidFame))
+            {
+                locked.UnionWith(rank.Clothing);
+            }
+
+            return locked;
+        }
+
+        /// <summary>
+        /// The fame a request earns: its likes in the share of its hashtags the outfit met (a
+        /// hashtag met by two pieces counts twice, up to all of them); all its likes when it has none.
+        /// </summary>
+        public int GetRequestFame(RequestData request, int hashtagsMet)
+        {
+            int hashtags = request.Hashtags.Count;
+            return hashtags == 0 ? request.RewardedLikes : request.RewardedLikes * Mathf.Min(hashtagsMet, hashtags) / hashtags;
         }
 
         /// <summary>

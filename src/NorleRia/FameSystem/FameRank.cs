@@ -1,11 +1,13 @@
 using System;
+using System.Collections.Generic;
 using NorleRia.Rewards;
 using UnityEngine;
 
 namespace NorleRia.FameSystem
 {
     /// <summary>
-    /// A fame rank of the ranks' data file: the total fame that reaches it and the reward it gives.
+    /// A fame rank of the ranks' data file: the total fame that reaches it, the reward it gives and
+    /// the clothing it unlocks.
     /// </summary>
     [Serializable]
     public class FameRank
@@ -16,6 +18,8 @@ namespace NorleRia.FameSystem
         private int m_Fame;
         [SerializeField]
         private BaseRewardData m_Reward;
+        [SerializeField]
+        private List<string> m_Clothing = new List<string>();
 
         #endregion
 
@@ -34,6 +38,14 @@ namespace NorleRia.FameSystem
         public BaseRewardData Reward
         {
             get { return m_Reward; }
+        }
+
+        /// <summary>
+        /// The ids of the clothing that stays locked until the rank is paid off.
+        /// </summary>
+        public List<string> Clothing
+        {
+            get { return m_Clothing; }
         }
 
         #endregion

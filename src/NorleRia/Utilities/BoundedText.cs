@@ -16,16 +16,29 @@ namespace NorleRia.Utilities
 
         #endregion
 
+        #region Properties
+
+        private TextMesh TextMesh
+        {
+            get
+            {
+                TextMesh textMesh = GetComponent<TextMesh>();
+                return textMesh != null ? textMesh : gameObject.AddComponent<TextMesh>();
+            }
+        }
+
+        #endregion
+
         #region Public methods
 
         public void UpdateText(string text)
         {
-            TextMesh textMesh = GetComponent<TextMesh>();
-            if (textMesh == null)
-            {
-                textMesh = gameObject.AddComponent<TextMesh>();
-            }
-            textMesh.text = m_MaxLineLength > 0 ? Wrap(text ?? string.Empty) : text;
+            TextMesh.text = m_MaxLineLength > 0 ? Wrap(text ?? string.Empty) : text;
+        }
+
+        public void SetTextColor(Color color)
+        {
+            TextMesh.color = color;
         }
 
         #endregion

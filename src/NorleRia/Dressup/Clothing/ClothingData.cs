@@ -90,6 +90,14 @@ namespace NorleRia.Dressup.Clothing
         }
 
         /// <summary>
+        /// The item's invariant hashtags, e.g. CASUAL; empty when it has none.
+        /// </summary>
+        public List<string> Hashtags
+        {
+            get { return GetTags(eTagCategory.HASHTAG); }
+        }
+
+        /// <summary>
         /// The first subtype, or an empty string.
         /// </summary>
         public string GetMainSubtype()

@@ -1,7 +1,14 @@
+using System.Collections.Generic;
+using NorleRia.Dressup.Body;
+using NorleRia.Dressup.Clothing;
+using NorleRia.Dressup.Requests;
+
 namespace NorleRia.Dressup.Progression
 {
     /// <summary>
-    /// How far the worn clothes meet a request.
+    /// How far the worn clothes meet a request: its hard requirements (subtypes the outfit must
+    /// hold) and its hashtags (counted once per worn piece that bears them). It reads the
+    /// character's clothes as they are now.
     /// </summary>
     public class DressUpProgression
     {
@@ -25,6 +32,93 @@ namespace NorleRia.Dressup.Progression
             FAIL,
             NEUTRAL,
             SUCCESS,
+        }
+
+        #endregion
+
+        #region Fields
+
+        private ClientRequest m_Request;
+
+        private CharacterPartCache m_Character;
+
+        #endregion
+
+        #region Constructors
+
+        public DressUpProgression(ClientRequest request, CharacterPartCache character)
+        {
+            m_Request = request;
+            m_Character = character;
+        }
+
+        #endregion
+
+        #region Properties
+
+        public ClientRequest Request
+        {
+            get { return m_Request; }
+        }
+
+        /// <summary>
+        /// The clothes the client wears now, one per category.
+        /// </summary>
+        public ICollection<ClothingData> CurrentClothing
+        {
+            get { return m_Character.CharacterClothing.Values; }
+        }
+
+        #endregion
+
+        #region Public methods
+
+        /// <summary>
+        /// Whether a worn piece is of the hard requirement's subtype, e.g. JEANS.
+        /// </summary>
+        public bool IsHardRequirementMet(string subtype)
+        {
+            foreach (ClothingData clothing in CurrentClothing)
+            {
+                if (clothing.GetSubtypes().Contains(subtype))
+                {
+                    return true;
+                }
+            }
+
+            return false;
+        }
+
+        /// <summary>
+        /// How many worn pieces bear the hashtag.
+        /// </summary>
+        public int GetSoftRequirementCount(string hashtag)
+        {
+            int count = 0;
+            foreach (ClothingData clothing in CurrentClothing)
+            {
+                if (clothing.Hashtags.Contains(hashtag))
+                {
+                    count++;
+                }
+            }
+
+            return count;
+        }
+
+        /// <summary>
+        /// The request's hashtags the worn pieces bear, each counted once per piece: a request for
+        /// CASUAL and CUTE met by a CASUAL CUTE shirt and CASUAL jeans gives 3.
+        /// </summary>
+        public int GetSoftRequirementTotal()
+        {
+            int total = 0;
+            foreach (string hashtag in m_Request.RequestData.Hashtags)
+            {
+                total += GetSoftRequirementCount(hashtag);
+            }
+
+            return total;
         }
 
         #endregion

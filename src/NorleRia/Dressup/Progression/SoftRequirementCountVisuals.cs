@@ -1,4 +1,5 @@
 using NorleRia.Dressup;
+using NorleRia.Utilities;
 
 using UnityEngine;
 

@@ -1,0 +1,62 @@
+using System;
+using NorleRia.Flow;
+using UnityEngine;
+
+namespace NorleRia.Dressup
+{
+    /// <summary>
+    /// The dress-up's payoff once the request is completed: the client plays the payoff of the
+    /// hashtags the outfit met for a while, then the view's closing goes on.
+    /// </summary>
+    public class PayoffState : FlowState
+    {
+        #region Fields
+
+        [SerializeField]
+        private float m_PayoffTime = 1.5f;
+
+        private float m_Time;
+
+        private Action m_OnDone;
+
+        #endregion
+
+        #region Public methods
+
+        /// <summary>
+        /// Starts the payoff; onDone is called at its end.
+        /// </summary>
+        public void InitializePayoffState(Action onDone)
+        {
+            m_OnDone = onDone;
+            m_Time = 0f;
+            DressupContext context = (DressupContext)m_CurrentContext;
+            context.Character.AnimationComponent.PlayDressUpPayoff(context.Progression.GetSoftRequirementTotal(), null);
+        }
+
+        #endregion
+
+        #region State overrides
+
+        public override void AssignContext(Context context)
+        {
+            base.AssignContext(context);
+            StateId = eDressupStateId.PAYOFF_STATE;
+        }
+
+        public override void UpdateState()
+        {
+            base.UpdateState();
+            m_Time += Time.deltaTime;
+            if (m_Time >= m_PayoffTime && m_OnDone != null)
+            {
+                m_IsDone = true;
+                Action onDone = m_OnDone;
+                m_OnDone = null;
+                onDone();
+            }
+        }
+
+        #endregion
+    }
+}
