@@ -185,7 +185,8 @@ public static class SceneContent
 
     /// <summary>
     /// The rest of the dress-up's scene: a category button's anchor per category, the category
-    /// panel, and the view's first scroller under the inventory's shelf builder.
+    /// panel, the inventory's list of shelves empty, and the view's first scroller under the
+    /// inventory's shelf builder.
     /// </summary>
     private static void LayOutDressUp(GameObject view)
     {
@@ -199,6 +200,9 @@ public static class SceneContent
             anchors.Add(Part<Transform>(selector.gameObject, "m_ButtonAnchors" + anchors.Count));
         }
         var builder = GetField<InventoryShelfBuilder>(context, "m_InventoryBuilder");
+        var shelves = GetField<InventoryItemManager>(builder, "m_ItemManager").m_ScrollData.ComponentList;
+        shelves.ForEach(x => UnityEngine.Object.DestroyImmediate(x.gameObject));
+        shelves.Clear();
         GetField<List<InventoryScrollItemController>>(dressUp, "m_InventoryScrollers")[0].transform.SetParent(builder.transform, false);
     }
 

@@ -1,13 +1,22 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
+using Landano.Telemetry.Amplitude;
 using NorleRia;
 using NorleRia.Benchmarking;
+using NorleRia.Boutique;
 using NorleRia.Dressup;
 using NorleRia.Dressup.Body;
 using NorleRia.Dressup.Clothing;
+using NorleRia.Dressup.Progression;
+using NorleRia.Dressup.Requests;
 using NorleRia.Dressup.Tags;
+using NorleRia.FameSystem;
+using NorleRia.Inventory;
 using TelraTia.LandanoAnimations;
+using TelraTia.Telemetry.Services;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
@@ -141,6 +150,164 @@ namespace Game.Tests
             Assert.Equal(Benchmark.eQuality.MEDIUM, Benchmark.GetQuality(Benchmark.eType.RENDERING));
             Assert.Equal(Benchmark.eQuality.LOWEST, Benchmark.GetQuality(Benchmark.eType.RAM));
             Assert.Null(Object.FindObjectOfType<BenchmarkRunner>());
+        }
+    }
+
+    /// <summary>
+    /// The dress-up screen as the flow opens it from the boutique with a client's request.
+    /// </summary>
+    public class DressUpScreenTests
+    {
+        /// <summary>
+        /// A first-time player's boutique, with the tutorial client, then the dress-up of that
+        /// client's request; returns the boutique's client anchor.
+        /// </summary>
+        private static ClientAnchor OpenDressUp()
+        {
+            Engine.Reset();
+            SaveManager.Instance.Save("Requests", string.Empty);
+            SaveManager.Instance.Save("Fame", string.Empty);
+            ProgressManager.Instance.HasCompletedFirstClient = false;
+            LocalizationManager.Instance.InitWithSavedLanguage();
+            TelemetryServiceManager.CreateService<AmplitudeTelemetryService>("Telemetry");
+            SceneManager.sceneLoaded += Scenes.PutViewInScene;
+            var flow = FlowManager.Instance;
+            flow.Initialize(FlowManager.DEFAULT_FLOW_RESOURCE_PATH, "BOUTIQUE");
+            flow.Launch();
+            BoutiqueContext boutique = null;
+            EngineLoop.RunUntil(() => (boutique = Object.FindObjectOfType<BoutiqueContext>()) != null && boutique.CurrentState != null && boutique.CurrentState.StateId == eBoutiqueStateId.IDLE_STATE, 300);
+            var client = boutique.ClientController.ActiveAnchors[0];
+
+            flow.TriggerAction("GO_TO_DRESS_UP", new Dictionary<string, object> { { "CLIENT_REQUEST", client.Request } });
+            RunUntilIdle();
+            return client;
+        }
+
+        private static void RunUntilIdle()
+        {
+            EngineLoop.Frame();
+            EngineLoop.RunUntil(() => !FlowManager.Instance.IsBusy, 300);
+            EngineLoop.Frame();
+        }
+
+        private static DressupContext Context
+        {
+            get { return Object.FindObjectOfType<DressupContext>(); }
+        }
+
+        /// <summary>
+        /// Presses the category's button and returns the shelves it fills.
+        /// </summary>
+        private static List<InventoryShelf> ChooseCategory(eClothingCategory category)
+        {
+            Object.FindObjectsOfType<CategoryButton>().First(x => x.ClothingCategory == category && !x.IsRequestButton).GetComponent<UIButton>().OnTouchUp();
+            EngineLoop.Frame();
+            var builder = Engine.GetField<InventoryShelfBuilder>(Context, "m_InventoryBuilder");
+            return Engine.GetField<InventoryItemManager>(builder, "m_ItemManager").m_ScrollData.ComponentList.Select(x => x.GetComponentInChildren<InventoryShelf>()).ToList();
+        }
+
+        private static void Tap(InventoryShelf shelf, string clothingId)
+        {
+            Engine.GetField<List<UIButton>>(shelf, "m_Slots")[shelf.Items.FindIndex(x => x.ID == clothingId)].OnTouchUp();
+            EngineLoop.Frame();
+        }
+
+        [Fact]
+        public void GoingToDressUpWithAClientsRequestOpensTheDressUpWithThatClient()
+        {
+            var client = OpenDressUp();
+            var character = client.Character;
+            SceneManager.sceneLoaded -= Scenes.PutViewInScene;
+
+            Assert.Equal("DRESS_UP", FlowManager.Instance.CurrentView.Key);
+            Assert.Same(CharacterManager.Instance.GetCharacter(client.Request.AnchorName), Context.Character);
+            Assert.Equal("m_CharacterAnchor", Context.Character.transform.parent.name);
+            Assert.Same(client.Request, Context.Progression.Request);
+            Assert.Equal("Mia", Context.Progression.Request.RequestData.Name);
+        }
+
+        [Fact]
+        public void ACategoryFillsTheShelfLockedItemsMarkedAndStayingOff()
+        {
+            OpenDressUp();
+            SceneManager.sceneLoaded -= Scenes.PutViewInScene;
+
+            var shelf = ChooseCategory(eClothingCategory.HAT).Single();
+            Assert.Equal(new[] { "HAT_001", "HAT_003" }, shelf.Items.Select(x => x.ID));
+            Assert.Equal(new[] { false, true, false }, Engine.GetField<List<GameObject>>(shelf, "m_LockedMarks").Select(x => x.activeSelf));
+
+            Tap(shelf, "HAT_003");
+            Assert.False(Context.Character.PartCache.CharacterClothing.ContainsKey(eClothingCategory.HAT));
+            Tap(shelf, "HAT_001");
+            Assert.Equal("HAT_001", Context.Character.PartCache.CharacterClothing[eClothingCategory.HAT].ID);
+        }
+
+        [Fact]
+        public void TappingAnItemPutsItOnAndMovesTheRequestsProgression()
+        {
+            OpenDressUp();
+            SceneManager.sceneLoaded -= Scenes.PutViewInScene;
+            var progression = Context.Progression;
+            Assert.False(progression.IsHardRequirementMet("TSHIRT"));
+
+            Tap(ChooseCategory(eClothingCategory.SHIRT).Single(), "SHIRT_001");
+
+            Assert.Equal("SHIRT_001", Context.Character.PartCache.CharacterClothing[eClothingCategory.SHIRT].ID);
+            Assert.True(progression.IsHardRequirementMet("TSHIRT"));
+            Assert.Equal(1, progression.GetSoftRequirementTotal());
+            Assert.Equal(1, Engine.GetField<List<SoftRequirementCountVisuals>>(Context, "m_SoftRequirementCounts")[0].HashtagCount);
+        }
+
+        [Fact]
+        public void NextCompletesTheRequestRunsThePayoffAndReturnsToTheBoutique()
+        {
+            OpenDressUp();
+            try
+            {
+                Tap(ChooseCategory(eClothingCategory.SHIRT).Single(), "SHIRT_001");
+
+                FlowManager.Instance.TriggerAction("NEXT");
+                EngineLoop.Frame();
+                Assert.Equal(eDressupStateId.PAYOFF_STATE.Value, Context.CurrentState.StateId);
+                RunUntilIdle();
+
+                Assert.Equal("BOUTIQUE", FlowManager.Instance.CurrentView.Key);
+                var completed = (CompletedRequest)Engine.GetField<RequestData>(Object.FindObjectOfType<BoutiqueContext>(), "m_CompletedRequest");
+                Assert.Equal("CLIENT_01", completed.ClientId);
+                Assert.Equal(100, completed.RewardedLikes);
+                Assert.Equal(100, FameManager.Instance.TotalFame);
+                Assert.Equal(1, Engine.NewSingleton<RequestManager>().TotalCompleted);
+                Assert.True(ProgressManager.Instance.HasCompletedFirstClient);
+            }
+            finally
+            {
+                SceneManager.sceneLoaded -= Scenes.PutViewInScene;
+            }
+        }
+
+        [Fact]
+        public void ADressUpEventReachesTheTelemetryServices()
+        {
+            OpenDressUp();
+            try
+            {
+                var shelf = ChooseCategory(eClothingCategory.HAT).Single();
+                Tap(shelf, "HAT_003");
+                Tap(shelf, "HAT_001");
+                FlowManager.Instance.TriggerAction("NEXT");
+                RunUntilIdle();
+
+                var sent = Amplitude.Instance.Events.Single(x => x.Key == "CompleteCustomer").Value;
+                Assert.Equal("CLIENT_01", sent["customer_id"]);
+                Assert.Equal("1", sent["nb_item_selected"]);
+                Assert.Equal("1", sent["nb_item_level_locked_tapped"]);
+                Assert.Equal("1", sent["nb_category_change"]);
+                Assert.Equal("1", sent["nb_item_hat_equipped"]);
+            }
+            finally
+            {
+                SceneManager.sceneLoaded -= Scenes.PutViewInScene;
+            }
         }
     }
 }

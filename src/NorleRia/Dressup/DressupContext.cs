@@ -84,6 +84,17 @@ namespace NorleRia.Dressup
 
         #endregion
 
+        #region Unity methods
+
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            GameEvents.Unregister(DressupEvent.UnlockedTileTapped, this);
+            GameEvents.Unregister(DressupEvent.RemoveTileTapped, this);
+        }
+
+        #endregion
+
         #region Flow calls
 
         /// <summary>
@@ -136,8 +147,6 @@ namespace NorleRia.Dressup
         public override void CloseView(Dictionary<string, object> parameters)
         {
             base.CloseView(parameters);
-            GameEvents.Unregister(DressupEvent.UnlockedTileTapped, this);
-            GameEvents.Unregister(DressupEvent.RemoveTileTapped, this);
 
             object action;
             if (!parameters.TryGetValue(ACTION_PARAMETER, out action) || (string)action != NEXT_ACTION)

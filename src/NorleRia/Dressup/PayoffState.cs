@@ -5,8 +5,8 @@ using UnityEngine;
 namespace NorleRia.Dressup
 {
     /// <summary>
-    /// The dress-up's payoff once the request is completed: the client plays the payoff of the
-    /// hashtags the outfit met for a while, then the view's closing goes on.
+    /// The dress-up's payoff once the request is completed: it lasts a while, then the view's
+    /// closing goes on.
     /// </summary>
     public class PayoffState : FlowState
     {
@@ -30,8 +30,6 @@ namespace NorleRia.Dressup
         {
             m_OnDone = onDone;
             m_Time = 0f;
-            DressupContext context = (DressupContext)m_CurrentContext;
-            context.Character.AnimationComponent.PlayDressUpPayoff(context.Progression.GetSoftRequirementTotal(), null);
         }
 
         #endregion
