@@ -22,17 +22,17 @@ namespace TMPro
 
 namespace UnityEngine
 {
-    /// <summary>Stand-in for Unity's TextMesh: holds its text and font settings; like Unity's, it
-    /// comes with the MeshRenderer that draws it.</summary>
+    /// <summary>Stand-in for Unity's TextMesh: holds its text, colour and font settings; like
+    /// Unity's, it comes with the MeshRenderer that draws it.</summary>
     [RequireComponent(typeof(MeshRenderer))]
     public class TextMesh : Component
     {
         public string text { get; set; } = string.Empty;
+        public Color color { get; set; } = Color.white;
         public Font font { get; set; } = new Font();
         public int fontSize { get; set; }
         public FontStyle fontStyle { get; set; }
         public float characterSize { get; set; } = 1f;
-        public Color color { get; set; } = Color.white;
     }
 
     /// <summary>Stand-in for Unity's RectTransform: holds its size.</summary>
