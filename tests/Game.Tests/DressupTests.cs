@@ -255,7 +255,7 @@ namespace Game.Tests
             Assert.Equal("SHIRT_001", Context.Character.PartCache.CharacterClothing[eClothingCategory.SHIRT].ID);
             Assert.True(progression.IsHardRequirementMet("TSHIRT"));
             Assert.Equal(1, progression.GetSoftRequirementTotal());
-            Assert.Equal(1, Engine.GetField<List<SoftRequirementCountVisuals>>(Context, "m_SoftRequirementCounts")[0].HashtagCount);
+            Assert.Equal(1, Engine.GetField<List<SoftRequirementCountVisuals>>(Engine.GetField<DressUpProgressionVisuals>(Context, "m_ProgressionVisuals"), "m_SoftRequirementCounts")[0].HashtagCount);
         }
 
         [Fact]

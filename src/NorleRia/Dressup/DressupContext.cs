@@ -44,10 +44,7 @@ namespace NorleRia.Dressup
         private InventoryBackButton m_InventoryBackButton;
 
         [SerializeField]
-        private List<HardRequirementIconVisuals> m_HardRequirementIcons = new List<HardRequirementIconVisuals>();
-
-        [SerializeField]
-        private List<SoftRequirementCountVisuals> m_SoftRequirementCounts = new List<SoftRequirementCountVisuals>();
+        private DressUpProgressionVisuals m_ProgressionVisuals;
 
         [SerializeField]
         private DressupSaveState m_SaveState;
@@ -114,25 +111,7 @@ namespace NorleRia.Dressup
             m_SaveState.Progression = new DressUpProgression(request, m_Character.PartCache);
             m_SaveState.DressupTelemetry = new DressupTelemetry(m_SaveState.Progression);
 
-            List<string> requirements = request.RequestData.Requests;
-            for (int i = 0; i < m_HardRequirementIcons.Count; i++)
-            {
-                m_HardRequirementIcons[i].gameObject.SetActive(i < requirements.Count);
-                if (i < requirements.Count)
-                {
-                    m_HardRequirementIcons[i].Initialize(requirements[i]);
-                }
-            }
-            List<string> hashtags = request.RequestData.Hashtags;
-            for (int i = 0; i < m_SoftRequirementCounts.Count; i++)
-            {
-                m_SoftRequirementCounts[i].gameObject.SetActive(i < hashtags.Count);
-                if (i < hashtags.Count)
-                {
-                    m_SoftRequirementCounts[i].Initialize(hashtags[i], Progression.GetSoftRequirementCount(hashtags[i]));
-                }
-            }
-            UpdateRequirements();
+            m_ProgressionVisuals.Initialize(Progression, m_Character.PartCache);
 
             m_CategorySelector.Initialize(m_CategoryButtonTemplate, m_InventoryBuilder, m_InventoryBackButton);
 
@@ -190,34 +169,15 @@ namespace NorleRia.Dressup
 
         private void UnlockedTileTapped(object sender, params object[] args)
         {
-            UpdateRequirements();
+            m_ProgressionVisuals.UpdateVisuals();
         }
 
         private void RemoveTileTapped(object sender, params object[] args)
         {
-            UpdateRequirements();
+            m_ProgressionVisuals.UpdateVisuals();
         }
 
         #endregion
 
-        #region Private methods
-
-        /// <summary>
-        /// The requirement visuals show the progression of the outfit as it is now.
-        /// </summary>
-        private void UpdateRequirements()
-        {
-            ClientRequest request = m_SaveState.ClientRequest;
-            for (int i = 0; i < request.RequestData.Requests.Count && i < m_HardRequirementIcons.Count; i++)
-            {
-                m_HardRequirementIcons[i].UpdateChosen(Progression.IsHardRequirementMet(request.RequestData.Requests[i]));
-            }
-            for (int i = 0; i < request.RequestData.Hashtags.Count && i < m_SoftRequirementCounts.Count; i++)
-            {
-                m_SoftRequirementCounts[i].UpdateCount(Progression.GetSoftRequirementCount(request.RequestData.Hashtags[i]));
-            }
-        }
-
-        #endregion
     }
 }
