@@ -79,6 +79,15 @@ public class AlriLix : MonoBehaviour
         set { m_Color = value; }
     }
 
+    /// <summary>
+    /// The alpha of the sprite's colour.
+    /// </summary>
+    public float Alpha
+    {
+        get { return m_Color.a; }
+        set { m_Color.a = value; }
+    }
+
     #endregion
 
     #region Unity methods

@@ -1,5 +1,6 @@
 /// <summary>
-/// The game's pause: what handles it (pulses, timers, timelines) stands still while it is on.
+/// The game's pause: what handles it (pulses, timers, timelines) stands still while it is on. Its
+/// observers are told whether it is paused at each pause and resume.
 /// </summary>
 public class PauseManager : SingletonComponent<PauseManager>
 {
@@ -23,11 +24,13 @@ public class PauseManager : SingletonComponent<PauseManager>
     public void Pause()
     {
         m_IsPaused = true;
+        NotifyObservers(m_IsPaused);
     }
 
     public void Resume()
     {
         m_IsPaused = false;
+        NotifyObservers(m_IsPaused);
     }
 
     #endregion

@@ -36,6 +36,15 @@ public class TopBarManager : SingletonComponent<TopBarManager>
 
     private Action<bool> m_OnAgeGateResult;
 
+    /// <summary>
+    /// The bursts of the bar's gift and of its ads button, out of which a payoff's gift comes.
+    /// </summary>
+    [SerializeField]
+    private TimelineAnimationStarter m_GiftBurst;
+
+    [SerializeField]
+    private TimelineAnimationStarter m_AdBurst;
+
     #endregion
 
     #region Properties
@@ -134,9 +143,37 @@ public class TopBarManager : SingletonComponent<TopBarManager>
         m_OnAgeGateResult -= onAgeGateResult;
     }
 
+    /// <summary>
+    /// Plays the gift's burst; onBurstDone is called at its end.
+    /// </summary>
+    public void DoGiftBurst(Action onBurstDone)
+    {
+        DoBurst(m_GiftBurst, onBurstDone);
+    }
+
+    public void DoAdBurst(Action onBurstDone)
+    {
+        DoBurst(m_AdBurst, onBurstDone);
+    }
+
     #endregion
 
     #region Private methods
+
+    /// <summary>
+    /// A bar without that burst calls back at once.
+    /// </summary>
+    private void DoBurst(TimelineAnimationStarter burst, Action onBurstDone)
+    {
+        if (burst != null)
+        {
+            burst.Play(onBurstDone);
+        }
+        else
+        {
+            onBurstDone();
+        }
+    }
 
     private void OnBackButtonPressed()
     {

@@ -1,11 +1,17 @@
 // Stand-in for Unity's timeline player (UnityEngine.Playables.PlayableDirector): no timeline is
 // evaluated; a played director runs its time over the frames of EngineLoop up to its duration,
-// then stops and raises stopped.
+// then stops and raises stopped; with the Hold wrap mode it holds its last frame instead, playing.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.Playables
 {
+    public enum DirectorWrapMode
+    {
+        Hold,
+        None,
+    }
+
     public class PlayableDirector : Behaviour
     {
         private static readonly List<PlayableDirector> s_Playing = new List<PlayableDirector>();
@@ -14,6 +20,10 @@ namespace UnityEngine.Playables
         public double duration { get; set; } = 1.0;
 
         public double time { get; set; }
+
+        public double initialTime { get; set; }
+
+        public DirectorWrapMode extrapolationMode { get; set; } = DirectorWrapMode.None;
 
         public event Action<PlayableDirector> stopped;
 
@@ -29,6 +39,8 @@ namespace UnityEngine.Playables
         {
             s_Playing.Remove(this);
         }
+
+        public void Resume() => Play();
 
         public void Stop()
         {
@@ -57,7 +69,11 @@ namespace UnityEngine.Playables
                     continue;
                 }
                 d.time += Time.deltaTime;
-                if (d.time >= d.duration)
+                if (d.time >= d.duration && d.extrapolationMode == DirectorWrapMode.Hold)
+                {
+                    d.time = d.duration;
+                }
+                else if (d.time >= d.duration)
                 {
                     d.Stop();
                 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using NorleRia.Dressup.Clothing;
 using NorleRia.Rewards;
 using UnityEngine;
 
@@ -45,6 +46,8 @@ namespace NorleRia.FameSystem
         [SerializeField]
         private int m_PaidFame;
 
+        private List<ClothingWrapper> m_MannequinClothes = new List<ClothingWrapper>();
+
         #endregion
 
         #region Properties
@@ -63,6 +66,22 @@ namespace NorleRia.FameSystem
         }
 
         /// <summary>
+        /// True while the total fame reaches the rank of the next payoff reward.
+        /// </summary>
+        public bool HasRewardPayoff
+        {
+            get { return NextPayoffRank != null && NextPayoffRank.Fame <= m_TotalFame; }
+        }
+
+        /// <summary>
+        /// The clothes the boutique's mannequin wears.
+        /// </summary>
+        public List<ClothingWrapper> MannequinClothes
+        {
+            get { return m_MannequinClothes; }
+        }
+
+        /// <summary>
         /// The highest rank the total fame reaches.
         /// </summary>
         public FameRank CurrentRank
@@ -78,9 +97,17 @@ namespace NorleRia.FameSystem
         {
             get
             {
-                FameRank rank = m_File.m_Ranks.Find(x => x.Fame > m_PaidFame);
+                FameRank rank = NextPayoffRank;
                 return rank == null ? null : rank.Reward;
             }
+        }
+
+        /// <summary>
+        /// The next rank past the paid-off fame.
+        /// </summary>
+        private FameRank NextPayoffRank
+        {
+            get { return m_File.m_Ranks.Find(x => x.Fame > m_PaidFame); }
         }
 
         #endregion
@@ -130,6 +157,35 @@ namespace NorleRia.FameSystem
         {
             FameRank rank = m_File.m_Ranks.Find(x => x.Reward != null && x.Reward.ID == rewardId);
             return rank != null && rank.Fame <= m_PaidFame;
+        }
+
+        /// <summary>
+        /// The last paid-off reward of that type; null when none is.
+        /// </summary>
+        public T GetLastRewardOfType<T>() where T : BaseRewardData
+        {
+            FameRank rank = m_File.m_Ranks.FindLast(x => x.Reward is T && x.Fame <= m_PaidFame);
+            return rank == null ? null : (T)rank.Reward;
+        }
+
+        /// <summary>
+        /// The mannequin wears the clothes of that reward; none without one.
+        /// </summary>
+        public void UpdateMannequinClothes(ClothingRewardData data)
+        {
+            m_MannequinClothes = data == null ? new List<ClothingWrapper>() : data.Clothes;
+        }
+
+        /// <summary>
+        /// Pays off the pending fame and saves it: up to the rank of the next payoff reward when
+        /// the total reaches it, which unlocks that reward; all of it otherwise.
+        /// </summary>
+        public void PayOff()
+        {
+            m_PaidFame = HasRewardPayoff ? NextPayoffRank.Fame : m_TotalFame;
+
+            SaveManager.Instance.Save(SAVE_KEY, JsonUtility.ToJson(this));
+            SaveManager.Instance.Save();
         }
 
         /// <summary>

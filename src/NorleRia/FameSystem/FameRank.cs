@@ -16,6 +16,11 @@ namespace NorleRia.FameSystem
         private int m_Fame;
         [SerializeField]
         private BaseRewardData m_Reward;
+        /// <summary>
+        /// The reward when it is clothes, in place of m_Reward.
+        /// </summary>
+        [SerializeField]
+        private ClothingRewardData m_ClothingReward;
 
         #endregion
 
@@ -33,7 +38,7 @@ namespace NorleRia.FameSystem
 
         public BaseRewardData Reward
         {
-            get { return m_Reward; }
+            get { return m_ClothingReward != null ? m_ClothingReward : m_Reward; }
         }
 
         #endregion

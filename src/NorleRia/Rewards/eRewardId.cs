@@ -8,5 +8,11 @@ namespace NorleRia.Rewards
     {
         public static readonly eRewardId WALL = new eRewardId();
         public static readonly eRewardId FLOOR = new eRewardId();
+        public static readonly eRewardId MANNEQUIN = new eRewardId();
+
+        public static implicit operator string(eRewardId typeSafeEnum)
+        {
+            return typeSafeEnum.Value;
+        }
     }
 }

@@ -133,6 +133,19 @@ namespace TelraTia.LandanoAnimations
             }
         }
 
+        public void Play(string clipName)
+        {
+            Play(clipName, null);
+        }
+
+        /// <summary>
+        /// True while the named clip plays.
+        /// </summary>
+        public bool IsPlaying(string clipName)
+        {
+            return m_CurrentClip != null && m_CurrentClip.name == clipName;
+        }
+
         /// <summary>
         /// Plays one of the default clips, picked at random.
         /// </summary>

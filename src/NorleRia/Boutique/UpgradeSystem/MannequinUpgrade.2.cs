@@ -7,6 +7,7 @@ namespace NorleRia.Boutique.UpgradeSystem
     using NorleRia.Dressup.Clothing;
     using NorleRia.Rewards;
     using NorleRia.Utilities;
+    using TelraTia;
     using UnityEngine;
 
     /// <summary>
