@@ -6,8 +6,11 @@ using System.Reflection;
 using NorleRia;
 using NorleRia.Boutique;
 using NorleRia.Boutique.Hints;
+using NorleRia.Boutique.Payoff;
+using NorleRia.Boutique.UpgradeSystem;
 using NorleRia.Dressup;
 using NorleRia.Dressup.Body;
+using Newtonsoft.Json.Linq;
 using TelraTia.LandanoAnimations;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -132,6 +135,9 @@ public static class SceneContent
             (eBoutiqueStateId.NEW_CLIENT_STATE, typeof(BoutiqueNewClientState), eBoutiqueStateId.IDLE_STATE),
             (eBoutiqueStateId.IDLE_STATE, typeof(BoutiqueIdleState), null),
             (eBoutiqueStateId.PAYOFF_AD_REWARD_STATE, typeof(BoutiqueAdRewardState), eBoutiqueStateId.IDLE_STATE),
+            (eBoutiqueStateId.PAYOFF_POPUP_STATE, typeof(BoutiquePayoffPopupState), eBoutiqueStateId.PAYOFF_REWARD_STATE),
+            (eBoutiqueStateId.PAYOFF_REWARD_STATE, typeof(BoutiquePayoffRewardState), eBoutiqueStateId.PAYOFF_POPUP_STATE),
+            (eBoutiqueStateId.PAYOFF_REMAINING_FAME_STATE, typeof(BoutiqueRemainingFameState), eBoutiqueStateId.NEW_CLIENT_STATE),
         };
         foreach (var state in states)
         {
@@ -141,7 +147,9 @@ public static class SceneContent
             boutiqueState.m_BoutiqueStateId = state.Item1;
             boutiqueState.m_NextBoutiqueStateId = state.Item3;
         }
+        LayOutPayoff(view, contextObject.GetComponentInChildren<BoutiquePayoffPopupState>(true));
         var context = (BoutiqueContext)Build(contextObject, typeof(BoutiqueContext), 0);
+        LayOutUpgrades(context);
 
         var clients = context.ClientController;
         var anchors = GetField<List<ClientAnchor>>(clients, "m_ClientAnchors");
@@ -159,6 +167,100 @@ public static class SceneContent
         {
             SetField(hints[i], "m_Sign", i == 0 ? -1 : 1);
         }
+    }
+
+    /// <summary>
+    /// The gift payoff beside the boutique's context, whose states it would take otherwise: its
+    /// context with the gift and the popup, and its states in the order they run, each gift state
+    /// with one keyframe of each of its animations. The boutique's payoff popup state runs it.
+    /// </summary>
+    private static void LayOutPayoff(GameObject view, BoutiquePayoffPopupState popupState)
+    {
+        var contextObject = new GameObject("BoutiquePayoffContext");
+        contextObject.transform.SetParent(view.transform, false);
+        contextObject.SetActive(false);
+        var ids = new string[] { eBoutiquePayoffStateId.START_STATE, eBoutiquePayoffStateId.GIFT_IN_STATE, eBoutiquePayoffStateId.GIFT_TAP_STATE, eBoutiquePayoffStateId.GIFT_BURST_STATE, eBoutiquePayoffStateId.SCROLL_AND_SCALE_STATE, eBoutiquePayoffStateId.POPUP_STATE, eBoutiquePayoffStateId.END_STATE };
+        var types = new[] { typeof(StartState), typeof(GiftInState), typeof(GiftTapState), typeof(GiftBurstState), typeof(ScrollAndScaleState), typeof(PopupState), typeof(EndState) };
+        for (int i = 0; i < ids.Length; i++)
+        {
+            var stateObject = new GameObject(ids[i]);
+            stateObject.transform.SetParent(contextObject.transform, false);
+            var state = (BoutiquePayoffState)Build(stateObject, types[i], 1);
+            state.m_BoutiquePayoffStateId = ids[i];
+            state.m_NextBoutiquePayoffStateId = i + 1 < ids.Length ? ids[i + 1] : null;
+            foreach (var field in state is GiftState ? typeof(GiftState).GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) : new FieldInfo[0])
+            {
+                var helper = field.FieldType.BaseType.GetGenericArguments()[0];
+                var values = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(helper));
+                values.Add(Activator.CreateInstance(helper));
+                helper.GetField("Time").SetValue(values[0], 0.3f);
+                var container = Activator.CreateInstance(field.FieldType);
+                SetField(container, "StartValues", Activator.CreateInstance(helper));
+                SetField(container, "Values", values);
+                SetField(container, "EndValues", Activator.CreateInstance(helper));
+                field.SetValue(state, container);
+            }
+        }
+        UnityEngine.Object.Destroy(GetField<BaseBoutiquePayoffContext>(popupState, "m_PayoffContext").gameObject);
+        SetField(popupState, "m_PayoffContext", Build(contextObject, typeof(BaseBoutiquePayoffContext), 1));
+    }
+
+    /// <summary>
+    /// The boutique's upgrades as its data file lists them, side by side, with the sticker masks
+    /// of the mannequin's clothes: a purchaseable one shows
+    /// its locked box or what it unlocks, a mannequin is a character, and the prefabs of the
+    /// clothes on display are built where their upgrade loads them.
+    /// </summary>
+    private static void LayOutUpgrades(BoutiqueContext context)
+    {
+        var controller = GetField<UpgradeController>(context, "m_UpgradeController");
+        var upgrades = ClearUpgrades(GetField<List<BaseUpgrade>>(controller, "m_Upgrades"));
+        Build(Part<Transform>(controller.gameObject, "StickerMaskPool").gameObject, typeof(NorleRia.Dressup.Clothing.StickerMaskPool), 1);
+        var prefabs = new GameObject("BoutiqueUpgradePrefabs");
+        prefabs.SetActive(false);
+        foreach (string path in new[] { "Clothes", "ClothesUpgraded" })
+        {
+            var prefab = new GameObject(path);
+            prefab.transform.SetParent(prefabs.transform, false);
+            Part<AlriLix>(prefab, "Sprite").MeshRenderer.sharedMaterial = new Material(Shader.Find("Standard"));
+            Resources.Add("Prefabs/BoutiqueUpgrades/" + path, prefab);
+        }
+        foreach (var item in JArray.Parse(Resources.Load<TextAsset>("Boutique/Upgrades").text))
+        {
+            var go = new GameObject((string)item["type"]);
+            go.transform.SetParent(controller.transform, false);
+            go.transform.localPosition = new Vector3(-600f + 400f * upgrades.Count, 0f, 0f);
+            var upgrade = (BaseUpgrade)Build(go, typeof(BaseUpgrade).Assembly.GetType("NorleRia.Boutique.UpgradeSystem." + item["type"]), 1);
+            JsonUtility.FromJsonOverwrite(item["fields"].ToString(), upgrade);
+            ClearUpgrades(GetField<List<BaseUpgrade>>(upgrade, "m_LinkedRewards"));
+            foreach (var sprite in go.GetComponentsInChildren<AlriLix>(true))
+            {
+                sprite.MeshRenderer.sharedMaterial = new Material(Shader.Find("Standard"));
+            }
+            if (upgrade is PurchaseableUpgrade)
+            {
+                SetField(GetField<object>(upgrade, "m_BaseInfo"), "m_Root", new GameObject("Locked"));
+                SetField(GetField<object>(upgrade, "m_UpgradedInfo"), "m_Root", new GameObject("Unlocked"));
+            }
+            if (upgrade is MannequinUpgrade)
+            {
+                var holder = new GameObject("Mannequin");
+                holder.SetActive(false);
+                holder.transform.SetParent(go.transform, false);
+                var mannequin = BuildCharacter(holder.transform);
+                mannequin.GetComponentInChildren<LandanoAnimator>(true).AllAnimations.Add(new AnimationClip { name = "Mannequin_01", length = 1f });
+                SetField(upgrade, "m_Mannequin", mannequin.GetComponent<Character>());
+                holder.SetActive(true);
+            }
+            upgrades.Add(upgrade);
+        }
+    }
+
+    private static List<BaseUpgrade> ClearUpgrades(List<BaseUpgrade> upgrades)
+    {
+        upgrades.ForEach(x => UnityEngine.Object.Destroy(x.gameObject));
+        upgrades.Clear();
+        return upgrades;
     }
 
     private static Component Build(GameObject go, Type type, int depth)
@@ -252,11 +354,26 @@ public static class SceneContent
 
     private static T GetField<T>(object target, string name)
     {
-        return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+        return (T)FindField(target, name).GetValue(target);
     }
 
     private static void SetField(object target, string name, object value)
     {
-        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+        FindField(target, name).SetValue(target, value);
+    }
+
+    /// <summary>
+    /// The field of that name on the target's type or one of its bases.
+    /// </summary>
+    private static FieldInfo FindField(object target, string name)
+    {
+        for (var type = target.GetType(); ; type = type.BaseType)
+        {
+            var field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+            if (field != null)
+            {
+                return field;
+            }
+        }
     }
 }

@@ -37,6 +37,7 @@ namespace Game.Tests
             Engine.Reset();
             SaveManager.Instance.Save("Requests", string.Empty);
             SaveManager.Instance.Save("CameraPosition", string.Empty);
+            SaveManager.Instance.Save("Fame", string.Empty);
             ProgressManager.Instance.HasCompletedFirstClient = hasCompletedFirstClient;
             Application.Quit();
         }

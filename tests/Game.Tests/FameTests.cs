@@ -13,7 +13,7 @@ namespace Game.Tests
             SaveManager.Instance.Save("Fame", string.Empty);
             var manager = Engine.NewSingleton<FameManager>();
             Assert.False(manager.HasPayoff);
-            Assert.Equal(new[] { "WALL", "FLOOR" }, manager.GetAllRewards().Select(x => x.ID));
+            Assert.Equal(new[] { "WALL", "FLOOR", "MANNEQUIN" }, manager.GetAllRewards().Select(x => x.ID));
 
             manager.OnRequestCompleted(60);
             Assert.True(manager.HasPayoff);

@@ -1,3 +1,5 @@
+using NorleRia.FameSystem;
+
 namespace NorleRia.Boutique
 {
     /// <summary>
@@ -11,6 +13,14 @@ namespace NorleRia.Boutique
         {
             base.OnBegin();
             m_IsDone = true;
+        }
+
+        /// <summary>
+        /// A pending fame payoff runs before the new clients.
+        /// </summary>
+        public override string GetNextStateId()
+        {
+            return FameManager.Instance.HasPayoff ? eBoutiqueStateId.PAYOFF_POPUP_STATE : base.GetNextStateId();
         }
 
         #endregion
