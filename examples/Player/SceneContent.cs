@@ -172,7 +172,8 @@ public static class SceneContent
     /// <summary>
     /// The gift payoff beside the boutique's context, whose states it would take otherwise: its
     /// context with the gift and the popup, and its states in the order they run, each gift state
-    /// with one keyframe of each of its animations. The boutique's payoff popup state runs it.
+    /// with one keyframe of each of its animations, its timelines holding their last frame. The
+    /// boutique's payoff popup state runs it.
     /// </summary>
     private static void LayOutPayoff(GameObject view, BoutiquePayoffPopupState popupState)
     {
@@ -200,6 +201,10 @@ public static class SceneContent
                 SetField(container, "EndValues", Activator.CreateInstance(helper));
                 field.SetValue(state, container);
             }
+        }
+        foreach (var director in contextObject.GetComponentsInChildren<UnityEngine.Playables.PlayableDirector>(true))
+        {
+            director.extrapolationMode = UnityEngine.Playables.DirectorWrapMode.Hold;
         }
         UnityEngine.Object.Destroy(GetField<BaseBoutiquePayoffContext>(popupState, "m_PayoffContext").gameObject);
         SetField(popupState, "m_PayoffContext", Build(contextObject, typeof(BaseBoutiquePayoffContext), 1));

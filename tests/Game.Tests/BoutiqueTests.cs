@@ -16,7 +16,7 @@ namespace Game.Tests
         /// A new start of the game on the boutique, run until the boutique reaches the state (idle
         /// by default).
         /// </summary>
-        private static BoutiqueContext OpenBoutique(string stateId = null, System.Action setUp = null)
+        internal static BoutiqueContext OpenBoutique(string stateId = null, System.Action setUp = null)
         {
             stateId = stateId ?? eBoutiqueStateId.IDLE_STATE;
             Engine.Reset();
@@ -32,7 +32,7 @@ namespace Game.Tests
             return boutique;
         }
 
-        private static void StartWithNoClients(bool hasCompletedFirstClient)
+        internal static void StartWithNoClients(bool hasCompletedFirstClient)
         {
             Engine.Reset();
             SaveManager.Instance.Save("Requests", string.Empty);

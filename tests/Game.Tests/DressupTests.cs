@@ -21,7 +21,7 @@ namespace Game.Tests
             return go.AddComponent<T>();
         }
 
-        private static void AddAtlas(string name, string sprite)
+        internal static void AddAtlas(string name, string sprite)
         {
             var atlas = ScriptableObject.CreateInstance<AlriLixAtlasData>();
             Engine.SetField(atlas, "m_AtlasName", name);
