@@ -20,6 +20,11 @@ namespace NorleRia.FameSystem
         private BaseRewardData m_Reward;
         [SerializeField]
         private List<string> m_Clothing = new List<string>();
+        /// <summary>
+        /// The reward when it is clothes, in place of m_Reward.
+        /// </summary>
+        [SerializeField]
+        private ClothingRewardData m_ClothingReward;
 
         #endregion
 
@@ -37,7 +42,7 @@ namespace NorleRia.FameSystem
 
         public BaseRewardData Reward
         {
-            get { return m_Reward; }
+            get { return m_ClothingReward != null ? m_ClothingReward : m_Reward; }
         }
 
         /// <summary>
