@@ -157,7 +157,8 @@ public static class SceneContent
             boutiqueState.m_BoutiqueStateId = state.Item1;
             boutiqueState.m_NextBoutiqueStateId = state.Item3;
         }
-        LayOutPayoff(view, contextObject.GetComponentInChildren<BoutiquePayoffPopupState>(true));
+        LayOutPayoff(view, contextObject.GetComponentInChildren<BoutiquePayoffPopupState>(true), typeof(BaseBoutiquePayoffContext));
+        LayOutPayoff(view, contextObject.GetComponentInChildren<BoutiqueAdRewardState>(true), typeof(BoutiqueAdRewardPayoffContext));
         var context = (BoutiqueContext)Build(contextObject, typeof(BoutiqueContext), 0);
         LayOutUpgrades(context);
 
@@ -218,11 +219,11 @@ public static class SceneContent
     /// The gift payoff beside the boutique's context, whose states it would take otherwise: its
     /// context with the gift and the popup, and its states in the order they run, each gift state
     /// with one keyframe of each of its animations, its timelines holding their last frame. The
-    /// boutique's payoff popup state runs it.
+    /// boutique state given (the payoff popup, the ad reward) runs it.
     /// </summary>
-    private static void LayOutPayoff(GameObject view, BoutiquePayoffPopupState popupState)
+    private static void LayOutPayoff(GameObject view, BoutiqueState popupState, Type contextType)
     {
-        var contextObject = new GameObject("BoutiquePayoffContext");
+        var contextObject = new GameObject(contextType.Name);
         contextObject.transform.SetParent(view.transform, false);
         contextObject.SetActive(false);
         var ids = new string[] { eBoutiquePayoffStateId.START_STATE, eBoutiquePayoffStateId.GIFT_IN_STATE, eBoutiquePayoffStateId.GIFT_TAP_STATE, eBoutiquePayoffStateId.GIFT_BURST_STATE, eBoutiquePayoffStateId.SCROLL_AND_SCALE_STATE, eBoutiquePayoffStateId.POPUP_STATE, eBoutiquePayoffStateId.END_STATE };
@@ -252,7 +253,7 @@ public static class SceneContent
             director.extrapolationMode = UnityEngine.Playables.DirectorWrapMode.Hold;
         }
         UnityEngine.Object.Destroy(GetField<BaseBoutiquePayoffContext>(popupState, "m_PayoffContext").gameObject);
-        SetField(popupState, "m_PayoffContext", Build(contextObject, typeof(BaseBoutiquePayoffContext), 1));
+        SetField(popupState, "m_PayoffContext", Build(contextObject, contextType, 1));
     }
 
     /// <summary>

@@ -1,19 +1,19 @@
+using NorleRia.Boutique.Payoff;
 using UnityEngine;
 
 namespace NorleRia.Boutique
 {
     /// <summary>
-    /// The payoff of a watched ad, whose reward is already earned: the payoff overlay shows for a
-    /// while, then hides, and the flow goes back to the state after it.
+    /// The payoff of a watched ad, whose reward is already earned: the overlay shows and the ad
+    /// reward's gift payoff runs, its gift coming out of the top bar's ad button, until its popup
+    /// closes.
     /// </summary>
     public class BoutiqueAdRewardState : BoutiqueState
     {
         #region Fields
 
         [SerializeField]
-        private float m_ShowTime = 1.5f;
-
-        private float m_Time;
+        private BoutiqueAdRewardPayoffContext m_PayoffContext;
 
         #endregion
 
@@ -24,17 +24,13 @@ namespace NorleRia.Boutique
             base.OnBegin();
             m_BoutiqueContext.DidAdPayoff = true;
             m_BoutiqueContext.PayoffOverlay.Show();
-            m_Time = 0f;
+            m_PayoffContext.StartFlow();
         }
 
         public override void UpdateState()
         {
             base.UpdateState();
-            m_Time += Time.deltaTime;
-            if (m_Time >= m_ShowTime && m_BoutiqueContext.PayoffOverlay.CurrentState == PayoffOverlay.eState.SHOWN)
-            {
-                m_BoutiqueContext.PayoffOverlay.Hide(false, () => m_IsDone = true);
-            }
+            m_IsDone = m_PayoffContext.IsFlowDone;
         }
 
         #endregion
