@@ -48,6 +48,7 @@ public class AlriLix : MonoBehaviour
     public AlriLixAtlasData AtlasData
     {
         get { return m_AtlasData; }
+        set { m_AtlasData = value; }
     }
 
     /// <summary>

@@ -41,6 +41,14 @@ public class AlriLixAtlasData : ScriptableObject
     }
 
     /// <summary>
+    /// The names of the atlas's sprites.
+    /// </summary>
+    public List<string> Sprites
+    {
+        get { return m_Sprites.ConvertAll(x => x.name); }
+    }
+
+    /// <summary>
     /// The bundle the atlas was loaded from; null when it comes from Resources.
     /// </summary>
     public AssetBundle SourceBundle { get; set; }

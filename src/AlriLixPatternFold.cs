@@ -13,6 +13,8 @@ public class AlriLixPatternFold
     #region Constants
 
     private const string PATTERN_ORIGIN_KEY = "_PatternOrigin";
+    private const string PATTERN_EULER_KEY = "_PatternEuler";
+    private const string PATTERN_SCALE_KEY = "_PatternScale";
 
     #endregion
 
@@ -37,6 +39,22 @@ public class AlriLixPatternFold
     public eClothingCategory ClothingType
     {
         get { return m_ClothingType; }
+    }
+
+    /// <summary>
+    /// The pattern's rotation on the parts, kept on the shared material.
+    /// </summary>
+    public Vector3 Euler
+    {
+        set { m_SharedMaterial.SetVector(PATTERN_EULER_KEY, value); }
+    }
+
+    /// <summary>
+    /// The pattern's scale on the parts, kept on the shared material.
+    /// </summary>
+    public Vector3 Scale
+    {
+        set { m_SharedMaterial.SetVector(PATTERN_SCALE_KEY, value); }
     }
 
     #endregion

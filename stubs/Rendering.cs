@@ -1,4 +1,4 @@
-// Stand-in for Unity's MeshRenderer, BoxCollider and BoxCollider2D: they hold the values the code
+// Stand-in for Unity's MeshRenderer, BoxCollider, Collider2D and BoxCollider2D: they hold the values the code
 // sets; nothing is drawn and nothing collides.
 namespace UnityEngine
 {
@@ -22,7 +22,11 @@ namespace UnityEngine
         internal static Bounds BoxBounds(Transform t, Vector3 center, Vector3 size) => new Bounds(t.TransformPoint(center), Vector3.Scale(size, t.lossyScale));
     }
 
-    public class BoxCollider2D : Component
+    public class Collider2D : Behaviour
+    {
+    }
+
+    public class BoxCollider2D : Collider2D
     {
         public Vector2 offset { get; set; }
 

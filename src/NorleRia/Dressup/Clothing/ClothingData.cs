@@ -24,6 +24,34 @@ namespace NorleRia.Dressup.Clothing
             public List<string> Values;
         }
 
+        /// <summary>
+        /// The tag lists looked up and added by category, over the serialized list.
+        /// </summary>
+        public class TagTable
+        {
+            private readonly List<sTagList> m_Tags;
+
+            public TagTable(List<sTagList> tags)
+            {
+                m_Tags = tags;
+            }
+
+            public List<string> this[string category]
+            {
+                get { return m_Tags.Find(x => x.Category == category).Values; }
+            }
+
+            public bool ContainsKey(string category)
+            {
+                return m_Tags.Exists(x => x.Category == category);
+            }
+
+            public void Add(string category, List<string> values)
+            {
+                m_Tags.Add(new sTagList() { Category = category, Values = values });
+            }
+        }
+
         private const string TYPE_KEY = "TYPE_KEY";
         private const string COLOR_KEY = "COLOR_KEY";
         private const string FABRIC_KEY = "FABRIC_KEY";
@@ -47,16 +75,19 @@ namespace NorleRia.Dressup.Clothing
         public eClothingCategory ClothingType
         {
             get { return m_ClothingType; }
+            set { m_ClothingType = value; }
         }
 
         public ColourRampData ColorRamp
         {
             get { return m_ColourRamp; }
+            set { m_ColourRamp = value; }
         }
 
         public FabricData Fabric
         {
             get { return m_Fabric; }
+            set { m_Fabric = value; }
         }
 
         public List<AlriLixData> BlueprintPieces
@@ -67,6 +98,14 @@ namespace NorleRia.Dressup.Clothing
         public List<DecorationAndStickerData> Decoration
         {
             get { return m_Decoration; }
+        }
+
+        /// <summary>
+        /// The item's tags by category; a value list read here is the one the item holds.
+        /// </summary>
+        public TagTable Tags
+        {
+            get { return new TagTable(m_Tags); }
         }
 
         /// <summary>

@@ -18,6 +18,7 @@ namespace NorleRia.Dressup.Clothing
         public string AnchorName
         {
             get { return m_AnchorName; }
+            set { m_AnchorName = value; }
         }
 
         public override Hashtable Serialize()

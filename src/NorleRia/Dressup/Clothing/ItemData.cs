@@ -17,6 +17,7 @@ namespace NorleRia.Dressup.Clothing
         public string ID
         {
             get { return m_ID; }
+            set { m_ID = value; }
         }
 
         /// <summary>

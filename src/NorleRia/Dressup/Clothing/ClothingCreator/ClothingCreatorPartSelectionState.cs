@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using NorleRia.Dressup.Tags;
+using TelraTia;
 using UnityEngine.UI;
 using Debug = UnityEngine.Debug;
 
