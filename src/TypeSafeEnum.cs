@@ -49,6 +49,14 @@ public abstract class TypeSafeEnum
         return ReferenceEquals(typeSafeEnum, null) ? null : typeSafeEnum.Value;
     }
 
+    /// <summary>
+    /// The Value, so an instance formats as its name, as in file paths and option texts.
+    /// </summary>
+    public override string ToString()
+    {
+        return Value;
+    }
+
     #endregion
 
     #region Protected methods

@@ -8,6 +8,7 @@ using NorleRia.Boutique;
 using NorleRia.Boutique.Hints;
 using NorleRia.Dressup;
 using NorleRia.Dressup.Body;
+using NorleRia.Dressup.Clothing.ClothingCreator;
 using TelraTia.LandanoAnimations;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -159,6 +160,42 @@ public static class SceneContent
         {
             SetField(hints[i], "m_Sign", i == 0 ? -1 : 1);
         }
+    }
+
+    /// <summary>
+    /// The clothing creator's scene: its camera, the view with its context, the four steps and the
+    /// character that shows the item and takes its stickers.
+    /// </summary>
+    public static ClothingCreatorContext LayOutClothingCreator(Scene scene)
+    {
+        var cameraObject = new GameObject("Main Camera") { tag = "MainCamera" };
+        SceneManager.MoveGameObjectToScene(cameraObject, scene);
+        cameraObject.AddComponent<Camera>().orthographic = true;
+
+        var root = new GameObject("ClothingCreator");
+        SceneManager.MoveGameObjectToScene(root, scene);
+        root.SetActive(false);
+        var character = BuildCharacter(root.transform);
+        var view = new GameObject("ClothingCreatorView");
+        view.transform.SetParent(root.transform, false);
+        var context = GetField<ClothingCreatorContext>(Build(view, typeof(ClothingCreatorView), 0), "m_ClothingCreatorContext");
+        var states = new (string, Type)[]
+        {
+            (eClothingCreatorStateId.NAMING_STATE, typeof(ClothingCreatorNamingState)),
+            (eClothingCreatorStateId.PART_SELECTION_STATE, typeof(ClothingCreatorPartSelectionState)),
+            (eClothingCreatorStateId.FABRIC_SELECTION_STATE, typeof(ClothingCreatorFabricSelectionState)),
+            (eClothingCreatorStateId.STICKER_SELECTION_STATE, typeof(ClothingCreatorStickerSelectionState)),
+        };
+        foreach (var state in states)
+        {
+            var stateObject = new GameObject(state.Item1);
+            stateObject.transform.SetParent(context.transform, false);
+            ((ClothingCreatorState)Build(stateObject, state.Item2, 2)).m_ClothingCreatorStateId = state.Item1;
+        }
+        SetField(context, "m_Character", character);
+        SetField(context.GetComponentInChildren<ClothingStickerManager>(true), "m_Character", character);
+        root.SetActive(true);
+        return context;
     }
 
     private static Component Build(GameObject go, Type type, int depth)

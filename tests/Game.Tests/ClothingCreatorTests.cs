@@ -1,6 +1,9 @@
+using System.IO;
+using NorleRia.Dressup;
 using NorleRia.Dressup.Clothing;
 using NorleRia.Dressup.Clothing.ClothingCreator;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -34,6 +37,57 @@ namespace Game.Tests
             Engine.GetField<Button>(items[0], "m_RemoveButton").onClick.Invoke();
             Assert.Equal(new[] { "TO_V02_P02_G" }, data.BlueprintPieces.ConvertAll(x => x.ID));
             Assert.Equal(1, refreshes);
+        }
+
+        [Fact]
+        public void ClothingCreatorNamesAndMakesANewItemAndSavesIt()
+        {
+            Engine.Reset();
+            // Catalogue.Save writes under Assets/ of the working folder, which has to exist.
+            string folder = Path.Combine(Engine.DataPath, "Creator");
+            Directory.CreateDirectory(Path.Combine(folder, "Assets/OtherResources/Text/Clothes/SHIRT"));
+            string workingFolder = Directory.GetCurrentDirectory();
+            Directory.SetCurrentDirectory(folder);
+            try
+            {
+                var context = SceneContent.LayOutClothingCreator(SceneManager.GetActiveScene());
+                EngineLoop.Frame();
+                var naming = (ClothingCreatorNamingState)context.CurrentState;
+                Assert.False(context.NextButton.gameObject.activeSelf);
+
+                Engine.GetField<InputField>(naming, "m_FileName_Save").text = "SHIRT_NEW";
+                Engine.GetField<InputField>(naming, "m_FileName_Load").text = "SHIRT_NEW";
+                EngineLoop.Frame();
+                Next(context);
+                var part = (ClothingCreatorPartSelectionState)context.CurrentState;
+                var sprites = Engine.GetField<Dropdown>(part, "m_SpriteDropdown");
+                sprites.value = sprites.options.FindIndex(x => x.text == "TO_V02_P02_G");
+
+                Next(context);
+                var fabric = (ClothingCreatorFabricSelectionState)context.CurrentState;
+                Engine.GetField<Dropdown>(fabric, "m_FabricDropdown").value = 1;
+                Engine.GetField<Dropdown>(fabric, "m_ColorDropdown").value = 1;
+
+                Next(context);
+                Assert.IsType<ClothingCreatorStickerSelectionState>(context.CurrentState);
+                Next(context);
+
+                var saved = CatalogueManager.LoadImmediate().LoadData("SHIRT_NEW");
+                Assert.Same(eClothingCategory.SHIRT, saved.ClothingType);
+                Assert.Equal(new[] { "TO_V01_P02_G", "TO_V02_P02_G" }, saved.BlueprintPieces.ConvertAll(x => x.ID));
+                Assert.Equal("STRIPES", saved.Fabric.ID);
+                Assert.Equal("PINK", saved.Fabric.ColorRamp.ID);
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(workingFolder);
+            }
+        }
+
+        private static void Next(ClothingCreatorContext context)
+        {
+            context.NextButton.onClick.Invoke();
+            EngineLoop.Frame();
         }
     }
 }
