@@ -18,8 +18,8 @@ using UnityEngine.SceneManagement;
 /// game, a GameObject named after the scene with the view class of that name, whose serialized
 /// references are new child objects (filled the same way, a few levels deep; a list of parts holds
 /// three), and the layout its scene file sets (the boutique's camera, context, states, client
-/// anchors and hints). The prefabs the code loads are built the same way. Layout only: no game
-/// rule is played here.
+/// anchors and hints; the clothing creator's view, steps and character). The prefabs the code
+/// loads are built the same way. Layout only: no game rule is played here.
 /// </summary>
 public static class SceneContent
 {

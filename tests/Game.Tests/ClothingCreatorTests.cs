@@ -73,7 +73,9 @@ namespace Game.Tests
                 Next(context);
 
                 var saved = CatalogueManager.LoadImmediate().LoadData("SHIRT_NEW");
+                Assert.Equal("SHIRT_NEW", saved.ID);
                 Assert.Same(eClothingCategory.SHIRT, saved.ClothingType);
+                Assert.Equal("TSHIRT", saved.GetMainSubtype());
                 Assert.Equal(new[] { "TO_V01_P02_G", "TO_V02_P02_G" }, saved.BlueprintPieces.ConvertAll(x => x.ID));
                 Assert.Equal("STRIPES", saved.Fabric.ID);
                 Assert.Equal("PINK", saved.Fabric.ColorRamp.ID);
