@@ -43,6 +43,9 @@ namespace Game.Tests
         public void ClothingCreatorNamesAndMakesANewItemAndSavesIt()
         {
             Engine.Reset();
+            // The tag table, read here first, keeps its hashtag texts: the language comes first,
+            // as at the start.
+            LocalizationManager.Instance.InitWithSavedLanguage();
             // Catalogue.Save writes under Assets/ of the working folder, which has to exist.
             string folder = Path.Combine(Engine.DataPath, "Creator");
             Directory.CreateDirectory(Path.Combine(folder, "Assets/OtherResources/Text/Clothes/SHIRT"));
