@@ -75,6 +75,15 @@ public class SaveManager : Singleton<SaveManager>
         return m_SaveFile.Save();
     }
 
+    /// <summary>
+    /// Drops every saved value and writes the emptied file.
+    /// </summary>
+    public void Clear()
+    {
+        m_SaveFile.Clear();
+        Save();
+    }
+
     public int Load(string key, int defaultValue)
     {
         return m_SaveFile.Load(key, defaultValue);

@@ -17,5 +17,16 @@ public static class SaveUtilities
         return new Vector3(float.Parse(parts[0], CultureInfo.InvariantCulture), float.Parse(parts[1], CultureInfo.InvariantCulture), float.Parse(parts[2], CultureInfo.InvariantCulture));
     }
 
+    /// <summary>
+    /// Debug: wipes the player's progress, the save data and the preferences, and quits, so that
+    /// the game starts anew.
+    /// </summary>
+    public static void GameReset()
+    {
+        SaveManager.Instance.Clear();
+        PlayerPrefs.DeleteAll();
+        Application.Quit();
+    }
+
     #endregion
 }

@@ -39,6 +39,10 @@ public class TopBarManager : SingletonComponent<TopBarManager>
     /// <summary>
     /// The bursts of the bar's gift and of its ads button, out of which a payoff's gift comes.
     /// </summary>
+    [Tooltip("Shows the total fame.")]
+    [SerializeField]
+    private TextMesh m_FameText;
+
     [SerializeField]
     private TimelineAnimationStarter m_GiftBurst;
 
@@ -52,6 +56,14 @@ public class TopBarManager : SingletonComponent<TopBarManager>
     public UIButton AdsButton
     {
         get { return m_AdsButton; }
+    }
+
+    /// <summary>
+    /// The flow action of the back button.
+    /// </summary>
+    public string BackAction
+    {
+        get { return m_BackAction; }
     }
 
     /// <summary>
@@ -84,6 +96,17 @@ public class TopBarManager : SingletonComponent<TopBarManager>
         if (m_BackButton != null)
         {
             m_BackButton.enabled = isEnabled;
+        }
+    }
+
+    /// <summary>
+    /// The fame shown is the total fame.
+    /// </summary>
+    public void RefreshFameDisplay()
+    {
+        if (m_FameText != null)
+        {
+            m_FameText.text = NorleRia.FameSystem.FameManager.Instance.TotalFame.ToString();
         }
     }
 

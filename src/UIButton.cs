@@ -43,6 +43,7 @@ public class UIButton : MonoBehaviour, IBUIButton
     /// </summary>
     public void OnTouchDown()
     {
+        TouchManager.Instance.SetTouched(this, true);
         Respond(ButtonDownResponse);
     }
 
@@ -51,6 +52,7 @@ public class UIButton : MonoBehaviour, IBUIButton
     /// </summary>
     public void OnTouchUp()
     {
+        TouchManager.Instance.SetTouched(this, false);
         Respond(ButtonUpResponse);
         Respond(ButtonFiredResponse);
     }
@@ -60,6 +62,7 @@ public class UIButton : MonoBehaviour, IBUIButton
     /// </summary>
     public void OnTouchCancel()
     {
+        TouchManager.Instance.SetTouched(this, false);
         Respond(ButtonCancelResponse);
     }
 

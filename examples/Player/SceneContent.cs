@@ -51,6 +51,10 @@ public static class SceneContent
             {
                 LayOutBoutique(go);
             }
+            if (type == typeof(NorleRia.DebugMenu.DebugMenuView))
+            {
+                LayOutDebugMenu(go);
+            }
             if (type == typeof(DressUpView))
             {
                 LayOutDressUp(go);
@@ -349,6 +353,20 @@ public static class SceneContent
         SetField(context.GetComponentInChildren<ClothingStickerManager>(true), "m_Character", character);
         root.SetActive(true);
         return context;
+    }
+
+    /// <summary>
+    /// The debug menu's sub-menus: clients, dress-up, fame and inventory.
+    /// </summary>
+    private static void LayOutDebugMenu(GameObject view)
+    {
+        var subMenus = GetField<List<NorleRia.DebugMenu.DebugSubMenu>>(view.GetComponent<NorleRia.DebugMenu.DebugMenuView>(), "m_SubMenus");
+        subMenus.ForEach(x => UnityEngine.Object.DestroyImmediate(x.gameObject));
+        subMenus.Clear();
+        foreach (var type in new[] { typeof(NorleRia.DebugMenu.ClientMenu), typeof(NorleRia.DebugMenu.DressUpMenu), typeof(NorleRia.DebugMenu.FameMenu), typeof(NorleRia.DebugMenu.InventoryMenu) })
+        {
+            subMenus.Add((NorleRia.DebugMenu.DebugSubMenu)BuildPart(view, type.Name, type, 0));
+        }
     }
 
     private static Component Build(GameObject go, Type type, int depth)

@@ -1,3 +1,4 @@
+using TelraTia;
 using UnityEngine;
 using UnityEngine.UI;
 using NorleRia.Boutique;

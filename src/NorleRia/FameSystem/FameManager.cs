@@ -226,6 +226,32 @@ namespace NorleRia.FameSystem
         }
 
         /// <summary>
+        /// Debug: sets the total fame and saves it. With the payoff, the fame gained is left for the
+        /// boutique to pay off; without, all of it counts as paid off.
+        /// </summary>
+        public void DEBUG_SetFame(int fame, bool isPayoffPending)
+        {
+            m_TotalFame = fame;
+            m_PaidFame = isPayoffPending ? Mathf.Min(m_PaidFame, fame) : fame;
+
+            SaveManager.Instance.Save(SAVE_KEY, JsonUtility.ToJson(this));
+            SaveManager.Instance.Save();
+        }
+
+        /// <summary>
+        /// Debug: sets the total fame to the fame of that rank; false when no rank has that number.
+        /// </summary>
+        public bool DEBUG_SetLevel(int level, bool isPayoffPending)
+        {
+            FameRank rank = m_File.m_Ranks.Find(x => x.RankNumber == level);
+            if (rank != null)
+            {
+                DEBUG_SetFame(rank.Fame, isPayoffPending);
+            }
+            return rank != null;
+        }
+
+        /// <summary>
         /// Adds the fame a completed request earned to the total and saves it; the boutique pays it
         /// off later.
         /// </summary>

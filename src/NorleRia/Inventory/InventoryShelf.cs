@@ -8,7 +8,7 @@ namespace NorleRia.Inventory
 {
     /// <summary>
     /// One shelf of the inventory: a slot per item, each a button with a mark shown while its item
-    /// is locked. Tapping an item puts it on the character, or takes it off when it is worn; a
+    /// is locked, and its id shown when the debug menu asks for it. Tapping an item puts it on the character, or takes it off when it is worn; a
     /// locked item stays off.
     /// </summary>
     public class InventoryShelf : MonoBehaviour
@@ -23,6 +23,12 @@ namespace NorleRia.Inventory
         /// </summary>
         [SerializeField]
         private List<GameObject> m_LockedMarks = new List<GameObject>();
+
+        /// <summary>
+        /// The labels of the items' ids, one per slot, shown while the debug menu asks for them.
+        /// </summary>
+        [SerializeField]
+        private List<TextMesh> m_ItemNames = new List<TextMesh>();
 
         private List<ClothingData> m_Items = new List<ClothingData>();
 
@@ -87,6 +93,11 @@ namespace NorleRia.Inventory
             for (int i = 0; i < m_LockedMarks.Count; i++)
             {
                 m_LockedMarks[i].SetActive(i < m_Items.Count && IsLocked(m_Items[i]));
+            }
+            for (int i = 0; i < m_ItemNames.Count; i++)
+            {
+                m_ItemNames[i].gameObject.SetActive(InventoryContainer.DisplayClothingNames && i < m_Items.Count);
+                m_ItemNames[i].text = i < m_Items.Count ? m_Items[i].ID : string.Empty;
             }
         }
 

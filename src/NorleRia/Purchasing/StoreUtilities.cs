@@ -21,6 +21,16 @@ namespace NorleRia.Purchasing
         #region Types
 
         /// <summary>
+        /// How the debug menu sets the pack's categories: as the store has them, or locked. No state
+        /// unlocks what is not bought.
+        /// </summary>
+        public enum eLockState
+        {
+            DEFAULT,
+            LOCKED,
+        }
+
+        /// <summary>
         /// The locked categories' data file: the pack's product and the categories it unlocks.
         /// </summary>
         [Serializable]
@@ -39,6 +49,11 @@ namespace NorleRia.Purchasing
         #endregion
 
         #region Properties
+
+        /// <summary>
+        /// Debug: LOCKED keeps the pack's categories locked even once bought.
+        /// </summary>
+        public static eLockState Debug_LockState { get; set; }
 
         private static LockedCategoriesFile File
         {
@@ -77,7 +92,7 @@ namespace NorleRia.Purchasing
             }
 
             StoreProduct product = Store.Instance.GetProduct(File.m_ProductID);
-            return product != null && product.HasReceipt;
+            return Debug_LockState == eLockState.DEFAULT && product != null && product.HasReceipt;
         }
 
         #endregion
