@@ -1,4 +1,6 @@
 using System;
+using Landano.Advertisements;
+using TelraTia.AgeGates;
 using UnityEngine;
 
 /// <summary>
@@ -83,6 +85,10 @@ public class TopBarManager : SingletonComponent<TopBarManager>
         if (m_BackButton != null)
         {
             m_BackButton.ButtonFiredResponse += OnBackButtonPressed;
+        }
+        if (m_AdsButton != null)
+        {
+            m_AdsButton.ButtonFiredResponse += OnAdsButtonFired;
         }
     }
 
@@ -196,6 +202,36 @@ public class TopBarManager : SingletonComponent<TopBarManager>
         {
             onBurstDone();
         }
+    }
+
+    /// <summary>
+    /// An active ads button asks for the age gate, then shows a reward ad; the handlers hear of
+    /// both.
+    /// </summary>
+    private void OnAdsButtonFired()
+    {
+        if (m_AdsButton.enabled)
+        {
+            AgeGateBuilder builder = new AgeGateBuilder();
+            builder.Succeeded += OnAdsAgeGatePassed;
+            builder.ShowAgeGate();
+        }
+    }
+
+    private void OnAdsAgeGatePassed()
+    {
+        if (m_OnAgeGateResult != null)
+        {
+            m_OnAgeGateResult(true);
+        }
+        AdvertisementHelper.ShowRewardAd(isShown =>
+        {
+            Action onAdDone = isShown ? m_OnAdSuccess : m_OnAdFail;
+            if (onAdDone != null)
+            {
+                onAdDone();
+            }
+        });
     }
 
     private void OnBackButtonPressed()

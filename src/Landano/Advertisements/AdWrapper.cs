@@ -71,6 +71,15 @@ namespace Landano.Advertisements
         /// </summary>
         public abstract bool IsRewardAdLoaded(string adUnit);
 
+        /// <summary>
+        /// Shows a reward ad of the configured reward locations, highest priority first; the
+        /// callback tells whether one was shown.
+        /// </summary>
+        public void ShowRewardAd(Action<bool> callback)
+        {
+            HandleAd(m_Configuration.Locations.Where(e => e.AdType() == AdConfig.AdType.Reward).OrderBy(e => e.Priority), callback);
+        }
+
         #endregion
 
         #region Protected methods

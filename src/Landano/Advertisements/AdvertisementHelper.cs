@@ -56,6 +56,23 @@ namespace Landano.Advertisements
             m_Initialized = true;
         }
 
+        /// <summary>
+        /// Shows a reward ad through the first ready ad service, by priority; the callback tells
+        /// whether one was shown (false when no service is ready).
+        /// </summary>
+        public static void ShowRewardAd(System.Action<bool> callback)
+        {
+            AdService service = DependencyContainer.ResolveAll<AdService>().OrderBy(s => s.Priority).FirstOrDefault(s => s.Advertisement.IsInitComplete);
+            if (service != null)
+            {
+                service.Advertisement.ShowRewardAd(callback);
+            }
+            else
+            {
+                callback(false);
+            }
+        }
+
         #endregion
     }
 }
