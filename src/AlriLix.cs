@@ -73,6 +73,15 @@ public class AlriLix : MonoBehaviour
     /// <summary>
     /// The vertex colour of the sprite; the colour ramp shaders read their ramp rows from it.
     /// </summary>
+    /// <summary>
+    /// The alpha of the sprite's colour.
+    /// </summary>
+    public float Alpha
+    {
+        get { return m_Color.a; }
+        set { m_Color.a = value; }
+    }
+
     public Color color
     {
         get { return m_Color; }

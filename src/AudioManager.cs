@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -18,6 +19,11 @@ public class AudioManager : SingletonComponent<AudioManager>
     private string m_CurrentMusic;
 
     private int m_MusicStartCount;
+
+    /// <summary>
+    /// The looping sounds playing, by tag, with the clip each ends on.
+    /// </summary>
+    private readonly Dictionary<string, AudioClip> m_LoopingSFX = new Dictionary<string, AudioClip>();
 
     #endregion
 
@@ -73,6 +79,35 @@ public class AudioManager : SingletonComponent<AudioManager>
         {
             m_CurrentMusic = IN_GAME_MUSIC;
             m_MusicStartCount++;
+        }
+    }
+
+    public void StopMusic()
+    {
+        m_CurrentMusic = null;
+    }
+
+    /// <summary>
+    /// Plays the start clip (if any), then loops the loop clip under the tag until
+    /// StopLoopingSFX, which plays the end clip.
+    /// </summary>
+    public void PlayLoopingSFX(string tag, AudioClip startClip, AudioClip loopClip, AudioClip endClip)
+    {
+        PlaySFX(startClip);
+        PlaySFX(loopClip);
+        m_LoopingSFX[tag] = endClip;
+    }
+
+    /// <summary>
+    /// Ends the loop of the tag with its end clip; nothing when it isn't playing.
+    /// </summary>
+    public void StopLoopingSFX(string tag)
+    {
+        AudioClip endClip;
+        if (m_LoopingSFX.TryGetValue(tag, out endClip))
+        {
+            m_LoopingSFX.Remove(tag);
+            PlaySFX(endClip);
         }
     }
 

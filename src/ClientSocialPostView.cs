@@ -7,6 +7,7 @@ using NorleRia.Dressup.Requests;
 using TelraTia.Extensions;
 using NorleRia.Utilities;
 using NorleRia.FameSystem;
+using Landano;
 
 public class ClientSocialPostView : View
 {

@@ -9,6 +9,12 @@ public class LocalizedText : MonoBehaviour
 
     private string m_Value = string.Empty;
 
+    /// <summary>
+    /// The string-table key the label shows when refreshed; none leaves the text as given.
+    /// </summary>
+    [SerializeField]
+    private string m_Key = string.Empty;
+
     #endregion
 
     #region Properties
@@ -25,6 +31,17 @@ public class LocalizedText : MonoBehaviour
     public void UpdateText(string text)
     {
         m_Value = text ?? string.Empty;
+    }
+
+    /// <summary>
+    /// Shows the key's text in the current language again.
+    /// </summary>
+    public void RefreshText()
+    {
+        if (!string.IsNullOrEmpty(m_Key))
+        {
+            UpdateText(LocalizationManager.Instance.GetLocalizedString(m_Key));
+        }
     }
 
     #endregion

@@ -34,6 +34,24 @@ public class SceneTransitionManager : SingletonComponent<SceneTransitionManager>
     }
 
     /// <summary>
+    /// Uncovers the scene on the screen's capture of the panel, then puts the live panel in the
+    /// capture's place and calls onDone.
+    /// </summary>
+    public void ShowScreen(Action onDone, bool immediate, GameObject panel, Renderer screen)
+    {
+        screen.enabled = true;
+        ShowScreen(() =>
+        {
+            panel.SetActive(true);
+            screen.gameObject.SetActive(false);
+            if (onDone != null)
+            {
+                onDone();
+            }
+        }, immediate);
+    }
+
+    /// <summary>
     /// Uncovers the scene.
     /// </summary>
     public void ShowScreenFadeIn()
@@ -57,6 +75,29 @@ public class SceneTransitionManager : SingletonComponent<SceneTransitionManager>
         Transform phone = CellphoneAnimator.Instance.transform;
         Vector3 from = phone.position;
         StartCoroutine(InterpolateValue.Animate(m_TransitionTime, r => phone.position = Vector3.Lerp(from, target.position, r), onDone));
+    }
+
+    /// <summary>
+    /// Slides the screen's capture down out of view with the cellphone, which hides as well when
+    /// hideCellphone, then hides the capture and calls onDone.
+    /// </summary>
+    public void TriggerCellphoneHide(Renderer screen, bool hideCellphone, Action onDone)
+    {
+        if (hideCellphone)
+        {
+            CellphoneAnimator.Instance.Hide(false);
+        }
+        Transform capture = screen.transform;
+        Vector3 from = capture.position;
+        Vector3 to = from + Vector3.down * 2f * CameraManager.Instance.MainCamera.orthographicSize;
+        StartCoroutine(InterpolateValue.Animate(m_TransitionTime, r => capture.position = Vector3.Lerp(from, to, r), () =>
+        {
+            screen.gameObject.SetActive(false);
+            if (onDone != null)
+            {
+                onDone();
+            }
+        }));
     }
 
     /// <summary>

@@ -1,4 +1,6 @@
 using System;
+using NorleRia.FameSystem;
+using NorleRia.Utilities;
 using UnityEngine;
 
 /// <summary>
@@ -28,6 +30,31 @@ public class TopBarManager : SingletonComponent<TopBarManager>
 
     private bool m_IsBackButtonEnabled = true;
 
+    [Header("Fame")]
+    [SerializeField]
+    private BoundedText m_FameText;
+
+    [SerializeField]
+    private BoundedText m_RankText;
+
+    /// <summary>
+    /// The hearts that fly into the fame bar.
+    /// </summary>
+    [SerializeField]
+    private SteeredParticles m_FameParticles;
+
+    [SerializeField]
+    private Transform m_FameBar;
+
+    /// <summary>
+    /// The gift button opens a rank's reward; it pulses while a payoff is pending.
+    /// </summary>
+    [SerializeField]
+    private UIButton m_GiftButton;
+
+    [SerializeField]
+    private Pulse m_GiftPulse;
+
     private string m_AdRewardId;
 
     private Action m_OnAdSuccess;
@@ -52,6 +79,11 @@ public class TopBarManager : SingletonComponent<TopBarManager>
     {
         get { return m_AdRewardId; }
     }
+
+    /// <summary>
+    /// Whether the gift button's hint may show; off while the first payoff runs.
+    /// </summary>
+    public bool CanShowGiftHint { get; set; } = true;
 
     #endregion
 
@@ -134,6 +166,60 @@ public class TopBarManager : SingletonComponent<TopBarManager>
         m_OnAgeGateResult -= onAgeGateResult;
     }
 
+    /// <summary>
+    /// Adds the fame to FameManager, then flies one heart per fame point (as many as the bar's
+    /// particles hold) from the spawn position into the fame bar, the bar showing the rank of the
+    /// previous level until they are all in; then the bar shows the new fame and rank, the gift
+    /// pulses if a payoff is pending, and onDone is called.
+    /// </summary>
+    public void AddFameWithParticles(int fame, int previousLevel, Vector3 spawnPosition, Action onDone)
+    {
+        FameManager.Instance.OnRequestCompleted(fame);
+        if (m_RankText != null)
+        {
+            m_RankText.UpdateText(previousLevel.ToString());
+        }
+
+        if (m_FameParticles == null)
+        {
+            OnFameParticlesDone(onDone);
+            return;
+        }
+        m_FameParticles.Initialize(m_FameBar.position, true, null, null, parameters => OnFameParticlesDone(onDone));
+        m_FameParticles.Emit(spawnPosition, fame, true);
+    }
+
+    public void PlayGiftPulse()
+    {
+        if (m_GiftPulse != null)
+        {
+            m_GiftPulse.Play();
+        }
+    }
+
+    /// <summary>
+    /// Shows FameManager's total fame and rank.
+    /// </summary>
+    public void RefreshFameDisplay()
+    {
+        if (m_FameText != null)
+        {
+            m_FameText.UpdateText(FameManager.Instance.TotalFame.ToString());
+        }
+        if (m_RankText != null)
+        {
+            m_RankText.UpdateText(FameManager.Instance.CurrentRank.RankNumber.ToString());
+        }
+    }
+
+    public void DisableGiftButton()
+    {
+        if (m_GiftButton != null)
+        {
+            m_GiftButton.SetEnabled(false);
+        }
+    }
+
     #endregion
 
     #region Private methods
@@ -143,6 +229,19 @@ public class TopBarManager : SingletonComponent<TopBarManager>
         if (m_IsBackButtonEnabled && !string.IsNullOrEmpty(m_BackAction))
         {
             FlowManager.Instance.TriggerAction(m_BackAction);
+        }
+    }
+
+    private void OnFameParticlesDone(Action onDone)
+    {
+        RefreshFameDisplay();
+        if (FameManager.Instance.HasPayoff)
+        {
+            PlayGiftPulse();
+        }
+        if (onDone != null)
+        {
+            onDone();
         }
     }
 

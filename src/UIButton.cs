@@ -20,6 +20,13 @@ public class UIButton : MonoBehaviour, IBUIButton
     /// </summary>
     public AlriLix m_IconSprite;
 
+    /// <summary>
+    /// The sprites the button's own sprite shows while up and while held down; none keeps it.
+    /// </summary>
+    public string m_ButtonUpSpriteName;
+
+    public string m_ButtonDownSpriteName;
+
     private bool m_IsEnabled = true;
 
     #endregion
@@ -43,6 +50,7 @@ public class UIButton : MonoBehaviour, IBUIButton
     /// </summary>
     public void OnTouchDown()
     {
+        ShowSprite(m_ButtonDownSpriteName);
         Respond(ButtonDownResponse);
     }
 
@@ -51,6 +59,7 @@ public class UIButton : MonoBehaviour, IBUIButton
     /// </summary>
     public void OnTouchUp()
     {
+        RefreshVisualStartState();
         Respond(ButtonUpResponse);
         Respond(ButtonFiredResponse);
     }
@@ -60,6 +69,7 @@ public class UIButton : MonoBehaviour, IBUIButton
     /// </summary>
     public void OnTouchCancel()
     {
+        RefreshVisualStartState();
         Respond(ButtonCancelResponse);
     }
 
@@ -68,9 +78,25 @@ public class UIButton : MonoBehaviour, IBUIButton
         m_IsEnabled = isEnabled;
     }
 
+    /// <summary>
+    /// Shows the up sprite, as the button stands before any touch.
+    /// </summary>
+    public void RefreshVisualStartState()
+    {
+        ShowSprite(m_ButtonUpSpriteName);
+    }
+
     #endregion
 
     #region Private methods
+
+    private void ShowSprite(string spriteName)
+    {
+        if (m_Sprite != null && !string.IsNullOrEmpty(spriteName))
+        {
+            m_Sprite.SwitchSprite(spriteName);
+        }
+    }
 
     private void Respond(Action response)
     {

@@ -1,4 +1,4 @@
-// Stand-in for Unity's particle system (UnityEngine.ParticleSystem): nothing is drawn; particles
+// Stand-in for Unity's particle system (UnityEngine.ParticleSystem) and its renderer: nothing is drawn; particles
 // are emitted at once or by the bursts over the frames of EngineLoop, age by the frame's time and
 // die at the end of their lifetime, so they can be counted, read and written back.
 using System;
@@ -230,5 +230,11 @@ namespace UnityEngine
         }
 
         internal static void Reset() => s_Systems.Clear();
+    }
+
+    /// <summary>Stand-in for Unity's ParticleSystemRenderer: holds its trail material.</summary>
+    public class ParticleSystemRenderer : Renderer
+    {
+        public Material trailMaterial { get; set; }
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for Unity's text components (UnityEngine.UI.Text, UnityEngine.TextMesh and
-// TextMeshPro's TMPro.TextMeshPro): they only hold the text the code sets; nothing is drawn.
+// TextMeshPro's TMPro.TextMeshPro): they only hold the text (and TextMeshPro its material) the
+// code sets; nothing is drawn.
 using UnityEngine;
 
 namespace UnityEngine.UI
@@ -17,6 +18,11 @@ namespace TMPro
     {
         public string text { get; set; } = string.Empty;
         public Color color { get; set; } = Color.white;
+        private Material m_Material;
+        /// <summary>The font's shared material and this text's own instance of it: one material
+        /// here, made on first use.</summary>
+        public Material fontMaterial { get => material; set => material = value; }
+        public Material material { get => m_Material ??= new Material((Shader)null); set => m_Material = value; }
     }
 }
 

@@ -41,6 +41,10 @@ public static class SceneContent
             {
                 LayOutBoutique(go);
             }
+            else if (type == typeof(ClientSocialPostView))
+            {
+                LayOutClientSocialPost(go);
+            }
         }
     }
 
@@ -50,9 +54,20 @@ public static class SceneContent
     /// </summary>
     public static void AddPrefabs()
     {
+        AddLoadingScreen();
         var runner = new GameObject("BenchmarkRunner");
         runner.transform.SetParent(AddCharacterPrefab(), false);
         Resources.Add("Prefabs/Benchmark/BenchmarkRunner", runner.AddComponent<NorleRia.Benchmarking.BenchmarkRunner>());
+    }
+
+    /// <summary>
+    /// Gives the flow manager of scene 0 its loading screen prefab, kept under an inactive holder.
+    /// </summary>
+    public static void AddLoadingScreen()
+    {
+        var prefabs = new GameObject("LoadingScreenPrefab");
+        prefabs.SetActive(false);
+        FlowManager.Instance.LoadingScreenPrefab = Part<LoadingScreen>(prefabs, "LoadingScreen");
     }
 
     /// <summary>
@@ -132,6 +147,7 @@ public static class SceneContent
             (eBoutiqueStateId.NEW_CLIENT_STATE, typeof(BoutiqueNewClientState), eBoutiqueStateId.IDLE_STATE),
             (eBoutiqueStateId.IDLE_STATE, typeof(BoutiqueIdleState), null),
             (eBoutiqueStateId.PAYOFF_AD_REWARD_STATE, typeof(BoutiqueAdRewardState), eBoutiqueStateId.IDLE_STATE),
+            (eBoutiqueStateId.PAYOFF_SOCIAL_POST_STATE, typeof(BoutiqueSocialPostState), eBoutiqueStateId.NEW_CLIENT_STATE),
         };
         foreach (var state in states)
         {
@@ -159,6 +175,54 @@ public static class SceneContent
         {
             SetField(hints[i], "m_Sign", i == 0 ? -1 : 1);
         }
+    }
+
+    /// <summary>
+    /// The client's post: beside the post's panel, the fame payoff's context with its states in
+    /// their order (the number's bounce ends its state through its callback step), the standard
+    /// layout (not the wide one), back buttons that return to the boutique and the touch blocker.
+    /// </summary>
+    private static void LayOutClientSocialPost(GameObject view)
+    {
+        var postView = view.GetComponent<ClientSocialPostView>();
+        UnityEngine.Object.Destroy(GetField<NorleRia.FamePayoff.FamePayoffContext>(postView, "m_FamePayoffContext").gameObject);
+        var contextObject = new GameObject("FamePayoffContext");
+        contextObject.transform.SetParent(view.transform, false);
+        contextObject.SetActive(false);
+        var states = new (string, Type)[]
+        {
+            (NorleRia.FamePayoff.eFamePayoffStateId.IDLE_STATE, typeof(NorleRia.FamePayoff.IdleState)),
+            (NorleRia.FamePayoff.eFamePayoffStateId.PAYOFF_START_PARTICLE, typeof(NorleRia.FamePayoff.PayoffParticleState)),
+            (NorleRia.FamePayoff.eFamePayoffStateId.PAYOFF_NUMBER_SCREENSHOT, typeof(NorleRia.FamePayoff.PayoffNumberScreenShotState)),
+            (NorleRia.FamePayoff.eFamePayoffStateId.PAYOFF_TYPE_TEXT, typeof(NorleRia.FamePayoff.TypeTextState)),
+            (NorleRia.FamePayoff.eFamePayoffStateId.PAYOFF_HASHTAG, typeof(NorleRia.FamePayoff.PayoffHashtagState)),
+            (NorleRia.FamePayoff.eFamePayoffStateId.PAYOFF_FAME_PARTICLE, typeof(NorleRia.FamePayoff.PayoffPlayFameBarParticlesState)),
+            (NorleRia.FamePayoff.eFamePayoffStateId.PAYOFF_FTUX_STATE, typeof(NorleRia.FamePayoff.PayoffFTUXState)),
+        };
+        foreach (var state in states)
+        {
+            var stateObject = new GameObject(state.Item1);
+            stateObject.transform.SetParent(contextObject.transform, false);
+            var payoffState = (NorleRia.FamePayoff.FamePayoffState)Build(stateObject, state.Item2, 1);
+            payoffState.m_FamePayoffStateId = state.Item1;
+            if (payoffState is NorleRia.FamePayoff.PayoffNumberScreenShotState)
+            {
+                GetField<CallBackComponent>(payoffState, "m_StateCompleteComponent").transform.SetParent(GetField<NorleRia.Dressup.Progression.VFX.VFXController>(payoffState, "m_ScreenshotBounceVFX").transform, false);
+            }
+        }
+        var context = (NorleRia.FamePayoff.FamePayoffContext)Build(contextObject, typeof(NorleRia.FamePayoff.FamePayoffContext), 0);
+        SetField(context, "m_StartState", (string)NorleRia.FamePayoff.eFamePayoffStateId.IDLE_STATE);
+        GetField<GameObject>(context, "m_WidePanel").SetActive(false);
+        SetField(postView, "m_FamePayoffContext", context);
+
+        foreach (var postData in new[] { "m_PostData", "m_PostDataWide" })
+        {
+            foreach (var button in GetField<List<ActionUIButton>>(GetField<SetPostData>(postView, postData), "m_BackButtons"))
+            {
+                button.m_ActionKey = "GO_TO_BOUTIQUE";
+            }
+        }
+        Part<TouchBlocker>(view, "TouchBlocker");
     }
 
     private static Component Build(GameObject go, Type type, int depth)
@@ -224,6 +288,10 @@ public static class SceneContent
         }
         if (typeof(MonoBehaviour).IsAssignableFrom(type))
         {
+            if (type == typeof(NorleRia.Utilities.BoundedText))
+            {
+                child.AddComponent<TextMesh>();
+            }
             return Build(child, type, depth + 1);
         }
         var part = child.AddComponent(type == typeof(Renderer) ? typeof(MeshRenderer) : type);

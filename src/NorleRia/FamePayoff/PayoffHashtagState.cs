@@ -26,7 +26,9 @@ namespace NorleRia.FamePayoff
         private int m_Index;
         private int m_HashtagCallbackCount;
         private int m_CurrentStartValue;
-        private List<sHashtagPayoffValues> m_HashtagList = new List<sHashtagPayoffValues>();
+        // FamePayoffContext fills the hashtag list with TypeTextState's values, so this reads that
+        // type: with its own struct the cast below gave null and no hashtag was found.
+        private List<TypeTextState.sHashtagPayoffValues> m_HashtagList = new List<TypeTextState.sHashtagPayoffValues>();
 
 
         public override void Initialize(Dictionary<string, object> parameters)
@@ -34,7 +36,7 @@ namespace NorleRia.FamePayoff
             base.Initialize(parameters);
 
             if (parameters.ContainsKey(HASHTAG_LIST_PARAMETER))
-                m_HashtagList = parameters[HASHTAG_LIST_PARAMETER] as List<sHashtagPayoffValues>;
+                m_HashtagList = parameters[HASHTAG_LIST_PARAMETER] as List<TypeTextState.sHashtagPayoffValues>;
 
             if (parameters.ContainsKey(START_VALUE_PARAMETER))
                 m_CurrentStartValue = (int)parameters[START_VALUE_PARAMETER];
@@ -53,6 +55,8 @@ namespace NorleRia.FamePayoff
                         Dictionary<string, object> hashtagParameters = new Dictionary<string, object>();
                         hashtagParameters.Add(PayoffHashtagBounceInState.HASHTAG_ANCHOR_PARAMETER, m_HashtagList[i].m_HashtagAnchor);
                         hashtagParameters.Add(PayoffHashtagBounceInState.HASHTAG_FAME_AMOUNT_PARAMETER, m_HashtagList[i].m_FameAmount);
+                        // The bounce-in state realigns the hashtag's icon, so the icon goes with its anchor.
+                        hashtagParameters.Add(PayoffHashtagBounceInState.HASHTAG_ICON_PARAMETER, m_HashtagList[i].m_HashtagIcon);
                         hashtagParameters.Add(PayoffHashtagMoveToNumberState.START_VALUE_PARAMETER, m_CurrentStartValue);
                         hashtagParameters.Add(PayoffHashtagMoveToNumberState.END_VALUE_PARAMETER, m_CurrentStartValue + m_HashtagList[i].m_FameAmount);
                         hashtagParameters.Add(PayoffHashtagMoveToNumberState.ON_DONE_PARAMETER, (System.Action)OnHashtagContextDone);

@@ -49,6 +49,12 @@ namespace NorleRia.FameSystem
 
         #region Properties
 
+        /// <summary>
+        /// What the next fame payoff shows (REQUEST_DATA: the completed request, and what the
+        /// post adds); not saved. Null once the payoff has taken it.
+        /// </summary>
+        public Dictionary<string, object> FamePayoffParameters { get; set; }
+
         public int TotalFame
         {
             get { return m_TotalFame; }

@@ -16,6 +16,22 @@ namespace NorleRia.Utilities
 
         #endregion
 
+        #region Properties
+
+        /// <summary>
+        /// The text shown, as wrapped.
+        /// </summary>
+        public string CurrentText
+        {
+            get
+            {
+                TextMesh textMesh = GetComponent<TextMesh>();
+                return textMesh != null ? textMesh.text : string.Empty;
+            }
+        }
+
+        #endregion
+
         #region Public methods
 
         public void UpdateText(string text)

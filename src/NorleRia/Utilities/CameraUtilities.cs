@@ -8,6 +8,15 @@ namespace NorleRia.Utilities
     public static class CameraUtilities
     {
         /// <summary>
+        /// Whether a capture's size in pixels is rounded up to a power of two.
+        /// </summary>
+        public enum ePowerOfTwo
+        {
+            NONE,
+            HIGHER
+        }
+
+        /// <summary>
         /// Releases and destroys a render texture and clears the reference.
         /// </summary>
         public static void ReleaseRenderTexture(ref RenderTexture texture)
@@ -29,6 +38,57 @@ namespace NorleRia.Utilities
             ReleaseRenderTexture(ref texture);
             texture = new RenderTexture(width, height, depth, format) { name = name, useMipMap = useMipMap };
             texture.Create();
+        }
+
+        /// <summary>
+        /// Captures the root's objects into the texture (made anew at the bounds' size in pixels):
+        /// the camera is centred on the bounds and draws only their layer into it, the objects'
+        /// layers are put back, and the target renderer, if any, shows the capture at the bounds.
+        /// </summary>
+        public static void TakeScreenshot(ref RenderTexture texture, CameraUtilityParams param)
+        {
+            Bounds bounds = param.ForcedBounds ?? param.RootObject.gameObject.GetRendererBounds();
+            float pixelsPerUnit = Screen.height / (2f * param.Camera.orthographicSize);
+            int width = Mathf.Max(1, Mathf.CeilToInt(bounds.size.x * pixelsPerUnit));
+            int height = Mathf.Max(1, Mathf.CeilToInt(bounds.size.y * pixelsPerUnit));
+            if (param.PowerOfTwo == ePowerOfTwo.HIGHER)
+            {
+                width = Mathf.NextPowerOfTwo(width);
+                height = Mathf.NextPowerOfTwo(height);
+            }
+            AssignRenderTexture(ref texture, param.TextureName, width, height, 24, param.RenderTexFormat);
+
+            Transform[] objects = param.RootObject.GetComponentsInChildren<Transform>(true);
+            int[] layers = new int[objects.Length];
+            for (int i = 0; i < objects.Length; i++)
+            {
+                layers[i] = objects[i].gameObject.layer;
+                if (param.Layer >= 0)
+                {
+                    objects[i].gameObject.layer = param.Layer;
+                }
+            }
+
+            Vector3 cameraPosition = param.Camera.transform.position;
+            int cullingMask = param.Camera.cullingMask;
+            param.Camera.transform.position = new Vector3(bounds.center.x, bounds.center.y, cameraPosition.z);
+            param.Camera.cullingMask = param.Layer >= 0 ? 1 << param.Layer : cullingMask;
+            param.Camera.targetTexture = texture;
+            param.Camera.Render();
+            param.Camera.targetTexture = null;
+            param.Camera.cullingMask = cullingMask;
+            param.Camera.transform.position = cameraPosition;
+
+            for (int i = 0; i < objects.Length; i++)
+            {
+                objects[i].gameObject.layer = layers[i];
+            }
+
+            if (param.TargetRenderer != null)
+            {
+                param.TargetRenderer.material.mainTexture = texture;
+                param.TargetRenderer.transform.position = new Vector3(bounds.center.x, bounds.center.y, param.TargetRenderer.transform.position.z);
+            }
         }
     }
 }

@@ -13,6 +13,18 @@ namespace NorleRia.Boutique
             m_IsDone = true;
         }
 
+        /// <summary>
+        /// A completed request brought back to the boutique is posted first.
+        /// </summary>
+        public override string GetNextStateId()
+        {
+            if (m_BoutiqueContext.CompletedRequest != null)
+            {
+                return eBoutiqueStateId.PAYOFF_SOCIAL_POST_STATE;
+            }
+            return base.GetNextStateId();
+        }
+
         #endregion
     }
 }

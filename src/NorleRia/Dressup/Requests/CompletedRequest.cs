@@ -1,4 +1,6 @@
 using System;
+using System.Globalization;
+using UnityEngine;
 
 namespace NorleRia.Dressup.Requests
 {
@@ -15,6 +17,16 @@ namespace NorleRia.Dressup.Requests
 
         #endregion
 
+        #region Fields
+
+        /// <summary>
+        /// When the request was met and its photo posted, sortable and culture-free.
+        /// </summary>
+        [SerializeField]
+        private string m_PhotoDate;
+
+        #endregion
+
         #region Constructors
 
         private CompletedRequest()
@@ -25,6 +37,7 @@ namespace NorleRia.Dressup.Requests
             : base(request, request.GenerationNb)
         {
             m_RewardedLikes = rewardedLikes;
+            m_PhotoDate = DateTime.Now.ToString("s", CultureInfo.InvariantCulture);
         }
 
         #endregion
@@ -37,6 +50,19 @@ namespace NorleRia.Dressup.Requests
         public string PhotoKey
         {
             get { return string.Format(PHOTO_KEY_FORMAT, ClientId, GenerationNb); }
+        }
+
+        public string PhotoDate
+        {
+            get { return m_PhotoDate; }
+        }
+
+        /// <summary>
+        /// The likes the post shows: those the request earned.
+        /// </summary>
+        public int TotalLikes
+        {
+            get { return RewardedLikes; }
         }
 
         #endregion

@@ -46,6 +46,11 @@ namespace NorleRia.Dressup.Requests
         private string m_ClientId;
         [SerializeField]
         private string m_Name;
+        /// <summary>
+        /// The city the client posts from.
+        /// </summary>
+        [SerializeField]
+        private string m_CityName;
         [SerializeField]
         private int m_GenerationNb;
         /// <summary>
@@ -78,6 +83,7 @@ namespace NorleRia.Dressup.Requests
         {
             m_ClientId = request.m_ClientId;
             m_Name = request.m_Name;
+            m_CityName = request.m_CityName;
             m_GenerationNb = generationNb;
             m_Narratives = request.m_Narratives;
             m_Hashtags = request.m_Hashtags;
@@ -103,6 +109,11 @@ namespace NorleRia.Dressup.Requests
         public string Name
         {
             get { return m_Name; }
+        }
+
+        public string CityName
+        {
+            get { return m_CityName; }
         }
 
         /// <summary>

@@ -1,0 +1,38 @@
+using UnityEngine;
+
+namespace NorleRia.Utilities
+{
+    /// <summary>
+    /// What CameraUtilities.TakeScreenshot captures: the camera, the objects under RootObject
+    /// (within their renderers' bounds, or ForcedBounds), the texture's name and format, and the
+    /// renderer that shows the capture.
+    /// </summary>
+    public class CameraUtilityParams
+    {
+        #region Fields
+
+        public Camera Camera;
+        public string TextureName;
+        public Transform RootObject;
+        public Renderer TargetRenderer;
+        /// <summary>
+        /// The layer the root's objects are drawn on while captured; -1 leaves their layers.
+        /// </summary>
+        public int Layer = -1;
+        public RenderTextureFormat RenderTexFormat = RenderTextureFormat.Default;
+        public CameraUtilities.ePowerOfTwo PowerOfTwo = CameraUtilities.ePowerOfTwo.NONE;
+        public Bounds? ForcedBounds;
+
+        #endregion
+
+        #region Constructors
+
+        public CameraUtilityParams(Camera camera, string textureName)
+        {
+            Camera = camera;
+            TextureName = textureName;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,83 @@
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
+using NorleRia;
+using NorleRia.Boutique;
+using NorleRia.Dressup.Requests;
+using NorleRia.FamePayoff;
+using NorleRia.FameSystem;
+using NorleRia.Utilities;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class SocialPostTests
+    {
+        /// <summary>
+        /// A new start of the game with no fame, no clients and the first client done, on the
+        /// dress-up of the first active request, its client's headshot taken as the dress-up
+        /// takes it.
+        /// </summary>
+        private static ClientRequest OpenDressUp()
+        {
+            Engine.Reset();
+            SaveManager.Instance.Save("Requests", string.Empty);
+            SaveManager.Instance.Save("Fame", string.Empty);
+            ProgressManager.Instance.HasCompletedFirstClient = true;
+            Application.Quit();
+            Engine.Reset();
+            SceneContent.AddLoadingScreen();
+            LocalizationManager.Instance.InitWithSavedLanguage();
+            SceneManager.sceneLoaded -= Scenes.PutViewInScene;
+            SceneManager.sceneLoaded += Scenes.PutViewInScene;
+            var flow = FlowManager.Instance;
+            flow.Initialize(FlowManager.DEFAULT_FLOW_RESOURCE_PATH, "DRESS_UP");
+            flow.Launch();
+            EngineLoop.RunUntil(() => flow.CurrentView != null && !flow.IsBusy, 300);
+            var request = RequestManager.Instance.GetActiveRequests()[0];
+            flow.SaveClientHeadshots(new Dictionary<string, RenderTexture> { { request.RequestData.ClientId, new RenderTexture(64, 64, 24) } });
+            flow.SelectClientHeadshot(request.RequestData.ClientId);
+            return request;
+        }
+
+        [Fact]
+        public void ACompletedRequestBackInTheBoutiqueOpensItsPostWhoseFamePayoffAddsTheRequestsFame()
+        {
+            var request = OpenDressUp();
+            var completed = RequestManager.Instance.OnRequestCompleted(request, 150, out bool isCompleted);
+            var flow = FlowManager.Instance;
+            flow.TriggerAction("NEXT", new Dictionary<string, object> { { "CLIENT_REQUEST", completed } });
+            EngineLoop.RunUntil(() => flow.CurrentView != null && flow.CurrentView.Key == "CLIENT_SOCIAL_POST", 300);
+            var boutique = Object.FindObjectOfType<BoutiqueContext>();
+            Assert.Equal(eBoutiqueStateId.PAYOFF_SOCIAL_POST_STATE, boutique.CurrentState.StateId);
+
+            var post = flow.CurrentView;
+            var payoff = Engine.GetField<FamePayoffContext>(post, "m_FamePayoffContext");
+            var states = new List<string>();
+            EngineLoop.RunUntil(() =>
+            {
+                if (payoff.CurrentState != null && !states.Contains(payoff.CurrentState.StateId))
+                {
+                    states.Add(payoff.CurrentState.StateId);
+                }
+                return post.State == View.eStateId.OPENED;
+            }, 2000);
+            Assert.Equal(new[] { "IDLE_STATE", "PAYOFF_START_PARTICLE", "PAYOFF_NUMBER_SCREENSHOT", "PAYOFF_TYPE_TEXT", "PAYOFF_HASHTAG", "PAYOFF_FAME_PARTICLE", "PAYOFF_FTUX_STATE" }, states);
+            var postData = Engine.GetField<SetPostData>(post, "m_PostData");
+            Assert.Equal(completed.Name, Engine.GetField<BoundedText>(postData, "m_ClientName").CurrentText);
+            // The message is typed in full, then the mention is coloured.
+            Assert.Equal(completed.GetNarrative(RequestData.eNarrativeState.OUT, true), Regex.Replace(postData.MessageTextMesh.text, "<[^>]+>", string.Empty));
+            Assert.Contains("<color=#", postData.MessageTextMesh.text);
+            Assert.Equal("150", Engine.GetField<BoundedText>(payoff.GetComponentInChildren<PayoffParticleState>(), "m_FameCountText").CurrentText);
+            Assert.Equal(150, FameManager.Instance.TotalFame);
+            Assert.Equal(1, FameManager.Instance.CurrentRank.RankNumber);
+            Assert.Null(FameManager.Instance.FamePayoffParameters);
+
+            Engine.GetField<List<ActionUIButton>>(postData, "m_BackButtons")[0].OnTouchUp();
+            EngineLoop.RunUntil(() => boutique.CurrentState != null && boutique.CurrentState.StateId == eBoutiqueStateId.IDLE_STATE, 600);
+            Assert.Equal("BOUTIQUE", flow.CurrentView.Key);
+            Assert.Equal(eBoutiqueStateId.IDLE_STATE, boutique.CurrentState.StateId);
+        }
+    }
+}
