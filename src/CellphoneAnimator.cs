@@ -15,6 +15,12 @@ public class CellphoneAnimator : SingletonComponent<CellphoneAnimator>
     [SerializeField]
     private float m_AnimationTime = 0.3f;
 
+    /// <summary>
+    /// The phone's screen; lit at alpha 1, dark at 0.
+    /// </summary>
+    [SerializeField]
+    private Renderer m_Screen;
+
     private string m_ButtonAction;
 
     private bool m_IsShown = true;
@@ -50,6 +56,19 @@ public class CellphoneAnimator : SingletonComponent<CellphoneAnimator>
     public void SetButtonAction(string actionKey)
     {
         m_ButtonAction = actionKey;
+    }
+
+    /// <summary>
+    /// Lights the phone's screen to that alpha.
+    /// </summary>
+    public void SetScreen(float alpha)
+    {
+        if (m_Screen != null)
+        {
+            Color color = m_Screen.material.color;
+            color.a = alpha;
+            m_Screen.material.color = color;
+        }
     }
 
     public void Show(bool immediate, Action onDone = null)

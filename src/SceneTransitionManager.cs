@@ -23,6 +23,15 @@ public class SceneTransitionManager : SingletonComponent<SceneTransitionManager>
 
     #endregion
 
+    #region Properties
+
+    /// <summary>
+    /// Whether the cellphone comes back into view once the next hide transition is over.
+    /// </summary>
+    public bool ShouldCellReturn { get; set; }
+
+    #endregion
+
     #region Public methods
 
     /// <summary>
@@ -93,11 +102,24 @@ public class SceneTransitionManager : SingletonComponent<SceneTransitionManager>
         StartCoroutine(InterpolateValue.Animate(m_TransitionTime, r => capture.position = Vector3.Lerp(from, to, r), () =>
         {
             screen.gameObject.SetActive(false);
+            if (ShouldCellReturn)
+            {
+                ShouldCellReturn = false;
+                CellphoneAnimator.Instance.Show(false);
+            }
             if (onDone != null)
             {
                 onDone();
             }
         }));
+    }
+
+    /// <summary>
+    /// Stops the transitions under way where they stand.
+    /// </summary>
+    public void ClearAllTransitions()
+    {
+        StopAllCoroutines();
     }
 
     /// <summary>

@@ -13,6 +13,11 @@ public class ScrollDataItem : MonoBehaviour
     /// </summary>
     public GameObject m_ToBeDisplayed = null;
 
+    /// <summary>
+    /// The collider whose bounds give the entry's size in the list.
+    /// </summary>
+    public Collider m_ItemCollider = null;
+
     [SerializeField]
     private string m_ItemId = string.Empty;
 

@@ -1,10 +1,13 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
 /// Scrolls a list of entries along x. The list is the assigned scroll data, or the initial one
-/// until one is assigned; it goes round, so scrolling past its end starts it again.
+/// until one is assigned; it goes round, so scrolling past its end starts it again. A list shown
+/// through containers places them one after another from the begin clipping point, each showing
+/// the entry its slot refers to, and tells its observers when a scroll is finished.
 /// </summary>
-public class ScrollItemController : MonoBehaviour
+public class ScrollItemController : BaseItemController
 {
     #region Fields
 
@@ -17,6 +20,37 @@ public class ScrollItemController : MonoBehaviour
 
     // How far the list has moved from its start, within its length
     private float m_ScrollPosition = 0f;
+
+    /// <summary>
+    /// The window of the list: the containers past these points are out of view.
+    /// </summary>
+    [SerializeField]
+    private Transform m_BeginClippingPoint = null;
+
+    [SerializeField]
+    private Transform m_EndClippingPoint = null;
+
+    /// <summary>
+    /// The slots that show the entries, each with the collider that gives its size.
+    /// </summary>
+    [SerializeField]
+    private List<GameObject> m_ItemContainers = new List<GameObject>();
+
+    [SerializeField]
+    private bool m_IsVertical = false;
+
+    [SerializeField]
+    private bool m_IsLoopable = true;
+
+    /// <summary>
+    /// The space between two containers.
+    /// </summary>
+    [SerializeField]
+    private float m_PaddingPerItem = 0f;
+
+    // For each container, the index of the entry it shows and its position at no scroll
+    private int[] m_ScrollItemReferenceIndex = new int[0];
+    private Vector3[] m_ScrollItemContainersOffset = new Vector3[0];
 
     #endregion
 
@@ -39,7 +73,53 @@ public class ScrollItemController : MonoBehaviour
             }
             return m_ScrollBehaviour;
         }
+        set { m_ScrollBehaviour = value; }
     }
+
+    public Transform BeginClippingPoint
+    {
+        get { return m_BeginClippingPoint; }
+    }
+
+    public Transform EndClippingPoint
+    {
+        get { return m_EndClippingPoint; }
+    }
+
+    public List<GameObject> ItemContainers
+    {
+        get { return m_ItemContainers; }
+    }
+
+    public int[] ScrollItemReferenceIndex
+    {
+        get { return m_ScrollItemReferenceIndex; }
+    }
+
+    public Vector3[] ScrollItemContainersOffset
+    {
+        get { return m_ScrollItemContainersOffset; }
+    }
+
+    public bool IsVertical
+    {
+        get { return m_IsVertical; }
+    }
+
+    public bool IsLoopable
+    {
+        get { return m_IsLoopable; }
+    }
+
+    public float PaddingPerItem
+    {
+        get { return m_PaddingPerItem; }
+    }
+
+    /// <summary>
+    /// The entry nearest the middle of the window, as FindSelectedComponent last found it.
+    /// </summary>
+    public ScrollDataItem SelectedItem { get; private set; }
 
     /// <summary>
     /// Whether the list has entries to scroll.
@@ -87,6 +167,112 @@ public class ScrollItemController : MonoBehaviour
     {
         StopScroll();
         MoveTo(0f);
+    }
+
+    /// <summary>
+    /// Shows the first entries in the containers, one after another from the begin clipping
+    /// point along the list's axis; the containers left without an entry are hidden.
+    /// </summary>
+    public void InitializeContainers()
+    {
+        int count = m_ItemContainers.Count;
+        int dataCount = ScrollData.ComponentList.Count;
+        m_ScrollItemReferenceIndex = new int[count];
+        m_ScrollItemContainersOffset = new Vector3[count];
+        Vector3 position = m_BeginClippingPoint.position;
+        for (int i = 0; i < count; i++)
+        {
+            m_ItemContainers[i].SetActive(i < dataCount);
+            if (i < dataCount)
+            {
+                m_ScrollItemReferenceIndex[i] = i;
+                UpdateContainerImage(i);
+                Vector3 size = m_ItemContainers[i].GetComponent<Collider>().bounds.size;
+                Vector3 step = m_IsVertical ? Vector3.down * (size.y + m_PaddingPerItem) : Vector3.right * (size.x + m_PaddingPerItem);
+                m_ItemContainers[i].transform.position = position + step / 2f;
+                position += step;
+            }
+            m_ScrollItemContainersOffset[i] = m_ItemContainers[i].transform.position;
+        }
+        ScrollBehaviour.ResetIndices(Mathf.Min(count, dataCount));
+    }
+
+    /// <summary>
+    /// The container slot at the top of the window.
+    /// </summary>
+    public int GetTopIndex()
+    {
+        return ScrollBehaviour.TopIndex;
+    }
+
+    public int GetNextIndex(int index)
+    {
+        return (index + 1) % m_ItemContainers.Count;
+    }
+
+    public int GetPreviousIndex(int index)
+    {
+        return (index + m_ItemContainers.Count - 1) % m_ItemContainers.Count;
+    }
+
+    /// <summary>
+    /// The entry after that one; past the last, the first when the list loops, else the last.
+    /// </summary>
+    public int GetNextDataIndex(int dataIndex)
+    {
+        int count = ScrollData.ComponentList.Count;
+        return m_IsLoopable ? (dataIndex + 1) % count : Mathf.Min(dataIndex + 1, count - 1);
+    }
+
+    public int GetPreviousDataIndex(int dataIndex)
+    {
+        int count = ScrollData.ComponentList.Count;
+        return m_IsLoopable ? (dataIndex + count - 1) % count : Mathf.Max(dataIndex - 1, 0);
+    }
+
+    /// <summary>
+    /// Puts the shown object of the slot's entry into the container.
+    /// </summary>
+    public void UpdateContainerImage(int index)
+    {
+        ScrollDataItem item = ScrollData.ComponentList[m_ScrollItemReferenceIndex[index]];
+        GameObject shown = item.m_ToBeDisplayed != null ? item.m_ToBeDisplayed : item.gameObject;
+        shown.transform.SetParent(m_ItemContainers[index].transform, false);
+        shown.transform.localPosition = Vector3.zero;
+    }
+
+    /// <summary>
+    /// How far across the list's axis the container moves so that the entry it shows lines up
+    /// with the others' tops (or fronts): half the difference of their sizes.
+    /// </summary>
+    public float GetScrollItemContainerAdjustment(GameObject container)
+    {
+        int index = m_ItemContainers.IndexOf(container);
+        Collider item = ScrollData.ComponentList[m_ScrollItemReferenceIndex[index]].m_ItemCollider;
+        Bounds bounds = container.GetComponent<Collider>().bounds;
+        if (item == null)
+        {
+            return 0f;
+        }
+        return m_IsVertical ? item.bounds.extents.x - bounds.extents.x : bounds.extents.y - item.bounds.extents.y;
+    }
+
+    /// <summary>
+    /// Finds the entry whose container is nearest the middle of the window.
+    /// </summary>
+    public void FindSelectedComponent()
+    {
+        Vector3 middle = (m_BeginClippingPoint.position + m_EndClippingPoint.position) / 2f;
+        float nearest = float.MaxValue;
+        for (int i = 0; i < m_ItemContainers.Count; i++)
+        {
+            float distance = Vector3.Distance(m_ItemContainers[i].transform.position, middle);
+            if (m_ItemContainers[i].activeSelf && distance < nearest)
+            {
+                nearest = distance;
+                SelectedItem = ScrollData.ComponentList[m_ScrollItemReferenceIndex[i]];
+            }
+        }
     }
 
     #endregion

@@ -11,15 +11,6 @@ public class TouchHandler
 
     #endregion
 
-    #region Properties
-
-    public int TouchCount
-    {
-        get { return m_Touches.Count; }
-    }
-
-    #endregion
-
     #region Public methods
 
     public void AddTouch(int fingerId)

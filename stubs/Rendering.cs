@@ -1,4 +1,4 @@
-// Stand-in for Unity's MeshRenderer, BoxCollider and BoxCollider2D: they hold the values the code
+// Stand-in for Unity's MeshRenderer, Collider, BoxCollider and BoxCollider2D: they hold the values the code
 // sets; nothing is drawn and nothing collides.
 namespace UnityEngine
 {
@@ -8,6 +8,10 @@ namespace UnityEngine
 
     public class Collider : Component
     {
+        public bool enabled { get; set; } = true;
+
+        /// The collider in world space; a point at the transform's position unless a shape says.
+        public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
     }
 
     public class BoxCollider : Collider
@@ -17,7 +21,7 @@ namespace UnityEngine
         public Vector3 size { get; set; } = Vector3.one;
 
         /// The box in world space, from the transform's position and scale.
-        public Bounds bounds => BoxBounds(transform, center, size);
+        public override Bounds bounds => BoxBounds(transform, center, size);
 
         internal static Bounds BoxBounds(Transform t, Vector3 center, Vector3 size) => new Bounds(t.TransformPoint(center), Vector3.Scale(size, t.lossyScale));
     }

@@ -45,6 +45,10 @@ public static class SceneContent
             {
                 LayOutClientSocialPost(go);
             }
+            else if (type == typeof(SocialFeedView))
+            {
+                LayOutSocialFeed(go);
+            }
         }
     }
 
@@ -223,6 +227,32 @@ public static class SceneContent
             }
         }
         Part<TouchBlocker>(view, "TouchBlocker");
+    }
+
+    /// <summary>
+    /// The feed: its scroll bars follow the builder's list, whose window is 10 wide with three
+    /// containers of 4; the post template is a hidden post of that size; the bars are measured
+    /// when the feed opens.
+    /// </summary>
+    private static void LayOutSocialFeed(GameObject view)
+    {
+        var builder = GetField<NorleRia.SocialFeed.SocialFeedBuilder>(view.GetComponent<SocialFeedView>(), "m_FeedBuilder");
+        var list = GetField<ScrollItemController>(builder, "m_ScrollItemController");
+        list.BeginClippingPoint.position = new Vector3(-5f, 0f, 0f);
+        list.EndClippingPoint.position = new Vector3(5f, 0f, 0f);
+        foreach (var container in list.ItemContainers)
+        {
+            container.AddComponent<BoxCollider>().size = new Vector3(4f, 4f, 1f);
+        }
+        var template = GetField<NorleRia.SocialFeed.SocialPost>(builder, "m_PostTemplate").gameObject;
+        template.AddComponent<BoxCollider>().size = new Vector3(4f, 4f, 1f);
+        template.SetActive(false);
+        foreach (var bar in GetField<List<SocialFeedScrollBar>>(view.GetComponent<SocialFeedView>(), "m_Scrollbar"))
+        {
+            SetField(bar, "m_ScrollItemController", list);
+            SetField(GetField<ScrollTouchController>(bar, "m_ScrollTouchController"), "m_ScrollItemController", list);
+            SetField(bar, "m_RefreshAtStart", false);
+        }
     }
 
     private static Component Build(GameObject go, Type type, int depth)

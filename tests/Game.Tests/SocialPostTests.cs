@@ -5,6 +5,7 @@ using NorleRia.Boutique;
 using NorleRia.Dressup.Requests;
 using NorleRia.FamePayoff;
 using NorleRia.FameSystem;
+using NorleRia.SocialFeed;
 using NorleRia.Utilities;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -78,6 +79,33 @@ namespace Game.Tests
             EngineLoop.RunUntil(() => boutique.CurrentState != null && boutique.CurrentState.StateId == eBoutiqueStateId.IDLE_STATE, 600);
             Assert.Equal("BOUTIQUE", flow.CurrentView.Key);
             Assert.Equal(eBoutiqueStateId.IDLE_STATE, boutique.CurrentState.StateId);
+        }
+
+        [Fact]
+        public void TheFeedListsThePostsOfTwoCompletedRequestsAndClosesBackToTheBoutique()
+        {
+            OpenDressUp();
+            var requests = RequestManager.Instance.GetActiveRequests();
+            var first = RequestManager.Instance.OnRequestCompleted(requests[0], 100, out bool isCompleted);
+            var second = RequestManager.Instance.OnRequestCompleted(requests[0], 120, out isCompleted);
+            var flow = FlowManager.Instance;
+            flow.TriggerAction("NEXT");
+            BoutiqueContext boutique = null;
+            EngineLoop.RunUntil(() => (boutique = Object.FindObjectOfType<BoutiqueContext>()) != null && boutique.CurrentState != null && boutique.CurrentState.StateId == eBoutiqueStateId.IDLE_STATE, 300);
+
+            flow.TriggerAction("GO_TO_SOCIAL_FEED");
+            EngineLoop.RunUntil(() => flow.CurrentView != null && flow.CurrentView.Key == "SOCIAL_FEED" && flow.CurrentView.State == View.eStateId.OPENED, 300);
+            var builder = Engine.GetField<SocialFeedBuilder>(flow.CurrentView, "m_FeedBuilder");
+            var posts = Engine.GetField<ScrollData>(builder, "m_ScrollData").ComponentList.ConvertAll(x => ((SocialPostDataItem)x).m_SocialPost);
+            Assert.Equal(new[] { second, first }, posts.ConvertAll(x => x.Request));
+            Assert.Equal(new[] { second.Name, first.Name }, posts.ConvertAll(x => Engine.GetField<BoundedText>(x, "m_ClientName").CurrentText));
+            Assert.Equal(new[] { "120", "100" }, posts.ConvertAll(x => Engine.GetField<BoundedText>(x, "m_Likes").CurrentText));
+            var containers = Engine.GetField<ScrollItemController>(builder, "m_ScrollItemController").ItemContainers;
+            Assert.Equal(new[] { containers[0].transform, containers[1].transform }, posts.ConvertAll(x => x.transform.parent));
+
+            flow.TriggerAction("CLOSE_GLAMGRAM");
+            EngineLoop.RunUntil(() => (boutique = Object.FindObjectOfType<BoutiqueContext>()) != null && boutique.CurrentState != null && boutique.CurrentState.StateId == eBoutiqueStateId.IDLE_STATE, 300);
+            Assert.Equal("BOUTIQUE", flow.CurrentView.Key);
         }
     }
 }

@@ -52,6 +52,14 @@ namespace NorleRia.Dressup.Requests
 
         #region Properties
 
+        /// <summary>
+        /// The completed requests, kept in the save file, the first completed first.
+        /// </summary>
+        public IList<CompletedRequest> CompletedRequests
+        {
+            get { return m_CompletedRequests.AsReadOnly(); }
+        }
+
         public int TotalCompleted
         {
             get { return m_CompletedRequests.Count; }
