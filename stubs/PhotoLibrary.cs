@@ -21,12 +21,17 @@ namespace UnityEngine
 
         public static bool HasPermission => !s_IsDenied;
 
-        /// Writes the PNG bytes as name.png; returns false without the permission.
+        /// Writes the PNG bytes as name.png (an unnamed image gets a name of its time, as a gallery
+        /// names it); returns false without the permission.
         public static bool SaveImage(byte[] png, string name)
         {
             if (s_IsDenied)
             {
                 return false;
+            }
+            if (string.IsNullOrEmpty(name))
+            {
+                name = "IMG_" + DateTime.Now.ToString("yyyyMMdd_HHmmss_fff");
             }
             Directory.CreateDirectory(FolderPath);
             File.WriteAllBytes(Path.Combine(FolderPath, name + ".png"), png);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Text.RegularExpressions;
 using NorleRia;
 using NorleRia.Boutique;
@@ -106,6 +107,51 @@ namespace Game.Tests
             flow.TriggerAction("CLOSE_GLAMGRAM");
             EngineLoop.RunUntil(() => (boutique = Object.FindObjectOfType<BoutiqueContext>()) != null && boutique.CurrentState != null && boutique.CurrentState.StateId == eBoutiqueStateId.IDLE_STATE, 300);
             Assert.Equal("BOUTIQUE", flow.CurrentView.Key);
+        }
+
+        [Fact]
+        public void SavingAPostWritesItsImageToThePhotoLibraryAndADeniedPermissionShowsTheDeniedMessage()
+        {
+            var request = OpenDressUp();
+            var completed = RequestManager.Instance.OnRequestCompleted(request, 100, out bool isCompleted);
+            var photo = new Texture2D(4, 4);
+            photo.SetPixels(new Color[16]);
+            Directory.CreateDirectory(Application.persistentDataPath + "/Screenshots");
+            File.WriteAllBytes(Application.persistentDataPath + "/Screenshots/WATERMARKED_" + completed.PhotoKey + ".png", photo.EncodeToPNG());
+            var flow = FlowManager.Instance;
+            flow.TriggerAction("NEXT");
+            EngineLoop.RunUntil(() => flow.CurrentView != null && flow.CurrentView.Key == "BOUTIQUE" && !flow.IsBusy, 300);
+            flow.TriggerAction("GO_TO_SOCIAL_FEED");
+            EngineLoop.RunUntil(() => flow.CurrentView != null && flow.CurrentView.Key == "SOCIAL_FEED" && flow.CurrentView.State == View.eStateId.OPENED, 300);
+
+            foreach (bool isDenied in new[] { false, true })
+            {
+                if (Directory.Exists(PhotoLibrary.FolderPath))
+                {
+                    Directory.Delete(PhotoLibrary.FolderPath, true);
+                }
+                PhotoLibrary.SetPermissionDenied(isDenied);
+                var feed = flow.CurrentView;
+                var post = ((SocialPostDataItem)Engine.GetField<ScrollData>(Engine.GetField<SocialFeedBuilder>(feed, "m_FeedBuilder"), "m_ScrollData").ComponentList[0]).m_SocialPost;
+                Engine.GetField<UIButton>(post, "m_Button").OnTouchUp();
+                EngineLoop.RunUntil(() => flow.CurrentView.Key == "CLIENT_SOCIAL_POST" && flow.CurrentView.State == View.eStateId.OPENED, 300);
+                Assert.Same(completed, flow.CurrentView.GetParameter("CompletedRequest"));
+
+                Engine.GetField<UIButton>(Engine.GetField<SaveToCameraRoll>(flow.CurrentView, "m_CameraRoll"), "m_DownloadButton").OnTouchUp();
+                EngineLoop.RunUntil(() => Directory.Exists(PhotoLibrary.FolderPath) || flow.CurrentView.Key == "NORLERIA_DIALOG_PROMPT", 300);
+                if (isDenied)
+                {
+                    Assert.False(Directory.Exists(PhotoLibrary.FolderPath));
+                    EngineLoop.RunUntil(() => flow.CurrentView.State == View.eStateId.OPENED, 300);
+                    Assert.Equal("Boutique can't save photos: allow the storage permission in your settings.", Engine.GetField<LocalizedText>(flow.CurrentView, "m_MessageText").Value);
+                }
+                else
+                {
+                    Assert.Single(Directory.GetFiles(PhotoLibrary.FolderPath, "*.png"));
+                    flow.TriggerAction("CLOSE");
+                    EngineLoop.RunUntil(() => flow.CurrentView == feed && feed.State == View.eStateId.OPENED, 300);
+                }
+            }
         }
     }
 }
