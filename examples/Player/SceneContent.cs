@@ -184,7 +184,8 @@ public static class SceneContent
     /// <summary>
     /// The client's post: beside the post's panel, the fame payoff's context with its states in
     /// their order (the number's bounce ends its state through its callback step), the standard
-    /// layout (not the wide one), back buttons that return to the boutique and the touch blocker.
+    /// layout (not the wide one), back buttons that return to the boutique, the touch blocker, and
+    /// the download's flash whose end signals the camera roll.
     /// </summary>
     private static void LayOutClientSocialPost(GameObject view)
     {
@@ -227,6 +228,8 @@ public static class SceneContent
             }
         }
         Part<TouchBlocker>(view, "TouchBlocker");
+        var cameraRoll = GetField<SaveToCameraRoll>(postView, "m_CameraRoll");
+        GetField<UnityEngine.Playables.PlayableDirector>(cameraRoll, "m_FlashVFX").stopped += director => cameraRoll.OnDownloadAnimationComplete();
     }
 
     /// <summary>

@@ -148,6 +148,10 @@ namespace Game.Tests
                 else
                 {
                     Assert.Single(Directory.GetFiles(PhotoLibrary.FolderPath, "*.png"));
+                    EngineLoop.RunUntil(() => flow.CurrentView.Key == "NORLERIA_DIALOG_PROMPT" && flow.CurrentView.State == View.eStateId.OPENED, 300);
+                    Assert.Equal("The post is in your photo library.", Engine.GetField<LocalizedText>(flow.CurrentView, "m_MessageText").Value);
+                    flow.TriggerAction("CLOSE");
+                    EngineLoop.RunUntil(() => flow.CurrentView.Key == "CLIENT_SOCIAL_POST" && !flow.IsBusy, 300);
                     flow.TriggerAction("CLOSE");
                     EngineLoop.RunUntil(() => flow.CurrentView == feed && feed.State == View.eStateId.OPENED, 300);
                 }
