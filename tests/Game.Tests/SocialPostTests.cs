@@ -98,7 +98,7 @@ namespace Game.Tests
             EngineLoop.RunUntil(() => flow.CurrentView != null && flow.CurrentView.Key == "SOCIAL_FEED" && flow.CurrentView.State == View.eStateId.OPENED, 300);
             var builder = Engine.GetField<SocialFeedBuilder>(flow.CurrentView, "m_FeedBuilder");
             var posts = Engine.GetField<ScrollData>(builder, "m_ScrollData").ComponentList.ConvertAll(x => ((SocialPostDataItem)x).m_SocialPost);
-            Assert.Equal(new[] { second, first }, posts.ConvertAll(x => x.Request));
+            Assert.Equal(new[] { second, first }, posts.ConvertAll(x => Engine.GetField<CompletedRequest>(x, "m_Request")));
             Assert.Equal(new[] { second.Name, first.Name }, posts.ConvertAll(x => Engine.GetField<BoundedText>(x, "m_ClientName").CurrentText));
             Assert.Equal(new[] { "120", "100" }, posts.ConvertAll(x => Engine.GetField<BoundedText>(x, "m_Likes").CurrentText));
             var containers = Engine.GetField<ScrollItemController>(builder, "m_ScrollItemController").ItemContainers;

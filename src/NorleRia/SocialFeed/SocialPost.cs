@@ -26,15 +26,6 @@ namespace NorleRia.SocialFeed
 
         #endregion
 
-        #region Properties
-
-        public CompletedRequest Request
-        {
-            get { return m_Request; }
-        }
-
-        #endregion
-
         #region Unity methods
 
         private void Awake()

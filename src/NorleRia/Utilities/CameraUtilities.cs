@@ -43,7 +43,7 @@ namespace NorleRia.Utilities
         /// <summary>
         /// Captures the root's objects into the texture (made anew at the bounds' size in pixels):
         /// the camera is centred on the bounds and draws only their layer into it, the objects'
-        /// layers are put back, and the target renderer, if any, shows the capture at the bounds.
+        /// layers are put back, and the target renderer, if any, shows the capture.
         /// </summary>
         public static void TakeScreenshot(ref RenderTexture texture, CameraUtilityParams param)
         {
@@ -87,7 +87,6 @@ namespace NorleRia.Utilities
             if (param.TargetRenderer != null)
             {
                 param.TargetRenderer.material.mainTexture = texture;
-                param.TargetRenderer.transform.position = new Vector3(bounds.center.x, bounds.center.y, param.TargetRenderer.transform.position.z);
             }
         }
     }
