@@ -231,10 +231,18 @@ public class ScrollItemController : BaseItemController
     }
 
     /// <summary>
-    /// Puts the shown object of the slot's entry into the container.
+    /// Puts the shown object of the slot's entry into the container, in place of the one it
+    /// showed, which goes back to its entry.
     /// </summary>
     public void UpdateContainerImage(int index)
     {
+        foreach (ScrollDataItem shownItem in ScrollData.ComponentList)
+        {
+            if (shownItem.m_ToBeDisplayed != null && shownItem.m_ToBeDisplayed.transform.parent == m_ItemContainers[index].transform)
+            {
+                shownItem.m_ToBeDisplayed.transform.SetParent(shownItem.transform, false);
+            }
+        }
         ScrollDataItem item = ScrollData.ComponentList[m_ScrollItemReferenceIndex[index]];
         GameObject shown = item.m_ToBeDisplayed != null ? item.m_ToBeDisplayed : item.gameObject;
         shown.transform.SetParent(m_ItemContainers[index].transform, false);

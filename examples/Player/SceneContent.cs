@@ -233,9 +233,10 @@ public static class SceneContent
     }
 
     /// <summary>
-    /// The feed: its scroll bars follow the builder's list, whose window is 10 wide with three
-    /// containers of 4; the post template is a hidden post of that size; the bars are measured
-    /// when the feed opens.
+    /// The feed: its scroll bars follow the builder's list (which ends at its last post), whose
+    /// window is 10 wide with three containers of 4; the post template is a hidden post of that
+    /// size; the entries wait in a hidden holder until a container shows them; the bars are
+    /// measured when the feed opens.
     /// </summary>
     private static void LayOutSocialFeed(GameObject view)
     {
@@ -243,6 +244,7 @@ public static class SceneContent
         var list = GetField<ScrollItemController>(builder, "m_ScrollItemController");
         list.BeginClippingPoint.position = new Vector3(-5f, 0f, 0f);
         list.EndClippingPoint.position = new Vector3(5f, 0f, 0f);
+        SetField(list, "m_IsLoopable", false);
         foreach (var container in list.ItemContainers)
         {
             container.AddComponent<BoxCollider>().size = new Vector3(4f, 4f, 1f);
@@ -250,6 +252,7 @@ public static class SceneContent
         var template = GetField<NorleRia.SocialFeed.SocialPost>(builder, "m_PostTemplate").gameObject;
         template.AddComponent<BoxCollider>().size = new Vector3(4f, 4f, 1f);
         template.SetActive(false);
+        GetField<ScrollData>(builder, "m_ScrollData").gameObject.SetActive(false);
         foreach (var bar in GetField<List<SocialFeedScrollBar>>(view.GetComponent<SocialFeedView>(), "m_Scrollbar"))
         {
             SetField(bar, "m_ScrollItemController", list);
