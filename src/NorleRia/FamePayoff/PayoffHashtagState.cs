@@ -55,8 +55,6 @@ namespace NorleRia.FamePayoff
                         Dictionary<string, object> hashtagParameters = new Dictionary<string, object>();
                         hashtagParameters.Add(PayoffHashtagBounceInState.HASHTAG_ANCHOR_PARAMETER, m_HashtagList[i].m_HashtagAnchor);
                         hashtagParameters.Add(PayoffHashtagBounceInState.HASHTAG_FAME_AMOUNT_PARAMETER, m_HashtagList[i].m_FameAmount);
-                        // The bounce-in state realigns the hashtag's icon, so the icon goes with its anchor.
-                        hashtagParameters.Add(PayoffHashtagBounceInState.HASHTAG_ICON_PARAMETER, m_HashtagList[i].m_HashtagIcon);
                         hashtagParameters.Add(PayoffHashtagMoveToNumberState.START_VALUE_PARAMETER, m_CurrentStartValue);
                         hashtagParameters.Add(PayoffHashtagMoveToNumberState.END_VALUE_PARAMETER, m_CurrentStartValue + m_HashtagList[i].m_FameAmount);
                         hashtagParameters.Add(PayoffHashtagMoveToNumberState.ON_DONE_PARAMETER, (System.Action)OnHashtagContextDone);
