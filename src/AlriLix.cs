@@ -74,12 +74,6 @@ public class AlriLix : MonoBehaviour
     /// <summary>
     /// The vertex colour of the sprite; the colour ramp shaders read their ramp rows from it.
     /// </summary>
-    public Color color
-    {
-        get { return m_Color; }
-        set { m_Color = value; }
-    }
-
     /// <summary>
     /// The alpha of the sprite's colour.
     /// </summary>
@@ -87,6 +81,12 @@ public class AlriLix : MonoBehaviour
     {
         get { return m_Color.a; }
         set { m_Color.a = value; }
+    }
+
+    public Color color
+    {
+        get { return m_Color; }
+        set { m_Color = value; }
     }
 
     #endregion

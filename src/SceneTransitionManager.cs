@@ -23,6 +23,15 @@ public class SceneTransitionManager : SingletonComponent<SceneTransitionManager>
 
     #endregion
 
+    #region Properties
+
+    /// <summary>
+    /// Whether the cellphone comes back into view once the next hide transition is over.
+    /// </summary>
+    public bool ShouldCellReturn { get; set; }
+
+    #endregion
+
     #region Public methods
 
     /// <summary>
@@ -31,6 +40,24 @@ public class SceneTransitionManager : SingletonComponent<SceneTransitionManager>
     public void ShowScreen(Action onDone, bool immediate)
     {
         Fade(0f, null, immediate, onDone);
+    }
+
+    /// <summary>
+    /// Uncovers the scene on the screen's capture of the panel, then puts the live panel in the
+    /// capture's place and calls onDone.
+    /// </summary>
+    public void ShowScreen(Action onDone, bool immediate, GameObject panel, Renderer screen)
+    {
+        screen.enabled = true;
+        ShowScreen(() =>
+        {
+            panel.SetActive(true);
+            screen.gameObject.SetActive(false);
+            if (onDone != null)
+            {
+                onDone();
+            }
+        }, immediate);
     }
 
     /// <summary>
@@ -57,6 +84,42 @@ public class SceneTransitionManager : SingletonComponent<SceneTransitionManager>
         Transform phone = CellphoneAnimator.Instance.transform;
         Vector3 from = phone.position;
         StartCoroutine(InterpolateValue.Animate(m_TransitionTime, r => phone.position = Vector3.Lerp(from, target.position, r), onDone));
+    }
+
+    /// <summary>
+    /// Slides the screen's capture down out of view with the cellphone, which hides as well when
+    /// hideCellphone, then hides the capture and calls onDone.
+    /// </summary>
+    public void TriggerCellphoneHide(Renderer screen, bool hideCellphone, Action onDone)
+    {
+        if (hideCellphone)
+        {
+            CellphoneAnimator.Instance.Hide(false);
+        }
+        Transform capture = screen.transform;
+        Vector3 from = capture.position;
+        Vector3 to = from + Vector3.down * 2f * CameraManager.Instance.MainCamera.orthographicSize;
+        StartCoroutine(InterpolateValue.Animate(m_TransitionTime, r => capture.position = Vector3.Lerp(from, to, r), () =>
+        {
+            screen.gameObject.SetActive(false);
+            if (ShouldCellReturn)
+            {
+                ShouldCellReturn = false;
+                CellphoneAnimator.Instance.Show(false);
+            }
+            if (onDone != null)
+            {
+                onDone();
+            }
+        }));
+    }
+
+    /// <summary>
+    /// Stops the transitions under way where they stand.
+    /// </summary>
+    public void ClearAllTransitions()
+    {
+        StopAllCoroutines();
     }
 
     /// <summary>

@@ -1,6 +1,8 @@
 using System;
 using Landano.Advertisements;
 using TelraTia.AgeGates;
+using NorleRia.FameSystem;
+using NorleRia.Utilities;
 using UnityEngine;
 
 /// <summary>
@@ -30,6 +32,31 @@ public class TopBarManager : SingletonComponent<TopBarManager>
 
     private bool m_IsBackButtonEnabled = true;
 
+    [Header("Fame")]
+    [SerializeField]
+    private BoundedText m_FameText;
+
+    [SerializeField]
+    private BoundedText m_RankText;
+
+    /// <summary>
+    /// The hearts that fly into the fame bar.
+    /// </summary>
+    [SerializeField]
+    private SteeredParticles m_FameParticles;
+
+    [SerializeField]
+    private Transform m_FameBar;
+
+    /// <summary>
+    /// The gift button opens a rank's reward; it pulses while a payoff is pending.
+    /// </summary>
+    [SerializeField]
+    private UIButton m_GiftButton;
+
+    [SerializeField]
+    private Pulse m_GiftPulse;
+
     private string m_AdRewardId;
 
     private Action m_OnAdSuccess;
@@ -41,10 +68,6 @@ public class TopBarManager : SingletonComponent<TopBarManager>
     /// <summary>
     /// The bursts of the bar's gift and of its ads button, out of which a payoff's gift comes.
     /// </summary>
-    [Tooltip("Shows the total fame.")]
-    [SerializeField]
-    private TextMesh m_FameText;
-
     [SerializeField]
     private TimelineAnimationStarter m_GiftBurst;
 
@@ -76,6 +99,11 @@ public class TopBarManager : SingletonComponent<TopBarManager>
         get { return m_AdRewardId; }
     }
 
+    /// <summary>
+    /// Whether the gift button's hint may show; off while the first payoff runs.
+    /// </summary>
+    public bool CanShowGiftHint { get; set; } = true;
+
     #endregion
 
     #region Hooks
@@ -102,17 +130,6 @@ public class TopBarManager : SingletonComponent<TopBarManager>
         if (m_BackButton != null)
         {
             m_BackButton.enabled = isEnabled;
-        }
-    }
-
-    /// <summary>
-    /// The fame shown is the total fame.
-    /// </summary>
-    public void RefreshFameDisplay()
-    {
-        if (m_FameText != null)
-        {
-            m_FameText.text = NorleRia.FameSystem.FameManager.Instance.TotalFame.ToString();
         }
     }
 
@@ -170,6 +187,59 @@ public class TopBarManager : SingletonComponent<TopBarManager>
         m_OnAdSuccess -= onAdSuccess;
         m_OnAdFail -= onAdFail;
         m_OnAgeGateResult -= onAgeGateResult;
+    }
+
+    /// <summary>
+    /// Flies one heart per fame point the request added to FameManager when it was completed (as
+    /// many as the bar's particles hold) from the spawn position into the fame bar, the bar showing
+    /// the rank of the previous level until they are all in; then the bar shows the new fame and
+    /// rank, the gift pulses if a payoff is pending, and onDone is called.
+    /// </summary>
+    public void AddFameWithParticles(int fame, int previousLevel, Vector3 spawnPosition, Action onDone)
+    {
+        if (m_RankText != null)
+        {
+            m_RankText.UpdateText(previousLevel.ToString());
+        }
+
+        if (m_FameParticles == null)
+        {
+            OnFameParticlesDone(onDone);
+            return;
+        }
+        m_FameParticles.Initialize(m_FameBar.position, true, null, null, parameters => OnFameParticlesDone(onDone));
+        m_FameParticles.Emit(spawnPosition, fame, true);
+    }
+
+    public void PlayGiftPulse()
+    {
+        if (m_GiftPulse != null)
+        {
+            m_GiftPulse.Play();
+        }
+    }
+
+    /// <summary>
+    /// Shows FameManager's total fame and rank.
+    /// </summary>
+    public void RefreshFameDisplay()
+    {
+        if (m_FameText != null)
+        {
+            m_FameText.UpdateText(FameManager.Instance.TotalFame.ToString());
+        }
+        if (m_RankText != null)
+        {
+            m_RankText.UpdateText(FameManager.Instance.CurrentRank.RankNumber.ToString());
+        }
+    }
+
+    public void DisableGiftButton()
+    {
+        if (m_GiftButton != null)
+        {
+            m_GiftButton.SetEnabled(false);
+        }
     }
 
     /// <summary>
@@ -239,6 +309,19 @@ public class TopBarManager : SingletonComponent<TopBarManager>
         if (m_IsBackButtonEnabled && !string.IsNullOrEmpty(m_BackAction))
         {
             FlowManager.Instance.TriggerAction(m_BackAction);
+        }
+    }
+
+    private void OnFameParticlesDone(Action onDone)
+    {
+        RefreshFameDisplay();
+        if (FameManager.Instance.HasPayoff)
+        {
+            PlayGiftPulse();
+        }
+        if (onDone != null)
+        {
+            onDone();
         }
     }
 

@@ -20,6 +20,13 @@ public class UIButton : MonoBehaviour, IBUIButton
     /// </summary>
     public AlriLix m_IconSprite;
 
+    /// <summary>
+    /// The sprites the button's own sprite shows while up and while held down; none keeps it.
+    /// </summary>
+    public string m_ButtonUpSpriteName;
+
+    public string m_ButtonDownSpriteName;
+
     private bool m_IsEnabled = true;
 
     #endregion
@@ -44,6 +51,7 @@ public class UIButton : MonoBehaviour, IBUIButton
     public void OnTouchDown()
     {
         TouchManager.Instance.SetTouched(this, true);
+        ShowSprite(m_ButtonDownSpriteName);
         Respond(ButtonDownResponse);
     }
 
@@ -53,6 +61,7 @@ public class UIButton : MonoBehaviour, IBUIButton
     public void OnTouchUp()
     {
         TouchManager.Instance.SetTouched(this, false);
+        RefreshVisualStartState();
         Respond(ButtonUpResponse);
         Respond(ButtonFiredResponse);
     }
@@ -63,6 +72,7 @@ public class UIButton : MonoBehaviour, IBUIButton
     public void OnTouchCancel()
     {
         TouchManager.Instance.SetTouched(this, false);
+        RefreshVisualStartState();
         Respond(ButtonCancelResponse);
     }
 
@@ -71,9 +81,25 @@ public class UIButton : MonoBehaviour, IBUIButton
         m_IsEnabled = isEnabled;
     }
 
+    /// <summary>
+    /// Shows the up sprite, as the button stands before any touch.
+    /// </summary>
+    public void RefreshVisualStartState()
+    {
+        ShowSprite(m_ButtonUpSpriteName);
+    }
+
     #endregion
 
     #region Private methods
+
+    private void ShowSprite(string spriteName)
+    {
+        if (m_Sprite != null && !string.IsNullOrEmpty(spriteName))
+        {
+            m_Sprite.SwitchSprite(spriteName);
+        }
+    }
 
     private void Respond(Action response)
     {

@@ -241,4 +241,10 @@ namespace UnityEngine
             }
         }
     }
+
+    /// <summary>Stand-in for Unity's ParticleSystemRenderer: holds its trail material.</summary>
+    public class ParticleSystemRenderer : Renderer
+    {
+        public Material trailMaterial { get; set; }
+    }
 }

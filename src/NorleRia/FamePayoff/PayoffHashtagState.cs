@@ -26,7 +26,9 @@ namespace NorleRia.FamePayoff
         private int m_Index;
         private int m_HashtagCallbackCount;
         private int m_CurrentStartValue;
-        private List<sHashtagPayoffValues> m_HashtagList = new List<sHashtagPayoffValues>();
+        // FamePayoffContext fills the hashtag list with TypeTextState's values, so this reads that
+        // type: with its own struct the cast below gave null and no hashtag was found.
+        private List<TypeTextState.sHashtagPayoffValues> m_HashtagList = new List<TypeTextState.sHashtagPayoffValues>();
 
 
         public override void Initialize(Dictionary<string, object> parameters)
@@ -34,7 +36,7 @@ namespace NorleRia.FamePayoff
             base.Initialize(parameters);
 
             if (parameters.ContainsKey(HASHTAG_LIST_PARAMETER))
-                m_HashtagList = parameters[HASHTAG_LIST_PARAMETER] as List<sHashtagPayoffValues>;
+                m_HashtagList = parameters[HASHTAG_LIST_PARAMETER] as List<TypeTextState.sHashtagPayoffValues>;
 
             if (parameters.ContainsKey(START_VALUE_PARAMETER))
                 m_CurrentStartValue = (int)parameters[START_VALUE_PARAMETER];

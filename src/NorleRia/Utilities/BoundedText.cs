@@ -18,6 +18,14 @@ namespace NorleRia.Utilities
 
         #region Properties
 
+        /// <summary>
+        /// The text shown, as wrapped.
+        /// </summary>
+        public string CurrentText
+        {
+            get { return TextMesh.text; }
+        }
+
         private TextMesh TextMesh
         {
             get

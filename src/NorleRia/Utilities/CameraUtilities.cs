@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace NorleRia.Utilities
@@ -7,6 +8,15 @@ namespace NorleRia.Utilities
     /// </summary>
     public static class CameraUtilities
     {
+        /// <summary>
+        /// Whether a capture's size in pixels is rounded up to a power of two.
+        /// </summary>
+        public enum ePowerOfTwo
+        {
+            NONE,
+            HIGHER
+        }
+
         /// <summary>
         /// Releases and destroys a render texture and clears the reference.
         /// </summary>
@@ -32,44 +42,64 @@ namespace NorleRia.Utilities
         }
 
         /// <summary>
-        /// Renders the parameters' renderers alone, on their layer, through the camera framed on
-        /// their bounds, into the render texture, and puts the result on the target renderer.
-        /// The renderers go back to their own layers after.
+        /// Captures the root's objects (or the renderers) into the texture (made anew at the bounds' size in pixels):
+        /// the camera is centred on the bounds and draws only their layer into it, the objects'
+        /// layers are put back, and the target renderer, if any, shows the capture.
         /// </summary>
-        public static void TakeScreenshot(ref RenderTexture texture, CameraUtilityParams parameters)
+        public static void TakeScreenshot(ref RenderTexture texture, CameraUtilityParams param)
         {
-            Bounds bounds = parameters.Renderers.Count > 0 ? parameters.Renderers[0].bounds : new Bounds(parameters.Camera.transform.position, Vector3.zero);
-            foreach (Renderer renderer in parameters.Renderers)
+            Bounds bounds = param.ForcedBounds ?? (param.Renderers != null ? EncapsulatedBounds(param.Renderers) : param.RootObject.gameObject.GetRendererBounds());
+            bounds.size *= param.BoundsMultiplier;
+            float pixelsPerUnit = param.ResultMultiplier * Screen.height / (2f * param.Camera.orthographicSize);
+            int width = Mathf.Max(1, Mathf.CeilToInt(bounds.size.x * pixelsPerUnit));
+            int height = Mathf.Max(1, Mathf.CeilToInt(bounds.size.y * pixelsPerUnit));
+            if (param.PowerOfTwo == ePowerOfTwo.HIGHER)
+            {
+                width = Mathf.NextPowerOfTwo(width);
+                height = Mathf.NextPowerOfTwo(height);
+            }
+            AssignRenderTexture(ref texture, param.TextureName, width, height, 24, param.RenderTexFormat);
+
+            Transform[] objects = param.Renderers != null ? param.Renderers.ConvertAll(x => x.transform).ToArray() : param.RootObject.GetComponentsInChildren<Transform>(true);
+            int[] layers = new int[objects.Length];
+            for (int i = 0; i < objects.Length; i++)
+            {
+                layers[i] = objects[i].gameObject.layer;
+                if (param.Layer >= 0)
+                {
+                    objects[i].gameObject.layer = param.Layer;
+                }
+            }
+
+            Vector3 cameraPosition = param.Camera.transform.position;
+            int cullingMask = param.Camera.cullingMask;
+            param.Camera.transform.position = new Vector3(bounds.center.x, bounds.center.y, cameraPosition.z);
+            param.Camera.cullingMask = param.Layer >= 0 ? 1 << param.Layer : cullingMask;
+            param.Camera.targetTexture = texture;
+            param.Camera.Render();
+            param.Camera.targetTexture = null;
+            param.Camera.cullingMask = cullingMask;
+            param.Camera.transform.position = cameraPosition;
+
+            for (int i = 0; i < objects.Length; i++)
+            {
+                objects[i].gameObject.layer = layers[i];
+            }
+
+            if (param.TargetRenderer != null)
+            {
+                param.TargetRenderer.material.mainTexture = texture;
+            }
+        }
+
+        private static Bounds EncapsulatedBounds(List<Renderer> renderers)
+        {
+            Bounds bounds = renderers[0].bounds;
+            foreach (Renderer renderer in renderers)
             {
                 bounds.Encapsulate(renderer.bounds);
             }
-            bounds.size *= parameters.BoundsMultiplier;
-
-            int width = Mathf.Max(1, Mathf.CeilToInt(bounds.size.x * parameters.ResultMultiplier));
-            int height = Mathf.Max(1, Mathf.CeilToInt(bounds.size.y * parameters.ResultMultiplier));
-            AssignRenderTexture(ref texture, parameters.Name, width, height);
-
-            int[] layers = new int[parameters.Renderers.Count];
-            for (int i = 0; i < layers.Length; i++)
-            {
-                layers[i] = parameters.Renderers[i].gameObject.layer;
-                parameters.Renderers[i].gameObject.layer = parameters.Layer;
-            }
-
-            Camera camera = parameters.Camera;
-            camera.orthographicSize = bounds.extents.y;
-            camera.cullingMask = 1 << parameters.Layer;
-            camera.transform.position = new Vector3(bounds.center.x, bounds.center.y, camera.transform.position.z);
-            camera.targetTexture = texture;
-            camera.Render();
-            camera.targetTexture = null;
-
-            for (int i = 0; i < layers.Length; i++)
-            {
-                parameters.Renderers[i].gameObject.layer = layers[i];
-            }
-
-            parameters.TargetRenderer.material.mainTexture = texture;
+            return bounds;
         }
     }
 }

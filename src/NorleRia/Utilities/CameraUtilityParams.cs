@@ -4,37 +4,39 @@ using UnityEngine;
 namespace NorleRia.Utilities
 {
     /// <summary>
-    /// What CameraUtilities.TakeScreenshot shoots: the camera and the name of its render texture,
-    /// the renderers and the layer they are shot on, the renderer that shows the result, and how
-    /// much larger than the renderers' bounds the shot and its texture are.
+    /// What CameraUtilities.TakeScreenshot captures: the camera, the objects under RootObject or
+    /// the Renderers (within their renderers' bounds, or ForcedBounds, grown by BoundsMultiplier),
+    /// the texture's name, format and size (ResultMultiplier), and the renderer that shows the
+    /// capture.
     /// </summary>
     public class CameraUtilityParams
     {
-        #region Constructors
+        #region Fields
 
-        public CameraUtilityParams(Camera camera, string name)
-        {
-            Camera = camera;
-            Name = name;
-        }
+        public Camera Camera;
+        public string TextureName;
+        public Transform RootObject;
+        public Renderer TargetRenderer;
+        /// <summary>
+        /// The layer the root's objects are drawn on while captured; -1 leaves their layers.
+        /// </summary>
+        public int Layer = -1;
+        public RenderTextureFormat RenderTexFormat = RenderTextureFormat.Default;
+        public CameraUtilities.ePowerOfTwo PowerOfTwo = CameraUtilities.ePowerOfTwo.NONE;
+        public Bounds? ForcedBounds;
+        public List<Renderer> Renderers;
+        public float BoundsMultiplier = 1f;
+        public float ResultMultiplier = 1f;
 
         #endregion
 
-        #region Properties
+        #region Constructors
 
-        public Camera Camera { get; private set; }
-
-        public string Name { get; private set; }
-
-        public List<Renderer> Renderers { get; set; }
-
-        public int Layer { get; set; }
-
-        public Renderer TargetRenderer { get; set; }
-
-        public float BoundsMultiplier { get; set; } = 1f;
-
-        public float ResultMultiplier { get; set; } = 1f;
+        public CameraUtilityParams(Camera camera, string textureName)
+        {
+            Camera = camera;
+            TextureName = textureName;
+        }
 
         #endregion
     }

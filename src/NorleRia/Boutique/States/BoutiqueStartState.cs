@@ -16,10 +16,15 @@ namespace NorleRia.Boutique
         }
 
         /// <summary>
-        /// A pending fame payoff runs before the new clients.
+        /// A completed request brought back to the boutique is posted first; then a pending fame
+        /// payoff runs before the new clients.
         /// </summary>
         public override string GetNextStateId()
         {
+            if (m_BoutiqueContext.CompletedRequest != null)
+            {
+                return eBoutiqueStateId.PAYOFF_SOCIAL_POST_STATE;
+            }
             return FameManager.Instance.HasPayoff ? eBoutiqueStateId.PAYOFF_POPUP_STATE : base.GetNextStateId();
         }
 

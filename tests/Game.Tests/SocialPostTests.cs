@@ -1,0 +1,164 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Text.RegularExpressions;
+using NorleRia;
+using NorleRia.Boutique;
+using NorleRia.Dressup.Requests;
+using NorleRia.FamePayoff;
+using NorleRia.FameSystem;
+using NorleRia.SocialFeed;
+using NorleRia.Utilities;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class SocialPostTests
+    {
+        /// <summary>
+        /// A new start of the game with no fame, no clients and the first client done, on the
+        /// dress-up of the first active request, opened from the boutique.
+        /// </summary>
+        private static ClientRequest OpenDressUp()
+        {
+            Engine.Reset();
+            SaveManager.Instance.Save("Requests", string.Empty);
+            SaveManager.Instance.Save("Fame", string.Empty);
+            ProgressManager.Instance.HasCompletedFirstClient = true;
+            Application.Quit();
+            Engine.Reset();
+            SceneContent.AddLoadingScreen();
+            LocalizationManager.Instance.InitWithSavedLanguage();
+            SceneManager.sceneLoaded -= Scenes.PutViewInScene;
+            SceneManager.sceneLoaded += Scenes.PutViewInScene;
+            var flow = FlowManager.Instance;
+            flow.Initialize(FlowManager.DEFAULT_FLOW_RESOURCE_PATH, "BOUTIQUE");
+            flow.Launch();
+            EngineLoop.RunUntil(() => flow.CurrentView != null && !flow.IsBusy && Object.FindObjectOfType<BoutiqueContext>().CurrentState is BoutiqueIdleState, 300);
+            var request = RequestManager.Instance.GetActiveRequests()[0];
+            flow.TriggerAction("GO_TO_DRESS_UP", new Dictionary<string, object> { { "CLIENT_REQUEST", request } });
+            EngineLoop.RunUntil(() => flow.CurrentView != null && flow.CurrentView.Key == "DRESS_UP" && !flow.IsBusy, 300);
+            // The client popup's play button picks the client's headshot, which the boutique took.
+            flow.SelectClientHeadshot(request.AnchorName);
+            return request;
+        }
+
+        [Fact]
+        public void ACompletedRequestBackInTheBoutiqueOpensItsPostWhoseFamePayoffShowsTheRequestsFame()
+        {
+            var request = OpenDressUp();
+            var completed = RequestManager.Instance.OnRequestCompleted(request, 150, out bool isCompleted);
+            FameManager.Instance.OnRequestCompleted(150);
+            var flow = FlowManager.Instance;
+            flow.TriggerAction("NEXT", new Dictionary<string, object> { { "CLIENT_REQUEST", completed } });
+            EngineLoop.RunUntil(() => flow.CurrentView != null && flow.CurrentView.Key == "CLIENT_SOCIAL_POST", 300);
+            var boutique = Object.FindObjectOfType<BoutiqueContext>();
+            Assert.Equal(eBoutiqueStateId.PAYOFF_SOCIAL_POST_STATE, boutique.CurrentState.StateId);
+
+            var post = flow.CurrentView;
+            var payoff = Engine.GetField<FamePayoffContext>(post, "m_FamePayoffContext");
+            var states = new List<string>();
+            EngineLoop.RunUntil(() =>
+            {
+                if (payoff.CurrentState != null && !states.Contains(payoff.CurrentState.StateId))
+                {
+                    states.Add(payoff.CurrentState.StateId);
+                }
+                return post.State == View.eStateId.OPENED;
+            }, 2000);
+            Assert.Equal(new[] { "IDLE_STATE", "PAYOFF_START_PARTICLE", "PAYOFF_NUMBER_SCREENSHOT", "PAYOFF_TYPE_TEXT", "PAYOFF_HASHTAG", "PAYOFF_FAME_PARTICLE", "PAYOFF_FTUX_STATE" }, states);
+            var postData = Engine.GetField<SetPostData>(post, "m_PostData");
+            Assert.Equal(completed.Name, Engine.GetField<BoundedText>(postData, "m_ClientName").CurrentText);
+            // The message is typed in full, then the mention is coloured.
+            Assert.Equal(completed.GetNarrative(RequestData.eNarrativeState.OUT, true), Regex.Replace(postData.MessageTextMesh.text, "<[^>]+>", string.Empty));
+            Assert.Contains("<color=#", postData.MessageTextMesh.text);
+            Assert.Equal("150", Engine.GetField<BoundedText>(payoff.GetComponentInChildren<PayoffParticleState>(), "m_FameCountText").CurrentText);
+            Assert.Equal(150, FameManager.Instance.TotalFame);
+            Assert.Equal(1, FameManager.Instance.CurrentRank.RankNumber);
+            Assert.Null(FameManager.Instance.FamePayoffParameters);
+
+            Engine.GetField<List<ActionUIButton>>(postData, "m_BackButtons")[0].OnTouchUp();
+            // Back in the boutique, the fame reached the first reward: its payoff follows the post.
+            EngineLoop.RunUntil(() => boutique.CurrentState != null && boutique.CurrentState.StateId == eBoutiqueStateId.PAYOFF_POPUP_STATE, 600);
+            Assert.Equal("BOUTIQUE", flow.CurrentView.Key);
+            Assert.Equal(eBoutiqueStateId.PAYOFF_POPUP_STATE, boutique.CurrentState.StateId);
+        }
+
+        [Fact]
+        public void TheFeedListsThePostsOfTwoCompletedRequestsAndClosesBackToTheBoutique()
+        {
+            OpenDressUp();
+            var requests = RequestManager.Instance.GetActiveRequests();
+            var first = RequestManager.Instance.OnRequestCompleted(requests[0], 100, out bool isCompleted);
+            var second = RequestManager.Instance.OnRequestCompleted(requests[0], 120, out isCompleted);
+            var flow = FlowManager.Instance;
+            flow.TriggerAction("NEXT");
+            BoutiqueContext boutique = null;
+            EngineLoop.RunUntil(() => (boutique = Object.FindObjectOfType<BoutiqueContext>()) != null && boutique.CurrentState != null && boutique.CurrentState.StateId == eBoutiqueStateId.IDLE_STATE, 300);
+
+            flow.TriggerAction("GO_TO_SOCIAL_FEED");
+            EngineLoop.RunUntil(() => flow.CurrentView != null && flow.CurrentView.Key == "SOCIAL_FEED" && flow.CurrentView.State == View.eStateId.OPENED, 300);
+            var builder = Engine.GetField<SocialFeedBuilder>(flow.CurrentView, "m_FeedBuilder");
+            var posts = Engine.GetField<ScrollData>(builder, "m_ScrollData").ComponentList.ConvertAll(x => ((SocialPostDataItem)x).m_SocialPost);
+            Assert.Equal(new[] { second, first }, posts.ConvertAll(x => Engine.GetField<CompletedRequest>(x, "m_Request")));
+            Assert.Equal(new[] { second.Name, first.Name }, posts.ConvertAll(x => Engine.GetField<BoundedText>(x, "m_ClientName").CurrentText));
+            Assert.Equal(new[] { "120", "100" }, posts.ConvertAll(x => Engine.GetField<BoundedText>(x, "m_Likes").CurrentText));
+            var containers = Engine.GetField<ScrollItemController>(builder, "m_ScrollItemController").ItemContainers;
+            Assert.Equal(new[] { containers[0].transform, containers[1].transform }, posts.ConvertAll(x => x.transform.parent));
+
+            flow.TriggerAction("CLOSE_GLAMGRAM");
+            EngineLoop.RunUntil(() => (boutique = Object.FindObjectOfType<BoutiqueContext>()) != null && boutique.CurrentState != null && boutique.CurrentState.StateId == eBoutiqueStateId.IDLE_STATE, 300);
+            Assert.Equal("BOUTIQUE", flow.CurrentView.Key);
+        }
+
+        [Fact]
+        public void SavingAPostWritesItsImageToThePhotoLibraryAndADeniedPermissionShowsTheDeniedMessage()
+        {
+            var request = OpenDressUp();
+            var completed = RequestManager.Instance.OnRequestCompleted(request, 100, out bool isCompleted);
+            var photo = new Texture2D(4, 4);
+            photo.SetPixels(new Color[16]);
+            Directory.CreateDirectory(Application.persistentDataPath + "/Screenshots");
+            File.WriteAllBytes(Application.persistentDataPath + "/Screenshots/WATERMARKED_" + completed.PhotoKey + ".png", photo.EncodeToPNG());
+            var flow = FlowManager.Instance;
+            flow.TriggerAction("NEXT");
+            EngineLoop.RunUntil(() => flow.CurrentView != null && flow.CurrentView.Key == "BOUTIQUE" && !flow.IsBusy, 300);
+            flow.TriggerAction("GO_TO_SOCIAL_FEED");
+            EngineLoop.RunUntil(() => flow.CurrentView != null && flow.CurrentView.Key == "SOCIAL_FEED" && flow.CurrentView.State == View.eStateId.OPENED, 300);
+
+            foreach (bool isDenied in new[] { false, true })
+            {
+                if (Directory.Exists(PhotoLibrary.FolderPath))
+                {
+                    Directory.Delete(PhotoLibrary.FolderPath, true);
+                }
+                PhotoLibrary.SetPermissionDenied(isDenied);
+                var feed = flow.CurrentView;
+                var post = ((SocialPostDataItem)Engine.GetField<ScrollData>(Engine.GetField<SocialFeedBuilder>(feed, "m_FeedBuilder"), "m_ScrollData").ComponentList[0]).m_SocialPost;
+                Engine.GetField<UIButton>(post, "m_Button").OnTouchUp();
+                EngineLoop.RunUntil(() => flow.CurrentView.Key == "CLIENT_SOCIAL_POST" && flow.CurrentView.State == View.eStateId.OPENED, 300);
+                Assert.Same(completed, flow.CurrentView.GetParameter("CompletedRequest"));
+
+                Engine.GetField<UIButton>(Engine.GetField<SaveToCameraRoll>(flow.CurrentView, "m_CameraRoll"), "m_DownloadButton").OnTouchUp();
+                EngineLoop.RunUntil(() => Directory.Exists(PhotoLibrary.FolderPath) || flow.CurrentView.Key == "NORLERIA_DIALOG_PROMPT", 300);
+                if (isDenied)
+                {
+                    Assert.False(Directory.Exists(PhotoLibrary.FolderPath));
+                    EngineLoop.RunUntil(() => flow.CurrentView.State == View.eStateId.OPENED, 300);
+                    Assert.Equal("Boutique can't save photos: allow the storage permission in your settings.", Engine.GetField<LocalizedText>(flow.CurrentView, "m_MessageText").Value);
+                }
+                else
+                {
+                    Assert.Single(Directory.GetFiles(PhotoLibrary.FolderPath, "*.png"));
+                    EngineLoop.RunUntil(() => flow.CurrentView.Key == "NORLERIA_DIALOG_PROMPT" && flow.CurrentView.State == View.eStateId.OPENED, 300);
+                    Assert.Equal("The post is in your photo library.", Engine.GetField<LocalizedText>(flow.CurrentView, "m_MessageText").Value);
+                    flow.TriggerAction("CLOSE");
+                    EngineLoop.RunUntil(() => flow.CurrentView.Key == "CLIENT_SOCIAL_POST" && !flow.IsBusy, 300);
+                    flow.TriggerAction("CLOSE");
+                    EngineLoop.RunUntil(() => flow.CurrentView == feed && feed.State == View.eStateId.OPENED, 300);
+                }
+            }
+        }
+    }
+}
