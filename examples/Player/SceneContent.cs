@@ -219,8 +219,8 @@ public static class SceneContent
 
     /// <summary>
     /// The rest of the dress-up's scene: a category button's anchor per category, the category
-    /// panel, the inventory's list of shelves empty, and the view's first scroller under the
-    /// inventory's shelf builder.
+    /// panel, the inventory's list of shelves empty, the view's first scroller under the
+    /// inventory's shelf builder, and the button that ends the dress-up (NEXT).
     /// </summary>
     private static void LayOutDressUp(GameObject view)
     {
@@ -238,6 +238,7 @@ public static class SceneContent
         shelves.ForEach(x => UnityEngine.Object.DestroyImmediate(x.gameObject));
         shelves.Clear();
         GetField<List<InventoryScrollItemController>>(dressUp, "m_InventoryScrollers")[0].transform.SetParent(builder.transform, false);
+        Part<ActionUIButton>(view, "NextButton").m_ActionKey = "NEXT";
     }
 
     /// <summary>

@@ -266,7 +266,7 @@ namespace Game.Tests
             {
                 Tap(ChooseCategory(eClothingCategory.SHIRT).Single(), "SHIRT_001");
 
-                FlowManager.Instance.TriggerAction("NEXT");
+                Object.FindObjectOfType<ActionUIButton>().OnTouchUp();
                 EngineLoop.Frame();
                 Assert.Equal(eDressupStateId.PAYOFF_STATE.Value, Context.CurrentState.StateId);
                 RunUntilIdle();
