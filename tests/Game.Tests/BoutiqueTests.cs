@@ -135,5 +135,45 @@ namespace Game.Tests
             Assert.Equal(5, requests.Count);
             Assert.Equal(2, requests.Count(x => string.IsNullOrEmpty(x.AnchorName)));
         }
+    
+        [Fact]
+        public void AWatchedAdPaysItsRewardAndAnAdNotShownChangesNothing()
+        {
+            StartWithNoClients(true);
+            var boutique = OpenBoutique(null, () =>
+            {
+                Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+                Landano.Advertisements.AdvertisementHelper.Initialize();
+                var topBar = new GameObject("TopBarManager");
+                topBar.SetActive(false);
+                Engine.SetField(topBar.AddComponent<TopBarManager>(), "m_AdsButton", new GameObject("AdsButton").AddComponent<UIButton>());
+                topBar.SetActive(true);
+            });
+            var adsButton = TopBarManager.Instance.AdsButton;
+            System.Func<bool> isRewardOffered = () => NorleRia.Dressup.Clothing.CatalogueManager.Instance.GetClothing(NorleRia.Dressup.eClothingCategory.HAT, true).Exists(x => x.ID == "HAT_002");
+
+            adsButton.OnTouchUp();
+            CrossPromoTests.AnswerAgeGate(true, false);
+            Assert.Equal(eBoutiqueStateId.IDLE_STATE, boutique.CurrentState.StateId);
+            Assert.True(TouchManager.Instance.IsHandlingTouches);
+            Assert.False(isRewardOffered());
+
+            AppLovin.FillAd(string.Empty, true);
+            adsButton.OnTouchUp();
+            CrossPromoTests.AnswerAgeGate(true, false);
+            try
+            {
+                Assert.Equal(eBoutiqueStateId.PAYOFF_AD_REWARD_STATE, boutique.CurrentState.StateId);
+                Assert.True(boutique.DidAdPayoff);
+                Assert.True(isRewardOffered());
+            }
+            finally
+            {
+                // The other tests start with no ad reward earned.
+                SaveManager.Instance.Save("UnlockedAdRewards", string.Empty);
+                SaveManager.Instance.Save("WatchedAdRewards", 0);
+                Application.Quit();
+            }
+        }
     }
 }

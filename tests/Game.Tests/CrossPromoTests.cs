@@ -140,9 +140,19 @@ namespace Game.Tests
         /// </summary>
         private static string TapAppAndAnswerGate(CrossPromoItem app, bool isRight, bool isCancelled)
         {
-            var flow = FlowManager.Instance;
             Application.OpenURL(null);
             Engine.GetField<UIButton>(app, "m_Button").OnTouchUp();
+            AnswerAgeGate(isRight, isCancelled);
+            Assert.Equal("BOUTIQUE", FlowManager.Instance.CurrentView.Key);
+            return Application.LastOpenedUrl;
+        }
+
+        /// <summary>
+        /// Answers the age gate that opens: the right code, a wrong one, or the close button.
+        /// </summary>
+        internal static void AnswerAgeGate(bool isRight, bool isCancelled)
+        {
+            var flow = FlowManager.Instance;
             RunUntilIdle(flow);
             var gate = (AgeGateChallengeView)flow.CurrentView;
             Assert.Equal("AGE_GATE", gate.Key);
@@ -156,8 +166,6 @@ namespace Game.Tests
                 answers.GetChild(isRight ? answer : (answer + 1) % answers.childCount).GetComponent<UIButton>().OnTouchUp();
             }
             RunUntilIdle(flow);
-            Assert.Equal("BOUTIQUE", flow.CurrentView.Key);
-            return Application.LastOpenedUrl;
         }
 
         [Fact]

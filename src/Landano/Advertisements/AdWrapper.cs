@@ -72,6 +72,14 @@ namespace Landano.Advertisements
         public abstract bool IsRewardAdLoaded(string adUnit);
 
         /// <summary>
+        /// Whether a reward ad of one of the configured reward locations is loaded.
+        /// </summary>
+        public bool HasRewardAdLoaded()
+        {
+            return m_Configuration.Locations.Any(e => e.AdType() == AdConfig.AdType.Reward && IsRewardAdLoaded(e.Id));
+        }
+
+        /// <summary>
         /// Shows a reward ad of the configured reward locations, highest priority first; the
         /// callback tells whether one was shown.
         /// </summary>

@@ -57,12 +57,14 @@ namespace Landano.Advertisements
         }
 
         /// <summary>
-        /// Shows a reward ad through the first ready ad service, by priority; the callback tells
-        /// whether one was shown (false when no service is ready).
+        /// Shows a reward ad through the first started ad service, by priority, that has one
+        /// loaded, else through the first started one, which loads them for later; the callback
+        /// tells whether one was shown (false when no service is started).
         /// </summary>
         public static void ShowRewardAd(System.Action<bool> callback)
         {
-            AdService service = DependencyContainer.ResolveAll<AdService>().OrderBy(s => s.Priority).FirstOrDefault(s => s.Advertisement.IsInitComplete);
+            var services = DependencyContainer.ResolveAll<AdService>().OrderBy(s => s.Priority).Where(s => s.Advertisement.IsInitComplete).ToList();
+            AdService service = services.FirstOrDefault(s => s.Advertisement.HasRewardAdLoaded()) ?? services.FirstOrDefault();
             if (service != null)
             {
                 service.Advertisement.ShowRewardAd(callback);
