@@ -227,8 +227,7 @@ namespace NorleRia.FameSystem
         {
             m_PaidFame = HasRewardPayoff ? NextPayoffRank.Fame : m_TotalFame;
 
-            SaveManager.Instance.Save(SAVE_KEY, JsonUtility.ToJson(this));
-            SaveManager.Instance.Save();
+            Save();
         }
 
         /// <summary>
@@ -240,8 +239,7 @@ namespace NorleRia.FameSystem
             m_TotalFame = fame;
             m_PaidFame = isPayoffPending ? Mathf.Min(m_PaidFame, fame) : fame;
 
-            SaveManager.Instance.Save(SAVE_KEY, JsonUtility.ToJson(this));
-            SaveManager.Instance.Save();
+            Save();
         }
 
         /// <summary>
@@ -265,6 +263,18 @@ namespace NorleRia.FameSystem
         {
             m_TotalFame += fame;
 
+            Save();
+        }
+
+        #endregion
+
+        #region Private methods
+
+        /// <summary>
+        /// Writes the fame to the save file.
+        /// </summary>
+        private void Save()
+        {
             SaveManager.Instance.Save(SAVE_KEY, JsonUtility.ToJson(this));
             SaveManager.Instance.Save();
         }
