@@ -548,7 +548,10 @@ public static class SceneContent
         return part;
     }
 
-    private static T Part<T>(GameObject parent, string name) where T : Component
+    /// <summary>
+    /// A new child object holding a component of that type.
+    /// </summary>
+    public static T Part<T>(GameObject parent, string name) where T : Component
     {
         var go = new GameObject(name);
         go.transform.SetParent(parent.transform, false);

@@ -12,13 +12,6 @@ namespace Game.Tests
     {
         private const string MAIN_MENU_VISITS_KEY = "TrayOpenFrequencyMainMenu";
 
-        private static T Part<T>(GameObject parent, string name) where T : Component
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent.transform, false);
-            return go.AddComponent<T>();
-        }
-
         /// <summary>
         /// Prefabs are not written: builds the tray and its scroll entry as their prefabs hold
         /// them, under an inactive holder so nothing wakes, puts them where the game loads them
@@ -30,34 +23,34 @@ namespace Game.Tests
             var prefabs = new GameObject("Prefabs");
             prefabs.SetActive(false);
 
-            var entry = Part<ScrollDataItem>(prefabs, "CrossPromoScrollDataItem");
-            var item = Part<CrossPromoItem>(entry.gameObject, "CrossPromoItem");
-            var image = Part<MeshRenderer>(item.gameObject, "Image");
+            var entry = SceneContent.Part<ScrollDataItem>(prefabs, "CrossPromoScrollDataItem");
+            var item = SceneContent.Part<CrossPromoItem>(entry.gameObject, "CrossPromoItem");
+            var image = SceneContent.Part<MeshRenderer>(item.gameObject, "Image");
             image.sharedMaterial = new Material(Shader.Find("Standard"));
             Engine.SetField(item, "m_Image", image);
-            Engine.SetField(item, "m_Button", Part<UIButton>(item.gameObject, "Button"));
+            Engine.SetField(item, "m_Button", SceneContent.Part<UIButton>(item.gameObject, "Button"));
             entry.m_ToBeDisplayed = item.gameObject;
             Resources.Add("CrossPromoScrollDataItem", entry.gameObject);
 
-            var tray = Part<CrossPromoController>(prefabs, "CrossPromoController");
-            var scroll = Part<ScrollItemController>(tray.gameObject, "Scroll");
-            scroll.m_InitialScrollData = Part<ScrollData>(scroll.gameObject, "ScrollData");
+            var tray = SceneContent.Part<CrossPromoController>(prefabs, "CrossPromoController");
+            var scroll = SceneContent.Part<ScrollItemController>(tray.gameObject, "Scroll");
+            scroll.m_InitialScrollData = SceneContent.Part<ScrollData>(scroll.gameObject, "ScrollData");
             Engine.SetField(tray, "m_ScrollItemController", scroll);
-            Engine.SetField(tray, "m_Background", Part<MeshRenderer>(tray.gameObject, "Background"));
-            Engine.SetField(tray, "m_Borders", new[] { Part<MeshRenderer>(tray.gameObject, "Border") });
+            Engine.SetField(tray, "m_Background", SceneContent.Part<MeshRenderer>(tray.gameObject, "Background"));
+            Engine.SetField(tray, "m_Borders", new[] { SceneContent.Part<MeshRenderer>(tray.gameObject, "Border") });
             foreach (string field in new[] { "m_Panel", "m_TopPanel", "m_BottomPanel" })
             {
-                Engine.SetField(tray, field, Part<UIPanel>(tray.gameObject, field));
+                Engine.SetField(tray, field, SceneContent.Part<UIPanel>(tray.gameObject, field));
             }
             foreach (string field in new[] { "m_Root", "m_TopScreenAnchor", "m_BottomScreenAnchor", "m_TopButtonAnchor", "m_BottomButtonAnchor", "m_HideButtonAnchor", "m_ShowButtonAnchor", "m_HideOffscreenAnchor" })
             {
-                Engine.SetField(tray, field, Part<Transform>(tray.gameObject, field));
+                Engine.SetField(tray, field, SceneContent.Part<Transform>(tray.gameObject, field));
             }
-            var trayButton = Part<UIButton>(tray.gameObject, "TrayButton");
+            var trayButton = SceneContent.Part<UIButton>(tray.gameObject, "TrayButton");
             trayButton.gameObject.AddComponent<BoxCollider>();
             Engine.SetField(tray, "m_TrayButton", trayButton);
-            Engine.SetField(tray, "m_TrayButtonSprite", Part<AlriLix>(trayButton.gameObject, "Sprite"));
-            Engine.SetField(tray, "m_HideButton", Part<UIButton>(tray.gameObject, "HideButton"));
+            Engine.SetField(tray, "m_TrayButtonSprite", SceneContent.Part<AlriLix>(trayButton.gameObject, "Sprite"));
+            Engine.SetField(tray, "m_HideButton", SceneContent.Part<UIButton>(tray.gameObject, "HideButton"));
             Resources.Add("Prefabs/CrossPromoController", tray);
 
             return CrossPromoDrawer.Instance.Controller;
@@ -127,13 +120,6 @@ namespace Game.Tests
             Assert.Equal((int)CrossPromoItem.GetButtonResolution().x, icon.width);
         }
     
-        private static void RunUntilIdle(FlowManager flow)
-        {
-            EngineLoop.Frame();
-            EngineLoop.RunUntil(() => !flow.IsBusy, 50);
-            EngineLoop.Frame();
-        }
-
         /// <summary>
         /// Taps the app's tray icon, then answers the age gate it opens: the right code, a wrong
         /// one, or the close button.
@@ -153,7 +139,7 @@ namespace Game.Tests
         internal static void AnswerAgeGate(bool isRight, bool isCancelled)
         {
             var flow = FlowManager.Instance;
-            RunUntilIdle(flow);
+            Engine.RunUntilIdle();
             var gate = (AgeGateChallengeView)flow.CurrentView;
             Assert.Equal("AGE_GATE", gate.Key);
             if (isCancelled)
@@ -165,7 +151,7 @@ namespace Game.Tests
                 var answers = Engine.GetField<Transform>(gate, "m_AnswerAnchor");
                 answers.GetChild(isRight ? answer : (answer + 1) % answers.childCount).GetComponent<UIButton>().OnTouchUp();
             }
-            RunUntilIdle(flow);
+            Engine.RunUntilIdle();
         }
 
         [Fact]
@@ -182,7 +168,7 @@ namespace Game.Tests
             {
                 FlowManager.Instance.Initialize(FlowManager.DEFAULT_FLOW_RESOURCE_PATH, "BOUTIQUE");
                 FlowManager.Instance.Launch();
-                RunUntilIdle(FlowManager.Instance);
+                Engine.RunUntilIdle();
 
                 Assert.Null(TapAppAndAnswerGate(app, false, false));
                 Assert.Null(TapAppAndAnswerGate(app, true, true));

@@ -23,13 +23,6 @@ namespace Game.Tests
 {
     public class DressupTests
     {
-        private static T Part<T>(GameObject parent, string name) where T : Component
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent.transform, false);
-            return go.AddComponent<T>();
-        }
-
         internal static void AddAtlas(string name, string sprite)
         {
             var atlas = ScriptableObject.CreateInstance<AlriLixAtlasData>();
@@ -139,7 +132,7 @@ namespace Game.Tests
             RestartBenchmark();
             var prefabs = new GameObject("Prefabs");
             prefabs.SetActive(false);
-            Resources.Add("Prefabs/Benchmark/BenchmarkRunner", Part<BenchmarkRunner>(prefabs, "BenchmarkRunner"));
+            Resources.Add("Prefabs/Benchmark/BenchmarkRunner", SceneContent.Part<BenchmarkRunner>(prefabs, "BenchmarkRunner"));
             var configuration = Resources.Load<BenchmarkConfiguration>("ScriptableObjects/Benchmark/BenchmarkConfiguration");
             JsonUtility.FromJsonOverwrite("{\"m_Thresholds\":[{\"Type\":\"LOADING\",\"Medium\":0,\"Highest\":0},{\"Type\":\"RENDERING\",\"Medium\":0,\"Highest\":9223372036854775807}]}", configuration);
             done = false;
@@ -179,15 +172,8 @@ namespace Game.Tests
             var client = boutique.ClientController.ActiveAnchors[0];
 
             flow.TriggerAction("GO_TO_DRESS_UP", new Dictionary<string, object> { { "CLIENT_REQUEST", client.Request } });
-            RunUntilIdle();
+            Engine.RunUntilIdle(300);
             return client;
-        }
-
-        private static void RunUntilIdle()
-        {
-            EngineLoop.Frame();
-            EngineLoop.RunUntil(() => !FlowManager.Instance.IsBusy, 300);
-            EngineLoop.Frame();
         }
 
         private static DressupContext Context
@@ -269,7 +255,7 @@ namespace Game.Tests
                 Object.FindObjectOfType<ActionUIButton>().OnTouchUp();
                 EngineLoop.Frame();
                 Assert.Equal(eDressupStateId.PAYOFF_STATE.Value, Context.CurrentState.StateId);
-                RunUntilIdle();
+                Engine.RunUntilIdle(300);
 
                 Assert.Equal("BOUTIQUE", FlowManager.Instance.CurrentView.Key);
                 var completed = (CompletedRequest)Engine.GetField<RequestData>(Object.FindObjectOfType<BoutiqueContext>(), "m_CompletedRequest");
@@ -295,7 +281,7 @@ namespace Game.Tests
                 Tap(shelf, "HAT_003");
                 Tap(shelf, "HAT_001");
                 FlowManager.Instance.TriggerAction("NEXT");
-                RunUntilIdle();
+                Engine.RunUntilIdle(300);
 
                 var sent = Amplitude.Instance.Events.Single(x => x.Key == "CompleteCustomer").Value;
                 Assert.Equal("CLIENT_01", sent["customer_id"]);

@@ -50,6 +50,16 @@ namespace Game.Tests
             return instance;
         }
 
+        /// <summary>
+        /// Runs frames until the flow is done with its actions, and one more.
+        /// </summary>
+        public static void RunUntilIdle(int maxFrames = 50)
+        {
+            EngineLoop.Frame();
+            EngineLoop.RunUntil(() => !FlowManager.Instance.IsBusy, maxFrames);
+            EngineLoop.Frame();
+        }
+
         public static void SetField(object target, string name, object value)
         {
             FindField(target, name).SetValue(target, value);

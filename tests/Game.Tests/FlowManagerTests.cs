@@ -34,7 +34,7 @@ namespace Game.Tests
             var flow = FlowManager.Instance;
             flow.Initialize(FlowManager.DEFAULT_FLOW_RESOURCE_PATH, "BOUTIQUE");
             flow.Launch();
-            RunUntilIdle(flow);
+            Engine.RunUntilIdle();
             return flow;
         }
 
@@ -46,13 +46,6 @@ namespace Game.Tests
             return new Dictionary<string, object> { { "CLIENT_REQUEST", NorleRia.Dressup.Requests.RequestManager.Instance.GetActiveRequests()[0] } };
         }
 
-        private static void RunUntilIdle(FlowManager flow)
-        {
-            EngineLoop.Frame();
-            EngineLoop.RunUntil(() => !flow.IsBusy, 50);
-            EngineLoop.Frame();
-        }
-
         [Fact]
         public void ActionsPushOpenPopupsAndCloseBack()
         {
@@ -62,7 +55,7 @@ namespace Game.Tests
                 Assert.Equal("BOUTIQUE", flow.CurrentView.Key);
 
                 Assert.True(flow.TriggerAction("GO_TO_DRESS_UP", ClientRequestParameters()));
-                RunUntilIdle(flow);
+                Engine.RunUntilIdle();
                 Assert.Equal("DRESS_UP", flow.CurrentView.Key);
                 Assert.False(flow.IsViewOnTheStack("BOUTIQUE"));
                 Assert.False(SceneManager.GetSceneByName("BoutiqueView").isLoaded);
@@ -75,7 +68,7 @@ namespace Game.Tests
                     { NorleRiaDialogPopup.CLOSE_ACTION_PARAMTER, (Action)(() => closed = true) },
                 };
                 Assert.True(flow.TriggerAction("GO_TO_NORLERIA_DIALOG_PROMPT", parameters));
-                RunUntilIdle(flow);
+                Engine.RunUntilIdle();
                 var popup = (NorleRiaDialogPopup)flow.CurrentView;
                 var dressUp = FindView("DressUpView");
                 Assert.True(flow.IsViewOnTheStack("DRESS_UP"));
@@ -85,7 +78,7 @@ namespace Game.Tests
                 Assert.False(Engine.GetField<LocalizedText>(popup, "m_TitleText").gameObject.activeSelf);
 
                 Engine.GetField<UIButton>(popup, "m_ConfirmButton").OnTouchUp();
-                RunUntilIdle(flow);
+                Engine.RunUntilIdle();
                 Assert.True(closed);
                 Assert.Equal("DRESS_UP", flow.CurrentView.Key);
                 Assert.Equal(View.eStateId.OPENED, dressUp.State);
@@ -109,8 +102,8 @@ namespace Game.Tests
                 Assert.False(flow.TriggerAction("GO_TO_NORLERIA_DIALOG_PROMPT"));
                 Assert.False(flow.TriggerAction("GO_TO_NORLERIA_DIALOG_PROMPT"));
 
-                RunUntilIdle(flow);
-                RunUntilIdle(flow);
+                Engine.RunUntilIdle();
+                Engine.RunUntilIdle();
 
                 Assert.Equal("NORLERIA_DIALOG_PROMPT", flow.CurrentView.Key);
                 Assert.True(flow.IsViewOnTheStack("DRESS_UP"));
@@ -129,17 +122,17 @@ namespace Game.Tests
             try
             {
                 flow.ShowNoWifiPopup();
-                RunUntilIdle(flow);
+                Engine.RunUntilIdle();
                 Assert.Equal("NORLERIA_DIALOG_PROMPT", flow.CurrentView.Key);
                 Engine.GetField<UIButton>(flow.CurrentView, "m_ConfirmButton").OnTouchUp();
-                RunUntilIdle(flow);
+                Engine.RunUntilIdle();
                 Assert.Equal("BOUTIQUE", flow.CurrentView.Key);
 
                 int confirmed = 0;
                 flow.ShowYesNoMessageBox("Sure?", null, () => confirmed++);
-                RunUntilIdle(flow);
+                Engine.RunUntilIdle();
                 Engine.GetField<UIButton>(flow.CurrentView, "m_ConfirmButton").OnTouchUp();
-                RunUntilIdle(flow);
+                Engine.RunUntilIdle();
                 Assert.Equal(1, confirmed);
                 Assert.Equal("BOUTIQUE", flow.CurrentView.Key);
             }
