@@ -533,10 +533,6 @@ public static class SceneContent
         }
         if (typeof(MonoBehaviour).IsAssignableFrom(type))
         {
-            if (type == typeof(NorleRia.Utilities.BoundedText))
-            {
-                child.AddComponent<TextMesh>();
-            }
             return Build(child, type, depth + 1);
         }
         var part = child.AddComponent(type == typeof(Renderer) ? typeof(MeshRenderer) : type);

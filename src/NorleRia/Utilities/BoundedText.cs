@@ -7,6 +7,7 @@ namespace NorleRia.Utilities
     /// Text kept within a width: the TextMesh on this object gets the text wrapped at word
     /// boundaries to m_MaxLineLength characters a line (0: no wrap).
     /// </summary>
+    [RequireComponent(typeof(TextMesh))]
     public class BoundedText : MonoBehaviour
     {
         #region Fields
@@ -28,11 +29,7 @@ namespace NorleRia.Utilities
 
         private TextMesh TextMesh
         {
-            get
-            {
-                TextMesh textMesh = GetComponent<TextMesh>();
-                return textMesh != null ? textMesh : gameObject.AddComponent<TextMesh>();
-            }
+            get { return GetComponent<TextMesh>(); }
         }
 
         #endregion
