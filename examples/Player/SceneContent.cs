@@ -148,8 +148,10 @@ public static class SceneContent
     }
 
     /// <summary>
-    /// The boutique's scene: its camera, and beside the view its context with the states, three
-    /// client anchors and the tutorial's anchor, and a hint on each side of the screen.
+    /// The boutique's scene: its camera, the top bar (back, ads and gift buttons, fame and rank
+    /// texts, fame bar) and the view's phone with its button, both kept over the scenes after it,
+    /// and beside the view its context with the states, three client anchors and the tutorial's
+    /// anchor, and a hint on each side of the screen.
     /// </summary>
     private static void LayOutBoutique(GameObject view)
     {
@@ -159,6 +161,19 @@ public static class SceneContent
         camera.orthographic = true;
         camera.orthographicSize = 500f;
         cameraObject.transform.position = new Vector3(0f, 0f, -1000f);
+
+        var topBar = new GameObject("TopBarManager");
+        SceneManager.MoveGameObjectToScene(topBar, view.scene);
+        topBar.SetActive(false);
+        var topBarManager = topBar.AddComponent<TopBarManager>();
+        foreach (string part in new[] { "m_BackButton", "m_AdsButton", "m_GiftButton", "m_FameText", "m_RankText", "m_FameBar" })
+        {
+            SetField(topBarManager, part, BuildPart(topBar, part, FindField(topBarManager, part).FieldType, 1));
+        }
+        topBar.SetActive(true);
+        var phone = GetField<GameObject>(view.GetComponent<BoutiqueView>(), "m_Cellphone");
+        phone.transform.SetParent(null, false);
+        Build(phone, typeof(CellphoneAnimator), 1);
 
         var contextObject = new GameObject("BoutiqueContext");
         contextObject.transform.SetParent(view.transform, false);

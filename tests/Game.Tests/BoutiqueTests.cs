@@ -137,17 +137,13 @@ namespace Game.Tests
         }
     
         [Fact]
-        public void AWatchedAdPaysItsRewardAndAnAdNotShownChangesNothing()
+        public void AWatchedAdPaysItsRewardAndAnAdNotShownOrAWrongAgeGateAnswerChangesNothing()
         {
             StartWithNoClients(true);
             var boutique = OpenBoutique(null, () =>
             {
                 Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
                 Landano.Advertisements.AdvertisementHelper.Initialize();
-                var topBar = new GameObject("TopBarManager");
-                topBar.SetActive(false);
-                Engine.SetField(topBar.AddComponent<TopBarManager>(), "m_AdsButton", new GameObject("AdsButton").AddComponent<UIButton>());
-                topBar.SetActive(true);
             });
             var adsButton = TopBarManager.Instance.AdsButton;
             System.Func<bool> isRewardOffered = () => NorleRia.Dressup.Clothing.CatalogueManager.Instance.GetClothing(NorleRia.Dressup.eClothingCategory.HAT, true).Exists(x => x.ID == "HAT_002");
@@ -159,6 +155,10 @@ namespace Game.Tests
             Assert.False(isRewardOffered());
 
             AppLovin.FillAd(string.Empty, true);
+            adsButton.OnTouchUp();
+            CrossPromoTests.AnswerAgeGate(false, false);
+            Assert.Equal(eBoutiqueStateId.IDLE_STATE, boutique.CurrentState.StateId);
+            Assert.False(isRewardOffered());
             adsButton.OnTouchUp();
             CrossPromoTests.AnswerAgeGate(true, false);
             try

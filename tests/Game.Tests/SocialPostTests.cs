@@ -45,7 +45,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ACompletedRequestBackInTheBoutiqueOpensItsPostWhoseFamePayoffShowsTheRequestsFame()
+        public void ACompletedRequestBackInTheBoutiqueOpensItsPostWhoseFamePayoffShowsTheRequestsFameThenTheIdleBoutiquesPhoneOpensTheFeed()
         {
             var request = OpenDressUp();
             var completed = RequestManager.Instance.OnRequestCompleted(request, 150, out bool isCompleted);
@@ -83,6 +83,13 @@ namespace Game.Tests
             EngineLoop.RunUntil(() => boutique.CurrentState != null && boutique.CurrentState.StateId == eBoutiqueStateId.PAYOFF_POPUP_STATE, 600);
             Assert.Equal("BOUTIQUE", flow.CurrentView.Key);
             Assert.Equal(eBoutiqueStateId.PAYOFF_POPUP_STATE, boutique.CurrentState.StateId);
+            Assert.False(CellphoneAnimator.Instance.IsShown);
+
+            BoutiquePayoffTests.TapThroughPayoffs(boutique);
+            Assert.True(CellphoneAnimator.Instance.IsShown);
+            Engine.GetField<UIButton>(CellphoneAnimator.Instance, "m_Button").OnTouchUp();
+            EngineLoop.RunUntil(() => flow.CurrentView != null && flow.CurrentView.Key == "SOCIAL_FEED", 300);
+            Assert.Equal("SOCIAL_FEED", flow.CurrentView.Key);
         }
 
         [Fact]

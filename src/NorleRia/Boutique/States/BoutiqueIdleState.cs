@@ -1,3 +1,5 @@
+using NorleRia.FameSystem;
+
 namespace NorleRia.Boutique
 {
     /// <summary>
@@ -12,6 +14,12 @@ namespace NorleRia.Boutique
         {
             base.OnBegin();
             m_BoutiqueContext.OnIdleStateStarted();
+            // The phone comes in once the player has fame, and opens the feed.
+            if (FameManager.Instance.TotalFame > 0)
+            {
+                CellphoneAnimator.Instance.SetButtonAction("GO_TO_SOCIAL_FEED");
+                CellphoneAnimator.Instance.Show(false);
+            }
         }
 
         #endregion
