@@ -23,8 +23,6 @@ namespace Game.Tests
             BoutiqueTests.StartWithNoClients(true);
             return BoutiqueTests.OpenBoutique(stateId, () =>
             {
-                DressupTests.AddAtlas("Tops01", "TO_V01_P02_G");
-                DressupTests.AddAtlas("Bottoms01", "BO_V01_P01_G");
                 FameManager.Instance.OnRequestCompleted(fame);
             });
         }

@@ -23,14 +23,6 @@ namespace Game.Tests
 {
     public class DressupTests
     {
-        internal static void AddAtlas(string name, string sprite)
-        {
-            var atlas = ScriptableObject.CreateInstance<AlriLixAtlasData>();
-            Engine.SetField(atlas, "m_AtlasName", name);
-            Engine.SetField(atlas, "m_Sprites", new List<AlriLixAtlasData.sSpriteData> { new AlriLixAtlasData.sSpriteData { name = sprite, material = "Materials/" + name } });
-            Resources.Add("Atlases/Clothing/" + name, atlas);
-        }
-
         [Fact]
         public void CatalogueListsClothingByCategoryAndFindsItemsById()
         {
@@ -62,8 +54,6 @@ namespace Game.Tests
         public void PutOnClothingDressesTheCharacterAndRemovesPieces()
         {
             Engine.Reset();
-            AddAtlas("Tops01", "TO_V01_P02_G");
-            AddAtlas("Bottoms01", "BO_V01_P01_G");
             var character = CharacterManager.Instance.GetCharacter("CLIENT_A");
             Assert.Same(character, CharacterManager.Instance.GetCharacter("CLIENT_A"));
             var cache = character.PartCache;
