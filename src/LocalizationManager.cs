@@ -35,6 +35,7 @@ public class LocalizationManager : Singleton<LocalizationManager>
         { SystemLanguage.Chinese, "zh" },
         { SystemLanguage.ChineseSimplified, "zh" },
         { SystemLanguage.ChineseTraditional, "zh" },
+        { SystemLanguage.Vietnamese, "vi" },
     };
 
     #endregion
@@ -85,7 +86,8 @@ public class LocalizationManager : Singleton<LocalizationManager>
     }
 
     /// <summary>
-    /// The code of the current language.
+    /// The code of the current language, in capitals as the game keys its language data ("EN",
+    /// "FR").
     /// </summary>
     public string Language
     {
@@ -122,7 +124,7 @@ public class LocalizationManager : Singleton<LocalizationManager>
             strings = LoadStrings(language) ?? new Hashtable();
         }
 
-        m_Language = language;
+        m_Language = language.ToUpperInvariant();
         m_Strings = strings;
         if (m_Configuration == null)
         {

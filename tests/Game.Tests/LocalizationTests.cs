@@ -10,7 +10,7 @@ namespace Game.Tests
             Engine.Reset();
             LocalizationManager.Instance.InitWithSavedLanguage();
 
-            Assert.Equal("en", LocalizationManager.Instance.Language);
+            Assert.Equal("EN", LocalizationManager.Instance.Language);
             Assert.Equal("Cancel", LocalizationManager.Instance.GetLocalizedString("CANCEL_BUTTON_MSG"));
             Assert.Equal(string.Empty, LocalizationManager.Instance.GetLocalizedString("NO_SUCH_KEY"));
         }
@@ -26,7 +26,7 @@ namespace Game.Tests
 
             LocalizationManager.Instance.InitWithSavedLanguage();
 
-            Assert.Equal("en", LocalizationManager.Instance.Language);
+            Assert.Equal("EN", LocalizationManager.Instance.Language);
             Assert.Equal(1, changes);
             SaveManager.Instance.Save("LocalizationManager.Language", "en");
         }

@@ -62,9 +62,9 @@ namespace Game.Tests
             TelemetryServiceManager.DestroyService<RecordingService>();
 
             Assert.Equal("boho", recorder.Properties["FAVOURITE_STYLE"]);
-            Assert.Equal("en", recorder.Properties["LANGUAGE"]);
+            Assert.Equal("EN", recorder.Properties["LANGUAGE"]);
             Assert.Equal("boho", Amplitude.Instance.UserProperties["FAVOURITE_STYLE"]);
-            Assert.Equal("en", Amplitude.Instance.UserProperties["LANGUAGE"]);
+            Assert.Equal("EN", Amplitude.Instance.UserProperties["LANGUAGE"]);
         }
     }
 }
