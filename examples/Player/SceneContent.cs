@@ -46,6 +46,10 @@ public static class SceneContent
             {
                 AddDressUpStates(go);
             }
+            if (type == typeof(DressUpView) || type == typeof(SocialFeedView) || type == typeof(NorleRia.ClientPopup.ClientPopupView) || type == typeof(Landano.LegalRequirements.Popup.LegalView))
+            {
+                AddMainCamera(scene);
+            }
             Build(go, type, 0);
             if (type == typeof(BoutiqueView))
             {
@@ -93,21 +97,22 @@ public static class SceneContent
     }
 
     /// <summary>
-    /// Puts the character prefab where the character pool loads it from; returns the inactive
-    /// holder of the prefabs.
+    /// Puts the character prefab and the sticker mask pool where the character pool loads them
+    /// from; returns the inactive holder of the prefabs.
     /// </summary>
     public static Transform AddCharacterPrefab()
     {
         var prefabs = new GameObject("Prefabs");
         prefabs.SetActive(false);
         Resources.Add("Prefabs/CharacterPrefab", BuildCharacter(prefabs.transform).gameObject);
+        Resources.Add("Prefabs/Character/StickerMaskPool", Build(Part<Transform>(prefabs, "StickerMaskPool").gameObject, typeof(NorleRia.Dressup.Clothing.StickerMaskPool), 1).gameObject);
         return prefabs.transform;
     }
 
     /// <summary>
-    /// A character as its prefab holds it: clothing anchors for tops and bottoms, two hair
-    /// styles, eyes with two pupils, two shadows, skin and hair colour parts, the dress underwear
-    /// and the animator of its sprites.
+    /// A character as its prefab holds it: clothing anchors for tops, bottoms and hats, each on
+    /// the skin part it covers, two hair styles, eyes with two pupils, two shadows, skin and hair
+    /// colour parts, the dress underwear and the animator of its sprites.
     /// </summary>
     public static CharacterPartCache BuildCharacter(Transform parent)
     {
@@ -115,11 +120,12 @@ public static class SceneContent
         root.transform.SetParent(parent, false);
         var cache = root.AddComponent<CharacterPartCache>();
         var clothing = new ClothingTypeDataDictionary();
-        foreach (var anchor in new[] { ("TOP", 2), ("BOTTOM", 1) })
+        foreach (var anchor in new[] { ("TOP", 2), ("BOTTOM", 1), ("HAT", 1) })
         {
             var type = new sClothingTypeData();
             type.Initialize();
-            type.Anchors.Add(new sClothingAnchorData { m_Part = anchor.Item2, m_GreyscaleSprite = Part<AlriLix>(root, anchor.Item1 + "_G"), m_NonGreyscaleSprite = Part<AlriLix>(root, anchor.Item1) });
+            var skin = Part<LandanoAnimationCurveSprite>(root, anchor.Item1 + "_S_child").gameObject;
+            type.Anchors.Add(new sClothingAnchorData { m_Part = anchor.Item2, m_GreyscaleSprite = Part<AlriLix>(skin, anchor.Item1 + "_G"), m_NonGreyscaleSprite = Part<AlriLix>(skin, anchor.Item1) });
             clothing.Add(anchor.Item1, type);
         }
         var features = new BodyFeatureDataDictionary();
@@ -153,12 +159,9 @@ public static class SceneContent
     /// </summary>
     private static void LayOutBoutique(GameObject view)
     {
-        var cameraObject = new GameObject("Main Camera") { tag = "MainCamera" };
-        SceneManager.MoveGameObjectToScene(cameraObject, view.scene);
-        var camera = cameraObject.AddComponent<Camera>();
-        camera.orthographic = true;
+        var camera = AddMainCamera(view.scene);
         camera.orthographicSize = 500f;
-        cameraObject.transform.position = new Vector3(0f, 0f, -1000f);
+        camera.transform.position = new Vector3(0f, 0f, -1000f);
 
         var contextObject = new GameObject("BoutiqueContext");
         contextObject.transform.SetParent(view.transform, false);
@@ -203,6 +206,19 @@ public static class SceneContent
         {
             SetField(hints[i], "m_Sign", i == 0 ? -1 : 1);
         }
+    }
+
+    /// <summary>
+    /// The main camera that a scene shown in full holds (the legal view, the boutique,
+    /// the client popup, the dress-up, the feed and the clothing creator; not a popup's scene).
+    /// </summary>
+    public static Camera AddMainCamera(Scene scene)
+    {
+        var cameraObject = new GameObject("Main Camera") { tag = "MainCamera" };
+        SceneManager.MoveGameObjectToScene(cameraObject, scene);
+        var camera = cameraObject.AddComponent<Camera>();
+        camera.orthographic = true;
+        return camera;
     }
 
     /// <summary>
@@ -346,9 +362,7 @@ public static class SceneContent
     /// </summary>
     public static ClothingCreatorContext LayOutClothingCreator(Scene scene)
     {
-        var cameraObject = new GameObject("Main Camera") { tag = "MainCamera" };
-        SceneManager.MoveGameObjectToScene(cameraObject, scene);
-        cameraObject.AddComponent<Camera>().orthographic = true;
+        AddMainCamera(scene);
 
         var root = new GameObject("ClothingCreator");
         SceneManager.MoveGameObjectToScene(root, scene);

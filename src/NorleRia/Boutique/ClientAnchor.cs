@@ -122,8 +122,8 @@ namespace NorleRia.Boutique
 
         /// <summary>
         /// Places the client of the request here: the client's character (the same one for the
-        /// same anchor while the game runs), the bubble and the fade, hidden for a new client until
-        /// it arrives.
+        /// same anchor while the game runs; a new one without clothing), the bubble and the fade,
+        /// hidden for a new client until it arrives.
         /// </summary>
         public void Initialize(bool isNewClient)
         {
@@ -136,6 +136,7 @@ namespace NorleRia.Boutique
             if (!isKnownCharacter)
             {
                 CharacterGeneration.RandomizeCharacter(m_Character.PartCache);
+                CharacterDressUp.Instance.RemoveAllClothing(m_Character.PartCache);
             }
             m_Character.transform.SetParent(m_CharacterAnchor, false);
             m_Character.transform.localPosition = Vector3.zero;
