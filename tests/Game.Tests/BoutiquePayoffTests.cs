@@ -36,7 +36,7 @@ namespace Game.Tests
         /// <summary>
         /// Taps the gift and the popup's close button each frame until the boutique is idle.
         /// </summary>
-        private static void TapThroughPayoffs(BoutiqueContext boutique)
+        internal static void TapThroughPayoffs(BoutiqueContext boutique)
         {
             var payoff = Object.FindObjectOfType<BaseBoutiquePayoffContext>();
             Assert.True(EngineLoop.RunUntil(() =>

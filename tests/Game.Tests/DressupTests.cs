@@ -51,6 +51,30 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void InFrenchAVariantSpellingResolvesToItsHashtag()
+        {
+            Engine.Reset();
+            Resources.Add("Localization/fr", new TextAsset("{\"HTAG_CUTE\": \"JOLIE\"}"));
+            SaveManager.Instance.Save("LocalizationManager.Language", "fr");
+            // The tag table follows the language as its locale-changed handler does.
+            var localeChanged = typeof(TagManager).GetMethod("OnLocaleChanged", BindingFlags.NonPublic | BindingFlags.Static);
+            try
+            {
+                LocalizationManager.Instance.InitWithSavedLanguage();
+                localeChanged.Invoke(null, null);
+                string hashtag = "JOLI";
+                Assert.True(TagManager.SetToOriginalHashtag(ref hashtag));
+                Assert.Equal("CUTE", hashtag);
+            }
+            finally
+            {
+                SaveManager.Instance.Save("LocalizationManager.Language", "en");
+                LocalizationManager.Instance.InitWithSavedLanguage();
+                localeChanged.Invoke(null, null);
+            }
+        }
+
+        [Fact]
         public void PutOnClothingDressesTheCharacterAndRemovesPieces()
         {
             Engine.Reset();
@@ -153,6 +177,7 @@ namespace Game.Tests
             ProgressManager.Instance.HasCompletedFirstClient = false;
             LocalizationManager.Instance.InitWithSavedLanguage();
             TelemetryServiceManager.CreateService<AmplitudeTelemetryService>("Telemetry");
+            SceneContent.AddLoadingScreen();
             SceneManager.sceneLoaded += Scenes.PutViewInScene;
             var flow = FlowManager.Instance;
             flow.Initialize(FlowManager.DEFAULT_FLOW_RESOURCE_PATH, "BOUTIQUE");
@@ -203,7 +228,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ACategoryFillsTheShelfLockedItemsMarkedAndStayingOff()
+        public void ACategoryFillsTheShelfLockedItemsStayOffAndAWornHatTappedAgainComesOff()
         {
             OpenDressUp();
             SceneManager.sceneLoaded -= Scenes.PutViewInScene;
@@ -215,11 +240,16 @@ namespace Game.Tests
             Tap(shelf, "HAT_003");
             Assert.False(Context.Character.PartCache.CharacterClothing.ContainsKey(eClothingCategory.HAT));
             Tap(shelf, "HAT_001");
-            Assert.Equal("HAT_001", Context.Character.PartCache.CharacterClothing[eClothingCategory.HAT].ID);
+            var cache = Context.Character.PartCache;
+            Assert.Equal("HAT_001", cache.CharacterClothing[eClothingCategory.HAT].ID);
+            Assert.Equal("HT_V01_P01_G", cache.GetClothingAnchorSprite(eClothingCategory.HAT, 1, true).CurrentSprite);
+            Tap(shelf, "HAT_001");
+            Assert.False(cache.CharacterClothing.ContainsKey(eClothingCategory.HAT));
+            Assert.Null(cache.GetClothingAnchorSprite(eClothingCategory.HAT, 1, true).AtlasData);
         }
 
         [Fact]
-        public void TappingAnItemPutsItOnAndMovesTheRequestsProgression()
+        public void TappingAnItemPutsItOnWithItsSpriteAndMovesTheRequestsProgression()
         {
             OpenDressUp();
             SceneManager.sceneLoaded -= Scenes.PutViewInScene;
@@ -229,18 +259,23 @@ namespace Game.Tests
             Tap(ChooseCategory(eClothingCategory.SHIRT).Single(), "SHIRT_001");
 
             Assert.Equal("SHIRT_001", Context.Character.PartCache.CharacterClothing[eClothingCategory.SHIRT].ID);
+            var top = Context.Character.PartCache.GetClothingAnchorSprite(eClothingCategory.TOP, 2, true);
+            Assert.Equal("TO_V01_P02_G", top.CurrentSprite);
+            Assert.Equal("TO_V01_P02_G", top.MeshRenderer.sharedMaterial.name);
             Assert.True(progression.IsHardRequirementMet("TSHIRT"));
             Assert.Equal(1, progression.GetSoftRequirementTotal());
             Assert.Equal(1, Engine.GetField<List<SoftRequirementCountVisuals>>(Engine.GetField<DressUpProgressionVisuals>(Context, "m_ProgressionVisuals"), "m_SoftRequirementCounts")[0].HashtagCount);
         }
 
         [Fact]
-        public void NextCompletesTheRequestRunsThePayoffAndReturnsToTheBoutique()
+        public void NextCompletesTheRequestAndAfterThePayoffsTheNextClientArrivesWithNoClothing()
         {
-            OpenDressUp();
+            var client = OpenDressUp();
             try
             {
                 Tap(ChooseCategory(eClothingCategory.SHIRT).Single(), "SHIRT_001");
+                // The client popup's play button picks the client's headshot, which the post shows.
+                FlowManager.Instance.SelectClientHeadshot(client.Request.AnchorName);
 
                 Object.FindObjectOfType<ActionUIButton>().OnTouchUp();
                 EngineLoop.Frame();
@@ -254,6 +289,15 @@ namespace Game.Tests
                 Assert.Equal(100, FameManager.Instance.TotalFame);
                 Assert.Equal(1, Engine.NewSingleton<RequestManager>().TotalCompleted);
                 Assert.True(ProgressManager.Instance.HasCompletedFirstClient);
+
+                // The client's post, then the boutique's payoff; the next client arrives unclothed.
+                var boutique = Object.FindObjectOfType<BoutiqueContext>();
+                EngineLoop.RunUntil(() => FlowManager.Instance.CurrentView.Key == "CLIENT_SOCIAL_POST" && FlowManager.Instance.CurrentView.State == View.eStateId.OPENED, 2000);
+                Engine.GetField<List<ActionUIButton>>(Engine.GetField<SetPostData>(FlowManager.Instance.CurrentView, "m_PostData"), "m_BackButtons")[0].OnTouchUp();
+                EngineLoop.RunUntil(() => boutique.CurrentState.StateId == eBoutiqueStateId.PAYOFF_POPUP_STATE, 600);
+                BoutiquePayoffTests.TapThroughPayoffs(boutique);
+                Assert.NotEmpty(boutique.ClientController.ActiveAnchors);
+                Assert.All(boutique.ClientController.ActiveAnchors, x => Assert.Empty(x.Character.PartCache.CharacterClothing));
             }
             finally
             {
