@@ -107,7 +107,8 @@ public static class SceneContent
     /// <summary>
     /// A character as its prefab holds it: clothing anchors for tops and bottoms, two hair
     /// styles, eyes with two pupils, two shadows, skin and hair colour parts, the dress underwear
-    /// and the animator of its sprites.
+    /// and the animator of its sprites with its clips (idle, a dress-up reaction per body part and
+    /// mood, a payoff per mood, happy, neutral and funky photo poses).
     /// </summary>
     public static CharacterPartCache BuildCharacter(Transform parent)
     {
@@ -140,6 +141,9 @@ public static class SceneContent
         }
         var underwear = new UnderwearDataDictionary { { "DRESS", Variation(root, "UD") } };
         var animator = Part<LandanoAnimator>(root, "Animator");
+        var reactions = new[] { "Arms", "Body", "Bottom", "Head", "Necklace", "Purse" }.SelectMany(x => new[] { "_Happy", "_Neutral", "_Unhappy" }.Select(r => "InGame_" + x + r));
+        var poses = new[] { "Pose_01", "Pose_02", "Pose_03" }.SelectMany(x => new[] { x + "_Happy", x + "_Neutral" });
+        animator.AllAnimations.AddRange(reactions.Concat(poses).Concat(new[] { "Idle_01", "Payoff_Neutral", "Payoff_Happy", "Payoff_VeryHappy", "Pose_Funky" }).Select(x => new AnimationClip { name = x, length = 1f }));
         SetField(animator, "m_Root", animator.gameObject);
         cache.Initialize(clothing, features, colours, underwear, Part<Transform>(root, "Resize_child"), root.GetComponentsInChildren<Transform>(), animator);
         SetField(root.AddComponent<Character>(), "m_PartCache", cache);
@@ -206,7 +210,8 @@ public static class SceneContent
     }
 
     /// <summary>
-    /// The dress-up's states, put where its view's context is built: the payoff state.
+    /// The dress-up's states, put where its view's context is built: the payoff state with its
+    /// photo camera.
     /// </summary>
     private static void AddDressUpStates(GameObject view)
     {
@@ -214,7 +219,7 @@ public static class SceneContent
         contextObject.transform.SetParent(view.transform, false);
         var stateObject = new GameObject(eDressupStateId.PAYOFF_STATE);
         stateObject.transform.SetParent(contextObject.transform, false);
-        stateObject.AddComponent<PayoffState>();
+        Build(stateObject, typeof(PayoffState), 1);
     }
 
     /// <summary>

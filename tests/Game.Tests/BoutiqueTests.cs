@@ -48,13 +48,14 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheBoutiqueOpensWithTheFirstClientThenItsSavedClientsAtTheirAnchors()
+        public void TheBoutiqueOpensWithTheFirstClientIdlingThenItsSavedClientsAtTheirAnchors()
         {
             StartWithNoClients(false);
             var boutique = OpenBoutique();
             Assert.Equal(new[] { "FtuxClientAnchor:CLIENT_01" }, Clients(boutique));
             var ftux = boutique.ClientController.ActiveAnchors[0];
             Assert.True(ftux.HasCharacter && ftux.HintTexture != null);
+            Assert.True(ftux.Character.PartCache.LandanoAnimator.IsPlaying("Idle_01"));
 
             RequestManager.Instance.OnRequestCompleted(ftux.Request, 0, out bool completed);
             Application.Quit();

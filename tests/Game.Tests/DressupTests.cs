@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using Landano.Telemetry.Amplitude;
 using NorleRia;
 using NorleRia.Benchmarking;
@@ -208,6 +209,7 @@ namespace Game.Tests
             Assert.Equal("DRESS_UP", FlowManager.Instance.CurrentView.Key);
             Assert.Same(CharacterManager.Instance.GetCharacter(client.Request.AnchorName), Context.Character);
             Assert.Equal("m_CharacterAnchor", Context.Character.transform.parent.name);
+            Assert.True(Context.Character.PartCache.LandanoAnimator.IsPlaying("Idle_01"));
             Assert.Same(client.Request, Context.Progression.Request);
             Assert.Equal("Mia", Context.Progression.Request.RequestData.Name);
         }
@@ -245,7 +247,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void NextCompletesTheRequestRunsThePayoffAndReturnsToTheBoutique()
+        public void NextCompletesTheRequestRunsThePayoffAndPhotoShootAndReturnsToTheBoutique()
         {
             OpenDressUp();
             try
@@ -255,6 +257,21 @@ namespace Game.Tests
                 Object.FindObjectOfType<ActionUIButton>().OnTouchUp();
                 EngineLoop.Frame();
                 Assert.Equal(eDressupStateId.PAYOFF_STATE.Value, Context.CurrentState.StateId);
+                // The T-shirt met the one hashtag: the happy payoff, then three poses, each pictured.
+                var animator = Context.Character.PartCache.LandanoAnimator;
+                var clips = new List<string>();
+                EngineLoop.RunUntil(() =>
+                {
+                    var clip = Engine.GetField<AnimationClip>(animator, "m_CurrentClip");
+                    if (clip != null && clip.name != "Idle_01" && !clips.Contains(clip.name))
+                    {
+                        clips.Add(clip.name);
+                    }
+                    return Context == null;
+                }, 300);
+                Assert.True(FlowManager.SCREENSHOT_KEYS.All(FlowManager.Instance.SavedScreenshots.ContainsKey));
+                Assert.Equal("Payoff_Happy", clips[0]);
+                Assert.Equal(new[] { "Pose_Funky", "Pose__Happy", "Pose__Happy" }, clips.Skip(1).Select(x => Regex.Replace(x, "\\d", "")).OrderBy(x => x, System.StringComparer.Ordinal));
                 Engine.RunUntilIdle(300);
 
                 Assert.Equal("BOUTIQUE", FlowManager.Instance.CurrentView.Key);
@@ -272,7 +289,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ADressUpEventReachesTheTelemetryServices()
+        public void PiecesPutOnMakeTheClientReactAndTheDressUpEventsReachTheTelemetry()
         {
             OpenDressUp();
             try
@@ -280,14 +297,20 @@ namespace Game.Tests
                 var shelf = ChooseCategory(eClothingCategory.HAT).Single();
                 Tap(shelf, "HAT_003");
                 Tap(shelf, "HAT_001");
+                // Mia asks for a T-shirt and #Casual: a hat meets neither, a casual T-shirt both.
+                var animator = Context.Character.PartCache.LandanoAnimator;
+                Assert.True(animator.IsPlaying("InGame_Head_Unhappy"));
+                Tap(ChooseCategory(eClothingCategory.SHIRT).Single(), "SHIRT_001");
+                Assert.True(animator.IsPlaying("InGame_Body_Happy"));
                 FlowManager.Instance.TriggerAction("NEXT");
                 Engine.RunUntilIdle(300);
 
                 var sent = Amplitude.Instance.Events.Single(x => x.Key == "CompleteCustomer").Value;
                 Assert.Equal("CLIENT_01", sent["customer_id"]);
-                Assert.Equal("1", sent["nb_item_selected"]);
+                Assert.Equal("2", sent["nb_item_selected"]);
                 Assert.Equal("1", sent["nb_item_level_locked_tapped"]);
-                Assert.Equal("1", sent["nb_category_change"]);
+                Assert.Equal("2", sent["nb_category_change"]);
+                Assert.Equal(new[] { "1", "0", "1" }, new[] { sent["nb_unhappy_reaction"], sent["nb_happy_reaction"], sent["nb_very_happy_reaction"] });
                 Assert.Equal("1", sent["nb_item_hat_equipped"]);
             }
             finally

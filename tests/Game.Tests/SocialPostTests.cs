@@ -68,6 +68,8 @@ namespace Game.Tests
                 return post.State == View.eStateId.OPENED;
             }, 2000);
             Assert.Equal(new[] { "IDLE_STATE", "PAYOFF_START_PARTICLE", "PAYOFF_NUMBER_SCREENSHOT", "PAYOFF_TYPE_TEXT", "PAYOFF_HASHTAG", "PAYOFF_FAME_PARTICLE", "PAYOFF_FTUX_STATE" }, states);
+            // The post shows the client from the last picture of the dress-up's photo shoot.
+            Assert.Same(flow.SavedScreenshots[FlowManager.eScreenShotKey.PAYOFF_3], Engine.GetField<Renderer>(post, "m_PostImageDisplay").material.mainTexture);
             var postData = Engine.GetField<SetPostData>(post, "m_PostData");
             Assert.Equal(completed.Name, Engine.GetField<BoundedText>(postData, "m_ClientName").CurrentText);
             // The message is typed in full, then the mention is coloured.

@@ -122,8 +122,8 @@ namespace NorleRia.Boutique
 
         /// <summary>
         /// Places the client of the request here: the client's character (the same one for the
-        /// same anchor while the game runs), the bubble and the fade, hidden for a new client until
-        /// it arrives.
+        /// same anchor while the game runs), idling, the bubble and the fade, hidden for a new client
+        /// until it arrives.
         /// </summary>
         public void Initialize(bool isNewClient)
         {
@@ -139,6 +139,7 @@ namespace NorleRia.Boutique
             }
             m_Character.transform.SetParent(m_CharacterAnchor, false);
             m_Character.transform.localPosition = Vector3.zero;
+            m_Character.AnimationComponent.PlayDefaultIdle();
 
             RenderTexture headshot = null;
             CameraUtilities.AssignRenderTexture(ref headshot, "Headshot_" + gameObject.name, HEADSHOT_SIZE, HEADSHOT_SIZE);

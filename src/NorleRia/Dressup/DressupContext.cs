@@ -12,9 +12,10 @@ namespace NorleRia.Dressup
 {
     /// <summary>
     /// The dress-up of a client's request: the client stands at the character anchor, the
-    /// inventory's categories and shelves dress the client, and the request's requirements show
-    /// how far the outfit meets it. The player's taps are answered without a state; on NEXT the
-    /// request is completed and handed on to the boutique, and the payoff state runs.
+    /// inventory's categories and shelves dress the client, who reacts to each piece put on, and
+    /// the request's requirements show how far the outfit meets it. The player's taps are answered
+    /// without a state; on NEXT the request is completed and handed on to the boutique, and the
+    /// payoff state runs.
     /// </summary>
     public class DressupContext : FlowContext
     {
@@ -167,9 +168,15 @@ namespace NorleRia.Dressup
 
         #region Game events
 
+        /// <summary>
+        /// A piece put on: the requirements show it, and the client reacts to how the request's
+        /// hard requirements and hashtags stand with it.
+        /// </summary>
         private void UnlockedTileTapped(object sender, params object[] args)
         {
             m_ProgressionVisuals.UpdateVisuals();
+            ClothingData clothing = (ClothingData)sender;
+            m_Character.AnimationComponent.PlayDressUpReaction(Progression.GetHardRequirementCompletion(clothing), Progression.GetSoftRequirementCompletion(clothing), clothing);
         }
 
         private void RemoveTileTapped(object sender, params object[] args)

@@ -1,21 +1,24 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using NorleRia.Flow;
+using NorleRia.Utilities;
 using UnityEngine;
 
 namespace NorleRia.Dressup
 {
     /// <summary>
-    /// The dress-up's payoff once the request is completed: it lasts a while, then the view's
-    /// closing goes on.
+    /// The dress-up's payoff once the request is completed: the client plays the payoff clip for
+    /// the request's hashtags the outfit met, then poses for the post's pictures, one saved under
+    /// each screenshot key; then the view's closing goes on.
     /// </summary>
     public class PayoffState : FlowState
     {
         #region Fields
 
+        [Tooltip("Takes the client's pictures.")]
         [SerializeField]
-        private float m_PayoffTime = 1.5f;
-
-        private float m_Time;
+        private Camera m_PhotoCamera;
 
         private Action m_OnDone;
 
@@ -29,7 +32,8 @@ namespace NorleRia.Dressup
         public void InitializePayoffState(Action onDone)
         {
             m_OnDone = onDone;
-            m_Time = 0f;
+            DressupContext context = (DressupContext)m_CurrentContext;
+            StartCoroutine(PlayPayoff(context.Character, context.Progression.GetSoftRequirementTotal()));
         }
 
         #endregion
@@ -42,17 +46,31 @@ namespace NorleRia.Dressup
             StateId = eDressupStateId.PAYOFF_STATE;
         }
 
-        public override void UpdateState()
+        #endregion
+
+        #region Private methods
+
+        /// <summary>
+        /// Each pose is held for its clip's length before its picture is taken.
+        /// </summary>
+        private IEnumerator PlayPayoff(Character character, int hashtagUsed)
         {
-            base.UpdateState();
-            m_Time += Time.deltaTime;
-            if (m_Time >= m_PayoffTime && m_OnDone != null)
+            bool isPayoffPlayed = false;
+            character.AnimationComponent.PlayDressUpPayoff(hashtagUsed, x => isPayoffPlayed = true);
+            yield return new WaitUntil(() => isPayoffPlayed);
+
+            List<string> poses = character.AnimationComponent.GetRandomizedPhotoPoses(hashtagUsed);
+            for (int i = 0; i < poses.Count; i++)
             {
-                m_IsDone = true;
-                Action onDone = m_OnDone;
-                m_OnDone = null;
-                onDone();
+                character.AnimationComponent.PlayPhotoPose(poses[i]);
+                yield return new WaitForSeconds(character.PartCache.LandanoAnimator.GetAnimationClip(poses[i], true).length);
+                RenderTexture photo = null;
+                CameraUtilities.TakeScreenshot(ref photo, new CameraUtilityParams(m_PhotoCamera, poses[i]) { RootObject = character.transform });
+                FlowManager.Instance.SaveScreenshot(FlowManager.SCREENSHOT_KEYS[i], photo);
             }
+
+            m_IsDone = true;
+            m_OnDone();
         }
 
         #endregion

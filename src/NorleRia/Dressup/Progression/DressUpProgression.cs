@@ -121,6 +121,28 @@ namespace NorleRia.Dressup.Progression
             return total;
         }
 
+        /// <summary>
+        /// How the request's hard requirements stand with a piece put on: SUCCESS when the piece is
+        /// of a requested subtype, FAIL when it is of none, NEUTRAL when the request asks for none.
+        /// </summary>
+        public eHardRequirementCompletion GetHardRequirementCompletion(ClothingData addedClothing)
+        {
+            List<string> requirements = m_Request.RequestData.Requests;
+            return requirements.Count == 0 ? eHardRequirementCompletion.NEUTRAL
+                : requirements.Exists(x => addedClothing.GetSubtypes().Contains(x)) ? eHardRequirementCompletion.SUCCESS : eHardRequirementCompletion.FAIL;
+        }
+
+        /// <summary>
+        /// How the request's hashtags stand with a piece put on: SUCCESS when the piece bears one of
+        /// them, FAIL when it bears none, NEUTRAL when the request has none.
+        /// </summary>
+        public eSoftRequirementCompletion GetSoftRequirementCompletion(ClothingData addedClothing)
+        {
+            List<string> hashtags = m_Request.RequestData.Hashtags;
+            return hashtags.Count == 0 ? eSoftRequirementCompletion.NEUTRAL
+                : hashtags.Exists(x => addedClothing.Hashtags.Contains(x)) ? eSoftRequirementCompletion.SUCCESS : eSoftRequirementCompletion.FAIL;
+        }
+
         #endregion
     }
 }
