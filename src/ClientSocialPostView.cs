@@ -329,6 +329,14 @@ public class ClientSocialPostView : View
         // The panel is captured while still laid out, then hidden with its renderer until the
         // loading screen is gone.
         TakeScreenshot();
+        // The post as shown is kept for the camera roll, and its pictures are written where a feed
+        // post and the camera roll read them; without the payoff's picture, a blank of its size.
+        FlowManager flow = SingletonComponent<FlowManager>.Instance;
+        flow.SaveScreenshot(FlowManager.eScreenShotKey.WATERMARKED_SCREENSHOT, m_Texture, delegate { });
+        string path = Application.persistentDataPath + SCREENSHOT_PATH + "{0}" + ((CompletedRequest)m_ClientRequestData).PhotoKey;
+        CameraUtilities.SaveToFile(m_ConvertedTexture ?? CameraUtilities.Blank(new CameraUtilityParams(m_Camera, TEXTURE_NAME) { Renderers = new List<Renderer> { m_PostImageDisplay } }), string.Format(path, string.Empty));
+        CameraUtilities.SaveToFile(flow.SavedScreenshots[FlowManager.eScreenShotKey.CLIENT], string.Format(path, PROFILE_PICTURE_TAG));
+        CameraUtilities.SaveToFile(flow.SavedScreenshots[FlowManager.eScreenShotKey.WATERMARKED_SCREENSHOT], string.Format(path, "WATERMARKED_"));
 
         m_Panel.gameObject.SetActive(false);
         m_Rendderer.enabled = false;

@@ -113,52 +113,58 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SavingAPostWritesItsImageToThePhotoLibraryAndADeniedPermissionShowsTheDeniedMessage()
+        public void APostShownAfterARequestWritesItsPicturesAndSavesToThePhotoLibraryOrShowsTheDeniedMessageAndOneOpenedFromTheFeedSavesToo()
         {
-            var request = OpenDressUp();
-            var completed = RequestManager.Instance.OnRequestCompleted(request, 100, out bool isCompleted);
-            var photo = new Texture2D(4, 4);
-            photo.SetPixels(new Color[16]);
-            Directory.CreateDirectory(Application.persistentDataPath + "/Screenshots");
-            File.WriteAllBytes(Application.persistentDataPath + "/Screenshots/WATERMARKED_" + completed.PhotoKey + ".png", photo.EncodeToPNG());
-            var flow = FlowManager.Instance;
-            flow.TriggerAction("NEXT");
-            EngineLoop.RunUntil(() => flow.CurrentView != null && flow.CurrentView.Key == "BOUTIQUE" && !flow.IsBusy, 300);
-            flow.TriggerAction("GO_TO_SOCIAL_FEED");
-            EngineLoop.RunUntil(() => flow.CurrentView != null && flow.CurrentView.Key == "SOCIAL_FEED" && flow.CurrentView.State == View.eStateId.OPENED, 300);
-
+            FlowManager flow = null;
             foreach (bool isDenied in new[] { false, true })
             {
-                if (Directory.Exists(PhotoLibrary.FolderPath))
+                var request = OpenDressUp();
+                var completed = RequestManager.Instance.OnRequestCompleted(request, 100, out bool isCompleted);
+                if (Directory.Exists(Application.persistentDataPath + "/Screenshots"))
                 {
-                    Directory.Delete(PhotoLibrary.FolderPath, true);
+                    Directory.Delete(Application.persistentDataPath + "/Screenshots", true);
                 }
-                PhotoLibrary.SetPermissionDenied(isDenied);
-                var feed = flow.CurrentView;
-                var post = ((SocialPostDataItem)Engine.GetField<ScrollData>(Engine.GetField<SocialFeedBuilder>(feed, "m_FeedBuilder"), "m_ScrollData").ComponentList[0]).m_SocialPost;
-                Engine.GetField<UIButton>(post, "m_Button").OnTouchUp();
-                EngineLoop.RunUntil(() => flow.CurrentView.Key == "CLIENT_SOCIAL_POST" && flow.CurrentView.State == View.eStateId.OPENED, 300);
-                Assert.Same(completed, flow.CurrentView.GetParameter("CompletedRequest"));
-
-                Engine.GetField<UIButton>(Engine.GetField<SaveToCameraRoll>(flow.CurrentView, "m_CameraRoll"), "m_DownloadButton").OnTouchUp();
-                EngineLoop.RunUntil(() => Directory.Exists(PhotoLibrary.FolderPath) || flow.CurrentView.Key == "NORLERIA_DIALOG_PROMPT", 300);
-                if (isDenied)
+                flow = FlowManager.Instance;
+                flow.TriggerAction("NEXT", new Dictionary<string, object> { { "CLIENT_REQUEST", completed } });
+                EngineLoop.RunUntil(() => flow.CurrentView != null && flow.CurrentView.Key == "CLIENT_SOCIAL_POST" && flow.CurrentView.State == View.eStateId.OPENED, 2000);
+                foreach (string tag in new[] { "", "PROFILE_PICTURE_", "WATERMARKED_" })
                 {
-                    Assert.False(Directory.Exists(PhotoLibrary.FolderPath));
-                    EngineLoop.RunUntil(() => flow.CurrentView.State == View.eStateId.OPENED, 300);
-                    Assert.Equal("Boutique can't save photos: allow the storage permission in your settings.", Engine.GetField<LocalizedText>(flow.CurrentView, "m_MessageText").Value);
+                    Assert.True(File.Exists(Application.persistentDataPath + "/Screenshots/" + tag + completed.PhotoKey + ".png"));
                 }
-                else
-                {
-                    Assert.Single(Directory.GetFiles(PhotoLibrary.FolderPath, "*.png"));
-                    EngineLoop.RunUntil(() => flow.CurrentView.Key == "NORLERIA_DIALOG_PROMPT" && flow.CurrentView.State == View.eStateId.OPENED, 300);
-                    Assert.Equal("The post is in your photo library.", Engine.GetField<LocalizedText>(flow.CurrentView, "m_MessageText").Value);
-                    flow.TriggerAction("CLOSE");
-                    EngineLoop.RunUntil(() => flow.CurrentView.Key == "CLIENT_SOCIAL_POST" && !flow.IsBusy, 300);
-                    flow.TriggerAction("CLOSE");
-                    EngineLoop.RunUntil(() => flow.CurrentView == feed && feed.State == View.eStateId.OPENED, 300);
-                }
+                SaveToPhotoLibrary(isDenied);
             }
+
+            Engine.GetField<List<ActionUIButton>>(Engine.GetField<SetPostData>(flow.CurrentView, "m_PostData"), "m_BackButtons")[0].OnTouchUp();
+            BoutiqueContext boutique = null;
+            EngineLoop.RunUntil(() => (boutique = Object.FindObjectOfType<BoutiqueContext>()) != null && boutique.CurrentState != null && boutique.CurrentState.StateId == eBoutiqueStateId.IDLE_STATE && !flow.IsBusy, 600);
+            flow.TriggerAction("GO_TO_SOCIAL_FEED");
+            EngineLoop.RunUntil(() => flow.CurrentView != null && flow.CurrentView.Key == "SOCIAL_FEED" && flow.CurrentView.State == View.eStateId.OPENED, 300);
+            var post = ((SocialPostDataItem)Engine.GetField<ScrollData>(Engine.GetField<SocialFeedBuilder>(flow.CurrentView, "m_FeedBuilder"), "m_ScrollData").ComponentList[0]).m_SocialPost;
+            Engine.GetField<UIButton>(post, "m_Button").OnTouchUp();
+            EngineLoop.RunUntil(() => flow.CurrentView.Key == "CLIENT_SOCIAL_POST" && flow.CurrentView.State == View.eStateId.OPENED, 300);
+            SaveToPhotoLibrary(false);
+        }
+
+        /// <summary>
+        /// Taps the shown post's download with the photo permission granted or denied: granted, the
+        /// photo library stand-in gets one PNG and the confirmation shows; denied, nothing is written
+        /// and the denied message shows. The message is closed back to the post.
+        /// </summary>
+        private static void SaveToPhotoLibrary(bool isDenied)
+        {
+            var flow = FlowManager.Instance;
+            if (Directory.Exists(PhotoLibrary.FolderPath))
+            {
+                Directory.Delete(PhotoLibrary.FolderPath, true);
+            }
+            PhotoLibrary.SetPermissionDenied(isDenied);
+            Engine.GetField<UIButton>(Engine.GetField<SaveToCameraRoll>(flow.CurrentView, "m_CameraRoll"), "m_DownloadButton").OnTouchUp();
+            EngineLoop.RunUntil(() => flow.CurrentView.Key == "NORLERIA_DIALOG_PROMPT" && flow.CurrentView.State == View.eStateId.OPENED, 300);
+            Assert.Equal(isDenied ? 0 : 1, Directory.Exists(PhotoLibrary.FolderPath) ? Directory.GetFiles(PhotoLibrary.FolderPath, "*.png").Length : 0);
+            Assert.Equal(isDenied ? "Boutique can't save photos: allow the storage permission in your settings." : "The post is in your photo library.", Engine.GetField<LocalizedText>(flow.CurrentView, "m_MessageText").Value);
+            flow.TriggerAction("CLOSE");
+            EngineLoop.RunUntil(() => flow.CurrentView.Key == "CLIENT_SOCIAL_POST" && !flow.IsBusy, 300);
+            PhotoLibrary.SetPermissionDenied(false);
         }
     }
 }

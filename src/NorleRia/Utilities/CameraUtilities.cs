@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 
 namespace NorleRia.Utilities
@@ -90,6 +91,27 @@ namespace NorleRia.Utilities
             {
                 param.TargetRenderer.material.mainTexture = texture;
             }
+        }
+
+        /// <summary>
+        /// A blank texture at the size of the capture that the params describe.
+        /// </summary>
+        public static Texture2D Blank(CameraUtilityParams param)
+        {
+            RenderTexture texture = null;
+            TakeScreenshot(ref texture, param);
+            Texture2D blank = new Texture2D(texture.width, texture.height);
+            ReleaseRenderTexture(ref texture);
+            return blank;
+        }
+
+        /// <summary>
+        /// Writes the texture as a PNG file at the path with .png added, making its folder.
+        /// </summary>
+        public static void SaveToFile(Texture2D texture, string path)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllBytes(path + ".png", texture.EncodeToPNG());
         }
 
         private static Bounds EncapsulatedBounds(List<Renderer> renderers)
