@@ -442,10 +442,11 @@ public static class SceneContent
     }
 
     /// <summary>
-    /// The feed: its scroll bars follow the builder's list (which ends at its last post), whose
-    /// window is 10 wide with three containers of 4; the post template is a hidden post of that
-    /// size; the entries wait in a hidden holder until a container shows them; the bars are
-    /// measured when the feed opens.
+    /// The feed: its scroll bars follow the builder's list, whose window is 10 wide with three
+    /// containers of 4; the post template is a hidden post of that size; the entries wait in a
+    /// hidden holder until a container shows them; the bars are measured when the feed opens. Each
+    /// bar's track runs under the window, from its left anchor and min bound to its right anchor
+    /// and max bound, seen by its orthographic camera; its resizer sizes the bar over that track.
     /// </summary>
     private static void LayOutSocialFeed(GameObject view)
     {
@@ -453,7 +454,6 @@ public static class SceneContent
         var list = GetField<ScrollItemController>(builder, "m_ScrollItemController");
         list.BeginClippingPoint.position = new Vector3(-5f, 0f, 0f);
         list.EndClippingPoint.position = new Vector3(5f, 0f, 0f);
-        SetField(list, "m_IsLoopable", false);
         foreach (var container in list.ItemContainers)
         {
             container.AddComponent<BoxCollider>().size = new Vector3(4f, 4f, 1f);
@@ -467,6 +467,17 @@ public static class SceneContent
             SetField(bar, "m_ScrollItemController", list);
             SetField(GetField<ScrollTouchController>(bar, "m_ScrollTouchController"), "m_ScrollItemController", list);
             SetField(bar, "m_RefreshAtStart", false);
+            var camera = GetField<Camera>(bar, "m_Camera");
+            camera.orthographic = true;
+            camera.orthographicSize = 10f;
+            camera.transform.position = new Vector3(0f, 0f, -10f);
+            foreach (var end in new[] { ("m_MinBound", "m_LeftBarAnchor", -5f), ("m_MaxBound", "m_RightBarAnchor", 5f) })
+            {
+                GetField<Transform>(bar, end.Item1).position = new Vector3(end.Item3, -3f, 0f);
+                GetField<Transform>(bar, end.Item2).position = new Vector3(end.Item3, -3f, 0f);
+            }
+            SetField(GetField<SliderResize>(bar, "m_SliderResize"), "m_Bar", GetField<Transform>(bar, "m_Bar"));
+            SetField(GetField<SliderResize>(bar, "m_SliderResize"), "m_TrackLength", 10f);
         }
     }
 

@@ -86,12 +86,14 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheFeedListsThePostsOfTwoCompletedRequestsAndClosesBackToTheBoutique()
+        public void TheFeedListsThePostsOfFiveCompletedRequestsATouchAtItsScrollBarsEndsShowsTheLastOrTheFirstAndItClosesBackToTheBoutique()
         {
             OpenDressUp();
-            var requests = RequestManager.Instance.GetActiveRequests();
-            var first = RequestManager.Instance.OnRequestCompleted(requests[0], 100, out bool isCompleted);
-            var second = RequestManager.Instance.OnRequestCompleted(requests[0], 120, out isCompleted);
+            var completed = new List<CompletedRequest>();
+            for (int i = 0; i < 5; i++)
+            {
+                completed.Insert(0, RequestManager.Instance.OnRequestCompleted(RequestManager.Instance.GetActiveRequests()[0], 100 + i, out bool isCompleted));
+            }
             var flow = FlowManager.Instance;
             flow.TriggerAction("NEXT");
             BoutiqueContext boutique = null;
@@ -101,11 +103,21 @@ namespace Game.Tests
             EngineLoop.RunUntil(() => flow.CurrentView != null && flow.CurrentView.Key == "SOCIAL_FEED" && flow.CurrentView.State == View.eStateId.OPENED, 300);
             var builder = Engine.GetField<SocialFeedBuilder>(flow.CurrentView, "m_FeedBuilder");
             var posts = Engine.GetField<ScrollData>(builder, "m_ScrollData").ComponentList.ConvertAll(x => ((SocialPostDataItem)x).m_SocialPost);
-            Assert.Equal(new[] { second, first }, posts.ConvertAll(x => Engine.GetField<CompletedRequest>(x, "m_Request")));
-            Assert.Equal(new[] { second.Name, first.Name }, posts.ConvertAll(x => Engine.GetField<BoundedText>(x, "m_ClientName").CurrentText));
-            Assert.Equal(new[] { "120", "100" }, posts.ConvertAll(x => Engine.GetField<BoundedText>(x, "m_Likes").CurrentText));
+            Assert.Equal(completed, posts.ConvertAll(x => Engine.GetField<CompletedRequest>(x, "m_Request")));
+            Assert.Equal(completed.ConvertAll(x => x.Name), posts.ConvertAll(x => Engine.GetField<BoundedText>(x, "m_ClientName").CurrentText));
+            Assert.Equal(new[] { "104", "103", "102", "101", "100" }, posts.ConvertAll(x => Engine.GetField<BoundedText>(x, "m_Likes").CurrentText));
             var containers = Engine.GetField<ScrollItemController>(builder, "m_ScrollItemController").ItemContainers;
-            Assert.Equal(new[] { containers[0].transform, containers[1].transform }, posts.ConvertAll(x => x.transform.parent));
+            Assert.Equal(containers.ConvertAll(x => x.transform), posts.GetRange(0, 3).ConvertAll(x => x.transform.parent));
+
+            // The bar's far end shows the last post in a container in the window, its near end the first.
+            var bar = Engine.GetField<List<SocialFeedScrollBar>>(flow.CurrentView, "m_Scrollbar")[0];
+            foreach (var end in new[] { ("m_RightBarAnchor", posts[4]), ("m_LeftBarAnchor", posts[0]) })
+            {
+                bar.OnTouchBegan(new TouchEvent { position = Engine.GetField<Camera>(bar, "m_Camera").WorldToScreenPoint(Engine.GetField<Transform>(bar, end.Item1).position) });
+                bar.OnTouchEnded(new TouchEvent());
+                Assert.Contains(end.Item2.transform.parent.gameObject, containers);
+                Assert.InRange(end.Item2.transform.parent.position.x, -5f, 5f);
+            }
 
             flow.TriggerAction("CLOSE_GLAMGRAM");
             EngineLoop.RunUntil(() => (boutique = Object.FindObjectOfType<BoutiqueContext>()) != null && boutique.CurrentState != null && boutique.CurrentState.StateId == eBoutiqueStateId.IDLE_STATE, 300);
