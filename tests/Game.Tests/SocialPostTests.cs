@@ -95,12 +95,14 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheFeedListsThePostsOfTwoCompletedRequestsAndClosesBackToTheBoutique()
+        public void TheFeedListsThePostsOfFiveCompletedRequestsATouchAtItsScrollBarsEndsShowsTheLastOrTheFirstAndItClosesBackToTheBoutique()
         {
             OpenDressUp();
-            var requests = RequestManager.Instance.GetActiveRequests();
-            var first = RequestManager.Instance.OnRequestCompleted(requests[0], 100, out bool isCompleted);
-            var second = RequestManager.Instance.OnRequestCompleted(requests[0], 120, out isCompleted);
+            var completed = new List<CompletedRequest>();
+            for (int i = 0; i < 5; i++)
+            {
+                completed.Insert(0, RequestManager.Instance.OnRequestCompleted(RequestManager.Instance.GetActiveRequests()[0], 100 + i, out bool isCompleted));
+            }
             var flow = FlowManager.Instance;
             flow.TriggerAction("NEXT");
             BoutiqueContext boutique = null;
@@ -110,11 +112,21 @@ namespace Game.Tests
             EngineLoop.RunUntil(() => flow.CurrentView != null && flow.CurrentView.Key == "SOCIAL_FEED" && flow.CurrentView.State == View.eStateId.OPENED, 300);
             var builder = Engine.GetField<SocialFeedBuilder>(flow.CurrentView, "m_FeedBuilder");
             var posts = Engine.GetField<ScrollData>(builder, "m_ScrollData").ComponentList.ConvertAll(x => ((SocialPostDataItem)x).m_SocialPost);
-            Assert.Equal(new[] { second, first }, posts.ConvertAll(x => Engine.GetField<CompletedRequest>(x, "m_Request")));
-            Assert.Equal(new[] { second.Name, first.Name }, posts.ConvertAll(x => Engine.GetField<BoundedText>(x, "m_ClientName").CurrentText));
-            Assert.Equal(new[] { "120", "100" }, posts.ConvertAll(x => Engine.GetField<BoundedText>(x, "m_Likes").CurrentText));
+            Assert.Equal(completed, posts.ConvertAll(x => Engine.GetField<CompletedRequest>(x, "m_Request")));
+            Assert.Equal(completed.ConvertAll(x => x.Name), posts.ConvertAll(x => Engine.GetField<BoundedText>(x, "m_ClientName").CurrentText));
+            Assert.Equal(new[] { "104", "103", "102", "101", "100" }, posts.ConvertAll(x => Engine.GetField<BoundedText>(x, "m_Likes").CurrentText));
             var containers = Engine.GetField<ScrollItemController>(builder, "m_ScrollItemController").ItemContainers;
-            Assert.Equal(new[] { containers[0].transform, containers[1].transform }, posts.ConvertAll(x => x.transform.parent));
+            Assert.Equal(containers.ConvertAll(x => x.transform), posts.GetRange(0, 3).ConvertAll(x => x.transform.parent));
+
+            // The bar's far end shows the last post in a container in the window, its near end the first.
+            var bar = Engine.GetField<List<SocialFeedScrollBar>>(flow.CurrentView, "m_Scrollbar")[0];
+            foreach (var end in new[] { ("m_RightBarAnchor", posts[4]), ("m_LeftBarAnchor", posts[0]) })
+            {
+                bar.OnTouchBegan(new TouchEvent { position = Engine.GetField<Camera>(bar, "m_Camera").WorldToScreenPoint(Engine.GetField<Transform>(bar, end.Item1).position) });
+                bar.OnTouchEnded(new TouchEvent());
+                Assert.Contains(end.Item2.transform.parent.gameObject, containers);
+                Assert.InRange(end.Item2.transform.parent.position.x, -5f, 5f);
+            }
 
             flow.TriggerAction("CLOSE_GLAMGRAM");
             EngineLoop.RunUntil(() => (boutique = Object.FindObjectOfType<BoutiqueContext>()) != null && boutique.CurrentState != null && boutique.CurrentState.StateId == eBoutiqueStateId.IDLE_STATE, 300);
@@ -122,52 +134,58 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SavingAPostWritesItsImageToThePhotoLibraryAndADeniedPermissionShowsTheDeniedMessage()
+        public void APostShownAfterARequestWritesItsPicturesAndSavesToThePhotoLibraryOrShowsTheDeniedMessageAndOneOpenedFromTheFeedSavesToo()
         {
-            var request = OpenDressUp();
-            var completed = RequestManager.Instance.OnRequestCompleted(request, 100, out bool isCompleted);
-            var photo = new Texture2D(4, 4);
-            photo.SetPixels(new Color[16]);
-            Directory.CreateDirectory(Application.persistentDataPath + "/Screenshots");
-            File.WriteAllBytes(Application.persistentDataPath + "/Screenshots/WATERMARKED_" + completed.PhotoKey + ".png", photo.EncodeToPNG());
-            var flow = FlowManager.Instance;
-            flow.TriggerAction("NEXT");
-            EngineLoop.RunUntil(() => flow.CurrentView != null && flow.CurrentView.Key == "BOUTIQUE" && !flow.IsBusy, 300);
-            flow.TriggerAction("GO_TO_SOCIAL_FEED");
-            EngineLoop.RunUntil(() => flow.CurrentView != null && flow.CurrentView.Key == "SOCIAL_FEED" && flow.CurrentView.State == View.eStateId.OPENED, 300);
-
+            FlowManager flow = null;
             foreach (bool isDenied in new[] { false, true })
             {
-                if (Directory.Exists(PhotoLibrary.FolderPath))
+                var request = OpenDressUp();
+                var completed = RequestManager.Instance.OnRequestCompleted(request, 100, out bool isCompleted);
+                if (Directory.Exists(Application.persistentDataPath + "/Screenshots"))
                 {
-                    Directory.Delete(PhotoLibrary.FolderPath, true);
+                    Directory.Delete(Application.persistentDataPath + "/Screenshots", true);
                 }
-                PhotoLibrary.SetPermissionDenied(isDenied);
-                var feed = flow.CurrentView;
-                var post = ((SocialPostDataItem)Engine.GetField<ScrollData>(Engine.GetField<SocialFeedBuilder>(feed, "m_FeedBuilder"), "m_ScrollData").ComponentList[0]).m_SocialPost;
-                Engine.GetField<UIButton>(post, "m_Button").OnTouchUp();
-                EngineLoop.RunUntil(() => flow.CurrentView.Key == "CLIENT_SOCIAL_POST" && flow.CurrentView.State == View.eStateId.OPENED, 300);
-                Assert.Same(completed, flow.CurrentView.GetParameter("CompletedRequest"));
-
-                Engine.GetField<UIButton>(Engine.GetField<SaveToCameraRoll>(flow.CurrentView, "m_CameraRoll"), "m_DownloadButton").OnTouchUp();
-                EngineLoop.RunUntil(() => Directory.Exists(PhotoLibrary.FolderPath) || flow.CurrentView.Key == "NORLERIA_DIALOG_PROMPT", 300);
-                if (isDenied)
+                flow = FlowManager.Instance;
+                flow.TriggerAction("NEXT", new Dictionary<string, object> { { "CLIENT_REQUEST", completed } });
+                EngineLoop.RunUntil(() => flow.CurrentView != null && flow.CurrentView.Key == "CLIENT_SOCIAL_POST" && flow.CurrentView.State == View.eStateId.OPENED, 2000);
+                foreach (string tag in new[] { "", "PROFILE_PICTURE_", "WATERMARKED_" })
                 {
-                    Assert.False(Directory.Exists(PhotoLibrary.FolderPath));
-                    EngineLoop.RunUntil(() => flow.CurrentView.State == View.eStateId.OPENED, 300);
-                    Assert.Equal("Boutique can't save photos: allow the storage permission in your settings.", Engine.GetField<LocalizedText>(flow.CurrentView, "m_MessageText").Value);
+                    Assert.True(File.Exists(Application.persistentDataPath + "/Screenshots/" + tag + completed.PhotoKey + ".png"));
                 }
-                else
-                {
-                    Assert.Single(Directory.GetFiles(PhotoLibrary.FolderPath, "*.png"));
-                    EngineLoop.RunUntil(() => flow.CurrentView.Key == "NORLERIA_DIALOG_PROMPT" && flow.CurrentView.State == View.eStateId.OPENED, 300);
-                    Assert.Equal("The post is in your photo library.", Engine.GetField<LocalizedText>(flow.CurrentView, "m_MessageText").Value);
-                    flow.TriggerAction("CLOSE");
-                    EngineLoop.RunUntil(() => flow.CurrentView.Key == "CLIENT_SOCIAL_POST" && !flow.IsBusy, 300);
-                    flow.TriggerAction("CLOSE");
-                    EngineLoop.RunUntil(() => flow.CurrentView == feed && feed.State == View.eStateId.OPENED, 300);
-                }
+                SaveToPhotoLibrary(isDenied);
             }
+
+            Engine.GetField<List<ActionUIButton>>(Engine.GetField<SetPostData>(flow.CurrentView, "m_PostData"), "m_BackButtons")[0].OnTouchUp();
+            BoutiqueContext boutique = null;
+            EngineLoop.RunUntil(() => (boutique = Object.FindObjectOfType<BoutiqueContext>()) != null && boutique.CurrentState != null && boutique.CurrentState.StateId == eBoutiqueStateId.IDLE_STATE && !flow.IsBusy, 600);
+            flow.TriggerAction("GO_TO_SOCIAL_FEED");
+            EngineLoop.RunUntil(() => flow.CurrentView != null && flow.CurrentView.Key == "SOCIAL_FEED" && flow.CurrentView.State == View.eStateId.OPENED, 300);
+            var post = ((SocialPostDataItem)Engine.GetField<ScrollData>(Engine.GetField<SocialFeedBuilder>(flow.CurrentView, "m_FeedBuilder"), "m_ScrollData").ComponentList[0]).m_SocialPost;
+            Engine.GetField<UIButton>(post, "m_Button").OnTouchUp();
+            EngineLoop.RunUntil(() => flow.CurrentView.Key == "CLIENT_SOCIAL_POST" && flow.CurrentView.State == View.eStateId.OPENED, 300);
+            SaveToPhotoLibrary(false);
+        }
+
+        /// <summary>
+        /// Taps the shown post's download with the photo permission granted or denied: granted, the
+        /// photo library stand-in gets one PNG and the confirmation shows; denied, nothing is written
+        /// and the denied message shows. The message is closed back to the post.
+        /// </summary>
+        private static void SaveToPhotoLibrary(bool isDenied)
+        {
+            var flow = FlowManager.Instance;
+            if (Directory.Exists(PhotoLibrary.FolderPath))
+            {
+                Directory.Delete(PhotoLibrary.FolderPath, true);
+            }
+            PhotoLibrary.SetPermissionDenied(isDenied);
+            Engine.GetField<UIButton>(Engine.GetField<SaveToCameraRoll>(flow.CurrentView, "m_CameraRoll"), "m_DownloadButton").OnTouchUp();
+            EngineLoop.RunUntil(() => flow.CurrentView.Key == "NORLERIA_DIALOG_PROMPT" && flow.CurrentView.State == View.eStateId.OPENED, 300);
+            Assert.Equal(isDenied ? 0 : 1, Directory.Exists(PhotoLibrary.FolderPath) ? Directory.GetFiles(PhotoLibrary.FolderPath, "*.png").Length : 0);
+            Assert.Equal(isDenied ? "Boutique can't save photos: allow the storage permission in your settings." : "The post is in your photo library.", Engine.GetField<LocalizedText>(flow.CurrentView, "m_MessageText").Value);
+            flow.TriggerAction("CLOSE");
+            EngineLoop.RunUntil(() => flow.CurrentView.Key == "CLIENT_SOCIAL_POST" && !flow.IsBusy, 300);
+            PhotoLibrary.SetPermissionDenied(false);
         }
     }
 }
