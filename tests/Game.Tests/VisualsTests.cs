@@ -132,26 +132,17 @@ namespace Game.Tests
         public void CharacterAnimationComponentPlaysAReactionForAClothingItem()
         {
             Engine.Reset();
-            var character = new GameObject("Character");
-            var animator = new GameObject("Animator").AddComponent<LandanoAnimator>();
-            animator.transform.SetParent(character.transform, false);
-            Engine.SetField(animator, "m_Root", animator.gameObject);
-            foreach (string clip in new[] { "Idle_01", "InGame_Body_Happy", "InGame_Body_Unhappy" })
-            {
-                animator.AllAnimations.Add(new AnimationClip { name = clip });
-            }
-            var animations = character.AddComponent<CharacterAnimationComponent>();
+            var animations = CharacterManager.Instance.GetCharacter("CLIENT_A").AnimationComponent;
             var reactions = new ReactionListener();
             GameEvents.Register(DressupEvent.CharacterClothingReaction, reactions);
             var shirt = CatalogueManager.Instance.GetClothingData("SHIRT_001");
-            var bag = new ClothingData(new Hashtable { { "TYPE_KEY", "BAG" } });
 
             animations.PlayDressUpReaction(DressUpProgression.eHardRequirementCompletion.SUCCESS, DressUpProgression.eSoftRequirementCompletion.SUCCESS, shirt);
             animations.PlayDressUpReaction(DressUpProgression.eHardRequirementCompletion.FAIL, DressUpProgression.eSoftRequirementCompletion.SUCCESS, shirt);
-            animations.PlayDressUpReaction(DressUpProgression.eHardRequirementCompletion.SUCCESS, DressUpProgression.eSoftRequirementCompletion.SUCCESS, bag);
+            animations.PlayDressUpReaction(DressUpProgression.eHardRequirementCompletion.NEUTRAL, DressUpProgression.eSoftRequirementCompletion.FAIL, shirt);
             GameEvents.Unregister(DressupEvent.CharacterClothingReaction, reactions);
 
-            Assert.Equal(new[] { CharacterAnimationComponent.eReaction.Happy, CharacterAnimationComponent.eReaction.Unhappy }, reactions.Reactions.ToArray());
+            Assert.Equal(new[] { CharacterAnimationComponent.eReaction.Happy, CharacterAnimationComponent.eReaction.Unhappy, CharacterAnimationComponent.eReaction.Neutral }, reactions.Reactions.ToArray());
         }
 
         private class ReactionListener
