@@ -147,6 +147,7 @@ public class TopBarManager : SingletonComponent<TopBarManager>
             }
             m_AdsButton.gameObject.SetActive(isVisible);
             m_AdsButton.enabled = isActive && isVisible;
+            m_AdsButton.SetEnabled(isActive && isVisible);
         }
     }
 

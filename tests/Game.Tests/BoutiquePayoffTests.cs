@@ -34,11 +34,12 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Taps the gift and the popup's close button each frame until the boutique is idle.
+        /// Taps the running payoff's gift and its popup's close button each frame until the
+        /// boutique is idle.
         /// </summary>
         internal static void TapThroughPayoffs(BoutiqueContext boutique)
         {
-            var payoff = Object.FindObjectOfType<BaseBoutiquePayoffContext>();
+            var payoff = Object.FindObjectsOfType<BaseBoutiquePayoffContext>().First(x => !x.IsFlowDone);
             Assert.True(EngineLoop.RunUntil(() =>
             {
                 Tap(payoff.Gift.Button);

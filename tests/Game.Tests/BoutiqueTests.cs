@@ -138,7 +138,7 @@ namespace Game.Tests
         }
     
         [Fact]
-        public void AWatchedAdPaysItsRewardAndAnAdNotShownOrAWrongAgeGateAnswerChangesNothing()
+        public void AWatchedAdPaysItsRewardAndTheAdsButtonAnswersAgainInIdleAndAnAdNotShownOrAWrongAgeGateAnswerChangesNothing()
         {
             StartWithNoClients(true);
             var boutique = OpenBoutique(null, () =>
@@ -167,6 +167,12 @@ namespace Game.Tests
                 Assert.Equal(eBoutiqueStateId.PAYOFF_AD_REWARD_STATE, boutique.CurrentState.StateId);
                 Assert.True(boutique.DidAdPayoff);
                 Assert.True(isRewardOffered());
+
+                // Back in idle, the ads button answers again.
+                BoutiquePayoffTests.TapThroughPayoffs(boutique);
+                adsButton.OnTouchUp();
+                Engine.RunUntilIdle();
+                Assert.Equal("AGE_GATE", FlowManager.Instance.CurrentView.Key);
             }
             finally
             {
