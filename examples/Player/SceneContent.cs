@@ -98,7 +98,8 @@ public static class SceneContent
 
     /// <summary>
     /// Puts the character prefab and the sticker mask pool where the character pool loads them
-    /// from; returns the inactive holder of the prefabs.
+    /// from, and the sprite of a piece's decorations where the character loads it; returns the
+    /// inactive holder of the prefabs.
     /// </summary>
     public static Transform AddCharacterPrefab()
     {
@@ -106,6 +107,7 @@ public static class SceneContent
         prefabs.SetActive(false);
         Resources.Add("Prefabs/CharacterPrefab", BuildCharacter(prefabs.transform).gameObject);
         Resources.Add("Prefabs/Character/StickerMaskPool", Build(Part<Transform>(prefabs, "StickerMaskPool").gameObject, typeof(NorleRia.Dressup.Clothing.StickerMaskPool), 1).gameObject);
+        Resources.Add("Prefabs/AssetLoader/SpritePrefab", Sprite(prefabs, "SpritePrefab").gameObject);
         return prefabs.transform;
     }
 
@@ -320,8 +322,7 @@ public static class SceneContent
     }
 
     /// <summary>
-    /// The boutique's upgrades as its data file lists them, side by side, with the sticker masks
-    /// of the mannequin's clothes: a purchaseable one shows
+    /// The boutique's upgrades as its data file lists them, side by side: a purchaseable one shows
     /// its locked box or what it unlocks, a mannequin is a character, and the prefabs of the
     /// clothes on display are built where their upgrade loads them.
     /// </summary>
@@ -329,7 +330,6 @@ public static class SceneContent
     {
         var controller = GetField<UpgradeController>(context, "m_UpgradeController");
         var upgrades = ClearUpgrades(GetField<List<BaseUpgrade>>(controller, "m_Upgrades"));
-        Build(Part<Transform>(controller.gameObject, "StickerMaskPool").gameObject, typeof(NorleRia.Dressup.Clothing.StickerMaskPool), 1);
         var prefabs = new GameObject("BoutiqueUpgradePrefabs");
         prefabs.SetActive(false);
         foreach (string path in new[] { "Clothes", "ClothesUpgraded" })
@@ -406,7 +406,16 @@ public static class SceneContent
             ((ClothingCreatorState)Build(stateObject, state.Item2, 2)).m_ClothingCreatorStateId = state.Item1;
         }
         SetField(context, "m_Character", character);
-        SetField(context.GetComponentInChildren<ClothingStickerManager>(true), "m_Character", character);
+        var stickerManager = context.GetComponentInChildren<ClothingStickerManager>(true);
+        SetField(stickerManager, "m_Character", character);
+        // The sticker prefab: its touch controller, its sprite and its collider, off until placed.
+        var stickerPrefabs = new GameObject("StickerPrefab");
+        stickerPrefabs.SetActive(false);
+        var sticker = Part<StickerTransformableController>(stickerPrefabs, "Sticker").gameObject;
+        Sprite(sticker, "Sprite");
+        sticker.AddComponent<BoxCollider2D>().enabled = false;
+        UnityEngine.Object.Destroy(GetField<GameObject>(stickerManager, "m_StickerPrefab"));
+        SetField(stickerManager, "m_StickerPrefab", sticker);
         root.SetActive(true);
         return context;
     }
@@ -598,6 +607,16 @@ public static class SceneContent
         var go = new GameObject(name);
         go.transform.SetParent(parent.transform, false);
         return go.AddComponent<T>();
+    }
+
+    /// <summary>
+    /// A sprite as a prefab holds it, with the mesh whose vertex colours a sticker mask writes.
+    /// </summary>
+    private static AlriLix Sprite(GameObject parent, string name)
+    {
+        var sprite = Part<AlriLix>(parent, name);
+        sprite.gameObject.AddComponent<MeshFilter>().sharedMesh = new Mesh();
+        return sprite;
     }
 
     private static sVariationData Variation(GameObject root, string name)

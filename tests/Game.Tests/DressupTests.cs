@@ -178,6 +178,8 @@ namespace Game.Tests
             ProgressManager.Instance.HasCompletedFirstClient = false;
             LocalizationManager.Instance.InitWithSavedLanguage();
             TelemetryServiceManager.CreateService<AmplitudeTelemetryService>("Telemetry");
+            // The start loads the character, with its pool, before the first view.
+            _ = CharacterManager.Instance;
             SceneContent.AddLoadingScreen();
             SceneManager.sceneLoaded += Scenes.PutViewInScene;
             var flow = FlowManager.Instance;
@@ -230,12 +232,14 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ACategoryFillsTheShelfLockedItemsStayOffAndAWornHatTappedAgainComesOff()
+        public void ACategoryFillsTheShelfUnderItsNameLockedItemsStayOffAndAWornHatTappedAgainComesOff()
         {
             OpenDressUp();
             SceneManager.sceneLoaded -= Scenes.PutViewInScene;
 
             var shelf = ChooseCategory(eClothingCategory.HAT).Single();
+            var header = Engine.GetField<NorleRia.Utilities.BoundedText>(Engine.GetField<InventoryShelfBuilder>(Context, "m_InventoryBuilder"), "m_HeaderText");
+            Assert.Equal("HATS", header.GetComponent<TextMesh>().text);
             Assert.Equal(new[] { "HAT_001", "HAT_003" }, shelf.Items.Select(x => x.ID));
             Assert.Equal(new[] { false, true, false }, Engine.GetField<List<GameObject>>(shelf, "m_LockedMarks").Select(x => x.activeSelf));
 
@@ -251,12 +255,14 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TappingAnItemPutsItOnWithItsSpriteAndMovesTheRequestsProgression()
+        public void TappingAnItemPutsItOnWithItsSpriteAndDecorationAndMovesTheRequestsProgression()
         {
             OpenDressUp();
             SceneManager.sceneLoaded -= Scenes.PutViewInScene;
             var progression = Context.Progression;
             Assert.False(progression.IsHardRequirementMet("TSHIRT"));
+            // Test data: the T-shirt carries a star on its front part.
+            CatalogueManager.Instance.GetClothingData("SHIRT_001").Decoration.Add(new DecorationAndStickerData { ID = "STAR", AnchorName = "TO_V01_P02_G" });
 
             Tap(ChooseCategory(eClothingCategory.SHIRT).Single(), "SHIRT_001");
 
@@ -264,6 +270,10 @@ namespace Game.Tests
             var top = Context.Character.PartCache.GetClothingAnchorSprite(eClothingCategory.TOP, 2, true);
             Assert.Equal("TO_V01_P02_G", top.CurrentSprite);
             Assert.Equal("TO_V01_P02_G", top.MeshRenderer.sharedMaterial.name);
+            var star = Context.Character.PartCache.CharacterDecorations[eClothingCategory.TOP].Single();
+            Assert.Equal("STAR", star.CurrentSprite);
+            Assert.Equal("Stickers", star.AtlasData.AtlasName);
+            Assert.Same(top.transform, star.transform.parent);
             Assert.True(progression.IsHardRequirementMet("TSHIRT"));
             Assert.Equal(1, progression.GetSoftRequirementTotal());
             Assert.Equal(1, Engine.GetField<List<SoftRequirementCountVisuals>>(Engine.GetField<DressUpProgressionVisuals>(Context, "m_ProgressionVisuals"), "m_SoftRequirementCounts")[0].HashtagCount);
