@@ -163,7 +163,7 @@ public static class SceneContent
     /// <summary>
     /// The boutique's scene: its camera, the top bar (back, ads and gift buttons, fame and rank
     /// texts, fame bar) and the view's phone with its button, both kept over the scenes after it,
-    /// and beside the view its context with the states, three client anchors and the tutorial's
+    /// the debug menu's button, and beside the view its context with the states, three client anchors and the tutorial's
     /// anchor, and a hint on each side of the screen.
     /// </summary>
     private static void LayOutBoutique(GameObject view)
@@ -181,6 +181,8 @@ public static class SceneContent
             SetField(topBarManager, part, BuildPart(topBar, part, FindField(topBarManager, part).FieldType, 1));
         }
         topBar.SetActive(true);
+        var debugMenuButton = Part<NorleRia.DebugMenu.DebugMenuButton>(view, "DebugMenuButton");
+        AddButtons(debugMenuButton.gameObject, debugMenuButton.GoToDebugMenu);
         var phone = GetField<GameObject>(view.GetComponent<BoutiqueView>(), "m_Cellphone");
         phone.transform.SetParent(null, false);
         Build(phone, typeof(CellphoneAnimator), 1);
@@ -421,16 +423,44 @@ public static class SceneContent
     }
 
     /// <summary>
-    /// The debug menu's sub-menus: clients, dress-up, fame and inventory.
+    /// The debug menu's sub-menus (clients, dress-up, fame and inventory) and the buttons of the
+    /// menu's handlers.
     /// </summary>
     private static void LayOutDebugMenu(GameObject view)
     {
-        var subMenus = GetField<List<NorleRia.DebugMenu.DebugSubMenu>>(view.GetComponent<NorleRia.DebugMenu.DebugMenuView>(), "m_SubMenus");
+        var menu = view.GetComponent<NorleRia.DebugMenu.DebugMenuView>();
+        var subMenus = GetField<List<NorleRia.DebugMenu.DebugSubMenu>>(menu, "m_SubMenus");
         subMenus.ForEach(x => UnityEngine.Object.DestroyImmediate(x.gameObject));
         subMenus.Clear();
         foreach (var type in new[] { typeof(NorleRia.DebugMenu.ClientMenu), typeof(NorleRia.DebugMenu.DressUpMenu), typeof(NorleRia.DebugMenu.FameMenu), typeof(NorleRia.DebugMenu.InventoryMenu) })
         {
             subMenus.Add((NorleRia.DebugMenu.DebugSubMenu)BuildPart(view, type.Name, type, 0));
+        }
+
+        // Each handler's button, as the scene wires its onClick.
+        AddButtons(view, menu.Exit, menu.OnStoreButtonFired, menu.OnFTUXButtonFired, menu.ResetGame, menu.GoBack);
+        foreach (var client in GetField<List<NorleRia.DebugMenu.ClientDebug>>(subMenus[0], "m_ClientDebugs"))
+        {
+            GetField<UnityEngine.UI.Button>(client, "m_CompleteButton").onClick.AddListener(client.CompleteClient);
+        }
+        var dressUp = (NorleRia.DebugMenu.DressUpMenu)subMenus[1];
+        GetField<UnityEngine.UI.Button>(dressUp, "m_CompleteNextButton").onClick.AddListener(dressUp.CompleteNextRequirement);
+        GetField<UnityEngine.UI.Button>(dressUp, "m_ToggleClothingNames").onClick.AddListener(dressUp.ToggleClothingNames);
+        AddButtons(dressUp.gameObject, dressUp.ToggleUnlockClothing);
+        var fame = (NorleRia.DebugMenu.FameMenu)subMenus[2];
+        AddButtons(fame.gameObject, fame.SetFame, fame.AddFame, fame.RemoveFame, fame.SetLevel, fame.AddLevel, fame.RemoveLevel);
+        var inventory = (NorleRia.DebugMenu.InventoryMenu)subMenus[3];
+        GetField<UnityEngine.UI.Button>(inventory, "m_ToggleClothingNames").onClick.AddListener(inventory.ToggleClothingNames);
+    }
+
+    /// <summary>
+    /// A button for each handler, named after it, its onClick calling it.
+    /// </summary>
+    private static void AddButtons(GameObject parent, params UnityEngine.Events.UnityAction[] handlers)
+    {
+        foreach (var handler in handlers)
+        {
+            Part<UnityEngine.UI.Button>(parent, handler.Method.Name).onClick.AddListener(handler);
         }
     }
 
