@@ -163,8 +163,8 @@ public static class SceneContent
     /// <summary>
     /// The boutique's scene: its camera, the top bar (back, ads and gift buttons, fame and rank
     /// texts, fame bar) and the view's phone with its button, both kept over the scenes after it,
-    /// the debug menu's button, and beside the view its context with the states, three client anchors and the tutorial's
-    /// anchor, and a hint on each side of the screen.
+    /// the debug menu's button, and beside the view its context with the states, three client
+    /// anchors and the tutorial's anchor, and a hint on each side of the screen.
     /// </summary>
     private static void LayOutBoutique(GameObject view)
     {
