@@ -181,8 +181,7 @@ public static class SceneContent
             SetField(topBarManager, part, BuildPart(topBar, part, FindField(topBarManager, part).FieldType, 1));
         }
         topBar.SetActive(true);
-        var debugMenuButton = Part<NorleRia.DebugMenu.DebugMenuButton>(view, "DebugMenuButton");
-        AddButtons(debugMenuButton.gameObject, debugMenuButton.GoToDebugMenu);
+        AddDebugMenuButton(view);
         var phone = GetField<GameObject>(view.GetComponent<BoutiqueView>(), "m_Cellphone");
         phone.transform.SetParent(null, false);
         Build(phone, typeof(CellphoneAnimator), 1);
@@ -261,7 +260,8 @@ public static class SceneContent
     /// <summary>
     /// The rest of the dress-up's scene: a category button's anchor per category, the category
     /// panel, the inventory's list of shelves empty, the view's first scroller under the
-    /// inventory's shelf builder, and the button that ends the dress-up (NEXT).
+    /// inventory's shelf builder, the button that ends the dress-up (NEXT) and the debug menu's
+    /// button.
     /// </summary>
     private static void LayOutDressUp(GameObject view)
     {
@@ -280,6 +280,16 @@ public static class SceneContent
         shelves.Clear();
         GetField<List<InventoryScrollItemController>>(dressUp, "m_InventoryScrollers")[0].transform.SetParent(builder.transform, false);
         Part<ActionUIButton>(view, "NextButton").m_ActionKey = "NEXT";
+        AddDebugMenuButton(view);
+    }
+
+    /// <summary>
+    /// The debug menu's button in a view: a button whose onClick calls GoToDebugMenu.
+    /// </summary>
+    private static void AddDebugMenuButton(GameObject view)
+    {
+        var debugMenuButton = Part<NorleRia.DebugMenu.DebugMenuButton>(view, "DebugMenuButton");
+        AddButtons(debugMenuButton.gameObject, debugMenuButton.GoToDebugMenu);
     }
 
     /// <summary>

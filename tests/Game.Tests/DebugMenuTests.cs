@@ -1,9 +1,13 @@
 using System.Collections.Generic;
+using System.Linq;
 using NorleRia;
 using NorleRia.DebugMenu;
+using NorleRia.Dressup;
+using NorleRia.Dressup.Clothing;
 using NorleRia.Dressup.Requests;
 using NorleRia.FameSystem;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -14,6 +18,51 @@ namespace Game.Tests
         private static void Click(Component parent, string button)
         {
             parent.transform.Find(button).GetComponent<Button>().onClick.Invoke();
+        }
+
+        /// <summary>
+        /// A client's dress-up reached from the boutique, then the debug menu opened through the
+        /// dress-up's own button; returns the menu's dress-up menu.
+        /// </summary>
+        private static DressUpMenu OpenDressUpMenuInADressUp()
+        {
+            DressUpScreenTests.OpenDressUp();
+            var flow = FlowManager.Instance;
+            Click(Object.FindObjectOfType<DebugMenuButton>(), "GoToDebugMenu");
+            EngineLoop.RunUntil(() => flow.CurrentView.Key == "DEBUG_MENU" && !flow.IsBusy, 300);
+            SceneManager.sceneLoaded -= Scenes.PutViewInScene;
+            return (DressUpMenu)Engine.GetField<List<DebugSubMenu>>(flow.CurrentView, "m_SubMenus").Find(x => x is DressUpMenu);
+        }
+
+        [Fact]
+        public void InADressUpTheDressUpMenuPutsOnAPieceOfTheNextHardRequirement()
+        {
+            var menu = OpenDressUpMenuInADressUp();
+            var progression = DressUpScreenTests.Context.Progression;
+            string next = progression.Request.RequestData.Requests.Find(x => !progression.IsHardRequirementMet(x));
+            Assert.NotNull(next);
+
+            Engine.GetField<Button>(menu, "m_CompleteNextButton").onClick.Invoke();
+
+            Assert.True(progression.IsHardRequirementMet(next));
+            Assert.Contains(DressUpScreenTests.Context.Character.PartCache.CharacterClothing.Values, x => x.GetMainSubtype() == next);
+        }
+
+        [Fact]
+        public void AtFameZeroUnlockFreeClothingOpensClothingLockedByRank()
+        {
+            var menu = OpenDressUpMenuInADressUp();
+            Assert.Equal(0, FameManager.Instance.TotalFame);
+            Click(menu, "ToggleUnlockClothing");
+            Click(FlowManager.Instance.CurrentView, "Exit");
+            Engine.RunUntilIdle();
+            Assert.Equal("DRESS_UP", FlowManager.Instance.CurrentView.Key);
+
+            var shelf = DressUpScreenTests.ChooseCategory(eClothingCategory.HAT).Single();
+            Assert.Contains(shelf.Items, x => x.ID == "HAT_003");
+            Assert.All(Engine.GetField<List<GameObject>>(shelf, "m_LockedMarks"), x => Assert.False(x.activeSelf));
+            DressUpScreenTests.Tap(shelf, "HAT_003");
+            Assert.Equal("HAT_003", DressUpScreenTests.Context.Character.PartCache.CharacterClothing[eClothingCategory.HAT].ID);
         }
 
         [Fact]

@@ -170,7 +170,7 @@ namespace Game.Tests
         /// A first-time player's boutique, with the tutorial client, then the dress-up of that
         /// client's request; returns the boutique's client anchor.
         /// </summary>
-        private static ClientAnchor OpenDressUp()
+        internal static ClientAnchor OpenDressUp()
         {
             Engine.Reset();
             SaveManager.Instance.Save("Requests", string.Empty);
@@ -194,7 +194,7 @@ namespace Game.Tests
             return client;
         }
 
-        private static DressupContext Context
+        internal static DressupContext Context
         {
             get { return Object.FindObjectOfType<DressupContext>(); }
         }
@@ -202,7 +202,7 @@ namespace Game.Tests
         /// <summary>
         /// Presses the category's button and returns the shelves it fills.
         /// </summary>
-        private static List<InventoryShelf> ChooseCategory(eClothingCategory category)
+        internal static List<InventoryShelf> ChooseCategory(eClothingCategory category)
         {
             Object.FindObjectsOfType<CategoryButton>().First(x => x.ClothingCategory == category && !x.IsRequestButton).GetComponent<UIButton>().OnTouchUp();
             EngineLoop.Frame();
@@ -210,7 +210,7 @@ namespace Game.Tests
             return Engine.GetField<InventoryItemManager>(builder, "m_ItemManager").m_ScrollData.ComponentList.Select(x => x.GetComponentInChildren<InventoryShelf>()).ToList();
         }
 
-        private static void Tap(InventoryShelf shelf, string clothingId)
+        internal static void Tap(InventoryShelf shelf, string clothingId)
         {
             Engine.GetField<List<UIButton>>(shelf, "m_Slots")[shelf.Items.FindIndex(x => x.ID == clothingId)].OnTouchUp();
             EngineLoop.Frame();

@@ -20,7 +20,7 @@ namespace Game.Tests
         public static readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 
         /// <summary>
-        /// Clears the engine and the game's plain singletons, as a new start of the game does, puts
+        /// Clears the engine, the game's plain singletons and the debug menu's unlock flag, as a new start of the game does, puts
         /// the character prefab where the game loads it and loads the save data, as the start does
         /// before anything reads it.
         /// </summary>
@@ -35,6 +35,7 @@ namespace Game.Tests
                     type.BaseType.GetField("s_Instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
                 }
             }
+            NorleRia.DebugMenu.DressUpMenu.UnlockFreeClothing = false;
             SceneContent.AddCharacterPrefab();
             SaveManager.Instance.Load();
         }

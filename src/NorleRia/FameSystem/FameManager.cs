@@ -169,13 +169,13 @@ namespace NorleRia.FameSystem
         /// <summary>
         /// Whether the clothing can be worn: clothing no rank unlocks is open from the start (level
         /// 0); otherwise level is the number of the rank that unlocks it, open once that rank is
-        /// paid off.
+        /// paid off, or while the debug menu unlocks free clothing.
         /// </summary>
         public bool IsClothingUnlocked(string clothingId, out int unlockLevel)
         {
             FameRank rank = m_File.m_Ranks.Find(x => x.Clothing.Contains(clothingId));
             unlockLevel = rank == null ? 0 : rank.RankNumber;
-            return rank == null || rank.Fame <= m_PaidFame;
+            return rank == null || rank.Fame <= m_PaidFame || DebugMenu.DressUpMenu.UnlockFreeClothing;
         }
 
         /// <summary>
