@@ -21,17 +21,26 @@ namespace Game.Tests
         }
 
         /// <summary>
+        /// Opens the debug menu through the current view's laid-out button; returns its sub-menus.
+        /// </summary>
+        private static List<DebugSubMenu> OpenDebugMenu()
+        {
+            var flow = FlowManager.Instance;
+            Click(Object.FindObjectOfType<DebugMenuButton>(), "GoToDebugMenu");
+            EngineLoop.RunUntil(() => flow.CurrentView != null && flow.CurrentView.Key == "DEBUG_MENU" && !flow.IsBusy, 300);
+            return Engine.GetField<List<DebugSubMenu>>(flow.CurrentView, "m_SubMenus");
+        }
+
+        /// <summary>
         /// A client's dress-up reached from the boutique, then the debug menu opened through the
         /// dress-up's own button; returns the menu's dress-up menu.
         /// </summary>
         private static DressUpMenu OpenDressUpMenuInADressUp()
         {
             DressUpScreenTests.OpenDressUp();
-            var flow = FlowManager.Instance;
-            Click(Object.FindObjectOfType<DebugMenuButton>(), "GoToDebugMenu");
-            EngineLoop.RunUntil(() => flow.CurrentView.Key == "DEBUG_MENU" && !flow.IsBusy, 300);
+            var subMenus = OpenDebugMenu();
             SceneManager.sceneLoaded -= Scenes.PutViewInScene;
-            return (DressUpMenu)Engine.GetField<List<DebugSubMenu>>(flow.CurrentView, "m_SubMenus").Find(x => x is DressUpMenu);
+            return (DressUpMenu)subMenus.Find(x => x is DressUpMenu);
         }
 
         [Fact]
@@ -70,10 +79,7 @@ namespace Game.Tests
         {
             BoutiqueTests.StartWithNoClients(false);
             BoutiqueTests.OpenBoutique();
-            var flow = FlowManager.Instance;
-            Click(Object.FindObjectOfType<DebugMenuButton>(), "GoToDebugMenu");
-            EngineLoop.RunUntil(() => flow.CurrentView != null && flow.CurrentView.Key == "DEBUG_MENU" && !flow.IsBusy, 300);
-            var subMenus = Engine.GetField<List<DebugSubMenu>>(flow.CurrentView, "m_SubMenus");
+            var subMenus = OpenDebugMenu();
 
             var fame = (FameMenu)subMenus.Find(x => x is FameMenu);
             Engine.GetField<InputField>(fame, "m_FameInput").text = "150";

@@ -20,9 +20,9 @@ namespace Game.Tests
         public static readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 
         /// <summary>
-        /// Clears the engine, the game's plain singletons and the debug menu's unlock flag, as a new start of the game does, puts
-        /// the character prefab where the game loads it and loads the save data, as the start does
-        /// before anything reads it.
+        /// Clears the engine, the game's plain singletons and the debug menu's unlock flag, as a new
+        /// start of the game does, puts the character prefab where the game loads it and loads the
+        /// save data, as the start does before anything reads it.
         /// </summary>
         public static void Reset()
         {
