@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using TelraTia.SaveManagerModule.FileStorage;
 using Xunit;
@@ -47,6 +48,40 @@ namespace Game.Tests
 
             file.Save();
             Assert.Throws<InvalidSignatureException>(() => new SignedSaveFile(path, "other salt").Load());
+        }
+
+        [Fact]
+        public void PreviousVersionSaveWithDecimalsStillNeedsItsSignature()
+        {
+            string path = NewPath();
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllText(path, "{\"Signed\":{\"Version\":1,\"Data\":{\"coins\":9999,\"ratio\":0.5}},\"Signature\":\"AAAA\"}");
+
+            var forged = new SignedSaveFile(path, "salt");
+            Assert.Throws<InvalidSignatureException>(() => forged.Load());
+            Assert.False(forged.IsTrusted);
+        }
+
+        [Fact]
+        public void SaveWrittenUnderOneLocaleLoadsUnderAnother()
+        {
+            string path = NewPath();
+            var culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                var file = new SignedSaveFile(path, "salt");
+                file.Save("ratio", 0.5f);
+                file.Save();
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+
+            var loaded = new SignedSaveFile(path, "salt");
+            loaded.Load();
+            Assert.True(loaded.IsTrusted);
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
@@ -700,11 +701,11 @@ namespace TelraTia.SaveManagerModule.FileStorage
 							var v = kvp.Value;
 							if (v is double)
 							{
-								builder.AppendFormat("{0}{1:R}", kvp.Key, v);
+								builder.AppendFormat(CultureInfo.InvariantCulture, "{0}{1:R}", kvp.Key, v);
 							}
 							else
 							{
-								builder.AppendFormat("{0}{1}", kvp.Key, v);
+								builder.AppendFormat(CultureInfo.InvariantCulture, "{0}{1}", kvp.Key, v);
 							}
 						}
 					}
@@ -746,7 +747,8 @@ namespace TelraTia.SaveManagerModule.FileStorage
 				{
 					// Floats that were converted to doubles could break the signature of older saves.
 					// To ensure that players have their progress saved, affected saves of the previous
-					// version are accepted; otherwise the salted hash must match for the save to continue.
+					// version are accepted when their salted hash matches with those values as the floats
+					// they were; otherwise the salted hash must match for the save to continue.
 					var version = signedHashtable.GetValue(Format.Signed.Version.KEY, 0);
 					if (version == Format.Signed.Version.VALUE - 1)
 					{
@@ -757,13 +759,23 @@ namespace TelraTia.SaveManagerModule.FileStorage
 
 						if (data != null)
 						{
-							foreach (var value in data.Values)
+							// Fractions that a float holds exactly were signed as that float; whole numbers
+							// are signed alike either way.
+							var signedAsFloats = new Hashtable(data);
+							foreach (DictionaryEntry entry in data)
 							{
-								if (value is double || value is float)
+								if (entry.Value is double number && number % 1 != 0 && (float)number == number)
 								{
+									signedAsFloats[entry.Key] = (float)number;
 									isAffected = true;
-									break;
 								}
+							}
+
+							if (isAffected)
+							{
+								signedHashtable[Format.Signed.Data.KEY] = signedAsFloats;
+								isAffected = IsSignatureValid(content, m_Salts);
+								signedHashtable[Format.Signed.Data.KEY] = data;
 							}
 						}
 
