@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Reflection;
 using Landano.LegalRequirements.Popup;
 using Landano.LegalRequirements.Popup.UI;
 using TelraTia.BelnoTra;
@@ -27,13 +28,17 @@ namespace Game.Tests
 
         /// <summary>
         /// Starts the flow on the legal step, as the game does, and returns the key of the view
-        /// that is up once the flow settles.
+        /// that is up once the flow settles. Unconfigured, the popup's configuration is missing.
         /// </summary>
-        private static string StartOnLegalStep()
+        private static string StartOnLegalStep(bool configured = true)
         {
             Engine.Reset();
             LocalizationManager.Instance.InitWithSavedLanguage();
             ScriptableObject.CreateInstance<LegalRequirementsInitializer>().Initialize();
+            if (!configured)
+            {
+                typeof(LegalRequirementsInitializer).GetField("m_Configuration", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            }
             SceneManager.sceneLoaded += Scenes.PutViewInScene;
             try
             {
@@ -86,6 +91,25 @@ namespace Game.Tests
             SaveManager.Instance.Save("LastShownConfigKey", "OLD_LEGAL_MSG");
             Application.Quit();
             Assert.Equal("LEGAL_PROMPT", StartOnLegalStep());
+        }
+
+        [Fact]
+        public void StartWithoutAPopupConfigurationMovesOn()
+        {
+            Assert.Equal("BOUTIQUE", StartOnLegalStep(false));
+        }
+
+        [Fact]
+        public void PortraitScalerKeepsTheWidth()
+        {
+            Engine.Reset();
+            var go = new GameObject("Panel");
+            go.SetActive(false);
+            go.AddComponent<RectTransform>().sizeDelta = new Vector2(300f, 400f);
+            go.AddComponent<AspectRatioHeightScaler>();
+            go.SetActive(true);
+
+            Assert.Equal(300f, ((RectTransform)go.transform).sizeDelta.x);
         }
 
         [Fact]

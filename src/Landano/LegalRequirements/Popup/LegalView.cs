@@ -76,16 +76,16 @@ namespace Landano.LegalRequirements.Popup
 
         /// <summary>
         /// Every condition must hold, except that an internal device with InternalForceShow set
-        /// always shows the popup.
+        /// always shows the popup. Without a configuration the popup is skipped.
         /// </summary>
         private bool ShouldShowPopup()
         {
             var shouldShow = (LegalRequirementsInitializer.Configuration != null);
-            shouldShow &= LegalRequirementsInitializer.Configuration.Enabled;
-            shouldShow &= HasLocalizedString(LegalRequirementsInitializer.Configuration.MessageKey);
-            shouldShow &= this.ShouldShowCurrentPopup();
+            shouldShow = shouldShow && LegalRequirementsInitializer.Configuration.Enabled;
+            shouldShow = shouldShow && HasLocalizedString(LegalRequirementsInitializer.Configuration.MessageKey);
+            shouldShow = shouldShow && this.ShouldShowCurrentPopup();
 
-            if (IsInternalDevice() && LegalRequirementsInitializer.Configuration.InternalForceShow)
+            if (LegalRequirementsInitializer.Configuration != null && IsInternalDevice() && LegalRequirementsInitializer.Configuration.InternalForceShow)
             {
                 shouldShow = true;
             }

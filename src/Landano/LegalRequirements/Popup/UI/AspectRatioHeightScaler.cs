@@ -15,9 +15,9 @@ namespace Landano.LegalRequirements.Popup.UI
                 RectTransform rectTransform = transform as RectTransform;
                 Vector2 newSize = rectTransform.sizeDelta;
                 float screenRatio = (float)Screen.height / Screen.width;
-                // Vector3.up * ratio zeroes x, so multiply y only and restore x; e.g. 1920x1080
-                // gives ratio 1.78, height 400 becomes about 711.
-                newSize = Vector3.Scale(newSize, Vector3.up * screenRatio);
+                // Only y is multiplied and x is kept; e.g. 1920x1080 gives ratio 1.78, height 400
+                // becomes about 711.
+                newSize = Vector3.Scale(newSize, new Vector3(1f, screenRatio, 1f));
                 rectTransform.sizeDelta = newSize;
             }
         }
