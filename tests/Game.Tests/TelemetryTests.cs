@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using Landano.Telemetry.Amplitude;
 using TelraTia.Telemetry;
@@ -65,6 +67,45 @@ namespace Game.Tests
             Assert.Equal("EN", recorder.Properties["LANGUAGE"]);
             Assert.Equal("boho", Amplitude.Instance.UserProperties["FAVOURITE_STYLE"]);
             Assert.Equal("EN", Amplitude.Instance.UserProperties["LANGUAGE"]);
+        }
+
+        [Fact]
+        public void InstallDateKeepsItsSlashesUnderAnyLocale()
+        {
+            Directory.CreateDirectory(Engine.DataPath);
+            File.Delete(Path.Combine(Engine.DataPath, SaveManager.FILE_NAME));
+            var culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                Engine.Reset();
+                TelemetryServiceManager.DestroyService<AmplitudeTelemetryService>();
+                TelemetryServiceManager.CreateService<AmplitudeTelemetryService>("Telemetry");
+                AmplitudeWrapper.Configuration.Load();
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+
+            var install = Amplitude.Instance.Events.Find(e => e.Key == "NewInstall");
+            Assert.Matches(@"^\d\d/\d\d/\d{4}$", (string)install.Value["FIRST_INSTALL_DATE"]);
+        }
+
+        [Fact]
+        public void CollectedWrapperLeavesAmplitudeAsStarted()
+        {
+            Engine.Reset();
+            TelemetryServiceManager.CreateService<AmplitudeTelemetryService>("Telemetry");
+            new Action(() => new AmplitudeWrapper())();
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            Amplitude.Instance.Calls.Clear();
+
+            Telemetry.LevelUp();
+
+            Assert.Equal(new[] { "LevelUp" }, Amplitude.Instance.Events.ConvertAll(e => e.Key));
+            Assert.DoesNotContain(Amplitude.Instance.Calls, c => c.StartsWith("init"));
         }
     }
 }

@@ -5,6 +5,7 @@ using TelraTia.UnityIAP;
 using TelraTia.UnityIAP.Products;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 namespace Landano.Telemetry.Amplitude
@@ -61,7 +62,7 @@ namespace Landano.Telemetry.Amplitude
         /// Resets the wrapper state and releases its subscriptions so the service can be initialized again
         /// once an updated configuration is received.
         /// </summary>
-        ~AmplitudeWrapper()
+        public static void Reset()
         {
             // Clearing the static state means the next Configuration read creates a new
             // configuration, and Amplitude can be initialized again on its response.
@@ -82,7 +83,7 @@ namespace Landano.Telemetry.Amplitude
         /// </summary>
         public static void Load()
         {
-            // The configuration is loaded at most once until the finalizer clears the reference.
+            // The configuration is loaded at most once until Reset clears the reference.
             if( m_Configuration == null ) {
 
                 // Load the configuration from either the local data file or the server.
@@ -138,7 +139,7 @@ namespace Landano.Telemetry.Amplitude
                 global::Amplitude.Instance.logging = m_Configuration.DebugLogging;
                 global::Amplitude.Instance.trackSessionEvents( m_Configuration.TrackSessionEvents );
                 // Set-once keeps the first stored date, so later launches never overwrite it.
-                global::Amplitude.Instance.setOnceUserProperty( FIRST_INSTALL_DATE_KEY, DateTime.UtcNow.Date.ToString( DATE_FORMAT ) );
+                global::Amplitude.Instance.setOnceUserProperty( FIRST_INSTALL_DATE_KEY, DateTime.UtcNow.Date.ToString( DATE_FORMAT, CultureInfo.InvariantCulture ) );
                 // Adding 1 increments the session total once per initialization.
                 global::Amplitude.Instance.addUserProperty( TOTAL_NUMBER_OF_SESSION_KEY, 1 );
                 // This handler is subscribed only after init, so purchase totals are only sent
@@ -154,7 +155,7 @@ namespace Landano.Telemetry.Amplitude
         {
             // Each purchase adds its standardized price to the spent total and 1 to the
             // transaction count.
-            global::Amplitude.Instance.addUserProperty( TOTAL_AMOUNT_SPENT_KEY, product.StandardizedPrice.ToString() );
+            global::Amplitude.Instance.addUserProperty( TOTAL_AMOUNT_SPENT_KEY, product.StandardizedPrice.ToString( CultureInfo.InvariantCulture ) );
             global::Amplitude.Instance.addUserProperty( TOTAL_NUMBER_OF_TRANSACTIONS_KEY, 1 );
         }
     }

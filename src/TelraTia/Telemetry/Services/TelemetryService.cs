@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 namespace TelraTia.Telemetry.Services
@@ -145,7 +146,7 @@ namespace TelraTia.Telemetry.Services
             // This is the UTC date as day/month/four-digit year, so it does not depend on the
             // device's time zone. No install event is sent if the save manager does not exist yet
             // or this is not the first launch.
-            var todayDate = DateTime.UtcNow.Date.ToString( DATE_FORMAT );
+            var todayDate = DateTime.UtcNow.Date.ToString( DATE_FORMAT, CultureInfo.InvariantCulture );
 
             // Validate this is the first time the player has launched the game.
             if( SaveManager.IsInstanceNull == false && SaveManager.Instance.IsFirstLaunch ) {
