@@ -59,12 +59,14 @@ public class FlurryTracking : MonoBehaviour
 
     /// <summary>
     /// Called when the script is loaded.
-    /// Names the object after this script and keeps it alive across scene loads.
+    /// Names the object after this script and keeps it alive across scene loads. A second
+    /// tracker, such as one placed in a reloaded scene, gives way to the instance.
     /// </summary>
     void Awake()
     {
         if (m_Instance != null)
         {
+            Destroy(this);
             return;
         }
 
@@ -78,6 +80,11 @@ public class FlurryTracking : MonoBehaviour
     /// </summary>
     void OnDestroy()
     {
+        if (m_Instance != this)
+        {
+            return;
+        }
+
 #if UNITY_ANDROID
         FlurryTracking_Android.Cleanup();
 #endif

@@ -107,5 +107,20 @@ namespace Game.Tests
             Assert.Equal(new[] { "LevelUp" }, Amplitude.Instance.Events.ConvertAll(e => e.Key));
             Assert.DoesNotContain(Amplitude.Instance.Calls, c => c.StartsWith("init"));
         }
+
+        [Fact]
+        public void PlacedFlurryTrackerGivesWayToTheKeptOne()
+        {
+            Engine.Reset();
+            var kept = FlurryTracking.Instance;
+            var placed = new GameObject("Placed");
+            placed.AddComponent<FlurryTracking>();
+            EngineLoop.Frame();
+            UnityEngine.Object.Destroy(placed);
+            EngineLoop.Frame();
+
+            Assert.False(FlurryTracking.IsInstanceNull);
+            Assert.Same(kept, FlurryTracking.Instance);
+        }
     }
 }
