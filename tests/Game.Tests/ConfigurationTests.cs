@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Globalization;
 using System.IO;
 using TelraTia.AgeGates;
 using TelraTia.AgeGates.Configurations;
@@ -29,6 +30,20 @@ namespace Game.Tests
             File.WriteAllText(path, resourcesJson);
             SwrveComponent.ResourcesFilePath = path;
             return new GameObject("SwrveComponent").AddComponent<SwrveComponent>();
+        }
+
+        /// <summary>
+        /// A file of the given JSON under the test configuration's key, with the remote resources
+        /// stand-in started on the given JSON.
+        /// </summary>
+        private static JSONFile RemoteFile(string json, string resourcesJson)
+        {
+            Engine.Reset();
+            StartSwrve(resourcesJson);
+            var file = ScriptableObject.CreateInstance<JSONFile>();
+            file.FileKey = "TestConfig";
+            file.ParseFromString(json);
+            return file;
         }
 
         private class TestAgeGateConfiguration : AgeGateConfiguration
@@ -71,6 +86,71 @@ namespace Game.Tests
             Assert.Equal(9, file.GetIntValue("Level"));
             Assert.True((bool)((Hashtable)file.Values["Shop"])["Open"]);
             Assert.False(file.ContainsKey("Unknown"));
+        }
+
+        [Fact]
+        public void LoadedTextDecodesEntitiesAndKeepsStrayOpeners()
+        {
+            var file = ScriptableObject.CreateInstance<JSONFile>();
+            file.ParseFromString("{ \"Name\": \"&#x41;&#66; Q&#A\" }");
+
+            Assert.Equal("AB Q&#A", file.GetStringValue("Name"));
+        }
+
+        [Fact]
+        public void RemoteAttributeThroughAListReachesEveryElement()
+        {
+            var file = RemoteFile("{ \"Items\": [ { \"Price\": 3 }, { \"Price\": 4 } ] }", "{ \"TestConfig\": { \"Items.Price\": \"5\" } }");
+
+            file.UpdateFromSwrve();
+
+            Assert.Equal(5.0, ((Hashtable)((ArrayList)file.Values["Items"])[1])["Price"]);
+        }
+
+        [Fact]
+        public void RemoteListEntryThatDoesNotConvertKeepsTheEntry()
+        {
+            var file = RemoteFile("{ \"Prices\": [ 1, 2 ] }", "{ \"TestConfig\": { \"Prices[1]\": \"high\" } }");
+
+            file.UpdateFromSwrve();
+
+            Assert.Equal(2.0, ((ArrayList)file.Values["Prices"])[1]);
+        }
+
+        [Fact]
+        public void MergedJsonKeepsAValueThatDoesNotConvert()
+        {
+            var file = RemoteFile("{ \"Level\": 7 }", "{ \"TestConfig\": { \"Level\": \"high\" } }");
+
+            var merged = (Hashtable)LandanoJson.jsonDecode(file.JSONDataFromSwrve());
+            Assert.Equal(7.0, merged["Level"]);
+        }
+
+        [Fact]
+        public void MergedJsonKeepsANullValue()
+        {
+            var file = RemoteFile("{ \"Level\": 7, \"Note\": null }", "{ \"TestConfig\": { \"Level\": \"9\" } }");
+
+            var merged = (Hashtable)LandanoJson.jsonDecode(file.JSONDataFromSwrve());
+            Assert.Equal(9.0, merged["Level"]);
+        }
+
+        [Fact]
+        public void RemoteDecimalReadsTheSameUnderAnyLocale()
+        {
+            var file = RemoteFile("{ \"Ratio\": 0.5 }", "{ \"TestConfig\": { \"Ratio\": \"0.25\" } }");
+            var culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                file.UpdateFromSwrve();
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+
+            Assert.Equal(0.25f, file.GetFloatValue("Ratio"));
         }
 
         [Fact]

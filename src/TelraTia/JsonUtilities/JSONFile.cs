@@ -1,6 +1,7 @@
 using System.IO;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using System;
 using Debudge = TelraTia.Debug.Debudge;
@@ -411,11 +412,15 @@ namespace TelraTia.JsonUtilities
                                         // Convert.ChangeType turns the attribute string into the
                                         // leaf's current type, e.g. "7" onto an integer leaf (held
                                         // as long) becomes 7L. A string that does not convert
-                                        // throws, and nothing here catches it.
+                                        // leaves the leaf's value.
                                         if (value != null)
                                         {
                                             // Convert the value to the type in the resource json
-                                            flattenedValues[keyToBeCombined] = Convert.ChangeType(resource.Attributes[keyToBeCombined], value.GetType());
+                                            try
+                                            {
+                                                flattenedValues[keyToBeCombined] = Convert.ChangeType(resource.Attributes[keyToBeCombined], value.GetType(), CultureInfo.InvariantCulture);
+                                            }
+                                            catch (SystemException) { }
                                         }
                                     }
                                 }
@@ -426,7 +431,7 @@ namespace TelraTia.JsonUtilities
                         foreach (string key in flattenedValues.Keys)
                         {
                             // Every flattened entry is written back, whether it changed or not.
-                            JToken token = JToken.FromObject(flattenedValues[key]);
+                            JToken token = new JValue(flattenedValues[key]);
                             combinedSwrveValuesJObject.SelectToken(key).Replace(token);
                         }
 
@@ -603,21 +608,26 @@ namespace TelraTia.JsonUtilities
         string DecodeHtmlChars(string source, bool hexadecimal)
         {
             // Splits on the entity opener and rebuilds each piece from its number. "A&#66;C"
-            // splits into "A" and "66;C"; 66 becomes 'B', giving "ABC". A piece whose number fails
-            // to convert is kept, but loses its opener in the join.
-            string[] sourceSplit = source.Split(new string[] { hexadecimal ? "&#x" : "&#" }, StringSplitOptions.None);
+            // splits into "A" and "66;C"; 66 becomes 'B', giving "ABC". A piece without a ';' or
+            // whose number fails to convert is kept with its opener, so the decimal pass leaves
+            // "&#x41;" to the hexadecimal one.
+            string opener = hexadecimal ? "&#x" : "&#";
+            string[] sourceSplit = source.Split(new string[] { opener }, StringSplitOptions.None);
             if (sourceSplit.Length > 1)
             {
                 for (int i = 1; i < sourceSplit.Length; i++)
                 {
                     int delimiter = sourceSplit[i].IndexOf(';');
-                    var substring = sourceSplit[i].Substring(0, delimiter);
                     try
                     {
+                        var substring = sourceSplit[i].Substring(0, delimiter);
                         int value = Convert.ToInt32(substring, hexadecimal ? 16 : 10);
                         sourceSplit[i] = (char)value + sourceSplit[i].Substring(delimiter + 1);
                     }
-                    catch { }
+                    catch
+                    {
+                        sourceSplit[i] = opener + sourceSplit[i];
+                    }
                 }
 
                 return string.Join(string.Empty, sourceSplit);
@@ -733,7 +743,8 @@ namespace TelraTia.JsonUtilities
                                 childIDictionary = childIEnumerable[i] as IDictionary;
                                 if (childIDictionary != null)
                                 {
-                                    SetNestedValue(keyQueue, childIDictionary, value);
+                                    // Each element walks the rest of the path from its own copy.
+                                    SetNestedValue(new Queue(keyQueue), childIDictionary, value);
                                 }
                             }
                         }
@@ -779,18 +790,23 @@ namespace TelraTia.JsonUtilities
                                 IList arrayList = (dictionary[keyWithoutSuffix] as IList);
                                 if (arrayList != null && index >= 0 && index < arrayList.Count)
                                 {
-                                    arrayList[index] = Convert.ChangeType(value, dictionaryValueType);
+                                    // A value that does not convert leaves the element as it was.
+                                    try
+                                    {
+                                        arrayList[index] = Convert.ChangeType(value, dictionaryValueType, CultureInfo.InvariantCulture);
+                                    }
+                                    catch (SystemException) { }
                                 }
                             }
                         }
                         else
                         {
                             // The value keeps its stored type, so "2.5" onto a double stays a
-                            // double, parsed with the current culture. A failed conversion is
+                            // double, parsed with the invariant culture. A failed conversion is
                             // logged and the old value is kept.
                             try
                             {
-                                dictionary[key] = Convert.ChangeType(value, dictionaryValueType);
+                                dictionary[key] = Convert.ChangeType(value, dictionaryValueType, CultureInfo.InvariantCulture);
                             }
                             catch (SystemException e)
                             {
