@@ -172,12 +172,15 @@ namespace TelraTia.AssetDownloader.AssetBundles
         {
             UnityEngine.AssetBundle bundle = null;
 
-            // A missing file returns null and records nothing.
+            // A missing file, or one that fails to load, returns null and records nothing.
             if (Files.Exists(relativePath))
             {
                 string localPath = Files.GetLocalPath(relativePath);
                 bundle = UnityEngine.AssetBundle.LoadFromFile(localPath);
-                m_LoadedBundles.Add(relativePath, new LoadedAssetBundle(bundle));
+                if (bundle != null)
+                {
+                    m_LoadedBundles.Add(relativePath, new LoadedAssetBundle(bundle));
+                }
             }
 
             return bundle;

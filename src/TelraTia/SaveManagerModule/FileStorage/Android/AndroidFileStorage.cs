@@ -147,7 +147,8 @@ namespace TelraTia.SaveManagerModule.FileStorage.Android
 				{
 					using (var activity = activityClass.GetStatic<AndroidJavaObject>("currentActivity"))
 					{
-						using (var context = activity.Call<AndroidJavaObject>("getExternalFilesDir"))
+						// The Java method takes a type; null asks for the root of the app's external files.
+						using (var context = activity.Call<AndroidJavaObject>("getExternalFilesDir", (object)null))
 						{
 							externalFilesPath = context.Call<string>("getCanonicalPath");
 						}
