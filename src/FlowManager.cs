@@ -627,8 +627,8 @@ public partial class FlowManager : SingletonComponent<FlowManager>
             return;
         }
 
-        //Get name of view from scene.
-        string key = GetViewKeyForSceneName(m_Views.Values, scene.name);
+        //Get name of view from scene. A scene that is no view starts the flow over from its first view.
+        string key = GetViewKeyForSceneName(m_Views.Values, scene.name) ?? m_InitialViewKey;
 
         //Prepare temp scene since last scene is unloaded.
         Scene temp = SceneManager.CreateScene(typeof(FlowManager).Name);

@@ -26,7 +26,8 @@ namespace Landano.CrossPromo
             destTex = new Texture2D((int)resolution.x, (int)resolution.y, TextureFormat.ARGB32, false);
 
             colors = destTex.GetPixels32();
-            textureDimensions = resolution;
+            // The texel grid is the source texture's.
+            textureDimensions = new Vector2(texture.width, texture.height);
             invTextureDimensions.x = 1.0f / textureDimensions.x;
             invTextureDimensions.y = 1.0f / textureDimensions.y;
             for (int y = 0; y < destTex.height; ++y)

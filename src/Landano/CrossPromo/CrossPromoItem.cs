@@ -58,9 +58,9 @@ namespace Landano.CrossPromo
                 {
                     dpi = DEFAULT_DPI;
                 }
-                // Floor keeps the scale a whole multiple of the baseline. For example, 326 dpi /
-                // 132 = 2.47, which floors to 2.
-                return Mathf.Floor(dpi / DEFAULT_DPI);
+                // Floor keeps the scale a whole multiple of the baseline, and at least 1. For
+                // example, 326 dpi / 132 = 2.47, which floors to 2.
+                return Mathf.Max(1f, Mathf.Floor(dpi / DEFAULT_DPI));
             }
         }
         #endregion

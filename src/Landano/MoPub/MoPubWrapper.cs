@@ -102,8 +102,8 @@ namespace Landano.MoPub
 			List<string> rString = new List<string>();
 			foreach (var item in m_Configuration.Locations)
 			{
-				// Empty ids still pass this null check and are sent to the plugin loaders.
-				if(item.Id != null)
+				// Empty ids are skipped, as Initialize skips them.
+				if(string.IsNullOrEmpty(item.Id).Equals(false))
 				{
 					switch (item.AdType())
 					{

@@ -15,7 +15,8 @@ namespace TelraTia.BelnoTra
 
             // Captured once here, so a sprite assigned elsewhere later is replaced by this one on
             // release.
-            m_OriginalSprite = m_Image.sprite;
+            if (m_Image != null)
+                m_OriginalSprite = m_Image.sprite;
 
             // The texture is converted to a sprite once, not on every press.
             if (m_PressedImage != null)

@@ -164,9 +164,9 @@ namespace TelraTia.AgeGates.Configurations
                                 string overriding_location = challenge[Keys.OVERRIDE_LOCATION].ToString().ToUpper();
 
                                 AgeGate.eChallengeType overridding_challengeType = AgeGate.GetChallengeType(challenge[Keys.OVERRIDE_CHALLENGE_TYPE].ToString());
-                                // Add throws on a duplicate location, including two that differ
-                                // only in case, which stops the rest of the list.
-                                m_OverridenChallengeLocations.Add(overriding_location, overridding_challengeType);
+                                // A later override for the same location, in any case, replaces
+                                // the earlier one.
+                                m_OverridenChallengeLocations[overriding_location] = overridding_challengeType;
                             }
                         }
                     }
