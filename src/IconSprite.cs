@@ -154,6 +154,12 @@ public class IconSprite : AlriLix
         }
 
         var loadedMaterial = (materialRequest.asset as Material);
+        if (loadedMaterial == null)
+        {
+            // Nothing loaded: the path is no longer in flight, so a later request tries it again.
+            m_CurrentRequests.Remove(resourcesPath);
+            yield break;
+        }
         // The budget check runs before the new material joins the cache, so eviction cannot pick
         // it.
         m_CurrentLoadedTextureSize += GetTextureSize(loadedMaterial.mainTexture);

@@ -42,6 +42,10 @@ public class WorldSpaceMask : MonoBehaviour {
 
     protected virtual void OnDestroy() {
         m_MaskTexture = null;
+        // The renderer's own material copy, made when Initialize read .material, goes with it.
+        if (m_Renderer != null) {
+            Destroy(m_Renderer.material);
+        }
     }
 
     public virtual void Initialize() {
