@@ -7,9 +7,9 @@ public class CallbackExample : MonoBehaviour {
 	/// </summary>
 	void PlaySound(string volume) {
 		Debug.Log("called back");
-		// The volume arrives as text and is parsed with the current culture; a non-numeric string
-		// throws before the sound plays.
-		this.GetComponent<AudioSource>().volume = float.Parse(volume);
+		// The volume arrives as text with a point as its decimal separator, whatever the culture; a
+		// non-numeric string throws before the sound plays.
+		this.GetComponent<AudioSource>().volume = float.Parse(volume, System.Globalization.CultureInfo.InvariantCulture);
 		this.GetComponent<AudioSource>().Play();
 	}
 	

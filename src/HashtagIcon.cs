@@ -292,8 +292,9 @@ public class HashtagIcon : MonoBehaviour
 		{
 			if(m_SharedMaterials.ContainsKey(part.sharedMaterial))
 			{
-				// Copies are keyed by source material and built once. Their colour is set only at
-				// creation, so a later hashtag sharing the source material reuses the first tint.
+				// Copies are keyed by source material and built once. Their colour is set again on
+				// each use, so a later hashtag sharing the source material gets its own tint.
+				m_SharedMaterials[part.sharedMaterial].color = TagManager.GetHashtagColor(hashtag);
 				part.sharedMaterial = m_SharedMaterials[part.sharedMaterial];
 			}
 			else

@@ -139,9 +139,11 @@ public class HideCell : MonoBehaviour
 
         if (m_OnDone != null)
         {
-            m_OnDone();
-            // Cleared so the callback fires only once per move.
+            // Cleared before the call so the callback fires only once per move, and a move it
+            // starts keeps its own callback.
+            Action onDone = m_OnDone;
             m_OnDone = null;
+            onDone();
         }
     }
 }

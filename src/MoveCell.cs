@@ -30,9 +30,10 @@ public class MoveCell : MonoBehaviour
         {
             m_Time += Time.deltaTime;
 
-            // m_OnDone fires once, on the first frame inside the hold window. m_IsReversed both
-            // guards it and switches the later frames to the return leg.
-            if (m_Time >= m_TimeToMove && m_Time <= m_TimeToMove + m_Delay)
+            // m_OnDone fires once, on the first frame inside the hold window or past it when a
+            // frame steps over it. m_IsReversed both guards it and switches the later frames to
+            // the return leg.
+            if (m_Time >= m_TimeToMove && (m_Time <= m_TimeToMove + m_Delay || !m_IsReversed))
             {
                 if (!m_IsReversed)
                 {

@@ -185,7 +185,8 @@ public class Pulse : MonoBehaviour
 		if( !interuptPulse || !m_IsCycling)
         {
 			m_NumCycles = cycles;
-			m_CyclesStartTime = m_Timer;
+			// IsEnabled below restarts m_Timer at 0, so the cycles count from there.
+			m_CyclesStartTime = 0;
 
 			m_TimeBetweenCycles.StartTime = delayBetweenCycles;
 			m_OnCyclesComplete = onComplete;
@@ -275,9 +276,11 @@ public class Pulse : MonoBehaviour
 
 			if(m_OnCyclesComplete != null)//cycles are done
             {
-				m_OnCyclesComplete();
-				// Cleared after firing, so the callback runs once per CountedPulse.
+				// Cleared before firing, so the callback runs once per CountedPulse and a
+				// CountedPulse it starts keeps its own callback.
+				System.Action onCyclesComplete = m_OnCyclesComplete;
 				m_OnCyclesComplete = null;
+				onCyclesComplete();
 			}
 		}
 	}

@@ -33,10 +33,10 @@ public class SteeredParticles : MonoBehaviour {
     private bool m_DeactivateOnComplete = false;
     private float m_SteerDelayRatio;
 
-    private Vector2[] m_InitialParticleVelocities;
-    private Vector2[] m_InitialParticlePositions;
+    private Dictionary<uint, Vector2> m_InitialParticleVelocities;
+    private Dictionary<uint, Vector2> m_InitialParticlePositions;
     private float[] m_ParticleLerpRatio;
-    private Vector2[] m_ParticleOffsetFactor;
+    private Dictionary<uint, Vector2> m_ParticleOffsetFactor;
 
     private Vector3 m_Target = Vector3.zero;
 
@@ -71,6 +71,11 @@ public class SteeredParticles : MonoBehaviour {
                 m_ParticleSystem.Pause();
             }
             return;
+        }
+
+        // Past the gate, a system it paused runs again.
+        if (m_ParticleSystem.isPaused) {
+            m_ParticleSystem.Play();
         }
 
         int count = m_ParticleSystem.GetParticles(m_Particles);
@@ -122,14 +127,15 @@ public class SteeredParticles : MonoBehaviour {
             // ABSORB_RATIO is 1 and is clamped to 1 in Emit, so this holds as soon as a particle
             // has aged at all and steering starts at once.
             if (m_Particles[i].remainingLifetime < m_Particles[i].startLifetime * m_SteerDelayRatio) {
-                if (i < m_InitialParticleVelocities.Length) {
-                    // A zero vector marks an index whose start state is not captured yet. Emit
-                    // reallocates these arrays, so each emission captures afresh.
-                    if (m_InitialParticleVelocities[i] == default(Vector2)) {
-                        m_InitialParticleVelocities[i] = m_Particles[i].velocity;
+                if (i < m_ParticleLerpRatio.Length) {
+                    // The start state is kept by seed, since indices shift when particles die, and
+                    // captured once per particle. Emit reallocates these maps, so each emission
+                    // captures afresh.
+                    if (!m_InitialParticleVelocities.ContainsKey(m_Particles[i].randomSeed)) {
+                        m_InitialParticleVelocities[m_Particles[i].randomSeed] = m_Particles[i].velocity;
                         m_Particles[i].angularVelocity = 0;
-                        m_InitialParticlePositions[i] = m_Particles[i].position;
-                        m_ParticleOffsetFactor[i] = new Vector2(
+                        m_InitialParticlePositions[m_Particles[i].randomSeed] = m_Particles[i].position;
+                        m_ParticleOffsetFactor[m_Particles[i].randomSeed] = new Vector2(
                                                         Random.Range(m_XCurveOffsetFactor.Min, m_XCurveOffsetFactor.Max),
                                                         Random.Range(m_YCurveOffsetFactor.Min, m_YCurveOffsetFactor.Max));
                     }
@@ -144,7 +150,7 @@ public class SteeredParticles : MonoBehaviour {
                     m_ParticleLerpRatio[i] = QuadInOutInterpolation(0, 1, 1 - (float)m_Particles[i].remainingLifetime / m_Particles[i].startLifetime);
                 }
 
-                m_UpdatePosition = Vector3.Lerp(m_InitialParticlePositions[i], m_Target, m_ParticleLerpRatio[i]);
+                m_UpdatePosition = Vector3.Lerp(m_InitialParticlePositions[m_Particles[i].randomSeed], m_Target, m_ParticleLerpRatio[i]);
 
                 // Depth is pinned to the target's z rather than interpolated.
                 m_UpdatePosition.z = m_Target.z;
@@ -152,8 +158,8 @@ public class SteeredParticles : MonoBehaviour {
                 // The velocity-over-lifetime curves are reused as a path shape, scaled by this
                 // particle's random factor and added on top of the straight line.
                 if (m_UseCurveOffset) {
-                    m_UpdatePosition.x += m_ParticleOffsetFactor[i].x * m_ParticleSystem.velocityOverLifetime.x.Evaluate(m_ParticleLerpRatio[i]);
-                    m_UpdatePosition.y += m_ParticleOffsetFactor[i].y * m_ParticleSystem.velocityOverLifetime.y.Evaluate(m_ParticleLerpRatio[i]);
+                    m_UpdatePosition.x += m_ParticleOffsetFactor[m_Particles[i].randomSeed].x * m_ParticleSystem.velocityOverLifetime.x.Evaluate(m_ParticleLerpRatio[i]);
+                    m_UpdatePosition.y += m_ParticleOffsetFactor[m_Particles[i].randomSeed].y * m_ParticleSystem.velocityOverLifetime.y.Evaluate(m_ParticleLerpRatio[i]);
                 }
 
                 // The step is in degrees per frame, not per second, so unwinding speed follows
@@ -214,9 +220,9 @@ public class SteeredParticles : MonoBehaviour {
         emissionCount = Mathf.Clamp(emissionCount, 0, m_ParticleSystem.main.maxParticles);
         m_SteerDelayRatio = Mathf.Clamp01(ABSORB_RATIO);
         m_ParticleLerpRatio = new float[m_ParticleSystem.main.maxParticles];
-        m_InitialParticleVelocities = new Vector2[m_ParticleSystem.main.maxParticles];
-        m_InitialParticlePositions = new Vector2[m_ParticleSystem.main.maxParticles];
-        m_ParticleOffsetFactor = new Vector2[m_ParticleSystem.main.maxParticles];
+        m_InitialParticleVelocities = new Dictionary<uint, Vector2>();
+        m_InitialParticlePositions = new Dictionary<uint, Vector2>();
+        m_ParticleOffsetFactor = new Dictionary<uint, Vector2>();
 
         transform.position = emissionPosition;
         if (useBurst || useMultipleBursts || useEmissionCurve) {

@@ -165,7 +165,11 @@ public class TimelineAnimationStarter : MonoBehaviour, IPausable
         {
             for (int i = 0; i < m_Events.Count; i++)
             {
-                m_Events[i].OnTimelineUpdated((float) m_Director.time);
+                // As in PrewarmEvents, null entries from m_ExtraEvents or SetEvents are skipped.
+                if (m_Events[i] != null)
+                {
+                    m_Events[i].OnTimelineUpdated((float) m_Director.time);
+                }
             }
         }
         
@@ -428,7 +432,7 @@ public class TimelineAnimationStarter : MonoBehaviour, IPausable
             {
                 // Includes inactive children. This block runs only once, because m_Director is set
                 // just above, so events are never collected twice.
-                GetComponentsInChildren(true, m_Events);
+                m_Events.AddRange(GetComponentsInChildren<TimelineBaseEvent>(true));
             }
 
             //Add extra events if some are assigned
@@ -450,6 +454,8 @@ public class TimelineAnimationStarter : MonoBehaviour, IPausable
         if (m_PlayDelay > 0)
         {
             PrewarmEvents(true);
+            // A delayed play still pending is cancelled, so only the latest one is tracked.
+            CancelDelayCall();
             m_DelayCallId = DelayCall.BySeconds(m_PlayDelay, InternalPlay);
         }
         else

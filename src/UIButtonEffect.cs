@@ -21,7 +21,7 @@ public abstract class UIButtonEffect : MonoBehaviour
 		m_Button.ButtonCancelResponse += OnButtonCancel;
 		m_Button.ButtonDownResponse += OnButtonDown;
 		m_Button.ButtonFiredResponse += OnButtonFire;
-		m_Button.ButtonUpResponse += OnButtonCancel;
+		m_Button.ButtonUpResponse += OnButtonUp;
 
 		// With no target set in the inspector, effects apply to this object itself.
 		if(m_GameObjectToEffect == null)
@@ -39,6 +39,6 @@ public abstract class UIButtonEffect : MonoBehaviour
 		m_Button.ButtonCancelResponse -= OnButtonCancel;
 		m_Button.ButtonDownResponse -= OnButtonDown;
 		m_Button.ButtonFiredResponse -= OnButtonFire;
-		m_Button.ButtonUpResponse -= OnButtonCancel;
+		m_Button.ButtonUpResponse -= OnButtonUp;
 	}
 }

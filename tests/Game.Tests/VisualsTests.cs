@@ -1,10 +1,14 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Reflection;
 using NorleRia;
 using NorleRia.Dressup;
 using NorleRia.Dressup.Clothing;
 using NorleRia.Dressup.Progression;
+using NorleRia.Dressup.Progression.VFX;
+using NorleRia.Utilities.Particles;
 using TelraTia.AssetDownloader.AssetBundles;
 using TelraTia.LandanoAnimations;
 using UnityEngine;
@@ -26,6 +30,19 @@ namespace Game.Tests
             {
                 Triggers++;
             }
+        }
+
+        /// <summary>
+        /// A button effect of the test that records which of the button's events reached it.
+        /// </summary>
+        private class RecordingButtonEffect : UIButtonEffect
+        {
+            public readonly List<string> Calls = new List<string>();
+
+            protected override void OnButtonCancel() => Calls.Add("Cancel");
+            protected override void OnButtonDown() => Calls.Add("Down");
+            protected override void OnButtonFire() => Calls.Add("Fire");
+            protected override void OnButtonUp() => Calls.Add("Up");
         }
 
         [Fact]
@@ -90,6 +107,80 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SteeredParticlesRunAgainAfterTheGamePause()
+        {
+            Engine.Reset();
+            var go = new GameObject("Particles");
+            var main = go.AddComponent<ParticleSystem>().main;
+            main.startLifetime = 1f;
+            var particles = go.AddComponent<SteeredParticles>();
+            int absorbed = 0;
+            particles.Initialize(new Vector3(30f, 20f, 0f), false, null, null, p => absorbed++);
+            particles.Emit(Vector3.zero, 4);
+
+            EngineLoop.RunUntil(() => false, 5);
+            PauseManager.Instance.Pause();
+            EngineLoop.RunUntil(() => false, 5);
+            PauseManager.Instance.Resume();
+            EngineLoop.RunUntil(() => absorbed > 0, 60);
+            Assert.Equal(1, absorbed);
+        }
+
+        [Fact]
+        public void SteeredParticlesKeepTheirOwnPathWhenAnEarlierOneDies()
+        {
+            Engine.Reset();
+            var go = new GameObject("Particles");
+            var system = go.AddComponent<ParticleSystem>();
+            var main = system.main;
+            main.startLifetime = 2f;
+            main.duration = 4f;
+            var particles = go.AddComponent<SteeredParticles>();
+            particles.Initialize(new Vector3(30f, 20f, 0f));
+            // One particle a second; the emitter moves before the second leaves it.
+            particles.Emit(Vector3.zero, 2, true);
+            EngineLoop.RunUntil(() => false, 15);
+            go.transform.position = new Vector3(0f, -20f, 0f);
+
+            var buffer = new ParticleSystem.Particle[2];
+            EngineLoop.RunUntil(() => system.GetParticles(buffer) == 2, 30);
+            Vector3 last = buffer[1].position;
+            float largestStep = 0f;
+            for (int frame = 0; frame < 40; frame++)
+            {
+                EngineLoop.Frame();
+                int count = system.GetParticles(buffer);
+                largestStep = Mathf.Max(largestStep, Vector3.Distance(buffer[count - 1].position, last));
+                last = buffer[count - 1].position;
+            }
+            Assert.Equal(1, system.particleCount);
+            Assert.True(largestStep < 3f, "the second particle jumped by " + largestStep);
+        }
+
+        [Fact]
+        public void SteeredParticleWithoutACallbackTakesItsParticleToTheTarget()
+        {
+            Engine.Reset();
+            var system = new GameObject("Effect").AddComponent<ParticleSystem>();
+            var main = system.main;
+            main.duration = 1f;
+            system.emission.SetBursts(new[] { new ParticleSystem.Burst(0f, 1, 1, 1, 0f) });
+            var anchor = new GameObject("Anchor").transform;
+            anchor.position = new Vector3(0f, 300f, 0f);
+            var steered = new SteeredParticle(system, anchor, null);
+            steered.Initialize(0, Vector3.zero);
+
+            int frames = 0;
+            while (steered.IsSteering() && frames < 120)
+            {
+                EngineLoop.Frame();
+                frames++;
+            }
+            // The particle lives 5 seconds, so it is gone early only because it reached the target.
+            Assert.True(frames < 120);
+        }
+
+        [Fact]
         public void TimelineAnimationStarterPausesAndResumesItsTimeline()
         {
             Engine.Reset();
@@ -126,6 +217,184 @@ namespace Game.Tests
             Assert.True(done);
             Assert.Equal(1, timelineEvent.Triggers);
             Assert.False(starter.IsPlaying);
+        }
+
+        [Fact]
+        public void TimelineAnimationStarterSkipsAnEmptyExtraEventSlot()
+        {
+            Engine.Reset();
+            var go = new GameObject("Timeline");
+            go.SetActive(false);
+            go.AddComponent<PlayableDirector>().extrapolationMode = DirectorWrapMode.Hold;
+            var starter = go.AddComponent<TimelineAnimationStarter>();
+            Engine.SetField(starter, "m_ExtraEvents", new List<TimelineBaseEvent> { null });
+            go.SetActive(true);
+            bool done = false;
+            starter.Play(() => done = true);
+
+            EngineLoop.RunUntil(() => done, 60);
+            Assert.True(done);
+        }
+
+        [Fact]
+        public void TimelineAnimationStarterPlayedTwiceDuringItsDelayStaysStopped()
+        {
+            Engine.Reset();
+            var go = new GameObject("Timeline");
+            go.AddComponent<PlayableDirector>().extrapolationMode = DirectorWrapMode.Hold;
+            var starter = go.AddComponent<TimelineAnimationStarter>();
+            Engine.SetField(starter, "m_PlayDelay", 0.5f);
+            starter.Play();
+            EngineLoop.Frame();
+            starter.Play();
+            starter.ForceStop();
+
+            EngineLoop.RunUntil(() => starter.IsPlaying, 30);
+            Assert.False(starter.IsPlaying);
+        }
+
+        [Fact]
+        public void TimelineAnimationStarterKeepsEventsSetBeforeItInitializes()
+        {
+            Engine.Reset();
+            var go = new GameObject("Timeline");
+            go.SetActive(false);
+            go.AddComponent<PlayableDirector>().extrapolationMode = DirectorWrapMode.Hold;
+            var childEvent = new GameObject("Child").AddComponent<CountingEvent>();
+            childEvent.transform.SetParent(go.transform, false);
+            var setEvent = new GameObject("Set").AddComponent<CountingEvent>();
+            var starter = go.AddComponent<TimelineAnimationStarter>();
+            starter.SetEvents(new List<TimelineBaseEvent> { setEvent });
+            go.SetActive(true);
+            bool done = false;
+            starter.Play(() => done = true);
+
+            EngineLoop.RunUntil(() => done, 60);
+            Assert.Equal(1, childEvent.Triggers);
+            Assert.Equal(1, setEvent.Triggers);
+        }
+
+        [Fact]
+        public void PulseCountsItsCyclesFromTheCountedPulseCall()
+        {
+            Engine.Reset();
+            var pulse = new GameObject("Pulse").AddComponent<Pulse>();
+            pulse.Speed = 3f;
+            pulse.Play();
+            EngineLoop.RunUntil(() => false, 60);
+
+            // One cycle is 6 radians of the timer: 2 seconds at speed 3.
+            bool done = false;
+            pulse.CountedPulse(1f, () => done = true);
+            EngineLoop.RunUntil(() => done, 70);
+            Assert.True(done);
+        }
+
+        [Fact]
+        public void PulseChainedFromItsCompletionReportsItsOwnCompletion()
+        {
+            Engine.Reset();
+            var pulse = new GameObject("Pulse").AddComponent<Pulse>();
+            pulse.Speed = 3f;
+            bool second = false;
+            pulse.CountedPulse(1f, () => pulse.CountedPulse(1f, () => second = true));
+
+            EngineLoop.RunUntil(() => second, 150);
+            Assert.True(second);
+        }
+
+        [Fact]
+        public void HideCellDoneCallbackCanChainAShowMove()
+        {
+            Engine.Reset();
+            var cell = new GameObject("Cell").AddComponent<HideCell>();
+            var point = new GameObject("Point").transform;
+            point.position = new Vector3(10f, 0f, 0f);
+            Engine.SetField(cell, "m_OffscreenPosition", point);
+            var points = new List<HideCell.TargetPoints> { new HideCell.TargetPoints { m_Position = point, m_TimeToComplete = 0.5f } };
+            bool shown = false;
+            cell.StartHideMove(cell.transform, points, () => cell.StartShowMove(cell.transform, points, () => shown = true));
+
+            EngineLoop.RunUntil(() => shown, 60);
+            Assert.True(shown);
+        }
+
+        [Fact]
+        public void MoveCellWithNoDelayCallsDoneAndComesBack()
+        {
+            Engine.Reset();
+            var cell = new GameObject("Cell").AddComponent<MoveCell>();
+            Engine.SetField(cell, "m_Delay", 0f);
+            var target = new GameObject("Target").transform;
+            target.position = new Vector3(10f, 0f, 0f);
+            bool done = false;
+            cell.StartMove(target, cell.transform, () => done = true);
+
+            EngineLoop.RunUntil(() => done, 45);
+            Assert.True(done);
+        }
+
+        [Fact]
+        public void UIButtonEffectHearsTheButtonsRelease()
+        {
+            Engine.Reset();
+            var go = new GameObject("Button");
+            var button = go.AddComponent<UIButton>();
+            var effect = go.AddComponent<RecordingButtonEffect>();
+            button.OnTouchDown();
+            button.OnTouchUp();
+
+            Assert.Equal(new[] { "Down", "Up", "Fire" }, effect.Calls.ToArray());
+        }
+
+        [Fact]
+        public void HashtagIconSuccessEffectTakesTheCurrentHashtagsColour()
+        {
+            Engine.Reset();
+            var icon = new GameObject("Hashtag").AddComponent<HashtagIcon>();
+            var material = new Material((Shader)null);
+            var parts = new List<MeshRenderer>();
+            for (int i = 0; i < 2; i++)
+            {
+                var part = new GameObject("Part").AddComponent<MeshRenderer>();
+                part.gameObject.AddComponent<MeshFilter>().mesh = new Mesh();
+                part.sharedMaterial = material;
+                parts.Add(part);
+            }
+            var vfx = new GameObject("VFX");
+            vfx.AddComponent<FadeComponent>();
+            Engine.SetField(icon, "m_Sprites", parts);
+            Engine.SetField(icon, "m_Text", new GameObject("Text").AddComponent<LocalizedText>());
+            Engine.SetField(icon, "m_CenterSpriteAnchor", parts[1].transform);
+            Engine.SetField(icon, "m_VFXController", vfx.AddComponent<VFXController>());
+
+            icon.SetHashtag("CASUAL", false);
+            icon.PlaySuccesVFX();
+            icon.SetHashtag("CUTE", false);
+            icon.PlaySuccesVFX();
+            Assert.Equal(TagManager.GetHashtagColor("CUTE"), parts[0].sharedMaterial.color);
+        }
+
+        [Fact]
+        public void CallbackExampleReadsAPointVolumeUnderACommaCulture()
+        {
+            Engine.Reset();
+            var go = new GameObject("Callback");
+            var audio = go.AddComponent<AudioSource>();
+            var callback = go.AddComponent<CallbackExample>();
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = CultureInfo.GetCultureInfo("fr-FR");
+            try
+            {
+                typeof(CallbackExample).GetMethod("PlaySound", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(callback, new object[] { "0.5" });
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+
+            Assert.Equal(0.5f, audio.volume);
+            Assert.True(audio.isPlaying);
         }
 
         [Fact]

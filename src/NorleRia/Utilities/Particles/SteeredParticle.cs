@@ -176,7 +176,7 @@ namespace NorleRia.Utilities.Particles
 		            m_Particles[index].remainingLifetime = 0;
 
 					// Only the first arrival fires the callback, until Initialize resets the flag.
-					if (!m_HasReachedTarget)
+					if (!m_HasReachedTarget && m_OnTargetReached != null)
 					{
 						m_OnTargetReached();
 						m_HasReachedTarget = true;
