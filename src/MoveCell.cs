@@ -37,11 +37,12 @@ public class MoveCell : MonoBehaviour
             {
                 if (!m_IsReversed)
                 {
+                    // Set before the call, so a move that the callback starts is not reversed.
+                    m_IsReversed = true;
                     if (m_OnDone != null)
                     {
                         m_OnDone();
                     }
-                    m_IsReversed = true;
                 }
 
                 return;

@@ -177,7 +177,7 @@ public class TimelineAnimationStarter : MonoBehaviour, IPausable
         // and ends the play in the same frame.
         if (m_Director.time >= m_Director.duration)
         {
-            // Stop calls and then clears the done callback, so with looping it fires only at the
+            // Stop clears and then calls the done callback, so with looping it fires only at the
             // end of the first cycle.
             Stop();
 
@@ -329,9 +329,11 @@ public class TimelineAnimationStarter : MonoBehaviour, IPausable
 
         if (m_OnDone != null)
         {
-            m_OnDone();
-            // Cleared after the call so a later Stop or loop does not call it again.
+            // Cleared before the call so a later Stop or loop does not call it again, and a play it
+            // starts keeps its own callback.
+            Action onDone = m_OnDone;
             m_OnDone = null;
+            onDone();
         }
     }
 
