@@ -108,6 +108,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AClientSlidingUpToItsRequestReachesTheSameScaleEachTime()
+        {
+            StartWithNoClients(true);
+            var client = OpenBoutique().ClientController.ActiveAnchors[0];
+            var transition = Engine.GetField<ClientRequestTransition>(Object.FindObjectOfType<BoutiqueView>(), "m_ClientRequestTransition");
+            Engine.SetField(transition, "m_TargetScale", Vector3.one);
+            Engine.SetField(client, "m_AnchorScale", new Vector3(2f, 2f, 1f));
+            for (int i = 0; i < 2; i++)
+            {
+                bool isDone = false;
+                transition.StartTransition(client, () => isDone = true);
+                EngineLoop.RunUntil(() => isDone, 100);
+                Assert.Equal(new Vector3(0.5f, 0.5f, 1f), client.transform.localScale);
+            }
+        }
+
+        [Fact]
         public void AClientOffScreenGetsTheHintOfItsSideTheClosestFirst()
         {
             StartWithNoClients(true);

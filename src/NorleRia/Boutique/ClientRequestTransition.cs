@@ -87,6 +87,12 @@ namespace NorleRia.Boutique
         /// Start Scale of the client anchor
         /// </summary>
         private Vector3 m_StartScale;
+
+        /// <summary>
+        /// Helper var
+        /// Target scale of the client anchor: m_TargetScale compensated for the anchor's scale
+        /// </summary>
+        private Vector3 m_AnchorTargetScale;
         #endregion
 
         /// <summary>
@@ -112,8 +118,9 @@ namespace NorleRia.Boutique
             m_StartScale = m_ClientAnchor.transform.localScale;
             // Compensates for the anchor's own scale. Example: a target of 1 with an AnchorScale
             // of 2 gives 0.5.
-            m_TargetScale.x /= m_ClientAnchor.AnchorScale.x;
-            m_TargetScale.y /= m_ClientAnchor.AnchorScale.y;
+            m_AnchorTargetScale = m_TargetScale;
+            m_AnchorTargetScale.x /= m_ClientAnchor.AnchorScale.x;
+            m_AnchorTargetScale.y /= m_ClientAnchor.AnchorScale.y;
 
             // Goes through screen space so the client keeps its on-screen spot when it moves from
             // the main camera to the GUI camera.
@@ -168,7 +175,7 @@ namespace NorleRia.Boutique
 
             // The target scale is applied only to measure the bounds, then restored so the slide
             // starts at the original scale.
-            m_ClientAnchor.transform.localScale = m_TargetScale;
+            m_ClientAnchor.transform.localScale = m_AnchorTargetScale;
 
             float max = m_ClientAnchor.Character.gameObject.GetRendererBounds().max.y;
 
@@ -195,7 +202,7 @@ namespace NorleRia.Boutique
             // Clamp01 makes the last frame land on the target. LerpUnclamped lets an ease curve
             // overshoot on the way.
             m_ClientAnchor.transform.position = Vector3.LerpUnclamped(m_StartPosition, m_TargetPosition, InterpolateValue.GetValue(m_EaseType, Mathf.Clamp01(m_CurrentTime / m_TransitionTime)));
-            m_ClientAnchor.transform.localScale = Vector3.LerpUnclamped(m_StartScale, m_TargetScale, InterpolateValue.GetValue(m_EaseType, Mathf.Clamp01(m_CurrentTime / m_TransitionTime)));
+            m_ClientAnchor.transform.localScale = Vector3.LerpUnclamped(m_StartScale, m_AnchorTargetScale, InterpolateValue.GetValue(m_EaseType, Mathf.Clamp01(m_CurrentTime / m_TransitionTime)));
 
             //if the time has exceeded the total time, we are done.
             if (m_CurrentTime >= m_TransitionTime)
