@@ -128,6 +128,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ALockedBoxShownOnScreenTeasesItsUnlockWithinTwentySeconds()
+        {
+            OpenWithFame(0, eBoutiqueStateId.IDLE_STATE);
+            var animator = new GameObject("Box").AddComponent<TelraTia.LandanoAnimations.LandanoAnimator>();
+            Engine.SetField(animator, "m_Root", animator.gameObject);
+            animator.AllAnimations.AddRange(new[] { "IdleFixe", "Idle", "IdleTapUnlock" }.Select(x => new AnimationClip { name = x, length = 1f }));
+            animator.transform.position = Vector3.Scale(CameraManager.Instance.MainCamera.transform.position, new Vector3(1f, 1f, 0f));
+            new BoxAnimation(animator).SetActive(true, true);
+
+            Assert.True(EngineLoop.RunUntil(() => animator.IsPlaying("IdleTapUnlock"), 630) < 630);
+        }
+
+        [Fact]
         public void FameReachingNoNewRewardIsPaidOffAndTheBoutiqueGoesBackToIdle()
         {
             var boutique = OpenWithFame(50, eBoutiqueStateId.PAYOFF_REMAINING_FAME_STATE);

@@ -118,7 +118,7 @@ namespace NorleRia.Boutique.UpgradeSystem
         {
             // Speed is reset first so a box paused earlier does not start its clip frozen.
             this.SetPaused(false);
-            m_Animator.Play(BoxAnimation.eAnimationId.IdleFixe.ToString());
+            m_Animator.Play(BoxAnimation.eAnimationId.Idle.ToString(), m_IdleAnimationParams);
         }
 
         /// <summary>
@@ -176,8 +176,8 @@ namespace NorleRia.Boutique.UpgradeSystem
         /// <param name="isActive">If set to <c>true</c> is active.</param>
         private static void UpdateActiveAnimators(BoxAnimation animation, bool isActive)
         {
-            // First use sets up the shared list and timer; removing before adding keeps the
-            // timer's update subscribed only once.
+            // First use sets up the shared list and starts the timer; removing before adding keeps
+            // the timer's update subscribed only once.
             if (m_ActiveAnimators == null)
             {
                 m_ActiveAnimators = new List<BoxAnimation>();
@@ -185,6 +185,7 @@ namespace NorleRia.Boutique.UpgradeSystem
 
                 UpdateRunner.UpdateCallback -= m_UpsellTimer.Update;
                 UpdateRunner.UpdateCallback += m_UpsellTimer.Update;
+                RestartUpsellTimer();
             }
 
             if (isActive && !m_ActiveAnimators.Contains(animation))
