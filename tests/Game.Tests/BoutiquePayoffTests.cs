@@ -112,6 +112,31 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheClothesShowTheBaseLightUntilTheFloorIsUnlockedThenOnlyTheUpgradeLight()
+        {
+            var boutique = OpenWithFame(0, eBoutiqueStateId.IDLE_STATE);
+            var upgrade = Object.FindObjectOfType<ClothesUpgrade>();
+            var lights = Engine.GetField<sLightSprite>(upgrade, "m_LightSprite");
+            lights.m_BaseLightPrefabPath = "BaseLight";
+            lights.m_UpgradeLightPrefabPath = "UpgradeLight";
+            Engine.SetField(upgrade, "m_LightSprite", lights);
+            var prefabs = new GameObject("Lights");
+            prefabs.SetActive(false);
+            foreach (string path in new[] { "BaseLight", "UpgradeLight" })
+            {
+                var light = SceneContent.Part<AlriLix>(prefabs, path);
+                light.MeshRenderer.sharedMaterial = new Material(Shader.Find("Standard"));
+                Resources.Add("Prefabs/BoutiqueUpgrades/" + path, light.gameObject);
+            }
+            boutique.Refresh();
+            FameManager.Instance.DEBUG_SetFame(400, false);
+            boutique.Refresh();
+
+            var shown = Engine.GetField<sLightSprite>(upgrade, "m_LightSprite").AllSprites.Select(x => x.gameObject.activeSelf);
+            Assert.Equal(new[] { false, true }, shown);
+        }
+
+        [Fact]
         public void APurchasableUpgradeStaysLockedWhileUnpaidAndUnlocksAfterThePurchase()
         {
             var boutique = OpenWithFame(0, eBoutiqueStateId.IDLE_STATE);

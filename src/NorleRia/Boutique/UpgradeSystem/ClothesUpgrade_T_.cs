@@ -43,6 +43,8 @@ namespace NorleRia.Boutique.UpgradeSystem
                     // With FLOOR locked the base light is shown, with it unlocked the upgrade
                     // light; each light prefab loads on its first Get call and is reused after.
                     bool isFloorUnlock = FameManager.Instance.IsRewardUnlocked(Rewards.eRewardId.FLOOR);
+                    // The lights already loaded are hidden first, so only the one shown below is on.
+                    m_LightSprite.AllSprites.ForEach(x => x.gameObject.SetActive(false));
 
                     if (!isFloorUnlock)
                     {
