@@ -95,6 +95,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void APayoffRunWithoutATouchBlockerHandsTheBackButtonBackWhenDone()
+        {
+            Engine.Reset();
+            FlowManager.BackButtonPressed previous = () => { };
+            FlowManager.Instance.OnBackButtonPressed = previous;
+            var payoff = new GameObject("FamePayoffContext").AddComponent<FamePayoffContext>();
+            payoff.Initialize(null, true, true);
+            payoff.OnContextDone();
+            Assert.Same(previous, FlowManager.Instance.OnBackButtonPressed);
+        }
+
+        [Fact]
         public void TheFeedListsThePostsOfFiveCompletedRequestsATouchAtItsScrollBarsEndsShowsTheLastOrTheFirstAndItClosesBackToTheBoutique()
         {
             OpenDressUp();

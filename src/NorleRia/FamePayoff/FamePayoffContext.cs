@@ -107,9 +107,13 @@ namespace NorleRia.FamePayoff
             {
                 // Restore touch management.
                 TouchManager.Instance.ClearAllowableTouches();
-                // Touch handling and the back-button handler return to the values saved in
-                // StartContext.
+                // Touch handling returns to the value saved in StartContext.
                 TouchManager.Instance.IsHandlingTouches = m_PreviousIsHandlingTouches;
+            }
+            if (m_IsInitialContext)
+            {
+                // The back-button handler saved in StartContext is put back, with or without a
+                // touch blocker.
                 FlowManager.Instance.OnBackButtonPressed = m_PreviousAndroidBackButtonAction;
             }
             if (m_OnContextDone != null)
