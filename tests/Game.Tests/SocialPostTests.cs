@@ -107,6 +107,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AHashtagBounceSetUpWithItsAnchorAndNoIconIsReadyToBounce()
+        {
+            Engine.Reset();
+            var state = new GameObject("PAYOFF_HASHTAG_BOUNCE_IN").AddComponent<PayoffHashtagBounceInState>();
+            foreach (string name in new[] { "m_ShakeCallbackComponent", "m_TimelineCallbackComponent" })
+            {
+                Engine.SetField(state, name, SceneContent.Part<CallBackComponent>(state.gameObject, name));
+            }
+            var parameters = new Dictionary<string, object> { { PayoffHashtagBounceInState.HASHTAG_ANCHOR_PARAMETER, new GameObject("Anchor").transform } };
+            Assert.Null(Record.Exception(() => state.Initialize(parameters)));
+        }
+
+        [Fact]
         public void TheFeedListsThePostsOfFiveCompletedRequestsATouchAtItsScrollBarsEndsShowsTheLastOrTheFirstAndItClosesBackToTheBoutique()
         {
             OpenDressUp();

@@ -106,7 +106,10 @@ namespace NorleRia.FamePayoff
                 }
             }
 
-            m_HashtagIcon.Realign();
+            if (m_HashtagIcon != null)
+            {
+                m_HashtagIcon.Realign();
+            }
 
             // Both handlers unsubscribe themselves on their first call, so each fires once per
             // Initialize.
@@ -129,7 +132,11 @@ namespace NorleRia.FamePayoff
         {
             base.OnEnd();
 
-            m_HashtagAnchor.parent = m_OriginalHashtagAnchor;
+            // Initialized without an anchor, there is none to put back.
+            if (m_HashtagAnchor != null)
+            {
+                m_HashtagAnchor.parent = m_OriginalHashtagAnchor;
+            }
 
             CameraUtilities.ReleaseRenderTexture(ref m_ScreenshotRenderTexture);
         }
