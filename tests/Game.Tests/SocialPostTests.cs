@@ -120,6 +120,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AHashtagWorthNoFameLeavesNoContextToStartAtTheLastOnesMidPoint()
+        {
+            Engine.Reset();
+            var state = new GameObject("PAYOFF_HASHTAG").AddComponent<PayoffHashtagState>();
+            Engine.SetField(state, "m_HashtagContexts", new List<FamePayoffContext> { new GameObject("Hashtag").AddComponent<FamePayoffContext>() });
+            var hashtags = new List<TypeTextState.sHashtagPayoffValues> { new TypeTextState.sHashtagPayoffValues(), new TypeTextState.sHashtagPayoffValues { m_HashtagAnchor = new GameObject("Anchor").transform, m_FameAmount = 20 } };
+            state.Initialize(new Dictionary<string, object> { { PayoffHashtagState.HASHTAG_LIST_PARAMETER, hashtags } });
+            state.OnBegin();
+            // What the hashtag's bounce calls at its mid-point.
+            var onMidPoint = (System.Action)System.Delegate.CreateDelegate(typeof(System.Action), state, "OnMidPointComplete");
+            Assert.Null(Record.Exception(onMidPoint));
+        }
+
+        [Fact]
         public void TheFeedListsThePostsOfFiveCompletedRequestsATouchAtItsScrollBarsEndsShowsTheLastOrTheFirstAndItClosesBackToTheBoutique()
         {
             OpenDressUp();

@@ -109,10 +109,10 @@ namespace NorleRia.FamePayoff
         private void OnMidPointComplete()
         {
             // The next hashtag starts at the previous one's mid-point, so their animations
-            // overlap.
+            // overlap. Only the hashtags that carry fame have a context.
             m_Index += 1;
 
-            if( m_Index < m_HashtagList.Count)
+            if( m_Index < m_HashtagList.FindAll(x => x.m_FameAmount > 0).Count)
                 StartHashtagContext();
         }
 
