@@ -101,6 +101,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AGiftAnimationStartedAgainFromItsDoneCallbackCallsItsNewCallback()
+        {
+            Engine.Reset();
+            var animation = new TransformHelperContainer { StartValues = new TransformHelper(), Values = new System.Collections.Generic.List<TransformHelper>(), EndValues = new TransformHelper() };
+            animation.Initialize(new GameObject("Gift").transform);
+            bool isRestartDone = false;
+            animation.StartAnimation(Time.time, () => animation.StartAnimation(Time.time, () => isRestartDone = true));
+            animation.UpdateAnimation();
+            animation.UpdateAnimation();
+            Assert.True(isRestartDone);
+        }
+
+        [Fact]
         public void TheMannequinUpgradeDressesItsMannequinWithTheRewardsClothes()
         {
             var boutique = OpenWithFame(900, eBoutiqueStateId.PAYOFF_POPUP_STATE);

@@ -120,13 +120,15 @@ namespace NorleRia.Boutique.Payoff
         private void OnAnimationDone()
         {
             // Cleared before the callback so GiftState's all-done check already sees this
-            // container as finished.
+            // container as finished, and so a callback that starts the animation again keeps
+            // its new callback.
             m_IsAnimating = false;
             SetValues(m_ObjectToAffect, EndValues, EndValues, 1);
             if (m_OnAnimationDone != null)
             {
-                m_OnAnimationDone();
+                Action onAnimationDone = m_OnAnimationDone;
                 m_OnAnimationDone = null;
+                onAnimationDone();
             }
         }
     }
