@@ -46,6 +46,13 @@ public class SocialFeedScrollBar : UISlider
 
     private float m_ScrollerPadding;
 
+    /// <summary>
+    /// The x of the bounds before Refresh first pulls them inward.
+    /// </summary>
+    private float m_TrackMinX;
+
+    private float m_TrackMaxX;
+
     [Header("Temporary Variables")]
     private float m_TempScrollerIndex;
 
@@ -57,7 +64,7 @@ public class SocialFeedScrollBar : UISlider
     {
         get
         {
-            return m_ScollItemControllerLength > m_ScrollItemController.BeginClippingPoint.position.x - m_ScrollItemController.EndClippingPoint.position.x;
+            return m_ScollItemControllerLength > m_ScrollItemController.EndClippingPoint.position.x - m_ScrollItemController.BeginClippingPoint.position.x;
         }
     }
 
@@ -133,8 +140,11 @@ public class SocialFeedScrollBar : UISlider
     {
         float num = 0f;
         float num2 = 0f;
+        // No scroll data yet counts as an empty list.
+        int count = 0;
         if (m_ScrollItemController.ScrollData != null && m_ScrollItemController.ScrollData.m_ComponentList.Count > 0)
         {
+            count = m_ScrollItemController.ScrollData.m_ComponentList.Count;
             // The first item's width stands for every item, so items are taken to be equal width.
             // num includes the item's local scale and num2 does not.
             num = m_ScrollItemController.ScrollData.m_ComponentList[0].m_ItemCollider.bounds.size.x * m_ScrollItemController.ScrollData.m_ComponentList[0].m_ItemCollider.transform.localScale.x + m_ScrollItemController.PaddingPerItem;
@@ -143,11 +153,11 @@ public class SocialFeedScrollBar : UISlider
         m_ScollItemControllerLength = num;
         // Content length is (width × count + padding) × the controller's scale. For example, 3
         // items of 100 with 10 padding at scale 1 give 310.
-        m_ScollItemControllerLength *= m_ScrollItemController.ScrollData.ComponentList.Count;
+        m_ScollItemControllerLength *= count;
         m_ScollItemControllerLength += m_ScrollItemController.PaddingPerItem;
         m_ScollItemControllerLength *= m_ScrollItemController.transform.localScale.x;
         m_ScrollbarScrollerLength = num2;
-        m_ScrollbarScrollerLength *= m_ScrollItemController.ScrollData.ComponentList.Count;
+        m_ScrollbarScrollerLength *= count;
         m_ScrollbarScrollerLength += m_ScrollItemController.PaddingPerItem;
         m_ScrollbarScrollerLength *= m_ScrollItemController.transform.localScale.x;
         m_ItemContainerSizeY = num;
@@ -163,9 +173,15 @@ public class SocialFeedScrollBar : UISlider
         // 0.25.
         float num3 = (m_ScrollItemController.EndClippingPoint.position.x - m_ScrollItemController.BeginClippingPoint.position.x) / m_ScollItemControllerLength;
         m_SliderResize.UpdateSize(num3);
-        // Pulls both bounds inward by the bar size so the bar stays inside the track.
-        m_MaxBound.position = new Vector3(m_MaxBound.position.x - m_SliderResize.BarSize, m_MaxBound.position.y, m_MaxBound.position.z);
-        m_MinBound.position = new Vector3(m_MinBound.position.x + m_SliderResize.BarSize, m_MinBound.position.y, m_MinBound.position.z);
+        // Pulls both bounds inward by the bar size so the bar stays inside the track, each time
+        // from the track's ends as they were before the first pull.
+        if (!m_HasInitialized)
+        {
+            m_TrackMinX = m_MinBound.position.x;
+            m_TrackMaxX = m_MaxBound.position.x;
+        }
+        m_MaxBound.position = new Vector3(m_TrackMaxX - m_SliderResize.BarSize, m_MaxBound.position.y, m_MaxBound.position.z);
+        m_MinBound.position = new Vector3(m_TrackMinX + m_SliderResize.BarSize, m_MinBound.position.y, m_MinBound.position.z);
         // Runs the base setup again after the bounds have moved.
         base.Awake();
         SetRatio(DistanceTraveled / TotalDistanceToTravel);
@@ -177,6 +193,8 @@ public class SocialFeedScrollBar : UISlider
         // which is 0 on the first call.
         m_ScrollerPadding = m_ScrollItemController.PaddingPerItem + m_ItemContainerSizeY / 2f;
         m_HasInitialized = true;
+        // A list that has grown long enough to scroll turns the bar back on.
+        enabled = true;
     }
 
     protected override void UpdateRatio(TouchEvent evt)

@@ -173,6 +173,33 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheFeedsScrollBarTurnsOnWhenItsListGrowsKeepsItsTrackOnEachRefreshAndRefreshesWithoutAList()
+        {
+            BoutiqueTests.StartWithNoClients(true);
+            BoutiqueTests.OpenBoutique();
+            var flow = FlowManager.Instance;
+            flow.TriggerAction("GO_TO_SOCIAL_FEED");
+            EngineLoop.RunUntil(() => flow.CurrentView != null && flow.CurrentView.Key == "SOCIAL_FEED" && flow.CurrentView.State == View.eStateId.OPENED, 300);
+            var bar = Engine.GetField<List<SocialFeedScrollBar>>(flow.CurrentView, "m_Scrollbar")[0];
+            Assert.False(bar.enabled);
+
+            for (int i = 0; i < 5; i++)
+            {
+                RequestManager.Instance.OnRequestCompleted(RequestManager.Instance.GetActiveRequests()[0], 100, out bool isCompleted);
+            }
+            Engine.GetField<SocialFeedBuilder>(flow.CurrentView, "m_FeedBuilder").RefreshPosts();
+            bar.Refresh();
+            Assert.True(bar.enabled);
+            System.Func<float[]> bounds = () => new[] { Engine.GetField<Transform>(bar, "m_MinBound").position.x, Engine.GetField<Transform>(bar, "m_MaxBound").position.x };
+            var track = bounds();
+            bar.Refresh();
+            Assert.Equal(track, bounds());
+
+            Engine.GetField<ScrollItemController>(bar, "m_ScrollItemController").ClearScrollController();
+            Assert.Null(Record.Exception(bar.Refresh));
+        }
+
+        [Fact]
         public void APostShownAfterARequestWritesItsPicturesAndSavesToThePhotoLibraryOrShowsTheDeniedMessageAndOneOpenedFromTheFeedSavesToo()
         {
             FlowManager flow = null;
