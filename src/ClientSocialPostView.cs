@@ -45,6 +45,8 @@ public class ClientSocialPostView : View
 
     Texture2D m_ConvertedTexture;
     Texture m_ScreenshotTexture;
+    // The textures GetTextureData loaded from disk, destroyed with the view
+    List<Texture2D> m_LoadedTextures = new List<Texture2D>();
     [SerializeField] Renderer m_PostImageDisplay;
     [SerializeField] GameObject m_ContentAnchor;
     [SerializeField] GameObject m_ContentAnchorWide;
@@ -70,8 +72,9 @@ public class ClientSocialPostView : View
     [SerializeField] List<LocalizedText> m_BackButtonTexts = new List<LocalizedText>();
 
     /// <summary>
-    /// Frees every screenshot the flow holds, the capture shown on m_Rendderer and the render
-    /// texture, and stops pending image loads so they cannot write to destroyed renderers.
+    /// Frees every screenshot the flow holds, the capture shown on m_Rendderer, the render texture
+    /// and the textures loaded from disk, and stops pending image loads so they cannot write to
+    /// destroyed renderers.
     /// </summary>
     protected override void OnDestroy()
     {
@@ -106,6 +109,11 @@ public class ClientSocialPostView : View
         if(m_ClientImageLoadCoroutine != null)
         {
             m_ClientImageLoadCoroutine.Stop();
+        }
+
+        foreach (Texture2D texture in m_LoadedTextures)
+        {
+            Destroy(texture);
         }
     }
 
@@ -473,6 +481,7 @@ public class ClientSocialPostView : View
             Texture2D tex = new Texture2D(100, 100, TextureFormat.RGBA32, false, true);
             tex.LoadImage(data);
             tex.Apply();
+            m_LoadedTextures.Add(tex);
 
             if (isClientImage)
             {
@@ -489,6 +498,8 @@ public class ClientSocialPostView : View
         {
             Debug.LogErrorFormat("Error loading Texture '{0}': {1}", request.uri, request.error);
         }
+
+        request.Dispose();
 
         // Runs after every load, success or failure, so the post still animates when a file is
         // missing. When both images load, it runs once per load.

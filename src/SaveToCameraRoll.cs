@@ -223,6 +223,7 @@ public class SaveToCameraRoll : MonoBehaviour
         {
             Debug.LogErrorFormat("Error loading Texture '{0}': {1}", request.uri, request.error);
         }
+        request.Dispose();
         // Also runs after a failed request. m_PostScreenshot then keeps its earlier value, and if
         // that is null only a warning is logged.
         ImageLoadComplete();      

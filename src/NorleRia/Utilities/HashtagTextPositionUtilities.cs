@@ -84,7 +84,11 @@ namespace NorleRia.Utilities
                 if (TagManager.IsLocalizedHashtag(ref originalEnglishText, ref originalText, text.Substring(match.Index + 1)))
                 {
                     isFound = true;
-                    availableHashtags.Add(match.Value);
+                    // Listed once: the colouring below wraps every occurrence of it.
+                    if (!availableHashtags.Contains(match.Value))
+                    {
+                        availableHashtags.Add(match.Value);
+                    }
                     // Measures originalText.Length + 2 characters from the match start, cut at the
                     // end of the line.
                     sHashtagInfo info = BuildHashtagInfo(narrativeTextMesh, match.Index, (originalText.Length + 2));

@@ -118,9 +118,10 @@ namespace NorleRia.Boutique.Hints
             }
 
             // No-op when already showing or shown, so per-frame calls don't restart the bounce.
-            // Calling Show during HIDING interrupts the hide.
+            // Calling Show during HIDING interrupts the hide: its bounce stops before it can hide.
             if (m_CurrentState >= eState.HIDING)
             {
+                m_BounceOut.StopBounce(false);
                 m_CurrentState = eState.SHOWING;
                 m_BounceIn.StartBounce(OnShown);
             }

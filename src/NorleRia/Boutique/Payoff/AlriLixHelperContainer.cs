@@ -18,8 +18,8 @@ namespace NorleRia.Boutique.Payoff
         {
             objectToAffect.Alpha = Mathf.Lerp(fromValue.Alpha, toValue.Alpha, ratio);
 
-            //Disable the object if the alpha is below 0
-            objectToAffect.MeshRenderer.enabled = objectToAffect.Alpha >= 0;
+            //Disable the object if the alpha is 0 or below
+            objectToAffect.MeshRenderer.enabled = objectToAffect.Alpha > 0;
         }
     }
 }

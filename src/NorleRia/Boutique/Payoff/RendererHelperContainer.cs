@@ -20,7 +20,7 @@ namespace NorleRia.Boutique.Payoff
             m_TempColor.a = Mathf.Lerp(fromValue.Alpha, toValue.Alpha, ratio);
             objectToAffect.material.color = m_TempColor;
 
-            objectToAffect.enabled = m_TempColor.a >= 0;
+            objectToAffect.enabled = m_TempColor.a > 0;
         }
     }
 }

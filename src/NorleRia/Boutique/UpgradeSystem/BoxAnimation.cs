@@ -159,13 +159,14 @@ namespace NorleRia.Boutique.UpgradeSystem
         private void OnAnimationComplete(string lastAnimationName)
         {
             // Idle resumes before the caller's callback runs, and that callback fires at most
-            // once.
+            // once. It is cleared before it runs, so a one-shot it chains keeps its own callback.
             this.PlayIdleAnimation();
 
             if (this.m_OnAnimationComplete != null)
             {
-                this.m_OnAnimationComplete();
+                System.Action onAnimationComplete = this.m_OnAnimationComplete;
                 this.m_OnAnimationComplete = null;
+                onAnimationComplete();
             }
         }
 
