@@ -54,6 +54,7 @@ namespace NorleRia.FamePayoff
                     {
                         Dictionary<string, object> hashtagParameters = new Dictionary<string, object>();
                         hashtagParameters.Add(PayoffHashtagBounceInState.HASHTAG_ANCHOR_PARAMETER, m_HashtagList[i].m_HashtagAnchor);
+                        hashtagParameters.Add(PayoffHashtagBounceInState.HASHTAG_ICON_PARAMETER, m_HashtagList[i].m_HashtagIcon);
                         hashtagParameters.Add(PayoffHashtagBounceInState.HASHTAG_FAME_AMOUNT_PARAMETER, m_HashtagList[i].m_FameAmount);
                         hashtagParameters.Add(PayoffHashtagMoveToNumberState.START_VALUE_PARAMETER, m_CurrentStartValue);
                         hashtagParameters.Add(PayoffHashtagMoveToNumberState.END_VALUE_PARAMETER, m_CurrentStartValue + m_HashtagList[i].m_FameAmount);
