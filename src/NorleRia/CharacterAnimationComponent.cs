@@ -508,6 +508,13 @@ namespace NorleRia
 			m_HasQueuedAnimation = false;
 
 			RemoveCurrentAnimationFromExclusiveList();
+
+			// Without an animator there is no idle to return to, and playing one would end here
+			// again.
+			if(m_Animator == null)
+			{
+				return;
+			}
 			
 			// Order of preference: the idle paired with a finished Hello_Idle clip, then the last
 			// idle played, then a random idle.

@@ -414,6 +414,17 @@ namespace Game.Tests
             Assert.Equal(new[] { CharacterAnimationComponent.eReaction.Happy, CharacterAnimationComponent.eReaction.Unhappy, CharacterAnimationComponent.eReaction.Neutral }, reactions.Reactions.ToArray());
         }
 
+        [Fact]
+        public void ACharacterWithoutAnAnimatorPlaysNothingAndReturns()
+        {
+            Engine.Reset();
+            var animations = new GameObject("Mannequin").AddComponent<CharacterAnimationComponent>();
+
+            animations.PlayAnimation("Idle_01");
+            animations.PlayAnimation(CharacterAnimationComponent.eAnimation.PAYOFF);
+            Assert.False(animations.HasQueuedAnimation);
+        }
+
         private class ReactionListener
         {
             public readonly List<CharacterAnimationComponent.eReaction> Reactions = new List<CharacterAnimationComponent.eReaction>();
