@@ -107,6 +107,31 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void APieceAddedOverADressKeepsTheDressWorn()
+        {
+            Engine.Reset();
+            var cache = SceneContent.BuildCharacter(null);
+            cache.AddClothing(eClothingCategory.DRESS, new ClothingData());
+            cache.AddClothing(eClothingCategory.HAT, CatalogueManager.Instance.GetClothingData("HAT_001"));
+            Assert.True(cache.IsWearingDress);
+        }
+
+        [Fact]
+        public void CleaningUpAfterACharacterReleasesItsClothingPastAnAnchorWithoutAGreyscaleSprite()
+        {
+            Engine.Reset();
+            var cache = SceneContent.BuildCharacter(null);
+            CharacterDressUp.Instance.PutOnClothing(cache, CatalogueManager.Instance.GetClothingData("HAT_001"));
+            var atlas = cache.GetClothingAnchorSprite(eClothingCategory.HAT, 1, true).AtlasData;
+            // Test data: the hat's first anchor has no greyscale sprite.
+            cache.ClothingCache["HAT"].Anchors.Insert(0, new sClothingAnchorData { m_Part = 2 });
+
+            // As the character's destruction does, before its sprites are gone.
+            cache.CleanUpClothingAssets();
+            Assert.DoesNotContain(atlas, Engine.GetField<Dictionary<Object, int>>(AssetLoader.Instance, "m_ReferenceCounts").Keys);
+        }
+
+        [Fact]
         public void RandomizeCharacterTakesPartsAndColoursFromTheData()
         {
             Engine.Reset();

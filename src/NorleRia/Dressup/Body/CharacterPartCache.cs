@@ -466,8 +466,9 @@ namespace NorleRia.Dressup.Body
 						{
 							sprite = m_ClothingCache[clothingType].Anchors[i].m_GreyscaleSprite;
 
-							// Only anchors whose greyscale sprite has atlas data are processed.
-							if(sprite.AtlasData != null)
+							// Only anchors whose greyscale sprite has atlas data are processed; an
+							// anchor without a greyscale sprite is skipped.
+							if(sprite != null && sprite.AtlasData != null)
 							{
 								if(sprite.MeshRenderer.sharedMaterial.HasProperty("_PatternTex"))
 								{
@@ -577,7 +578,7 @@ namespace NorleRia.Dressup.Body
 
 		private void CheckIfWearingDress(eClothingCategory clothingType)
 		{
-			m_IsWearingDress = clothingType == eClothingCategory.DRESS;
+			m_IsWearingDress |= clothingType == eClothingCategory.DRESS;
 		}
 	}
 }
