@@ -107,6 +107,38 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TwoCharactersRefreshedTogetherAreEachToldWhenTheirClothingIsSet()
+        {
+            Engine.Reset();
+            var dressUp = CharacterDressUp.Instance;
+            var first = SceneContent.BuildCharacter(null);
+            var second = SceneContent.BuildCharacter(null);
+            dressUp.PutOnClothing(first, CatalogueManager.Instance.GetClothingData("SHIRT_001"));
+            dressUp.PutOnClothing(second, CatalogueManager.Instance.GetClothingData("HAT_001"));
+            var set = new List<CharacterPartCache>();
+
+            dressUp.RefreshCharacterClothing(first, true, () => set.Add(first));
+            dressUp.RefreshCharacterClothing(second, true, () => set.Add(second));
+            EngineLoop.RunUntil(() => set.Count == 2, 10);
+            Assert.Equal(new[] { first, second }, set);
+        }
+
+        [Fact]
+        public void TwoPiecesOfACategoryLoadingTogetherBothFinishAndTheLaterIsWorn()
+        {
+            Engine.Reset();
+            var cache = SceneContent.BuildCharacter(null);
+            int loaded = 0;
+            System.Action onLoaded = () => loaded++;
+
+            CharacterDressUp.Instance.PutOnClothing(cache, CatalogueManager.Instance.GetClothingData("SHIRT_001"), true, onLoaded);
+            CharacterDressUp.Instance.PutOnClothing(cache, CatalogueManager.Instance.GetClothingData("SHIRT_002"), true, onLoaded);
+            EngineLoop.RunUntil(() => loaded > 0, 10);
+            Assert.Equal(1, loaded);
+            Assert.Equal("SHIRT_002", cache.CharacterClothing[eClothingCategory.SHIRT].ID);
+        }
+
+        [Fact]
         public void APieceAddedOverADressKeepsTheDressWorn()
         {
             Engine.Reset();

@@ -93,7 +93,7 @@ namespace NorleRia.Dressup
 
         private Texture m_DefaultEmptyTexture;
 
-        private System.Action m_Callback;
+        private Dictionary<CharacterPartCache, System.Action> m_Callbacks = new Dictionary<CharacterPartCache, System.Action>();
 
         private Dictionary<sMaterialInfo, Material> m_MaterialsDictionary = new Dictionary<sMaterialInfo, Material>();
 
@@ -149,6 +149,12 @@ namespace NorleRia.Dressup
 
             if (m_PendingClothingToPutOn.ContainsKey(characterCache))
                 m_PendingClothingToPutOn.Remove(characterCache);
+
+            if (m_HiddenSprites.ContainsKey(characterCache))
+                m_HiddenSprites.Remove(characterCache);
+
+            if (m_Callbacks.ContainsKey(characterCache))
+                m_Callbacks.Remove(characterCache);
             
             CleanUpMaterials(characterCache.GetInstanceID());
         }
@@ -394,7 +400,7 @@ namespace NorleRia.Dressup
 
             if (completeOutfit.Count > 0)
             {
-                m_Callback = onClothingSet;
+                m_Callbacks[characterCache] = onClothingSet;
 
                 if (m_PendingClothingToPutOn.ContainsKey(characterCache))
                     m_PendingClothingToPutOn[characterCache].Clear();
@@ -451,10 +457,11 @@ namespace NorleRia.Dressup
         {
             if (!m_PendingClothingToPutOn.ContainsKey(cache) || m_PendingClothingToPutOn[cache].Count == 0)
             {
-                if (m_Callback != null)
+                System.Action callback;
+                if (m_Callbacks.TryGetValue(cache, out callback))
                 {
-                    m_Callback();
-                    m_Callback = null;
+                    m_Callbacks.Remove(cache);
+                    if (callback != null) callback();
                 }
             }
         }
@@ -475,7 +482,7 @@ namespace NorleRia.Dressup
                     {
                         assetInfo.ClothingFabricTex = request.RequestedObject as Texture;
 
-                        OnTexturesLoaded(cache, data);
+                        OnTexturesLoaded(cache, data, assetInfo);
                     };
 
                 SingletonComponent<AssetLoader>.Instance.GetFabric(data.Fabric.ID, isAsync, onFabricLoaded);
@@ -486,7 +493,7 @@ namespace NorleRia.Dressup
                 {
                     assetInfo.ClothingFabricTex = m_DefaultEmptyTexture;
 
-                    OnTexturesLoaded(cache, data);
+                    OnTexturesLoaded(cache, data, assetInfo);
                 }
             }
 
@@ -501,7 +508,7 @@ namespace NorleRia.Dressup
                     if (asset != null && !assetInfo.ClothingAtlasData.Contains(asset))
                         assetInfo.ClothingAtlasData.Add(asset);
 
-                    OnTexturesLoaded(cache, data);
+                    OnTexturesLoaded(cache, data, assetInfo);
                 };
 
             //Adds the clothing data piece to the character piece
@@ -517,13 +524,12 @@ namespace NorleRia.Dressup
         }
 
         /// <summary> Once the fabric and all atlases are loaded, removes conflicting pieces and puts on the clothing </summary>
-        private void OnTexturesLoaded(CharacterPartCache characterCache, ClothingData data)
+        private void OnTexturesLoaded(CharacterPartCache characterCache, ClothingData data, sClothingAssetsInfo assetInfo)
         {
             if (!m_CharacterAssets.ContainsKey(characterCache))
                 return;
 
             eClothingCategory clothingCategory = data.ClothingType;
-            sClothingAssetsInfo assetInfo = m_CharacterAssets[characterCache][clothingCategory];
 
             if (assetInfo.ClothingFabricTex == null || assetInfo.ClothingAtlasesLoaded < data.BlueprintPieces.Count)
                 return;
@@ -582,17 +588,16 @@ namespace NorleRia.Dressup
                 }
             }
 
-            PutOnClothingPieces(characterCache, data);
+            PutOnClothingPieces(characterCache, data, assetInfo);
         }
 
         /// <summary> Takes the pattern information and sets the required pieces to put on the correct outfit </summary>
-        private void PutOnClothingPieces(CharacterPartCache characterCache, ClothingData clothingData)
+        private void PutOnClothingPieces(CharacterPartCache characterCache, ClothingData clothingData, sClothingAssetsInfo assetInfo)
         {
             if (!m_CharacterAssets.ContainsKey(characterCache))
                 return;
 
             eClothingCategory clothingCategory = clothingData.ClothingType;
-            sClothingAssetsInfo assetInfo = m_CharacterAssets[characterCache][clothingCategory];
 
             Transform frontMostClothingSprite = null;
 
