@@ -312,6 +312,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void APieceWornCountsAsWornWhileAnotherCategoryIsOnTheShelves()
+        {
+            OpenDressUp();
+            SceneManager.sceneLoaded -= Scenes.PutViewInScene;
+            Tap(ChooseCategory(eClothingCategory.HAT).Single(), "HAT_001");
+
+            ChooseCategory(eClothingCategory.SHIRT);
+            var scroller = Engine.GetField<InventoryScrollItemController>(Engine.GetField<InventoryShelfBuilder>(Context, "m_InventoryBuilder"), "m_ScrollController");
+            Assert.True(scroller.IsWearingCLothing(eClothingCategory.HAT, Context.Character.PartCache.CharacterClothing[eClothingCategory.HAT]));
+        }
+
+        [Fact]
         public void TappingAnItemPutsItOnWithItsSpriteAndDecorationAndMovesTheRequestsProgression()
         {
             OpenDressUp();
@@ -334,6 +346,21 @@ namespace Game.Tests
             Assert.True(progression.IsHardRequirementMet("TSHIRT"));
             Assert.Equal(1, progression.GetSoftRequirementTotal());
             Assert.Equal(1, Engine.GetField<List<SoftRequirementCountVisuals>>(Engine.GetField<DressUpProgressionVisuals>(Context, "m_ProgressionVisuals"), "m_SoftRequirementCounts")[0].HashtagCount);
+        }
+
+        [Fact]
+        public void RequirementIconsShownAgainForARequestAlreadyMetShowItMet()
+        {
+            OpenDressUp();
+            SceneManager.sceneLoaded -= Scenes.PutViewInScene;
+            Tap(ChooseCategory(eClothingCategory.SHIRT).Single(), "SHIRT_001");
+            var visuals = Engine.GetField<DressUpProgressionVisuals>(Context, "m_ProgressionVisuals");
+            var icon = Engine.GetField<List<HardRequirementIconVisuals>>(visuals, "m_HardRequirementIcons")[0];
+            Assert.True(Engine.GetField<List<GameObject>>(icon, "m_ActiveOnEquip")[0].activeSelf);
+
+            visuals.Initialize(Context.Progression, Context.Character.PartCache);
+            EngineLoop.Frame();
+            Assert.True(Engine.GetField<List<GameObject>>(icon, "m_ActiveOnEquip")[0].activeSelf);
         }
 
         [Fact]

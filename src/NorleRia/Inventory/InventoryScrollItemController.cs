@@ -32,7 +32,7 @@ namespace NorleRia.Inventory
         public bool IsWearingCLothing(eClothingCategory category, ClothingData data)
         {
             ClothingData cData;
-            if (Character.CharacterClothing.TryGetValue(CurrentCategory, out cData))
+            if (Character.CharacterClothing.TryGetValue(category, out cData))
             {
                 // Reference comparison: only the exact same ClothingData instance counts as worn.
                 return (object)cData == (object)data;

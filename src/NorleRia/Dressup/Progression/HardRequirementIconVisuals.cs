@@ -185,8 +185,10 @@ namespace NorleRia.Dressup.Progression
             // unplayed state.
             m_SuccessVFXController.Initialize();
 
-            // Start in the not-equipped look; the equipped look comes only from a false-to-true
-            // change seen in LateUpdate.
+            // Start in the not-equipped look, with no completion seen yet; the equipped look comes
+            // only from a false-to-true change seen in LateUpdate.
+            m_WasCompleted = false;
+            m_IsCompleted = false;
             ToggleOnEquip(false);
 
 			// If we have manually set the category button, initialize it,
