@@ -1,3 +1,5 @@
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using NorleRia.Dressup;
 using NorleRia.Dressup.Clothing;
@@ -70,6 +72,9 @@ namespace Game.Tests
                 var fabric = (ClothingCreatorFabricSelectionState)context.CurrentState;
                 Engine.GetField<Dropdown>(fabric, "m_FabricDropdown").value = 1;
                 Engine.GetField<Dropdown>(fabric, "m_ColorDropdown").value = 1;
+                // A scale typed as nothing keeps the slider's scale.
+                Engine.GetField<Slider>(fabric, "m_ScaleSlider").value = 0.5f;
+                Engine.GetField<InputField>(fabric, "m_ScaleInput").onEndEdit.Invoke(string.Empty);
 
                 Next(context);
                 Assert.IsType<ClothingCreatorStickerSelectionState>(context.CurrentState);
@@ -82,11 +87,44 @@ namespace Game.Tests
                 Assert.Equal(new[] { "TO_V01_P02_G", "TO_V02_P02_G" }, saved.BlueprintPieces.ConvertAll(x => x.ID));
                 Assert.Equal("STRIPES", saved.Fabric.ID);
                 Assert.Equal("PINK", saved.Fabric.ColorRamp.ID);
+                Assert.Equal(0.5f, saved.Fabric.Scale.x);
             }
             finally
             {
                 Directory.SetCurrentDirectory(workingFolder);
             }
+        }
+
+        [Fact]
+        public void AFabricListGivenNewDataGivesTheNewItems()
+        {
+            Engine.Reset();
+            var fabrics = ScriptableObject.CreateInstance<FabricDataList>();
+            fabrics.SetData(new List<TextAsset> { new TextAsset("{\"ID_KEY\": \"DOTS\"}") });
+            Assert.Equal("DOTS", fabrics.Data[0].ID);
+
+            fabrics.SetData(new List<TextAsset> { new TextAsset("{\"ID_KEY\": \"STRIPES\"}") });
+            Assert.Equal("STRIPES", fabrics.Data[0].ID);
+        }
+
+        [Fact]
+        public void AFabricSavedAndLoadedAgainKeepsItsSpriteScale()
+        {
+            var fabric = new FabricData(new Hashtable { { "LOSSY_SCALE_KEY", "(0.125, 0.375, 1)" } }, 0);
+            Assert.Equal(new Vector3(0.125f, 0.375f, 1f), new FabricData(fabric.Serialize(), 0).SpriteLossyScale);
+        }
+
+        [Fact]
+        public void AStickerWhoseAnchorMatchesNoPieceIsNotMade()
+        {
+            Engine.Reset();
+            Resources.Add("Prefabs/Placeholder/Clothing/Stickers/HEART", new GameObject("HEART"));
+            ClothingCreatorPersistentData.Instance.ClothingData.Decoration.Add(new DecorationAndStickerData { ID = "HEART", AnchorName = "NO_SUCH_PIECE" });
+            var model = new GameObject("Model").AddComponent<CreationStudioClothingModel>();
+            Engine.SetField(model, "m_Sprites", new AlriLix[0]);
+
+            model.RefreshStickers();
+            Assert.Null(GameObject.Find("HEART(Clone)"));
         }
 
         private static void Next(ClothingCreatorContext context)

@@ -53,9 +53,9 @@ namespace NorleRia.Dressup.Clothing
 
             // Add the color data.
             dataHashtable.Add(COLOR_KEY, m_ColourRamp.Serialize());
-            // Saved with default Vector3 formatting, unlike the "0.0000" used in AddonData, and
-            // read back with ParseVector3.
-            dataHashtable.Add(LOSSY_SCALE_KEY, m_LossyScale.ToString());
+            // Saved in full ("R"), unlike the "0.0000" used in AddonData, so that ParseVector3
+            // reads back the same scale.
+            dataHashtable.Add(LOSSY_SCALE_KEY, m_LossyScale.ToString("R"));
 
             return dataHashtable;
         }

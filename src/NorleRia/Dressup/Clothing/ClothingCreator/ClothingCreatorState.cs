@@ -265,8 +265,12 @@ namespace NorleRia.Dressup.Clothing.ClothingCreator
         {
             if (slider != null)
             {
-                var value = slider.value;
-                float.TryParse(text, out value);
+                float value;
+                // Text that is not a number keeps the slider's current value.
+                if (!float.TryParse(text, out value))
+                {
+                    value = slider.value;
+                }
 
                 // Typed values are clamped into the slider range; with a range of 0 to 360, typing
                 // 400 gives 360.

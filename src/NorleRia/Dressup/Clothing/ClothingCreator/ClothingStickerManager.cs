@@ -98,9 +98,12 @@ namespace NorleRia.Dressup.Clothing.ClothingCreator
 			base.OnDestroy();
 			if (this.m_StickerCollisionCamera != null && this.m_StickerCollisionCamera.targetTexture != null)
 			{
-				// The render texture is created in code, so it is released here.
+				// The render texture and the readback texture are created in code, so they are
+				// released and destroyed here.
 				this.m_StickerCollisionCamera.targetTexture.Release();
+				Destroy(this.m_StickerCollisionCamera.targetTexture);
 				this.m_StickerCollisionCamera.targetTexture = null;
+				Destroy(this.m_StickerCollisionTexture);
 			}
 		}
 

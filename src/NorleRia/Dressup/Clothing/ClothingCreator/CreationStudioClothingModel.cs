@@ -422,13 +422,14 @@ namespace NorleRia.Dressup.Clothing.ClothingCreator
                 return;
             }
 
-            GameObject stickerInstance = Instantiate(stickerPrefab);
+            GameObject stickerInstance;
             for (int j = 0; j < m_Sprites.Length; j++)
             {
-                // The sticker is parented to the first piece whose CurrentSprite matches its
-                // AnchorName.
+                // The sticker is made and parented for the first piece whose CurrentSprite matches
+                // its AnchorName; none is made when no piece matches.
                 if (m_Sprites[j].CurrentSprite == stickerData.AnchorName)
                 {
+                    stickerInstance = Instantiate(stickerPrefab);
                     stickerInstance.transform.parent = m_Sprites[j].transform;
                     stickerInstance.transform.localPosition = stickerData.Position;
                     stickerInstance.transform.localScale = stickerData.Scale;

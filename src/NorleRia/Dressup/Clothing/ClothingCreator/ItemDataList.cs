@@ -14,6 +14,7 @@ namespace NorleRia.Dressup.Clothing.ClothingCreator
         [SerializeField, ReadOnly]
         private List<TextAsset> m_RawData;
         private List<T> m_ParsedData = new List<T>();
+        private bool m_IsParsed;
 
         public T[] Data
         {
@@ -30,8 +31,11 @@ namespace NorleRia.Dressup.Clothing.ClothingCreator
 
         public void OnDataChanged()
         {
-            // Sorted by asset name, which sets the parsed order and so the dropdown order.
+            // Sorted by asset name, which sets the parsed order and so the dropdown order. The
+            // items parsed before are dropped, so the next access parses the new data.
             m_RawData.Sort((x, y) => string.Compare(x.name, y.name));
+            m_ParsedData.Clear();
+            m_IsParsed = false;
         }
 
         public T GetData(string id)
@@ -48,7 +52,7 @@ namespace NorleRia.Dressup.Clothing.ClothingCreator
         private void ParseRawData()
         {
             // Check if the array is already parsed.
-            if (m_ParsedData.Count == m_RawData.Count)
+            if (m_IsParsed)
             {
                 return;
             }
@@ -70,6 +74,7 @@ namespace NorleRia.Dressup.Clothing.ClothingCreator
                     }
                 }
             }
+            m_IsParsed = true;
         }
     }
 }
