@@ -52,6 +52,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void HashtagsSetBeforeTheirContainerFirstShowsAreShownWhenItDoes()
+        {
+            Engine.Reset();
+            var root = new GameObject("Hashtags");
+            root.SetActive(false);
+            root.AddComponent<BoxCollider>().size = new Vector3(100f, 100f, 1f);
+            var icon = SceneContent.Part<SimpleHashtag>(root, "Icon");
+            Engine.SetField(icon, "m_Text", SceneContent.Part<LocalizedText>(icon.gameObject, "Text"));
+            var container = root.AddComponent<HashtagContainer>();
+
+            container.SetHashtags(new List<string> { "CUTE" });
+            root.SetActive(true);
+            Assert.True(icon.gameObject.activeSelf);
+        }
+
+        [Fact]
         public void InFrenchAVariantSpellingResolvesToItsHashtag()
         {
             Engine.Reset();

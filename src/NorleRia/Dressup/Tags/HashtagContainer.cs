@@ -20,8 +20,11 @@ namespace NorleRia.Dressup.Tags
         {
             m_HashtagBounds = GetComponent<BoxCollider>();
             gameObject.GetComponentsInChildren(true, m_HashtagIcons);
-            // Starts with every icon hidden and no pending list.
+            // Starts with every icon hidden. A list set before the first activation stays pending,
+            // so OnEnable lays it out.
+            List<string> pendingHashtags = m_Hashtags;
             Disable();
+            m_Hashtags = pendingHashtags;
         }
 
         void OnEnable()
