@@ -87,6 +87,8 @@ namespace NorleRia
 		/// picking those names.
 		/// </summary>
 		private static Dictionary<eAnimation, List<string>> m_ExclusiveAnimationsPlaying = new Dictionary<eAnimation,List<string>>();
+		// Whether the current clip was reserved through PlayExculsiveAnimation and not released yet.
+		private bool m_IsCurrentAnimationExclusive;
 		private string m_LastPlayedIdle = string.Empty;
 
 		void Awake()
@@ -222,7 +224,10 @@ namespace NorleRia
 					}
 					
 					m_ExclusiveAnimationsPlaying[animation].Add(selectedAnimator);
+					m_IsCurrentAnimationExclusive = true;
 
+					// A delayed play still waiting would start this clip early.
+					StopAllCoroutines();
 					if(delay > 0f)
 					{
 						// With delay, the clip starts frozen on its first frame until
@@ -245,6 +250,8 @@ namespace NorleRia
 		
 		public void PlayStaticPose(){
 			Stop ();
+			// A delayed play still waiting would unfreeze the pose.
+			StopAllCoroutines ();
 			PlayDefaultIdle ();
 			// Freezes the default idle in place. PlayAutomatically stays true from
 			// PlayDefaultIdle.
@@ -588,15 +595,16 @@ namespace NorleRia
 
 		private void RemoveCurrentAnimationFromExclusiveList()
 		{
-			// Nothing is recorded before the first play, because the struct starts with a null
-			// name.
-			if(!string.IsNullOrEmpty(m_CurrentAnimationPlaying.AnimationName))
+			// Only a clip this character reserved is released, and only once. Nothing is recorded
+			// before the first play, because the struct starts with a null name.
+			if(m_IsCurrentAnimationExclusive && !string.IsNullOrEmpty(m_CurrentAnimationPlaying.AnimationName))
 			{
 				if(m_ExclusiveAnimationsPlaying.ContainsKey(m_CurrentAnimationPlaying.Animation))
 				{
 					m_ExclusiveAnimationsPlaying[m_CurrentAnimationPlaying.Animation].Remove(m_CurrentAnimationPlaying.AnimationName);
 				}
 			}
+			m_IsCurrentAnimationExclusive = false;
 		}
 	}	
 }

@@ -305,9 +305,9 @@ namespace NorleRia.Dressup.BI
                 maxEarnable = Mathf.Min(100, Mathf.RoundToInt(100 * (float)hashtagMatchCount / (float)earnableHashtags));
             }
 
-            // Subtracts one per request entry. It goes negative if fewer items are worn than there
-            // are requests.
-            int equippedCount = m_CurrentProgression.CurrentClothing.Count - m_CurrentRequest.Requests.Count;
+            // The items worn beyond one per request entry, none when fewer items are worn than
+            // there are requests.
+            int equippedCount = Mathf.Max(0, m_CurrentProgression.CurrentClothing.Count - m_CurrentRequest.Requests.Count);
 
             // Arguments are positional. Changing their order changes which field each value is
             // reported as.

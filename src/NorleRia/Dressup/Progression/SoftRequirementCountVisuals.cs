@@ -67,8 +67,8 @@ namespace NorleRia.Dressup.Progression
             // The icon is set first; its colours and effect reset come from the same hashtag.
             m_HashtagIcon.SetHashtag(hashtag);
             m_HashtagCountText.SetTextColor(TagManager.GetHashtagColor(hashtag));
-            // UpdateCount rewrites this text straight away, so startCount is what shows. A
-            // startCount above the current count also plays the success effect.
+            // The count starts at startCount, so setting up plays no success effect.
+            m_HashtagCount = startCount;
             m_HashtagCountText.UpdateText(string.Format(HASHTAG_COUNT_FORMAT, m_HashtagCount.ToString()));
 
             UpdateCount(startCount);
