@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Globalization;
 using System.IO;
 using TelraTia.AgeGates;
 using TelraTia.AgeGates.Configurations;
@@ -139,16 +138,7 @@ namespace Game.Tests
         public void RemoteDecimalReadsTheSameUnderAnyLocale()
         {
             var file = RemoteFile("{ \"Ratio\": 0.5 }", "{ \"TestConfig\": { \"Ratio\": \"0.25\" } }");
-            var culture = CultureInfo.CurrentCulture;
-            try
-            {
-                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
-                file.UpdateFromSwrve();
-            }
-            finally
-            {
-                CultureInfo.CurrentCulture = culture;
-            }
+            Engine.InCulture("de-DE", () => file.UpdateFromSwrve());
 
             Assert.Equal(0.25f, file.GetFloatValue("Ratio"));
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -59,6 +60,23 @@ namespace Game.Tests
             EngineLoop.Frame();
             EngineLoop.RunUntil(() => !FlowManager.Instance.IsBusy, maxFrames);
             EngineLoop.Frame();
+        }
+
+        /// <summary>
+        /// Runs the action under the named culture, as on a device set to it, then puts the culture back.
+        /// </summary>
+        public static void InCulture(string name, Action action)
+        {
+            var culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo(name);
+                action();
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         public static void SetField(object target, string name, object value)

@@ -1,4 +1,3 @@
-using System.Globalization;
 using System.IO;
 using TelraTia.SaveManagerModule.FileStorage;
 using Xunit;
@@ -66,18 +65,12 @@ namespace Game.Tests
         public void SaveWrittenUnderOneLocaleLoadsUnderAnother()
         {
             string path = NewPath();
-            var culture = CultureInfo.CurrentCulture;
-            try
+            Engine.InCulture("de-DE", () =>
             {
-                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
                 var file = new SignedSaveFile(path, "salt");
                 file.Save("ratio", 0.5f);
                 file.Save();
-            }
-            finally
-            {
-                CultureInfo.CurrentCulture = culture;
-            }
+            });
 
             var loaded = new SignedSaveFile(path, "salt");
             loaded.Load();

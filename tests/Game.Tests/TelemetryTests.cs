@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using Landano.Telemetry.Amplitude;
 using TelraTia.Telemetry;
@@ -74,19 +73,13 @@ namespace Game.Tests
         {
             Directory.CreateDirectory(Engine.DataPath);
             File.Delete(Path.Combine(Engine.DataPath, SaveManager.FILE_NAME));
-            var culture = CultureInfo.CurrentCulture;
-            try
+            Engine.InCulture("de-DE", () =>
             {
-                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
                 Engine.Reset();
                 TelemetryServiceManager.DestroyService<AmplitudeTelemetryService>();
                 TelemetryServiceManager.CreateService<AmplitudeTelemetryService>("Telemetry");
                 AmplitudeWrapper.Configuration.Load();
-            }
-            finally
-            {
-                CultureInfo.CurrentCulture = culture;
-            }
+            });
 
             var install = Amplitude.Instance.Events.Find(e => e.Key == "NewInstall");
             Assert.Matches(@"^\d\d/\d\d/\d{4}$", (string)install.Value["FIRST_INSTALL_DATE"]);

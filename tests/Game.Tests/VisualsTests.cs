@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Reflection;
 using NorleRia;
@@ -382,16 +381,8 @@ namespace Game.Tests
             var go = new GameObject("Callback");
             var audio = go.AddComponent<AudioSource>();
             var callback = go.AddComponent<CallbackExample>();
-            var culture = CultureInfo.CurrentCulture;
-            CultureInfo.CurrentCulture = CultureInfo.GetCultureInfo("fr-FR");
-            try
-            {
-                typeof(CallbackExample).GetMethod("PlaySound", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(callback, new object[] { "0.5" });
-            }
-            finally
-            {
-                CultureInfo.CurrentCulture = culture;
-            }
+            Engine.InCulture("fr-FR", () =>
+                typeof(CallbackExample).GetMethod("PlaySound", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(callback, new object[] { "0.5" }));
 
             Assert.Equal(0.5f, audio.volume);
             Assert.True(audio.isPlaying);
