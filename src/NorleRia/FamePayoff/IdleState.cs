@@ -12,7 +12,7 @@ namespace NorleRia.FamePayoff
 
         public override string GetNextStateId()
         {
-            return (string)eFamePayoffStateId.PAYOFF_START_PARTICLE;
+            return eFamePayoffStateId.PAYOFF_START_PARTICLE;
         }
     }
 }

@@ -143,7 +143,7 @@ namespace NorleRia.FamePayoff
 
         public override string GetNextStateId()
         {
-            return (string)eFamePayoffStateId.PAYOFF_HASHTAG_MOVE;
+            return eFamePayoffStateId.PAYOFF_HASHTAG_MOVE;
         }
 
         public override void SkipState()

@@ -84,7 +84,7 @@ namespace NorleRia.FamePayoff
 
         public override string GetNextStateId()
         {
-            return (string)eFamePayoffStateId.PAYOFF_FAME_PARTICLE;
+            return eFamePayoffStateId.PAYOFF_FAME_PARTICLE;
         }
 
         public override void SkipState()

@@ -57,7 +57,7 @@ namespace NorleRia.FamePayoff
 
         public override string GetNextStateId()
         {
-            return (string)eFamePayoffStateId.PAYOFF_TYPE_TEXT;
+            return eFamePayoffStateId.PAYOFF_TYPE_TEXT;
         }
 
         public override void SkipState()

@@ -71,7 +71,7 @@ namespace NorleRia.FamePayoff
 
         public override string GetNextStateId()
         {
-            return (string)eFamePayoffStateId.PAYOFF_NUMBER_SCREENSHOT;
+            return eFamePayoffStateId.PAYOFF_NUMBER_SCREENSHOT;
         }
 
         public override void SkipState()
@@ -119,7 +119,7 @@ namespace NorleRia.FamePayoff
             int value = 0;
             // Maps absorbed hearts onto the value range, rounding up. With 100→180 over 50 hearts,
             // the first heart shows ceil(101.6) = 102 and the last shows 180.
-            value = Mathf.CeilToInt(Mathf.Lerp(m_StartValue, m_EndValue, (float)m_ParticlesGiven / (float)m_ParticleToGive));
+            value = Mathf.CeilToInt(Mathf.Lerp(m_StartValue, m_EndValue, (float)m_ParticlesGiven / m_ParticleToGive));
 
             value = Mathf.Clamp(value, 0, m_EndValue);
 

@@ -23,7 +23,7 @@ namespace NorleRia.Boutique.Payoff
         {
             // Overwrites the serialized next id, so once the popup closes the flow always goes to
             // the end state.
-            m_NextBoutiquePayoffStateId = (string)eBoutiquePayoffStateId.END_STATE;
+            m_NextBoutiquePayoffStateId = eBoutiquePayoffStateId.END_STATE;
             OnPayoffPopupDone();
         }
 

@@ -116,7 +116,7 @@ namespace NorleRia.Boutique.UpgradeSystem
 
             if (m_Mannequin != null)
             {
-                m_Mannequin.PartCache.EnableShadow("V01");
+                m_Mannequin.PartCache.EnableShadow(CharacterPartCache.SHADOW_CIRCLE);
             }
         }
 
