@@ -266,7 +266,6 @@ namespace NorleRia.Boutique
         List<ClientAnchor> LoadPreviousClients(IList<ClientRequest> clientRequests)
         {
             List<ClientAnchor> loadedClients = new List<ClientAnchor>();
-            List<ClientAnchor> availableClients = new List<ClientAnchor>();
             ClientAnchor tempAnchor = null;
             ClientRequest tempRequest = null;
 
@@ -282,7 +281,6 @@ namespace NorleRia.Boutique
                     {
                         tempAnchor.Request = tempRequest;
                         loadedClients.Add(tempAnchor);
-                        availableClients.Remove(tempAnchor);
                     }
                 }
             }

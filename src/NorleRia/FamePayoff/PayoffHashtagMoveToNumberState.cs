@@ -179,8 +179,7 @@ namespace NorleRia.FamePayoff
         /// </summary>
         private void UpdateCount(float ratio)
         {
-            int value = 0;
-            value = Mathf.CeilToInt(Mathf.Lerp(m_StartValue, m_EndValue, ratio));
+            int value = Mathf.CeilToInt(Mathf.Lerp(m_StartValue, m_EndValue, ratio));
 
             value = Mathf.Clamp(value, 0, m_EndValue);
 

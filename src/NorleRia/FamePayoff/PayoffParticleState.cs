@@ -116,10 +116,9 @@ namespace NorleRia.FamePayoff
                 m_PanelPulseWide.CountedPulse(1.0f, m_PanelPulseWide.Stop);
 
             m_ParticlesGiven        += 1;
-            int value = 0;
             // Maps absorbed hearts onto the value range, rounding up. With 100→180 over 50 hearts,
             // the first heart shows ceil(101.6) = 102 and the last shows 180.
-            value = Mathf.CeilToInt(Mathf.Lerp(m_StartValue, m_EndValue, (float)m_ParticlesGiven / m_ParticleToGive));
+            int value = Mathf.CeilToInt(Mathf.Lerp(m_StartValue, m_EndValue, (float)m_ParticlesGiven / m_ParticleToGive));
 
             value = Mathf.Clamp(value, 0, m_EndValue);
 

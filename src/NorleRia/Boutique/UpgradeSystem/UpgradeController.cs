@@ -72,9 +72,7 @@ namespace NorleRia.Boutique.UpgradeSystem
 
 				foreach(BaseUpgrade baseUpgrade in m_Upgrades)
 				{
-					Type upgrade = baseUpgrade.GetType();
-
-					if(upgrade == compareType )
+					if(baseUpgrade.GetType() == compareType )
 					{
 						upgrades.Add(baseUpgrade as T );
 					}
