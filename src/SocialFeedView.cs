@@ -81,7 +81,7 @@ public class SocialFeedView : View
     {
         SingletonComponent<FlowManager>.Instance.OnBackButtonPressed = new FlowManager.BackButtonPressed(BackButtonPressed);
         // Posts are built first; the open transition only starts from the builder's callback.
-        m_FeedBuilder.Initalize(TriggerOpenTransition);
+        m_FeedBuilder.Initialize(TriggerOpenTransition);
         SingletonComponent<CellphoneAnimator>.Instance.SetButtonAction("GO_TO_BOUTIQUE");
         // The real position is saved and the panel parked offscreen until the feed is ready;
         // TriggerOpenTransition restores it.

@@ -75,7 +75,7 @@ namespace NorleRia.ClientPopup
 		[SerializeField]
 		private AssetFadeUtility m_RequestFade;
 		private bool m_ShouldHideOnClose = true;
-		private bool m_ComingBackFromStore = true;
+		private bool m_ShouldPlayFullIntro = true;
 
 		[Header("Animations")]
 		[SerializeField]
@@ -117,7 +117,7 @@ namespace NorleRia.ClientPopup
 									  ? RequestData.eFTUXState.NONE
 									  : m_Request.RequestData.AssociatedFTUX;
 
-		public AssetFadeUtility NarrtiveFade => m_NarrativeFade;
+		public AssetFadeUtility NarrativeFade => m_NarrativeFade;
 		public AssetFadeUtility RequestFade => m_RequestFade;
 		public UIButton PlayButton => m_PlayButton;
 
@@ -227,12 +227,12 @@ namespace NorleRia.ClientPopup
 			m_TelemetryTracker = new ClientRequestTelemetry(m_Request.RequestData, m_IsLocked);
 
 			// Coming back from the store view skips the intro. Text is shown complete, the skip
-			// button stays off and Play is enabled unless locked. Clearing m_ComingBackFromStore
+			// button stays off and Play is enabled unless locked. Clearing m_ShouldPlayFullIntro
 			// makes the next PlayIntro play the Go intro once.
 			if (isSelected && string.Compare(SingletonComponent<FlowManager>.Instance.LastActiveViewKey, "CLIENT_POPUP_STORE") == 0)
 			{
 				m_Animations.Initialize(false, null, m_IsLocked);
-				m_ComingBackFromStore = false;
+				m_ShouldPlayFullIntro = false;
 				// Needs m_TelemetryTracker, so it must stay after the tracker is created.
 				OnDisplayStateChanged();
 				m_FullScreenSkipButton.SetEnabled(false);
@@ -248,7 +248,7 @@ namespace NorleRia.ClientPopup
 
 		public void PlayIntro()
 		{
-			if (m_ComingBackFromStore)
+			if (m_ShouldPlayFullIntro)
 			{
 				m_PlayButton.SetEnabled(false);
 				m_Animations.PlayIntro();
@@ -256,7 +256,7 @@ namespace NorleRia.ClientPopup
 			else
 			{
 				m_Animations.PlayGoIntro();
-				m_ComingBackFromStore = true;
+				m_ShouldPlayFullIntro = true;
 			}
 		}
 

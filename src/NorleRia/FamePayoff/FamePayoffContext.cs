@@ -192,20 +192,20 @@ namespace NorleRia.FamePayoff
             {
                 Transform previousHashtagAnchor = null;
                 List<int> hashtagBonuses = parameters["DRESS_UP_BONUS_COUNT"] as List<int>;
-                int currenHashtagAnchorIndex = 0;
+                int currentHashtagAnchorIndex = 0;
                 // One anchor per bonus, taken in order from the wide or the normal list. That list
                 // needs at least as many entries as there are bonuses.
                 for (int i = 0; i < hashtagBonuses.Count; i++)
                 {
                     //Create and update Hashtag payoff.
                     TypeTextState.sHashtagPayoffValues sHashtagValues = new TypeTextState.sHashtagPayoffValues();
-                    UpdateHashtag(hashtagBonuses[i], ref sHashtagValues, IsWidePanel ? m_HashtagAnchorsWide[currenHashtagAnchorIndex] : m_HashtagAnchors[currenHashtagAnchorIndex],  previousHashtagAnchor);
+                    UpdateHashtag(hashtagBonuses[i], ref sHashtagValues, IsWidePanel ? m_HashtagAnchorsWide[currentHashtagAnchorIndex] : m_HashtagAnchors[currentHashtagAnchorIndex],  previousHashtagAnchor);
                     payoffLike += hashtagBonuses[i];
                     hashtagValues.Add(sHashtagValues);
 
                     //Setup previous anchor for last character.
                     previousHashtagAnchor = sHashtagValues.m_HashtagAnchor;
-                    ++currenHashtagAnchorIndex;
+                    ++currentHashtagAnchorIndex;
                 }
             }
 

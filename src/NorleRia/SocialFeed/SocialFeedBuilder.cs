@@ -34,7 +34,7 @@ namespace NorleRia.SocialFeed
         /// <summary>
         /// Builds the posts, then calls onPostsBuilt on the next frame, once they are laid out.
         /// </summary>
-        public void Initalize(Action onPostsBuilt)
+        public void Initialize(Action onPostsBuilt)
         {
             StartCoroutine(BuildPosts(onPostsBuilt));
         }

@@ -9,7 +9,7 @@ namespace NorleRia.Boutique.Payoff
     /// </summary>
     public class ScrollAndScaleState : BoutiquePayoffState
     {
-        private Vector3 m_TartgetScrenPosition;
+        private Vector3 m_TargetScreenPosition;
 
         public override void OnBegin()
         {
