@@ -83,11 +83,11 @@ namespace NorleRia
 		private Dictionary<eAnimation, List<string>> m_Animations = new Dictionary<eAnimation, List<string>>();
 		/// <summary>
 		/// Static, so every character in the scene shares it. It maps each animation type to the
-		/// clip names currently played through PlayExculsiveAnimation, and other characters avoid
+		/// clip names currently played through PlayExclusiveAnimation, and other characters avoid
 		/// picking those names.
 		/// </summary>
 		private static Dictionary<eAnimation, List<string>> m_ExclusiveAnimationsPlaying = new Dictionary<eAnimation,List<string>>();
-		// Whether the current clip was reserved through PlayExculsiveAnimation and not released yet.
+		// Whether the current clip was reserved through PlayExclusiveAnimation and not released yet.
 		private bool m_IsCurrentAnimationExclusive;
 		private string m_LastPlayedIdle = string.Empty;
 
@@ -179,10 +179,10 @@ namespace NorleRia
 			}
 		}
 		
-		public String PlayExculsiveAnimation(eAnimation animation, float delay = 0f)
+		public String PlayExclusiveAnimation(eAnimation animation, float delay = 0f)
 		{
 			Cleanup();			
-			String selectedAnimator = "";
+			String selectedAnimation = "";
 			if(m_Animator != null)
 			{				
 				List<string> availableAnimations = new List<string>(m_Animations[animation]);
@@ -190,7 +190,7 @@ namespace NorleRia
 				{
 					Debug.LogError("There are no animations of type: " + animation);
 					OnAnimationEnded();
-					return selectedAnimator;
+					return selectedAnimation;
 				}
 				else
 				{
@@ -217,13 +217,13 @@ namespace NorleRia
 						availableAnimations.AddRange(m_Animations[animation]);
 					}
 					
-					selectedAnimator = PlayRandomAnimation(animation, availableAnimations);
+					selectedAnimation = PlayRandomAnimation(animation, availableAnimations);
 					if(!m_ExclusiveAnimationsPlaying.ContainsKey(animation))
 					{
 						m_ExclusiveAnimationsPlaying.Add(animation, new List<string>());
 					}
 					
-					m_ExclusiveAnimationsPlaying[animation].Add(selectedAnimator);
+					m_ExclusiveAnimationsPlaying[animation].Add(selectedAnimation);
 					m_IsCurrentAnimationExclusive = true;
 
 					// A delayed play still waiting would start this clip early.
@@ -245,7 +245,7 @@ namespace NorleRia
 			{
 				OnAnimationEnded();
 			}			
-			return selectedAnimator;
+			return selectedAnimation;
 		}
 		
 		public void PlayStaticPose(){
@@ -409,11 +409,11 @@ namespace NorleRia
 			
 			randomIndex = UnityEngine.Random.Range(0, possibleAnimations.Count);
 			
-			int randomPoserIndex = UnityEngine.Random.Range(0, photoPoses.Count);
+			int randomPoseIndex = UnityEngine.Random.Range(0, photoPoses.Count);
 			
 			// One random slot is then replaced by a "Funky" pose. This needs at least one Funky
 			// clip and at least one screenshot key.
-			photoPoses[randomPoserIndex] = possibleAnimations[randomIndex];
+			photoPoses[randomPoseIndex] = possibleAnimations[randomIndex];
 			
 			return photoPoses;
 		}
@@ -454,9 +454,9 @@ namespace NorleRia
 
 		private string PlayRandomAnimation(eAnimation animation, List<string> possibleAnimations)
 		{
-			string selectedAnimator = possibleAnimations[UnityEngine.Random.Range(0, possibleAnimations.Count)];
-			PlayAnimationByName(animation, selectedAnimator);
-			return selectedAnimator;
+			string selectedAnimation = possibleAnimations[UnityEngine.Random.Range(0, possibleAnimations.Count)];
+			PlayAnimationByName(animation, selectedAnimation);
+			return selectedAnimation;
 		}
 		
 		private void PlayAnimationByName(eAnimation animation, string animationName, bool isQueued = false)
@@ -551,7 +551,7 @@ namespace NorleRia
 				// gives "03", which matches "Idle_03".
 				string[] animationSplit = previousAnimation.Split('_');
 				
-				string settingsToCompare = animationSplit[animationSplit.Length - 1];
+				string suffixToCompare = animationSplit[animationSplit.Length - 1];
 				
 				string selectedAnimation = string.Empty;
 				
@@ -559,7 +559,7 @@ namespace NorleRia
 				{
 					animationSplit = m_Animations[eAnimation.IDLE][i].Split('_');
 					
-					if(settingsToCompare.CompareTo(animationSplit[animationSplit.Length - 1]) == 0)
+					if(suffixToCompare.CompareTo(animationSplit[animationSplit.Length - 1]) == 0)
 					{
 						selectedAnimation = m_Animations[eAnimation.IDLE][i];
 						break;
