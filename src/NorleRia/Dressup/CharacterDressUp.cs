@@ -618,7 +618,7 @@ namespace NorleRia.Dressup
                     isGreyscale = true;
                 }
 
-                int sortingPosition = (int) CharacterUtilities.PartNumFromPartName(splitName[2]);
+                int sortingPosition = CharacterUtilities.PartNumFromPartName(splitName[2]);
 
                 AlriLix sprite = characterCache.GetClothingAnchorSprite(category, sortingPosition, isGreyscale);
 
@@ -730,10 +730,10 @@ namespace NorleRia.Dressup
                     material.SetTextureOffset("_PatternTex", rotationVector);
 
                     int rampIndex = isGreyscale ? clothingData.ColorRamp.RampIndex : 62; // color ramp can be -1 (null ramp) so we test with 62 for max color
-                    spriteTint.g = (rampIndex + 0.5f) / 63f;
+                    spriteTint.g = (rampIndex + 0.5f) / GameConstants.NUM_COLOUR_RAMPS;
 
                     int fabricRampIndex = isGreyscale ? clothingData.Fabric.ColorRamp.RampIndex : 62;
-                    spriteTint.b = (fabricRampIndex + 0.5f) / 63f;
+                    spriteTint.b = (fabricRampIndex + 0.5f) / GameConstants.NUM_COLOUR_RAMPS;
 
                     sprite.color = spriteTint;
                     sprite.MeshRenderer.sharedMaterial = material;
@@ -932,7 +932,7 @@ namespace NorleRia.Dressup
 
                     eClothingCategory category = CharacterUtilities.PUPPET_CLOTHING_TYPE_TO_ENUM[splitName[0]];
 
-                    int sortingPosition = (int) CharacterUtilities.PartNumFromPartName(splitName[2]);
+                    int sortingPosition = CharacterUtilities.PartNumFromPartName(splitName[2]);
 
                     bool isGreyscale = string.Compare(splitName[splitName.Length - 1], 'G'.ToString()) == 0;
 

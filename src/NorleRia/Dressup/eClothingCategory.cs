@@ -86,7 +86,7 @@ namespace NorleRia.Dressup
 
 		public static implicit operator eClothingCategory(string value)
 		{
-			return (eClothingCategory)CastedImplicitOperator<eClothingCategory>(value);
+			return CastedImplicitOperator<eClothingCategory>(value);
 		}
 
 		public static implicit operator string(eClothingCategory typeSafeEnum)
@@ -142,8 +142,8 @@ namespace NorleRia.Dressup
 			// the conversion throws, the SUBCAT_ key built above is kept.
 			try
 			{
-				eClothingCategory broadCategory = subCategory;
-				key = string.Format(FORMAT_CATEGORY_KEY, broadCategory);
+				eClothingCategory category = subCategory;
+				key = string.Format(FORMAT_CATEGORY_KEY, category);
 			}
 			catch{}
 

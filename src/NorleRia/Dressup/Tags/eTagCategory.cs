@@ -13,7 +13,7 @@ namespace NorleRia.Dressup.Tags
 
 		public static implicit operator eTagCategory(string value)
 		{
-			return (eTagCategory)CastedImplicitOperator<eTagCategory>(value);
+			return CastedImplicitOperator<eTagCategory>(value);
 		}
 	}
 }

@@ -296,7 +296,7 @@ namespace NorleRia.Dressup.Clothing.ClothingCreator
 
             if (aSubject is TransformableController && aArgs is TransformableController.TouchStates)
             {
-                GameObject stickerObject = ((TransformableController)(System.Object)aSubject).gameObject;
+                GameObject stickerObject = ((TransformableController)aSubject).gameObject;
                 TransformableController.TouchStates state = (TransformableController.TouchStates)aArgs;
 
                 if (state == TransformableController.TouchStates.TouchStart)
@@ -393,7 +393,7 @@ namespace NorleRia.Dressup.Clothing.ClothingCreator
 
             // RampIndex 10 gives 10.5 / 63 ≈ 0.167. Only one channel changes, and the others are
             // kept.
-            float index = (data.RampIndex + 0.5f) / 63f;
+            float index = (data.RampIndex + 0.5f) / GameConstants.NUM_COLOUR_RAMPS;
             for (int i = 0; i < m_Sprites.Length; i++)
             {
                 Color vertexColour = m_Sprites[i].color;
