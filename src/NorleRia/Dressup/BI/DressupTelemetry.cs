@@ -97,7 +97,7 @@ namespace NorleRia.Dressup.BI
 			}
 
             HashSet<string> lockedClothing = Singleton<FameSystem.FameManager>.Instance.GetAllLockedClothing();
-            HashSet<string> requestedHashtags = new HashSet<string>(m_CurrentRequest.Hashtags); ;
+            HashSet<string> requestedHashtags = new HashSet<string>(m_CurrentRequest.Hashtags);
 
             for (int i = 0; i < eClothingCategory.ALL.Count; i++)
             {
@@ -279,14 +279,14 @@ namespace NorleRia.Dressup.BI
 
         private void OnCompleted(object sender, params object[] args)
         {
-            int tier = 0;
-            bool payoffRank = false;
-            // Both args are needed: an int tier then a bool payoff. Otherwise they stay 0 and
-            // false.
+            int likes = 0;
+            bool reachedNewLevel = false;
+            // Both args are needed: an int of likes then a bool of a new level reached. Otherwise
+            // they stay 0 and false.
             if (args.Length > 1)
             {
-                tier = (int)args[0];
-                payoffRank = (bool)args[1];
+                likes = (int)args[0];
+                reachedNewLevel = (bool)args[1];
             }
 
             int hashtagMatchCount = m_CurrentProgression.GetSoftRequirementTotal();
@@ -294,7 +294,7 @@ namespace NorleRia.Dressup.BI
             if (m_CurrentRequest.Hashtags.Count > 0)
             {
                 // Share of requested hashtags matched, capped at 100. 3 matched of 4 gives 75.
-                hashtagMatchPercent = Mathf.Min(100, Mathf.RoundToInt(100 * (float)hashtagMatchCount / (float)m_CurrentRequest.Hashtags.Count));
+                hashtagMatchPercent = Mathf.Min(100, Mathf.RoundToInt(100 * (float)hashtagMatchCount / m_CurrentRequest.Hashtags.Count));
             }
 
             int maxEarnable = 0;
@@ -302,12 +302,12 @@ namespace NorleRia.Dressup.BI
             if (earnableHashtags > 0)
             {
                 // Same match count against the achievable maximum. 3 of 5 achievable gives 60.
-                maxEarnable = Mathf.Min(100, Mathf.RoundToInt(100 * (float)hashtagMatchCount / (float)earnableHashtags));
+                maxEarnable = Mathf.Min(100, Mathf.RoundToInt(100 * (float)hashtagMatchCount / earnableHashtags));
             }
 
             // The items worn beyond one per request entry, none when fewer items are worn than
             // there are requests.
-            int equippedCount = Mathf.Max(0, m_CurrentProgression.CurrentClothing.Count - m_CurrentRequest.Requests.Count);
+            int overEquippedCount = Mathf.Max(0, m_CurrentProgression.CurrentClothing.Count - m_CurrentRequest.Requests.Count);
 
             // Arguments are positional. Changing their order changes which field each value is
             // reported as.
@@ -315,7 +315,7 @@ namespace NorleRia.Dressup.BI
                 m_CurrentRequest.ClientId,
                 RequestManager.Instance.TotalCompleted.ToString(),
                 m_HasLockableRequest.ToString().ToLower(),
-                tier.ToString(),
+                likes.ToString(),
                 hashtagMatchPercent.ToString(),
                 maxEarnable.ToString(),
                 GetDuration(),
@@ -326,9 +326,9 @@ namespace NorleRia.Dressup.BI
                 m_LockedTileTapCount.ToString(),
                 m_CategoryChangeCount_Premium.ToString(),
                 m_CategoryChangeCount.ToString(),
-                equippedCount.ToString(),
+                overEquippedCount.ToString(),
                 m_RemoveTileTapCount.ToString(),
-                payoffRank.ToString(),
+                reachedNewLevel.ToString(),
                 (m_CategoryChangeCount - m_CategoryChangeCount_Requests).ToString(),
                 m_CategoryChangeCount_Requests.ToString(),
                 GetCategoryCounter(eClothingCategory.SHIRT),

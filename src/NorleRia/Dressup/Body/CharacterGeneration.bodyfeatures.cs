@@ -231,7 +231,7 @@ namespace NorleRia.Dressup.Body
 
 		// Sometimes a part colour must match certain skin colours (otherwise they look weird);
 		// limit the colour options for that skin tone
-		public static int[] GetColourOptions(CharacterUtilities.eColourRampPart part, int skinPart)
+		public static int[] GetColourOptions(CharacterUtilities.eColourRampPart part, int skinColour)
 		{
 			// Candidates run from 1 to N - 1 minus the exceptions. For example, skin 3 and
 			// DARK_HAIR with N = 8 gives 1, 2, 3, 5. A part missing from
@@ -240,14 +240,14 @@ namespace NorleRia.Dressup.Body
 
 			HashSet<int> exceptions = new HashSet<int>();
 
-			if(SKIN_COLOUR_RAMP_EXCEPTIONS.ContainsKey(skinPart))
+			if(SKIN_COLOUR_RAMP_EXCEPTIONS.ContainsKey(skinColour))
 			{
-				if(SKIN_COLOUR_RAMP_EXCEPTIONS[skinPart].ContainsKey(part))
+				if(SKIN_COLOUR_RAMP_EXCEPTIONS[skinColour].ContainsKey(part))
 				{
 					// This is the shared set from the table. The table has no SKIN entries, so the
 					// Add below only touches a local set; a SKIN entry there would get 1 added
 					// permanently.
-					exceptions = SKIN_COLOUR_RAMP_EXCEPTIONS[skinPart][part];
+					exceptions = SKIN_COLOUR_RAMP_EXCEPTIONS[skinColour][part];
 				}
 			}
 

@@ -15,7 +15,7 @@ namespace NorleRia.Dressup.Clothing
         /// Saved data uses this exact key text, and changing it stops older saves from loading
         /// their position.
         /// </summary>
-        private const string POSITON_KEY = "POSITON_KEY";
+        private const string POSITION_KEY = "POSITON_KEY";
 
         [SerializeField]
         protected Vector3 m_Position;
@@ -66,7 +66,7 @@ namespace NorleRia.Dressup.Clothing
             // 45.0000)".
             dataHashtable.Add(ROTATION_KEY, EulerAngles.ToString("0.0000"));
             dataHashtable.Add(SCALE_KEY, Scale.ToString("0.0000"));
-            dataHashtable.Add(POSITON_KEY, Position.ToString("0.0000"));
+            dataHashtable.Add(POSITION_KEY, Position.ToString("0.0000"));
 
             return dataHashtable;
         }
@@ -85,9 +85,9 @@ namespace NorleRia.Dressup.Clothing
                 m_Scale = SaveUtilities.ParseVector3(serializedObject[SCALE_KEY].ToString());
             }
 
-            if (serializedObject.ContainsKey(POSITON_KEY))
+            if (serializedObject.ContainsKey(POSITION_KEY))
             {
-                m_Position = SaveUtilities.ParseVector3(serializedObject[POSITON_KEY].ToString());
+                m_Position = SaveUtilities.ParseVector3(serializedObject[POSITION_KEY].ToString());
             }
         }
 

@@ -53,7 +53,7 @@ namespace NorleRia.Dressup.Clothing
 		private const string CLOTHING_DATA_ALTERNATE_PATH = "Assets/OtherResources/Text/OldClothes/{0}/{1}.json";
 		private const string JSON_FILE_EXTENSION = ".json";
 		public const string VERSION_KEY = "VERSION";
-		public const int SERIALIZATION_VERISON = 0;
+		public const int SERIALIZATION_VERSION = 0;
 		public const string CLOTHING_NONE = "NONE";
 		public const string CLOTHING_RANDOM = "RANDOM";
 		#endregion

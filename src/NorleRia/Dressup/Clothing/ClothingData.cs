@@ -162,7 +162,7 @@ namespace NorleRia.Dressup.Clothing
             var tags = new Hashtable();
             m_Tags.ForEach(x => tags[x.Category] = new ArrayList(x.Values));
 
-            dataHashtable.Add(Catalogue.VERSION_KEY, Catalogue.SERIALIZATION_VERISON);
+            dataHashtable.Add(Catalogue.VERSION_KEY, Catalogue.SERIALIZATION_VERSION);
             dataHashtable.Add(TYPE_KEY, m_ClothingType);
             dataHashtable.Add(COLOR_KEY, m_ColourRamp.Serialize());
             dataHashtable.Add(FABRIC_KEY, m_Fabric.Serialize());

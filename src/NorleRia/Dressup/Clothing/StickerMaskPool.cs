@@ -210,7 +210,7 @@ namespace NorleRia.Dressup.Clothing
 			// find the corners of the screen once to use for early outs
 			Vector3 lowerLeft = CameraManager.Instance.MainCamera.ViewportToWorldPoint(Vector3.zero);
 			// Viewport (1,1) is the top-right corner, used as the maximum x and y bound.
-			Vector3 lowerRight = CameraManager.Instance.MainCamera.ViewportToWorldPoint(Vector3.one);
+			Vector3 upperRight = CameraManager.Instance.MainCamera.ViewportToWorldPoint(Vector3.one);
 
 			// iterate through all active masks and draw them
 			for(int i = 0; i < m_ActiveTargets.Count; ++i)
@@ -235,8 +235,8 @@ namespace NorleRia.Dressup.Clothing
 
 				// Only the sticker's position is tested, so a sticker whose position is offscreen
 				// is skipped even if part of it is visible.
-				if (ignoreOffscreenStickers && (pos.x < lowerLeft.x || pos.x > lowerRight.x
-					|| pos.y < lowerLeft.y || pos.y > lowerRight.y))
+				if (ignoreOffscreenStickers && (pos.x < lowerLeft.x || pos.x > upperRight.x
+					|| pos.y < lowerLeft.y || pos.y > upperRight.y))
 					continue;
 
 				// set the camera's culling mask to only render the character and set everything else to the sticker collision layer

@@ -21,7 +21,7 @@ namespace NorleRia.Dressup.Clothing.ClothingCreator
 		[UnityEngine.SerializeField]
 		Dropdown m_SpriteDropdown;
 
-		bool m_IsSpriteDropDownloaded = false;
+		bool m_IsSpriteDropdownLoaded = false;
 
 		[UnityEngine.SerializeField]
 		Toggle m_TransparencyToggle;
@@ -152,7 +152,7 @@ namespace NorleRia.Dressup.Clothing.ClothingCreator
 
 		void LoadSpriteDropdown()
 		{
-			if(m_IsSpriteDropDownloaded)
+			if(m_IsSpriteDropdownLoaded)
 			{
 				ClearDropdown(m_SpriteDropdown);
 			}
@@ -187,7 +187,7 @@ namespace NorleRia.Dressup.Clothing.ClothingCreator
 			}
 
 			LoadDropdown(m_SpriteDropdown, dropdownOptions, startingOption, OnSpriteDropdownValueChanged);
-			m_IsSpriteDropDownloaded = true;
+			m_IsSpriteDropdownLoaded = true;
 		}
 
 		void OnSpriteDropdownValueChanged(int index)

@@ -178,10 +178,10 @@ namespace NorleRia.Dressup.Clothing.ClothingCreator
             dropdown.value = 0;
             if (!string.IsNullOrEmpty(defaultOption))
             {
-                var defaultOptionIndex = dropdown.options.Find(x => x.text == defaultOption);
-                if (defaultOptionIndex != null)
+                var defaultOptionData = dropdown.options.Find(x => x.text == defaultOption);
+                if (defaultOptionData != null)
                 {
-                    dropdown.value = dropdown.options.IndexOf(defaultOptionIndex);
+                    dropdown.value = dropdown.options.IndexOf(defaultOptionData);
                 }
             }
 

@@ -65,21 +65,21 @@ namespace NorleRia.Dressup.Clothing.ClothingCreator
 		private List<StickerOrder> m_StickerOrders = new List<StickerOrder>();
 
 		private GameObject m_LastTouchedSticker;
-		private Action<Transform> m_OnLastTouchedStickedUpdated;
+		private Action<Transform> m_OnLastTouchedStickerUpdated;
 		private Shader m_LastTouchedShader;
 
 		public GameObject LastTouchedSticker { get { return this.m_LastTouchedSticker; } }
-		public event Action<Transform> OnLastTouchedStickedUpdated
+		public event Action<Transform> OnLastTouchedStickerUpdated
 		{
 			add
 			{
 				// Removing first means a handler added twice is still invoked only once.
-				this.m_OnLastTouchedStickedUpdated -= value;
-				this.m_OnLastTouchedStickedUpdated += value;
+				this.m_OnLastTouchedStickerUpdated -= value;
+				this.m_OnLastTouchedStickerUpdated += value;
 			}
 			remove
 			{
-				this.m_OnLastTouchedStickedUpdated -= value;
+				this.m_OnLastTouchedStickerUpdated -= value;
 			}
 		}
 		/// <summary>
@@ -117,9 +117,9 @@ namespace NorleRia.Dressup.Clothing.ClothingCreator
 				// Set for every touch state before dispatching, so listeners always get the
 				// sticker being handled.
 				this.m_LastTouchedSticker = stickerObject;
-				if (this.m_OnLastTouchedStickedUpdated != null)
+				if (this.m_OnLastTouchedStickerUpdated != null)
 				{
-					this.m_OnLastTouchedStickedUpdated(this.m_LastTouchedSticker.transform);
+					this.m_OnLastTouchedStickerUpdated(this.m_LastTouchedSticker.transform);
 				}
 
 				TransformableController.TouchStates state = (TransformableController.TouchStates)aArgs;
