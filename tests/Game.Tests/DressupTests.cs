@@ -336,7 +336,7 @@ namespace Game.Tests
 
             ChooseCategory(eClothingCategory.SHIRT);
             var scroller = Engine.GetField<InventoryScrollItemController>(Engine.GetField<InventoryShelfBuilder>(Context, "m_InventoryBuilder"), "m_ScrollController");
-            Assert.True(scroller.IsWearingCLothing(eClothingCategory.HAT, Context.Character.PartCache.CharacterClothing[eClothingCategory.HAT]));
+            Assert.True(scroller.IsWearingClothing(eClothingCategory.HAT, Context.Character.PartCache.CharacterClothing[eClothingCategory.HAT]));
         }
 
         [Fact]

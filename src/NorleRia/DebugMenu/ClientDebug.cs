@@ -49,19 +49,19 @@ namespace NorleRia.DebugMenu
 			get { return HasRequest ? m_Request.RequestData.GenerationNb : -1; }
 		}
 
-		public void Initialize(ClientRequest requestData, Action<ClientDebug> onRequestCompleted)
+		public void Initialize(ClientRequest request, Action<ClientDebug> onRequestCompleted)
 		{
-			m_CompleteButton.interactable = requestData != null;
+			m_CompleteButton.interactable = request != null;
 
 			// A null request only changes the label and button. m_Request is cleared by
 			// CompleteClient, not here.
-			if (requestData == null)
+			if (request == null)
 			{
 				m_Text.text = NO_REQUEST;
 			}
 			else
 			{
-				m_Request = requestData;
+				m_Request = request;
 				m_OnRequestCompleted = onRequestCompleted;
 
 				string hashtags = string.Empty;

@@ -29,7 +29,7 @@ namespace NorleRia.Inventory
             CharacterDressUp.Instance.RemoveClothingPiece(Character, category);
         }
 
-        public bool IsWearingCLothing(eClothingCategory category, ClothingData data)
+        public bool IsWearingClothing(eClothingCategory category, ClothingData data)
         {
             ClothingData cData;
             if (Character.CharacterClothing.TryGetValue(category, out cData))

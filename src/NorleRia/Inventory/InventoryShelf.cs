@@ -118,7 +118,7 @@ namespace NorleRia.Inventory
             {
                 GameEvents.Fire(DressupEvent.LockedTileTapped, clothing);
             }
-            else if (ScrollController.IsWearingCLothing(clothing.ClothingType, clothing))
+            else if (ScrollController.IsWearingClothing(clothing.ClothingType, clothing))
             {
                 ScrollController.RemoveClothing(clothing.ClothingType);
                 GameEvents.Fire(DressupEvent.RemoveTileTapped, clothing);

@@ -56,7 +56,7 @@ namespace NorleRia.Utilities.Particles
 		private Action m_OnTargetReached;
 		private bool m_HasReachedTarget;
 
-		private int m_TempCount;
+		private int m_ParticleCount;
 		private ParticleSystem.Particle[] m_Particles;
 		private SteeredParticleSubset[] m_SteeringSubsets;
 
@@ -117,10 +117,10 @@ namespace NorleRia.Utilities.Particles
 		public bool IsSteering()
 		{
 			// Do not wait for early remove, it will never fire target reached event
-			m_TempCount = m_Effect.GetParticles(m_Particles);
+			m_ParticleCount = m_Effect.GetParticles(m_Particles);
             // Once emission has stopped and no particles remain, the callback fires if no particle
             // reached the target earlier, for example after Stop.
-            if (!m_Effect.isEmitting && m_TempCount == 0)
+            if (!m_Effect.isEmitting && m_ParticleCount == 0)
 			{
 				if (!m_HasReachedTarget && m_OnTargetReached != null)
 				{
@@ -133,7 +133,7 @@ namespace NorleRia.Utilities.Particles
 			int index;
 			int subsetIndex;
 			bool? result = null;
-			for(index = 0; index < m_TempCount; index++)
+			for(index = 0; index < m_ParticleCount; index++)
 			{
 				// If we have never seen this particle, steer it in the last subset
 				if (!m_AllParticles.Contains(m_Particles[index].randomSeed))
@@ -185,7 +185,7 @@ namespace NorleRia.Utilities.Particles
 			}
 
 			// Apply updates
-			m_Effect.SetParticles(m_Particles, m_TempCount);
+			m_Effect.SetParticles(m_Particles, m_ParticleCount);
 
 			return true;
 		}
