@@ -1639,7 +1639,7 @@ public partial class FlowManager : SingletonComponent<FlowManager>
     public void TryTriggerAgeGate(string ageGateKey, Dictionary<string, object> parameters = null, OnViewDisplayed onViewDisplayed = null)
     {
         // When offline, the action is not triggered and the notice is shown instead.
-        if (RenmeRio.Instance.IsInternetReachable)
+        if (Landano.LandanoInternetReachability.Instance.IsInternetReachable)
         {
             SingletonComponent<FlowManager>.Instance.TriggerAction(ageGateKey, parameters, onViewDisplayed);
         }
