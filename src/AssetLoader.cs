@@ -51,7 +51,7 @@ public class AssetLoader : SingletonComponent<AssetLoader>
     /// </summary>
     public void GetClothing(string atlasName, bool isAsync, OnAssetLoaded onLoaded)
     {
-        Get<AlriLixAtlasData>(string.Format(CLOTHING_ATLAS_PATH_FORMAT, atlasName), isAsync, onLoaded);
+        Get<AtlasSpriteAtlasData>(string.Format(CLOTHING_ATLAS_PATH_FORMAT, atlasName), isAsync, onLoaded);
     }
 
     /// <summary>
@@ -62,9 +62,9 @@ public class AssetLoader : SingletonComponent<AssetLoader>
         return Hold(Resources.Load<Texture>(COLOUR_RAMP_PATH));
     }
 
-    public AlriLixAtlasData GetStickersAtlas()
+    public AtlasSpriteAtlasData GetStickersAtlas()
     {
-        return Hold(Resources.Load<AlriLixAtlasData>(STICKER_ATLAS_PATH));
+        return Hold(Resources.Load<AtlasSpriteAtlasData>(STICKER_ATLAS_PATH));
     }
 
     /// <summary>

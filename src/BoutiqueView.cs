@@ -12,7 +12,7 @@ public class BoutiqueView : View
     [SerializeField]
     private GameObject m_Cellphone;
     [SerializeField]
-    private AlriLix m_CellphoneScreen;
+    private AtlasSprite m_CellphoneScreen;
     [SerializeField]
     private GameObject m_OffscreenHints;
     [SerializeField]

@@ -4,9 +4,9 @@ using System.IO;
 using UnityEngine;
 
 /// <summary>
-/// A variant of AlriLix, with modifications on when materials are loaded and unloaded
+/// A variant of AtlasSprite, with modifications on when materials are loaded and unloaded
 /// </summary>
-public class IconSprite : AlriLix
+public class IconSprite : AtlasSprite
 {
     /// <summary>
     /// Texture cost is width times height over 524288. A 1024x1024 texture costs 2, so the budget

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// A sprite whose renderer an animation can switch on and off through a curve value.
 /// </summary>
-public class LandanoAnimationCurveSprite : AlriLix
+public class LandanoAnimationCurveSprite : AtlasSprite
 {
     #region Fields
 

@@ -13,12 +13,12 @@ public class UIButton : MonoBehaviour, IBUIButton
     /// <summary>
     /// The button's own sprite.
     /// </summary>
-    public AlriLix m_Sprite;
+    public AtlasSprite m_Sprite;
 
     /// <summary>
     /// The icon drawn on the button.
     /// </summary>
-    public AlriLix m_IconSprite;
+    public AtlasSprite m_IconSprite;
 
     /// <summary>
     /// The sprites the button's own sprite shows while up and while held down; none keeps it.

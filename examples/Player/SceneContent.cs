@@ -129,7 +129,7 @@ public static class SceneContent
             var type = new sClothingTypeData();
             type.Initialize();
             var skin = Part<LandanoAnimationCurveSprite>(root, anchor.Item1 + "_S_child").gameObject;
-            type.Anchors.Add(new sClothingAnchorData { m_Part = anchor.Item2, m_GreyscaleSprite = Part<AlriLix>(skin, anchor.Item1 + "_G"), m_NonGreyscaleSprite = Part<AlriLix>(skin, anchor.Item1) });
+            type.Anchors.Add(new sClothingAnchorData { m_Part = anchor.Item2, m_GreyscaleSprite = Part<AtlasSprite>(skin, anchor.Item1 + "_G"), m_NonGreyscaleSprite = Part<AtlasSprite>(skin, anchor.Item1) });
             clothing.Add(anchor.Item1, type);
         }
         var features = new BodyFeatureDataDictionary();
@@ -348,7 +348,7 @@ public static class SceneContent
         {
             var prefab = new GameObject(path);
             prefab.transform.SetParent(prefabs.transform, false);
-            Part<AlriLix>(prefab, "Sprite").MeshRenderer.sharedMaterial = new Material(Shader.Find("Standard"));
+            Part<AtlasSprite>(prefab, "Sprite").MeshRenderer.sharedMaterial = new Material(Shader.Find("Standard"));
             Resources.Add("Prefabs/BoutiqueUpgrades/" + path, prefab);
         }
         foreach (var item in JArray.Parse(Resources.Load<TextAsset>("Boutique/Upgrades").text))
@@ -359,7 +359,7 @@ public static class SceneContent
             var upgrade = (BaseUpgrade)Build(go, typeof(BaseUpgrade).Assembly.GetType("NorleRia.Boutique.UpgradeSystem." + item["type"]), 1);
             JsonUtility.FromJsonOverwrite(item["fields"].ToString(), upgrade);
             ClearUpgrades(GetField<List<BaseUpgrade>>(upgrade, "m_LinkedRewards"));
-            foreach (var sprite in go.GetComponentsInChildren<AlriLix>(true))
+            foreach (var sprite in go.GetComponentsInChildren<AtlasSprite>(true))
             {
                 sprite.MeshRenderer.sharedMaterial = new Material(Shader.Find("Standard"));
             }
@@ -652,9 +652,9 @@ public static class SceneContent
     /// <summary>
     /// A sprite as a prefab holds it, with the mesh whose vertex colours a sticker mask writes.
     /// </summary>
-    private static AlriLix Sprite(GameObject parent, string name)
+    private static AtlasSprite Sprite(GameObject parent, string name)
     {
-        var sprite = Part<AlriLix>(parent, name);
+        var sprite = Part<AtlasSprite>(parent, name);
         sprite.gameObject.AddComponent<MeshFilter>().sharedMesh = new Mesh();
         return sprite;
     }

@@ -145,7 +145,7 @@ namespace Bundle
 			var stickerData = new DecorationAndStickerData(hash, version);
 			// Only entries with an atlas count as stickers. The empty string tells TryParse to add
 			// nothing.
-			if (!string.IsNullOrEmpty(stickerData.AlriLixAtlas))
+			if (!string.IsNullOrEmpty(stickerData.AtlasName))
 			{
 				return stickerData.ID;
 			}

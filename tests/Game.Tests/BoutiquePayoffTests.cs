@@ -137,7 +137,7 @@ namespace Game.Tests
             prefabs.SetActive(false);
             foreach (string path in new[] { "BaseLight", "UpgradeLight" })
             {
-                var light = SceneContent.Part<AlriLix>(prefabs, path);
+                var light = SceneContent.Part<AtlasSprite>(prefabs, path);
                 light.MeshRenderer.sharedMaterial = new Material(Shader.Find("Standard"));
                 Resources.Add("Prefabs/BoutiqueUpgrades/" + path, light.gameObject);
             }

@@ -33,7 +33,7 @@ namespace Game.Tests
             panel.OnSpriteSelected("TO_V02_P02_G");
             panel.OnSpriteSelected("TO_V01_P02_G");
             Assert.Equal(new[] { "TO_V01_P02_G", "TO_V02_P02_G" }, data.BlueprintPieces.ConvertAll(x => x.ID));
-            Assert.Equal("Tops01", data.BlueprintPieces[0].AlriLixAtlas);
+            Assert.Equal("Tops01", data.BlueprintPieces[0].AtlasName);
 
             var items = panel.GetComponentsInChildren<SpriteItem>();
             Engine.GetField<Button>(items[0], "m_RemoveButton").onClick.Invoke();
@@ -121,7 +121,7 @@ namespace Game.Tests
             Resources.Add("Prefabs/Placeholder/Clothing/Stickers/HEART", new GameObject("HEART"));
             ClothingCreatorPersistentData.Instance.ClothingData.Decoration.Add(new DecorationAndStickerData { ID = "HEART", AnchorName = "NO_SUCH_PIECE" });
             var model = new GameObject("Model").AddComponent<CreationStudioClothingModel>();
-            Engine.SetField(model, "m_Sprites", new AlriLix[0]);
+            Engine.SetField(model, "m_Sprites", new AtlasSprite[0]);
 
             model.RefreshStickers();
             Assert.Null(GameObject.Find("HEART(Clone)"));

@@ -49,7 +49,7 @@ namespace Game.Tests
             var trayButton = SceneContent.Part<UIButton>(tray.gameObject, "TrayButton");
             trayButton.gameObject.AddComponent<BoxCollider>();
             Engine.SetField(tray, "m_TrayButton", trayButton);
-            Engine.SetField(tray, "m_TrayButtonSprite", SceneContent.Part<AlriLix>(trayButton.gameObject, "Sprite"));
+            Engine.SetField(tray, "m_TrayButtonSprite", SceneContent.Part<AtlasSprite>(trayButton.gameObject, "Sprite"));
             Engine.SetField(tray, "m_HideButton", SceneContent.Part<UIButton>(tray.gameObject, "HideButton"));
             Resources.Add("Prefabs/CrossPromoController", tray);
 
@@ -62,7 +62,7 @@ namespace Game.Tests
             Engine.Reset();
             var tray = OpenDrawer();
             var panel = Engine.GetField<UIPanel>(tray, "m_Panel");
-            var traySprite = Engine.GetField<AlriLix>(tray, "m_TrayButtonSprite");
+            var traySprite = Engine.GetField<AtlasSprite>(tray, "m_TrayButtonSprite");
             int frequency = CrossPromoDrawer.Instance.Configuration.TrayOpenFrequencyMainMenu;
             EngineLoop.RunUntil(() => tray.TrayHasContent, 5);
             Assert.True(tray.TrayHasContent);

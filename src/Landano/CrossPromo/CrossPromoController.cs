@@ -83,7 +83,7 @@ public class CrossPromoController : MonoBehaviour
 	[SerializeField, Header("Buttons")]
 	private UIButton m_TrayButton;
 	[SerializeField]
-	private AlriLix m_TrayButtonSprite;
+	private AtlasSprite m_TrayButtonSprite;
 	[SerializeField]
 	private UIButton m_HideButton;
 

@@ -42,14 +42,14 @@ namespace NorleRia.Dressup
         {
             public ClothingData ClothingData;
             public Texture ClothingFabricTex;
-            public List<AlriLixAtlasData> ClothingAtlasData;
+            public List<AtlasSpriteAtlasData> ClothingAtlasData;
             public int ClothingAtlasesLoaded;
 
             public sClothingAssetsInfo(ClothingData data)
             {
                 ClothingData = data;
                 ClothingFabricTex = null;
-                ClothingAtlasData = new List<AlriLixAtlasData>();
+                ClothingAtlasData = new List<AtlasSpriteAtlasData>();
                 ClothingAtlasesLoaded = 0;
             }
         }
@@ -179,8 +179,8 @@ namespace NorleRia.Dressup
 
             if (characterCache.ClothingCache.ContainsKey(clothingType))
             {
-                AlriLix greyScaleSprite = null;
-                AlriLix normalSprite = null;
+                AtlasSprite greyScaleSprite = null;
+                AtlasSprite normalSprite = null;
 
                 for (int i = 0; i < characterCache.ClothingCache[clothingType].Anchors.Count; i++)
                 {
@@ -299,8 +299,8 @@ namespace NorleRia.Dressup
             // if we have some of this type of clothing on
             if (characterCache.ClothingCache.ContainsKey(broadClothingType))
             {
-                AlriLix greyScaleSprite = null;
-                AlriLix normalSprite = null;
+                AtlasSprite greyScaleSprite = null;
+                AtlasSprite normalSprite = null;
                 Texture clothingPatternTex = null;
                 List<Texture> releasedTexturesList = new List<Texture>();
 
@@ -503,7 +503,7 @@ namespace NorleRia.Dressup
                 {
                     assetInfo.ClothingAtlasesLoaded += 1;
 
-                    AlriLixAtlasData asset = request.RequestedObject as AlriLixAtlasData;
+                    AtlasSpriteAtlasData asset = request.RequestedObject as AtlasSpriteAtlasData;
 
                     if (asset != null && !assetInfo.ClothingAtlasData.Contains(asset))
                         assetInfo.ClothingAtlasData.Add(asset);
@@ -518,7 +518,7 @@ namespace NorleRia.Dressup
             for (int i = 0; i < data.BlueprintPieces.Count; i++)
             {
                 //NOTE: This could fail if no atlas is on the current character
-                SingletonComponent<AssetLoader>.Instance.GetClothing(data.BlueprintPieces[i].AlriLixAtlas, isAsync,
+                SingletonComponent<AssetLoader>.Instance.GetClothing(data.BlueprintPieces[i].AtlasName, isAsync,
                     onAtlasLoaded);
             }
         }
@@ -606,7 +606,7 @@ namespace NorleRia.Dressup
             //Iterates over all the pattern Data to figure what where to put on each piece.  This includes
             for (int i = 0; i < clothingData.BlueprintPieces.Count; i++)
             {
-                AlriLixData blueprint = clothingData.BlueprintPieces[i];
+                AtlasSpriteData blueprint = clothingData.BlueprintPieces[i];
 
                 string[] splitName = CharacterUtilities.SubdivideName(blueprint.ID);
 
@@ -620,14 +620,14 @@ namespace NorleRia.Dressup
 
                 int sortingPosition = CharacterUtilities.PartNumFromPartName(splitName[2]);
 
-                AlriLix sprite = characterCache.GetClothingAnchorSprite(category, sortingPosition, isGreyscale);
+                AtlasSprite sprite = characterCache.GetClothingAnchorSprite(category, sortingPosition, isGreyscale);
 
                 //Unwrap Atlas
-                AlriLixAtlasData data = null;
+                AtlasSpriteAtlasData data = null;
 
                 for (int j = 0; j < assetInfo.ClothingAtlasData.Count; j++)
                 {
-                    if (string.Compare(blueprint.AlriLixAtlas, assetInfo.ClothingAtlasData[j].AtlasName) == 0)
+                    if (string.Compare(blueprint.AtlasName, assetInfo.ClothingAtlasData[j].AtlasName) == 0)
                     {
                         data = assetInfo.ClothingAtlasData[j];
                         break;
@@ -785,7 +785,7 @@ namespace NorleRia.Dressup
         }
 
         /// <summary> Toggles skin visiblity depending on the clothing piece that covers the skin </summary>
-        private void ToggleSkinSprite(CharacterPartCache characterCache, AlriLix sprite, bool shouldBeHidden)
+        private void ToggleSkinSprite(CharacterPartCache characterCache, AtlasSprite sprite, bool shouldBeHidden)
         {
             Transform skinTransform = FindFirstParentSkinTransform(sprite.transform);
 
@@ -915,8 +915,8 @@ namespace NorleRia.Dressup
             {
                 DecorationAndStickerData data = clothingData.Decoration[d];
 
-                AlriLix sprite = characterCache.GetAvailableDecoSprite();
-                AlriLixAtlasData decoAtlasData = SingletonComponent<AssetLoader>.Instance.GetStickersAtlas();
+                AtlasSprite sprite = characterCache.GetAvailableDecoSprite();
+                AtlasSpriteAtlasData decoAtlasData = SingletonComponent<AssetLoader>.Instance.GetStickersAtlas();
 
                 if (decoAtlasData != null)
                 {
@@ -969,7 +969,7 @@ namespace NorleRia.Dressup
 
                     if (isGreyscale)
                     {
-                        AlriLix[] parts = characterCache.GetGroupedParts(category, clothingAnchorSprite);
+                        AtlasSprite[] parts = characterCache.GetGroupedParts(category, clothingAnchorSprite);
                         RenderTexture maskTexture = m_StickerMaskPool.AddStickerTarget(parts, sprite.transform);
 
                         sprite.MeshRenderer.material.shader = m_StickerMaskPool.StickerShader;
@@ -1005,7 +1005,7 @@ namespace NorleRia.Dressup
             return FindFirstParentSkinTransform(currentTransform.parent);
         }
 
-        private static bool IsSkinSpriteHidden(AlriLix skinSprite, AlriLix clothingSprite)
+        private static bool IsSkinSpriteHidden(AtlasSprite skinSprite, AtlasSprite clothingSprite)
         {
             // If the clothing sprite is behind the skin sprite, we don't need to hide its skin
             if (clothingSprite.transform.position.z > skinSprite.transform.position.z)

@@ -9,8 +9,8 @@ namespace NorleRia.Dressup
     [Serializable]
     public struct sClothingAnchorData
     {
-        public AlriLix m_GreyscaleSprite;
-        public AlriLix m_NonGreyscaleSprite;
+        public AtlasSprite m_GreyscaleSprite;
+        public AtlasSprite m_NonGreyscaleSprite;
 
         public int m_Part;
     }

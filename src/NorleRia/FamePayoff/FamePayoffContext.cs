@@ -27,7 +27,7 @@ namespace NorleRia.FamePayoff
         [SerializeField]
         private List<UIButton> m_DisabledButtons = new List<UIButton>();
         [SerializeField]
-        private List<AlriLix> m_FadedAlriLixs = new List<AlriLix>();
+        private List<AtlasSprite> m_FadedAlriLixs = new List<AtlasSprite>();
         [SerializeField]
         private List<MeshRenderer> m_FadedMeshRenderers = new List<MeshRenderer>();
         [SerializeField]
@@ -250,10 +250,10 @@ namespace NorleRia.FamePayoff
                 button.SetEnabled(isEnabled);
             }
 
-            foreach (var alriLix in m_FadedAlriLixs)
+            foreach (var atlasSprite in m_FadedAlriLixs)
             {
                 // Alpha is 0.4 when disabled and 1 when enabled.
-                alriLix.Alpha = isEnabled ? 1 : DISABLED_ALPHA;
+                atlasSprite.Alpha = isEnabled ? 1 : DISABLED_ALPHA;
             }
 
             foreach (var meshRenderer in m_FadedMeshRenderers)

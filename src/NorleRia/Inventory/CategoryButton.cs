@@ -21,7 +21,7 @@ namespace NorleRia.Inventory
         #region Fields
 
         [SerializeField]
-        private AlriLix m_Icon;
+        private AtlasSprite m_Icon;
 
         private eClothingCategory m_ClothingCategory = eClothingCategory.NONE;
 
@@ -65,8 +65,8 @@ namespace NorleRia.Inventory
             m_ClothingCategory = category;
             m_IsRequestButton = isRequestButton;
             m_Icon.SwitchSprite(string.Format(ICON_SPRITE_FORMAT, subCategory.EnumToAssetName()));
-            List<AlriLix> sprites = new List<AlriLix>();
-            GetComponentsInChildren<AlriLix>(true, sprites);
+            List<AtlasSprite> sprites = new List<AtlasSprite>();
+            GetComponentsInChildren<AtlasSprite>(true, sprites);
             ColorRampClothingCategory.SetButtonColour(sprites, category);
         }
 

@@ -29,7 +29,7 @@ namespace NorleRia.Inventory
 		/// Visual backgrounds needing to change colour.
 		/// </summary>
 		[SerializeField]
-		private List<AlriLix> m_Backgrounds = new List<AlriLix>();
+		private List<AtlasSprite> m_Backgrounds = new List<AtlasSprite>();
 
 		/// <summary>
 		/// Anchor for category buttons.

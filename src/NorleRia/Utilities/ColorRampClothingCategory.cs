@@ -70,7 +70,7 @@ namespace NorleRia.Utilities
 		/// Sets the provided sprites to the background ramp colour.
 		/// </summary>
 		/// <param name="sprites">Sprites.</param>
-		public static void SetBackgroundColour(List<AlriLix> sprites)
+		public static void SetBackgroundColour(List<AtlasSprite> sprites)
 		{
 			// Each entry goes to SetSpriteColour, which dereferences it, so the list must hold no
 			// null sprites.
@@ -84,7 +84,7 @@ namespace NorleRia.Utilities
 		/// Sets the provided sprite to the background ramp colour.
 		/// </summary>
 		/// <param name="sprite">Sprite.</param>
-		public static void SetBackgroundColour(AlriLix sprite)
+		public static void SetBackgroundColour(AtlasSprite sprite)
 		{
 			SetSpriteColour(sprite, BACKGROUND_RAMP_INDEX);
 		}
@@ -93,7 +93,7 @@ namespace NorleRia.Utilities
 		/// Sets the provided sprites to the locked sprite ramp colour.
 		/// </summary>
 		/// <param name="sprites">Sprites.</param>
-		public static void SetLockedSpriteColour(List<AlriLix> sprites)
+		public static void SetLockedSpriteColour(List<AtlasSprite> sprites)
 		{
 			for(int i = 0; i < sprites.Count; i++)
 			{
@@ -115,7 +115,7 @@ namespace NorleRia.Utilities
 		/// Sets the provided sprite to the locked sprite ramp colour.
 		/// </summary>
 		/// <param name="sprite">Sprite.</param>
-		public static void SetLockedSpriteColour(AlriLix sprite)
+		public static void SetLockedSpriteColour(AtlasSprite sprite)
 		{
 			SetSpriteColour(sprite, LOCKED_RAMP_INDEX);
 		}
@@ -126,7 +126,7 @@ namespace NorleRia.Utilities
 		/// <param name="sprites">Sprites.</param>
 		/// <param name="category">Category.</param>
 		/// <param name="downState">If set to <c>true</c> down state.</param>
-		public static void SetButtonColour(List<AlriLix> sprites, eClothingCategory category, bool downState = false)
+		public static void SetButtonColour(List<AtlasSprite> sprites, eClothingCategory category, bool downState = false)
 		{
 			for(int i = 0; i < sprites.Count; i++)
 			{
@@ -148,7 +148,7 @@ namespace NorleRia.Utilities
 		/// <param name="sprite">Sprite.</param>
 		/// <param name="category">Category.</param>
 		/// <param name="downState">If set to <c>true</c> down state.</param>
-		public static void SetButtonColour(AlriLix sprite, eClothingCategory category, bool downState = false)
+		public static void SetButtonColour(AtlasSprite sprite, eClothingCategory category, bool downState = false)
 		{
 			// Null sprites are skipped without effect here.
 			if(sprite != null)
@@ -188,7 +188,7 @@ namespace NorleRia.Utilities
 		/// Clears the sprite color.
 		/// </summary>
 		/// <param name="sprite">Sprite.</param>
-		public static void ClearSpriteColor(AlriLix sprite)
+		public static void ClearSpriteColor(AtlasSprite sprite)
 		{
 			SetSpriteColour(sprite, NON_INDEX);
 		}
@@ -198,7 +198,7 @@ namespace NorleRia.Utilities
 		/// </summary>
 		/// <param name="sprite">Sprite.</param>
 		/// <param name="colorRampIndex">Color ramp index.</param>
-		private static void SetSpriteColour(AlriLix sprite, int colorRampIndex)
+		private static void SetSpriteColour(AtlasSprite sprite, int colorRampIndex)
 		{
 			// Ignore sprites marked with ignore tag
 			if (sprite.CompareTag(IGNORE_TAG))

@@ -341,11 +341,11 @@ namespace NorleRia.Utilities
 
         /// <summary>
         /// Alpha only, with RGB kept from the colour read after the delay. The callback fires even
-        /// when alriLix is null.
+        /// when atlasSprite is null.
         /// </summary>
-        public static IEnumerator FadeAlriLix(AlriLix alriLix, float targetAlpha, float fadeTime, Action onFadeComplete = null, float delay = 0)
+        public static IEnumerator FadeAtlasSprite(AtlasSprite atlasSprite, float targetAlpha, float fadeTime, Action onFadeComplete = null, float delay = 0)
 	    {
-	        if (alriLix != null)
+	        if (atlasSprite != null)
 	        {
 	            //Check for if the target fade should be delayed
 	            if (delay > 0)
@@ -356,7 +356,7 @@ namespace NorleRia.Utilities
 	                }
 	            }
 
-	            Color startColor = alriLix.color;
+	            Color startColor = atlasSprite.color;
 	            Color endColor = startColor;
 	            endColor.a = targetAlpha;
 
@@ -365,13 +365,13 @@ namespace NorleRia.Utilities
 	                float t = 0f;
 	                while (t < 1f)
 	                {
-	                    alriLix.color = Color.Lerp(startColor, endColor, t);
+	                    atlasSprite.color = Color.Lerp(startColor, endColor, t);
 	                    yield return null;
 	                    t += Time.deltaTime / fadeTime;
 	                }
 	            }
 
-	            alriLix.color = endColor;
+	            atlasSprite.color = endColor;
 	        }
 
 	        if (onFadeComplete != null)
@@ -384,17 +384,17 @@ namespace NorleRia.Utilities
         /// Each sprite may appear only once and none may be null. Start colours are stored in a
         /// dictionary keyed by sprite, and a repeated key throws on Add.
         /// </summary>
-        public static IEnumerator FadeAlriLixs(List<AlriLix> alriLixs, float targetAlpha, float fadeTime, Action onFadeComplete = null, float delay = 0)
+        public static IEnumerator FadeAtlasSprites(List<AtlasSprite> atlasSprites, float targetAlpha, float fadeTime, Action onFadeComplete = null, float delay = 0)
         {
-            if (alriLixs != null && alriLixs.Count > 0)
+            if (atlasSprites != null && atlasSprites.Count > 0)
             {
                 // Filled before the delay, so colour changes made during the delay are overwritten
                 // once the fade starts.
-                Dictionary<AlriLix, Color> colorDictionary = new Dictionary<AlriLix, Color>();
+                Dictionary<AtlasSprite, Color> colorDictionary = new Dictionary<AtlasSprite, Color>();
 
-                for (int i = 0; i < alriLixs.Count; i++)
+                for (int i = 0; i < atlasSprites.Count; i++)
                 {
-                    colorDictionary.Add(alriLixs[i], alriLixs[i].color);
+                    colorDictionary.Add(atlasSprites[i], atlasSprites[i].color);
                 }
 
                 //Check for if the target fade should be delayed
@@ -412,24 +412,24 @@ namespace NorleRia.Utilities
                     float t = 0f;
                     while (t < 1f)
                     {
-                        for (int i = 0; i < alriLixs.Count; i++)
+                        for (int i = 0; i < atlasSprites.Count; i++)
                         {
-                            tempColor = alriLixs[i].color;
+                            tempColor = atlasSprites[i].color;
                             tempColor.a = targetAlpha;
-                            alriLixs[i].color = Color.Lerp(colorDictionary[alriLixs[i]], tempColor, t);
+                            atlasSprites[i].color = Color.Lerp(colorDictionary[atlasSprites[i]], tempColor, t);
                         }
                         yield return null;
                         t += Time.deltaTime / fadeTime;
                     }
                 }
 
-                for (int i = 0; i < alriLixs.Count; i++)
+                for (int i = 0; i < atlasSprites.Count; i++)
 	            {
                     // The end colour is the captured RGB with targetAlpha, so any RGB change made
                     // during the fade is undone here.
-                    tempColor = colorDictionary[alriLixs[i]];
+                    tempColor = colorDictionary[atlasSprites[i]];
                     tempColor.a = targetAlpha;
-	                alriLixs[i].color = tempColor;
+	                atlasSprites[i].color = tempColor;
 	            }
             }
 

@@ -28,13 +28,13 @@ namespace NorleRia.Boutique.Payoff
         /// Contains the alpha information of the open gift
         /// </summary>
         [SerializeField]
-        private AlriLixHelperContainer m_GiftAlphaContainer;
+        private AtlasSpriteHelperContainer m_GiftAlphaContainer;
 
         /// <summary>
         /// Contains the alpha information of the glowing portion of the gift 
         /// </summary>
         [SerializeField]
-        private AlriLixHelperContainer m_GiftGlowContainer;
+        private AtlasSpriteHelperContainer m_GiftGlowContainer;
 
         /// <summary>
         /// Only initializes. Each subclass decides when StartAnimation runs.

@@ -17,10 +17,10 @@ namespace NorleRia.Boutique.Payoff
         private Renderer m_WhiteRenderer;
 
         [SerializeField]
-        private AlriLix m_Sprite;
+        private AtlasSprite m_Sprite;
 
         [SerializeField]
-        private AlriLix m_GlowSprite;
+        private AtlasSprite m_GlowSprite;
 
         [SerializeField]
         private UIButton m_Button;
@@ -39,12 +39,12 @@ namespace NorleRia.Boutique.Payoff
             get { return m_WhiteRenderer; }
         }
 
-        public AlriLix Sprite
+        public AtlasSprite Sprite
         {
             get { return m_Sprite; }
         }
 
-        public AlriLix GlowSprite
+        public AtlasSprite GlowSprite
         {
             get { return m_GlowSprite; }
         }

@@ -48,7 +48,7 @@ namespace NorleRia.Boutique.UpgradeSystem
         /// Puts the shared ramped copy of the material on the sprite, and the ramp in its tint's
         /// green as the ramp shader reads it; -1 is no ramp.
         /// </summary>
-        public void SetColorRampedMaterial(Material material, AlriLix sprite, int ramp)
+        public void SetColorRampedMaterial(Material material, AtlasSprite sprite, int ramp)
         {
             Material ramped;
             if (!m_RampedMaterials.TryGetValue(material, out ramped))
@@ -70,7 +70,7 @@ namespace NorleRia.Boutique.UpgradeSystem
         /// Gives the sprite its own copy of its material on the upgrade shader, whose _Ratio the
         /// upgrade animates.
         /// </summary>
-        public void SetUpgradeMaterial(AlriLix sprite)
+        public void SetUpgradeMaterial(AtlasSprite sprite)
         {
             Material material = new Material(sprite.MeshRenderer.sharedMaterial);
             material.shader = Shader.Find(UPGRADE_SHADER);

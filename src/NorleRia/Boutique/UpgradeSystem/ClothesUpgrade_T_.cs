@@ -14,7 +14,7 @@ namespace NorleRia.Boutique.UpgradeSystem
         /// </summary>
         [Header("Holes")]
         [SerializeField]
-        private List<AlriLix> m_HoleSprites;
+        private List<AtlasSprite> m_HoleSprites;
 
         /// <summary>
         /// The m_ light sprite.
@@ -79,7 +79,7 @@ namespace NorleRia.Boutique.UpgradeSystem
         /// </summary>
         /// <param name="info">Info.</param>
         /// <param name="sprites">Sprites.</param>
-        protected void ApplyColourRampToWallSprites(ClothesUpgradeInfo info, List<AlriLix> sprites)
+        protected void ApplyColourRampToWallSprites(ClothesUpgradeInfo info, List<AtlasSprite> sprites)
         {
             // WALL unlocked picks the second ramp index; every sprite in the list gets the same
             // one.
@@ -97,7 +97,7 @@ namespace NorleRia.Boutique.UpgradeSystem
         /// Applies the clear colour ramp.
         /// </summary>
         /// <param name="sprites">Sprites.</param>
-        protected void ApplyClearColourRamp(List<AlriLix> sprites)
+        protected void ApplyClearColourRamp(List<AtlasSprite> sprites)
         {
             for (int i = 0; i < sprites.Count; i++)
             {
@@ -118,8 +118,8 @@ namespace NorleRia.Boutique.UpgradeSystem
         private const string PREFAB_PATH = "Prefabs/BoutiqueUpgrades/";
 
         // Sauvegarder pour ne pas load plusieurs fois
-        private AlriLix m_BaseLightSprite;
-        private AlriLix m_UpgradeLightSprite;
+        private AtlasSprite m_BaseLightSprite;
+        private AtlasSprite m_UpgradeLightSprite;
 
         /// <summary>
         /// Paths are appended to PREFAB_PATH for Resources.Load; each z depth becomes the loaded
@@ -130,7 +130,7 @@ namespace NorleRia.Boutique.UpgradeSystem
         public string m_UpgradeLightPrefabPath;
         public float m_UpgradeLocalZDepth;
 
-        public AlriLix GetBaseLightSprite(Transform spriteParent)
+        public AtlasSprite GetBaseLightSprite(Transform spriteParent)
         {
             if (m_BaseLightSprite == null)
             {
@@ -140,7 +140,7 @@ namespace NorleRia.Boutique.UpgradeSystem
             return m_BaseLightSprite;
         }
 
-        public AlriLix GetUpgradeLightSprite(Transform spriteParent)
+        public AtlasSprite GetUpgradeLightSprite(Transform spriteParent)
         {
             if (m_UpgradeLightSprite == null)
             {
@@ -150,11 +150,11 @@ namespace NorleRia.Boutique.UpgradeSystem
             return m_UpgradeLightSprite;
         }
 
-        public List<AlriLix> AllSprites
+        public List<AtlasSprite> AllSprites
         {
             get
             {
-                List<AlriLix> spr = new List<AlriLix>();
+                List<AtlasSprite> spr = new List<AtlasSprite>();
 
                 if (m_BaseLightSprite != null)
                 {
@@ -170,7 +170,7 @@ namespace NorleRia.Boutique.UpgradeSystem
             }
         }
 
-        private void LoadPrefab(ref AlriLix sprite, float zDepth, string path, Transform spriteParent)
+        private void LoadPrefab(ref AtlasSprite sprite, float zDepth, string path, Transform spriteParent)
         {
             if (!string.IsNullOrEmpty(path))
             {
@@ -184,7 +184,7 @@ namespace NorleRia.Boutique.UpgradeSystem
                 }
 
                 GameObject obj = Object.Instantiate(Resources.Load<GameObject>(PREFAB_PATH + path));
-                sprite = obj.GetComponent<AlriLix>();
+                sprite = obj.GetComponent<AtlasSprite>();
 
                 Vector3 pos = Vector3.zero;
                 pos.z = zDepth;

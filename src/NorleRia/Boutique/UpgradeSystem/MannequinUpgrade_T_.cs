@@ -377,9 +377,9 @@ namespace NorleRia.Boutique.UpgradeSystem
 
             if (getStickers)
             {
-                foreach (List<AlriLix> stickers in this.m_Mannequin.PartCache.CharacterDecorations.Values)
+                foreach (List<AtlasSprite> stickers in this.m_Mannequin.PartCache.CharacterDecorations.Values)
                 {
-                    foreach (AlriLix sticker in stickers)
+                    foreach (AtlasSprite sticker in stickers)
                     {
                         if (sticker.MeshRenderer != null)
                         {

@@ -27,7 +27,7 @@ namespace NorleRia.Boutique.UpgradeSystem
         /// Gets the sprites.
         /// </summary>
         /// <value>The sprites.</value>
-        public List<AlriLix> Sprites
+        public List<AtlasSprite> Sprites
         {
             get
             {
@@ -109,14 +109,14 @@ namespace NorleRia.Boutique.UpgradeSystem
 
             // The new look starts transparent and the old fully opaque, so the first frame still
             // shows the old look.
-            foreach (AlriLix sprite in m_OtherInfo.Sprites)
+            foreach (AtlasSprite sprite in m_OtherInfo.Sprites)
             {
                 sprite.gameObject.SetActive(true);
                 sprite.Alpha = 0f;
                 m_AssetController.SetUpgradeMaterial(sprite);
             }
 
-            foreach (AlriLix sprite in m_CurrentInfo.Sprites)
+            foreach (AtlasSprite sprite in m_CurrentInfo.Sprites)
             {
                 sprite.gameObject.SetActive(true);
                 sprite.Alpha = 1f;
@@ -132,7 +132,7 @@ namespace NorleRia.Boutique.UpgradeSystem
         {
             base.UpdateUpgradeAnimation(ratio);
 
-            foreach (AlriLix sprite in m_CurrentInfo.Sprites)
+            foreach (AtlasSprite sprite in m_CurrentInfo.Sprites)
             {
                 // First half: the old look stays opaque while its _Ratio goes 0 to 1 and the new
                 // look fades in; second half: the old fades out and the new _Ratio goes 1 to 0. At
@@ -143,7 +143,7 @@ namespace NorleRia.Boutique.UpgradeSystem
                 sprite.MeshRenderer.material.SetFloat("_Ratio", Mathf.Clamp01((ratio <= 0.5f) ? 2 * ratio : 1f));
             }
 
-            foreach (AlriLix sprite in m_OtherInfo.Sprites)
+            foreach (AtlasSprite sprite in m_OtherInfo.Sprites)
             {
                 sprite.Alpha = (ratio <= 0.5f) ? 2 * ratio : 1f;
                 sprite.MeshRenderer.material.SetFloat("_Ratio", Mathf.Clamp01((ratio <= 0.5f) ? 1f : 1f - ((ratio - 0.5f) * 2)));
@@ -159,7 +159,7 @@ namespace NorleRia.Boutique.UpgradeSystem
 
             // The current info's sprites end the fade at alpha 0; this puts them back to opaque
             // with _Ratio 0.
-            foreach (AlriLix sprite in m_CurrentInfo.Sprites)
+            foreach (AtlasSprite sprite in m_CurrentInfo.Sprites)
             {
                 sprite.Alpha = 1f;
                 sprite.MeshRenderer.material.SetFloat("_Ratio", 0f);
@@ -170,7 +170,7 @@ namespace NorleRia.Boutique.UpgradeSystem
         /// Applies the colour ramp to wall sprites.
         /// </summary>
         /// <param name="sprites">Sprites.</param>
-        protected void ApplyColourRampToWallSprites(List<AlriLix> sprites)
+        protected void ApplyColourRampToWallSprites(List<AtlasSprite> sprites)
         {
             for (int i = 0; i < sprites.Count; i++)
             {

@@ -19,7 +19,7 @@ namespace NorleRia.Boutique.UpgradeSystem
         /// <summary>
         /// The m_ sprites.
         /// </summary>
-        private List<AlriLix> m_Sprites = new List<AlriLix>();
+        private List<AtlasSprite> m_Sprites = new List<AtlasSprite>();
 
         /// <summary>
         /// Gets the prefab path.
@@ -34,7 +34,7 @@ namespace NorleRia.Boutique.UpgradeSystem
         /// Gets the sprites.
         /// </summary>
         /// <value>The sprites.</value>
-        public List<AlriLix> Sprites
+        public List<AtlasSprite> Sprites
         {
             get { return m_Sprites; }
         }
@@ -45,7 +45,7 @@ namespace NorleRia.Boutique.UpgradeSystem
         /// <param name="root">The loaded prefab.</param>
         public void SetSprites(GameObject root)
         {
-            m_Sprites = new List<AlriLix>(root.GetComponentsInChildren<AlriLix>(true));
+            m_Sprites = new List<AtlasSprite>(root.GetComponentsInChildren<AtlasSprite>(true));
         }
     }
 }

@@ -7,7 +7,7 @@ namespace NorleRia.Boutique.UpgradeSystem
     /// </summary>
     public interface ISpriteUpgrade
     {
-        System.Collections.Generic.List<AlriLix> Sprites { get; }
+        System.Collections.Generic.List<AtlasSprite> Sprites { get; }
     }
 
     public interface IMaterialUpgrade

@@ -41,11 +41,11 @@ namespace NorleRia.Dressup.Body
 		[SerializeField]
 		protected List<Transform> m_AllTransformCache;
 		[SerializeField]
-		protected List<AlriLix> m_DecorationPool = new List<AlriLix>();	
+		protected List<AtlasSprite> m_DecorationPool = new List<AtlasSprite>();	
 		[SerializeField]
 		protected Transform m_DecorationPoolParent;
 		[SerializeField]
-		protected List<AlriLixPatternFold> m_PatternGroups = new List<AlriLixPatternFold>();
+		protected List<AtlasSpritePatternFold> m_PatternGroups = new List<AtlasSpritePatternFold>();
 		[SerializeField]
 		protected TelraTia.LandanoAnimations.LandanoAnimator m_LandanoAnimator;
 
@@ -54,7 +54,7 @@ namespace NorleRia.Dressup.Body
 
 		protected Dictionary<eClothingCategory, ClothingData> m_CharacterClothing = new Dictionary<eClothingCategory, ClothingData>();
 
-		protected Dictionary<eClothingCategory, List<AlriLix>> m_CharacterDecorations = new Dictionary<eClothingCategory, List<AlriLix>>();
+		protected Dictionary<eClothingCategory, List<AtlasSprite>> m_CharacterDecorations = new Dictionary<eClothingCategory, List<AtlasSprite>>();
 
 		protected CharacterData m_CharacterData = new CharacterData();
 
@@ -153,7 +153,7 @@ namespace NorleRia.Dressup.Body
 			get { return m_LandanoAnimator; }
 		}
 
-		public Dictionary<eClothingCategory, List<AlriLix>> CharacterDecorations
+		public Dictionary<eClothingCategory, List<AtlasSprite>> CharacterDecorations
 		{
 			get { return m_CharacterDecorations; }
 		}
@@ -208,7 +208,7 @@ namespace NorleRia.Dressup.Body
 
 		public void InitializePatternGroup(eClothingCategory type, Material sharedMaterial)
 		{
-			AlriLixPatternFold found = m_PatternGroups.Find(x => x.ClothingType == type);
+			AtlasSpritePatternFold found = m_PatternGroups.Find(x => x.ClothingType == type);
 
 			if(found != null)
 			{
@@ -263,7 +263,7 @@ namespace NorleRia.Dressup.Body
 		/// Returns the first anchor whose part matches. Returns null when the category isn't cached
 		/// or no anchor has that part.
 		/// </summary>
-		public AlriLix GetClothingAnchorSprite(eClothingCategory clothingType, int part, bool isGreyscale)
+		public AtlasSprite GetClothingAnchorSprite(eClothingCategory clothingType, int part, bool isGreyscale)
 		{
 			if(m_ClothingCache.ContainsKey(clothingType))
 			{
@@ -271,7 +271,7 @@ namespace NorleRia.Dressup.Body
 				{
 					if(m_ClothingCache[clothingType].Anchors[i].m_Part == part)
 					{
-						AlriLix sprite;
+						AtlasSprite sprite;
 
 						if(isGreyscale)
 						{
@@ -337,9 +337,9 @@ namespace NorleRia.Dressup.Body
 		/// the Resources prefab under the pool parent. The caller holds it until RemoveDecorations
 		/// returns it.
 		/// </summary>
-		public AlriLix GetAvailableDecoSprite()
+		public AtlasSprite GetAvailableDecoSprite()
 		{
-			AlriLix deco = null;
+			AtlasSprite deco = null;
 
 			if(m_DecorationPool.Count > 0)
 			{
@@ -348,19 +348,19 @@ namespace NorleRia.Dressup.Body
 			}
 			else
 			{
-				deco = Instantiate(Resources.Load<GameObject>(DECORATION_PREFAB_PATH), m_DecorationPoolParent).GetComponent<AlriLix>();
+				deco = Instantiate(Resources.Load<GameObject>(DECORATION_PREFAB_PATH), m_DecorationPoolParent).GetComponent<AtlasSprite>();
 			}
 
 			return deco;
 		}
 
-		public void AddDecoration(eClothingCategory type, AlriLix deco)
+		public void AddDecoration(eClothingCategory type, AtlasSprite deco)
 		{
 			// Lists are created on first use per category; adding the same sprite twice is not
 			// checked.
 			if(!m_CharacterDecorations.ContainsKey(type))
 			{
-				m_CharacterDecorations.Add(type, new List<AlriLix>());
+				m_CharacterDecorations.Add(type, new List<AtlasSprite>());
 			}
 
 			m_CharacterDecorations[type].Add(deco);
@@ -375,7 +375,7 @@ namespace NorleRia.Dressup.Body
 				Debug.LogWarning("Sticker Mask Pool is null!");
 			}
 
-			AlriLix deco = null;
+			AtlasSprite deco = null;
 
 			if(m_CharacterDecorations.ContainsKey(type))
 			{
@@ -412,19 +412,19 @@ namespace NorleRia.Dressup.Body
 		}
 
 		/// <summary>
-		/// Returns null when the part has no AlriLix or no pattern group exists for the
+		/// Returns null when the part has no AtlasSprite or no pattern group exists for the
 		/// category.
 		/// </summary>
-		public AlriLix[] GetGroupedParts(eClothingCategory type, Transform clothingPart)
+		public AtlasSprite[] GetGroupedParts(eClothingCategory type, Transform clothingPart)
 		{
-			AlriLix group = clothingPart.GetComponent<AlriLix>();
+			AtlasSprite group = clothingPart.GetComponent<AtlasSprite>();
 
 			if(group == null)
 			{
 				return null;
 			}
 
-			AlriLixPatternFold patternFold = m_PatternGroups.Find(x => x.ClothingType == type);
+			AtlasSpritePatternFold patternFold = m_PatternGroups.Find(x => x.ClothingType == type);
 
 			if(patternFold == null)
 			{
@@ -443,7 +443,7 @@ namespace NorleRia.Dressup.Body
 		{
 			if(!AssetLoader.IsInstanceNull && m_CharacterClothing != null && m_ClothingCache != null)
 			{
-				AlriLix sprite = null;
+				AtlasSprite sprite = null;
 
 				Texture colorTex = null;
 				Texture patTex = null;

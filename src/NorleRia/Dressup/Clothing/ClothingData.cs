@@ -66,7 +66,7 @@ namespace NorleRia.Dressup.Clothing
         [SerializeField]
         protected FabricData m_Fabric;
         [SerializeField]
-        protected List<AlriLixData> m_BlueprintPieces;
+        protected List<AtlasSpriteData> m_BlueprintPieces;
         [SerializeField]
         protected List<DecorationAndStickerData> m_Decoration;
         [SerializeField]
@@ -90,7 +90,7 @@ namespace NorleRia.Dressup.Clothing
             set { m_Fabric = value; }
         }
 
-        public List<AlriLixData> BlueprintPieces
+        public List<AtlasSpriteData> BlueprintPieces
         {
             get { return m_BlueprintPieces; }
         }
@@ -151,7 +151,7 @@ namespace NorleRia.Dressup.Clothing
             m_ClothingType = eClothingCategory.NONE;
             m_ColourRamp = new ColourRampData();
             m_Fabric = new FabricData();
-            m_BlueprintPieces = new List<AlriLixData>();
+            m_BlueprintPieces = new List<AtlasSpriteData>();
             m_Decoration = new List<DecorationAndStickerData>();
             m_Tags = new List<sTagList>();
         }
@@ -190,7 +190,7 @@ namespace NorleRia.Dressup.Clothing
             }
             foreach (Hashtable piece in (serializedObject[BLUEPRINT_KEY] as ArrayList) ?? new ArrayList())
             {
-                m_BlueprintPieces.Add(new AlriLixData(piece, serializationVersion));
+                m_BlueprintPieces.Add(new AtlasSpriteData(piece, serializationVersion));
             }
             foreach (Hashtable decoration in (serializedObject[DECORATION_KEY] as ArrayList) ?? new ArrayList())
             {

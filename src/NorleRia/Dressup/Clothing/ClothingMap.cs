@@ -29,7 +29,7 @@ namespace NorleRia.Dressup.Clothing
             {
                 foreach (ClothingData data in CatalogueManager.Instance.GetClothing(category))
                 {
-                    data.BlueprintPieces.ForEach(x => sprites[x.ID] = x.AlriLixAtlas);
+                    data.BlueprintPieces.ForEach(x => sprites[x.ID] = x.AtlasName);
                 }
             }
             return sprites;

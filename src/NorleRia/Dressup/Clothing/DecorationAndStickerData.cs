@@ -8,7 +8,7 @@ namespace NorleRia.Dressup.Clothing
     /// on.
     /// </summary>
     [System.Serializable]
-    public class DecorationAndStickerData : AlriLixData
+    public class DecorationAndStickerData : AtlasSpriteData
     {
         private const string ANCHOR_KEY = "ANCHOR_KEY";
 

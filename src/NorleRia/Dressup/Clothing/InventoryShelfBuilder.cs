@@ -27,14 +27,14 @@ namespace NorleRia.Dressup.Clothing
 
         Pool<InventoryScrollDataItem> m_InventoryPool;
         InventoryScrollItemController m_ScrollController;
-        List<AlriLix> m_AllSprites = new List<AlriLix>();
+        List<AtlasSprite> m_AllSprites = new List<AtlasSprite>();
 
         [SerializeField]
         InventoryItemManager m_ItemManager = null;
         [SerializeField]
         private BoundedText m_HeaderText = null;
         [SerializeField]
-        private AlriLix m_HeaderIcon = null;
+        private AtlasSprite m_HeaderIcon = null;
 
         [SerializeField]
         private Transform m_PoolAnchor = null;
@@ -51,7 +51,7 @@ namespace NorleRia.Dressup.Clothing
             {
                 m_InventoryPool = new Pool<InventoryScrollDataItem>(CreateDataItem);
                 m_ScrollController = GetComponentInChildren<InventoryScrollItemController>();
-                gameObject.GetComponentsInChildren<AlriLix>(true, m_AllSprites);
+                gameObject.GetComponentsInChildren<AtlasSprite>(true, m_AllSprites);
             }
 
             m_ScrollController.Reset();

@@ -42,7 +42,7 @@ namespace NorleRia.Dressup.Clothing
 		// an active sticker
 		private struct sStickerTarget
 		{
-			public sStickerTarget(AlriLix[] maskPieces, Transform sticker, RenderTexture texture)
+			public sStickerTarget(AtlasSprite[] maskPieces, Transform sticker, RenderTexture texture)
 			{
 				MaskPieces = maskPieces;
 				Sticker = sticker;
@@ -50,7 +50,7 @@ namespace NorleRia.Dressup.Clothing
 				Name = sticker.name;
 			}
 
-			public AlriLix[] MaskPieces;
+			public AtlasSprite[] MaskPieces;
 
 			public string Name { get; private set; }
 
@@ -122,7 +122,7 @@ namespace NorleRia.Dressup.Clothing
 		/// Request a render texture so that the player can render stickers to it
 		/// </summary>
 		/// <returns>A render texture for the character set up to receive sticker spritemasks.</returns>
-		public RenderTexture AddStickerTarget(AlriLix[] maskPieces, Transform sticker)
+		public RenderTexture AddStickerTarget(AtlasSprite[] maskPieces, Transform sticker)
 		{
 			// The pool grows on demand and only shrinks in OnDestroy.
 			if (m_TexturePool.Count == 0)
@@ -168,7 +168,7 @@ namespace NorleRia.Dressup.Clothing
 			UpdateMasks(false);
 		}
 
-		public static void SetMaskUVs(AlriLix sprite)
+		public static void SetMaskUVs(AtlasSprite sprite)
 		{
 			// take the valid mask pieces and map their vertex positions
 			Mesh m				= sprite.GetComponent<MeshFilter>().sharedMesh;

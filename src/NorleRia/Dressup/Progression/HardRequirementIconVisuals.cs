@@ -42,13 +42,13 @@ namespace NorleRia.Dressup.Progression
 		/// Colour icon sprite.
 		/// </summary>
 		[SerializeField]
-		private AlriLix m_Icon;
+		private AtlasSprite m_Icon;
 
 		/// <summary>
 		/// Outline icon sprite.
 		/// </summary>
 		[SerializeField]
-		private AlriLix m_Outline;
+		private AtlasSprite m_Outline;
 
 		[Header("VFX")]
 		/// <summary>
@@ -142,7 +142,7 @@ namespace NorleRia.Dressup.Progression
 		/// <summary>
 		/// All the sprites of the current hard requirement.
 		/// </summary>
-        private List<AlriLix> m_AllSprites = new List<AlriLix>();
+        private List<AtlasSprite> m_AllSprites = new List<AtlasSprite>();
 
 		/// <summary>
 		/// Reference to the current clothing category.
@@ -201,7 +201,7 @@ namespace NorleRia.Dressup.Progression
 			else
 			{
 				// Get all the sprites
-                GetComponentsInChildren<AlriLix>(true, m_AllSprites);
+                GetComponentsInChildren<AtlasSprite>(true, m_AllSprites);
 				// and reset their color
 				for (int i=0; i<m_AllSprites.Count; i++)
 				{

@@ -28,7 +28,7 @@ namespace NorleRia.Dressup.Clothing.ClothingCreator
 		/// </summary>
 		private class StickerOrder
 		{
-			public AlriLix[] m_AnchorGroupedParts;
+			public AtlasSprite[] m_AnchorGroupedParts;
 			/// <summary>
 			/// Lowest z among the group's parts when the group is first created. It is not updated
 			/// afterwards.
@@ -36,7 +36,7 @@ namespace NorleRia.Dressup.Clothing.ClothingCreator
 			public float m_StartingDepth;
 			public List<GameObject> m_OrderedStickers = new List<GameObject>();
 
-			public StickerOrder(AlriLix[] anchorGroupedParts, float startingDepth)
+			public StickerOrder(AtlasSprite[] anchorGroupedParts, float startingDepth)
 			{
 				this.m_AnchorGroupedParts = anchorGroupedParts;
 				this.m_StartingDepth = startingDepth;
@@ -60,7 +60,7 @@ namespace NorleRia.Dressup.Clothing.ClothingCreator
 
 		private Camera m_StickerCollisionCamera;
 		private Texture2D m_StickerCollisionTexture;
-		private List<AlriLix> m_ClothingSprites = new List<AlriLix>();
+		private List<AtlasSprite> m_ClothingSprites = new List<AtlasSprite>();
 		private Dictionary<GameObject, DecorationAndStickerData> m_StickerGameObjectData = new Dictionary<GameObject, DecorationAndStickerData>();
 		private List<StickerOrder> m_StickerOrders = new List<StickerOrder>();
 
@@ -151,7 +151,7 @@ namespace NorleRia.Dressup.Clothing.ClothingCreator
 		{
 			// The hit test decodes each sprite's index in this list, so the list and the uv2
 			// values are always rebuilt together.
-			this.m_ClothingSprites = new List<AlriLix>(this.m_Character.GetComponentsInChildren<AlriLix>());
+			this.m_ClothingSprites = new List<AtlasSprite>(this.m_Character.GetComponentsInChildren<AtlasSprite>());
 			this.m_ClothingSprites.RemoveAll(sprite => sprite.AtlasData == null || sprite.gameObject.layer != GameConstants.CLOTHING_LAYER);
 
 			for (int i = 0; i < this.m_ClothingSprites.Count; ++i)
@@ -177,9 +177,9 @@ namespace NorleRia.Dressup.Clothing.ClothingCreator
 
 		public void AddSticker(DecorationAndStickerData stickerData)
 		{
-			AlriLixAtlasData atlas = null;
+			AtlasSpriteAtlasData atlas = null;
 			GameObject stickerObject = null;
-			AlriLix stickerSprite = null;
+			AtlasSprite stickerSprite = null;
 
 			if (!this.LoadStickerSprite(stickerData, ref atlas, ref stickerObject, ref stickerSprite))
 			{
@@ -187,7 +187,7 @@ namespace NorleRia.Dressup.Clothing.ClothingCreator
 			}
 
 			// If touching the clothing, set the deepest sprite as the parent
-			AlriLix hitSprite = this.GetHitSprite(stickerSprite.GetComponentInChildren<Renderer>());
+			AtlasSprite hitSprite = this.GetHitSprite(stickerSprite.GetComponentInChildren<Renderer>());
 			if (hitSprite == null)
 			{
 				Destroy(stickerObject);
@@ -214,9 +214,9 @@ namespace NorleRia.Dressup.Clothing.ClothingCreator
 		/** We know that the stickers are valid to have this anchor created already to create the proper mask */
 		public void AddExistingSticker(DecorationAndStickerData stickerData)
 		{
-			AlriLixAtlasData atlas = null;
+			AtlasSpriteAtlasData atlas = null;
 			GameObject stickerObject = null;
-			AlriLix stickerSprite = null;
+			AtlasSprite stickerSprite = null;
 
 			if (!this.LoadStickerSprite(stickerData, ref atlas, ref stickerObject, ref stickerSprite))
 			{
@@ -224,7 +224,7 @@ namespace NorleRia.Dressup.Clothing.ClothingCreator
 			}
 
 			// Add the existing sticker to its original sprite
-			AlriLix existingSprite = null;
+			AtlasSprite existingSprite = null;
 			bool foundExistingSprite = true;
 			// The anchor is resolved in this order: exact sprite name, then a name pattern built
 			// from the saved anchor, then a hit test.
@@ -335,7 +335,7 @@ namespace NorleRia.Dressup.Clothing.ClothingCreator
 		/// covering the most of its pixels, or null when none does. The renderer's layer and shader
 		/// are restored before returning.
 		/// </summary>
-		public AlriLix GetHitSprite(Renderer spriteRenderer)
+		public AtlasSprite GetHitSprite(Renderer spriteRenderer)
 		{
 			Bounds collisionBounds = spriteRenderer.bounds;
 			int originalLayer = spriteRenderer.gameObject.layer;
@@ -381,7 +381,7 @@ namespace NorleRia.Dressup.Clothing.ClothingCreator
 				}
 			}
 
-			AlriLix result = null;
+			AtlasSprite result = null;
 			int intensity = 0;
 			for (int i = 0; i < count; ++i)
 			{
@@ -507,9 +507,9 @@ namespace NorleRia.Dressup.Clothing.ClothingCreator
 
 		private void UpdateStickerAnchor(GameObject stickerObject)
 		{
-			AlriLix oldParentSprite = stickerObject.GetComponentInParent<AlriLix>();
+			AtlasSprite oldParentSprite = stickerObject.GetComponentInParent<AtlasSprite>();
 			Renderer stickerRenderer = stickerObject.GetComponentInChildren<Renderer>();
-			AlriLix hitSprite = this.GetHitSprite(stickerRenderer);
+			AtlasSprite hitSprite = this.GetHitSprite(stickerRenderer);
 			DecorationAndStickerData stickerData = this.m_StickerGameObjectData[stickerObject];
 
 			// Remove if outside of clothing, or update the parent sprite and mask data if valid
@@ -528,7 +528,7 @@ namespace NorleRia.Dressup.Clothing.ClothingCreator
 				stickerData.Scale = stickerObject.transform.localScale;
 				stickerData.EulerAngles = stickerObject.transform.localEulerAngles;
 
-				AlriLix[] anchorGroupedParts = this.m_Character.GetGroupedParts(SingletonComponent<ClothingCreatorPersistentData>.Instance.ClothingCategory, hitSprite.transform);
+				AtlasSprite[] anchorGroupedParts = this.m_Character.GetGroupedParts(SingletonComponent<ClothingCreatorPersistentData>.Instance.ClothingCategory, hitSprite.transform);
 				// No grouped parts means no mask, and the group is then just the hit sprite.
 				bool useMask = anchorGroupedParts != null;
 				if (useMask)
@@ -539,7 +539,7 @@ namespace NorleRia.Dressup.Clothing.ClothingCreator
 				}
 				else
 				{
-					anchorGroupedParts = new AlriLix[] { hitSprite };
+					anchorGroupedParts = new AtlasSprite[] { hitSprite };
 					stickerRenderer.material.shader = this.m_StickerMaskPool.UnlitShader;
 				}
 
@@ -606,7 +606,7 @@ namespace NorleRia.Dressup.Clothing.ClothingCreator
 			}
 		}
 
-		private bool IsMatchingAnchorGroup(AlriLix[] groupA, AlriLix[] groupB)
+		private bool IsMatchingAnchorGroup(AtlasSprite[] groupA, AtlasSprite[] groupB)
 		{
 			// Null, empty or different-length groups never match. Equal groups need the same parts
 			// in the same order.
@@ -626,7 +626,7 @@ namespace NorleRia.Dressup.Clothing.ClothingCreator
 			return true;
 		}
 
-		private void AddStickerToOrderedList(GameObject sticker, AlriLix[] anchorGroupedParts)
+		private void AddStickerToOrderedList(GameObject sticker, AtlasSprite[] anchorGroupedParts)
 		{
 			StickerOrder order = this.m_StickerOrders.Find(x => IsMatchingAnchorGroup(x.m_AnchorGroupedParts, anchorGroupedParts));
 			if (order == null)
@@ -667,12 +667,12 @@ namespace NorleRia.Dressup.Clothing.ClothingCreator
 			return null;
 		}
 
-		private bool LoadStickerSprite(DecorationAndStickerData stickerData, ref AlriLixAtlasData stickerAtlas, ref GameObject stickerObject, ref AlriLix stickerSprite)
+		private bool LoadStickerSprite(DecorationAndStickerData stickerData, ref AtlasSpriteAtlasData stickerAtlas, ref GameObject stickerObject, ref AtlasSprite stickerSprite)
 		{
 			// Rebuilds the sprite list and uv2 indices so the following hit test reads current
 			// data.
 			this.RefreshSprites();
-			stickerAtlas = Resources.Load<AlriLixAtlasData>(AssetLoader.STICKER_ATLAS_PATH);
+			stickerAtlas = Resources.Load<AtlasSpriteAtlasData>(AssetLoader.STICKER_ATLAS_PATH);
 			if (stickerAtlas == null)
 			{
 				Debug.LogError("Sticker atlas not found at path " + AssetLoader.STICKER_ATLAS_PATH);
@@ -699,7 +699,7 @@ namespace NorleRia.Dressup.Clothing.ClothingCreator
 			stickerObject.transform.position = new Vector3(clothingBounds.center.x, clothingBounds.center.y,
 				clothingBounds.center.z + SELECTED_STICKER_DEPTH);
 
-			stickerSprite = stickerObject.GetComponentInChildren<AlriLix>();
+			stickerSprite = stickerObject.GetComponentInChildren<AtlasSprite>();
 			if (stickerSprite != null)
 			{
 				stickerSprite.AtlasData = stickerAtlas;
@@ -716,7 +716,7 @@ namespace NorleRia.Dressup.Clothing.ClothingCreator
 			return true;
 		}
 
-		private void OnStickerAdded(GameObject stickerObject, AlriLix stickerSprite, AlriLix hitSprite, DecorationAndStickerData stickerData)
+		private void OnStickerAdded(GameObject stickerObject, AtlasSprite stickerSprite, AtlasSprite hitSprite, DecorationAndStickerData stickerData)
 		{
 			StickerTransformableController transformableController = stickerObject.GetComponentInChildren<StickerTransformableController>();
 			if (transformableController != null)
@@ -731,7 +731,7 @@ namespace NorleRia.Dressup.Clothing.ClothingCreator
 				stickerCollider.enabled = true;
 			}
 
-			AlriLix[] anchorGroupedParts = this.m_Character.GetGroupedParts(SingletonComponent<ClothingCreatorPersistentData>.Instance.ClothingCategory, hitSprite.transform);
+			AtlasSprite[] anchorGroupedParts = this.m_Character.GetGroupedParts(SingletonComponent<ClothingCreatorPersistentData>.Instance.ClothingCategory, hitSprite.transform);
 			bool useMask = anchorGroupedParts != null;
 			if (useMask)
 			{
@@ -741,7 +741,7 @@ namespace NorleRia.Dressup.Clothing.ClothingCreator
 			}
 			else
 			{
-				anchorGroupedParts = new AlriLix[] { hitSprite };
+				anchorGroupedParts = new AtlasSprite[] { hitSprite };
 				stickerSprite.MeshRenderer.material.shader = this.m_StickerMaskPool.UnlitShader;
 			}
 

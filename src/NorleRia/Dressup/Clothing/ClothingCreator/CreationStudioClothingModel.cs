@@ -24,19 +24,19 @@ namespace NorleRia.Dressup.Clothing.ClothingCreator
 
         #region Private and Protected Fields
         [SerializeField] protected string m_BlueprintName;
-        [SerializeField] protected AlriLix[] m_Sprites;
-        [SerializeField] protected AlriLixPatternFold m_Pattern;
+        [SerializeField] protected AtlasSprite[] m_Sprites;
+        [SerializeField] protected AtlasSpritePatternFold m_Pattern;
         [SerializeField] protected Transform m_TappedStickerAnchor;
 
         protected Material m_SharedMaterial;
-        protected AlriLixData[] m_BlueprintPieces;
+        protected AtlasSpriteData[] m_BlueprintPieces;
         protected bool m_IsInitialized = false;
         #endregion
 
         #region Properties
         public string BlueprintName { get { return m_BlueprintName; } }
-        public AlriLixData[] BlueprintPieces { get { return m_BlueprintPieces; } }
-        public AlriLixPatternFold Pattern { get { return m_Pattern; } }
+        public AtlasSpriteData[] BlueprintPieces { get { return m_BlueprintPieces; } }
+        public AtlasSpritePatternFold Pattern { get { return m_Pattern; } }
         public Vector3 TappedStickerPosition
         {
             get
@@ -76,14 +76,14 @@ namespace NorleRia.Dressup.Clothing.ClothingCreator
                 // One copy of the first piece's material is shared by all pieces, so a single
                 // SetTexture restyles the whole garment without changing the source asset.
                 m_SharedMaterial = new Material(m_Sprites[0].GetComponent<Renderer>().sharedMaterial);
-                m_BlueprintPieces = new AlriLixData[m_Sprites.Length];
+                m_BlueprintPieces = new AtlasSpriteData[m_Sprites.Length];
 
                 for (int i = 0; i < m_Sprites.Length; i++)
                 {
                     m_Sprites[i].GetComponent<Renderer>().sharedMaterial = m_SharedMaterial;
 
                     // Records each piece's sprite and local transform as set up in the scene.
-                    m_BlueprintPieces[i] = new AlriLixData(m_Sprites[i].CurrentSprite);
+                    m_BlueprintPieces[i] = new AtlasSpriteData(m_Sprites[i].CurrentSprite);
                     m_BlueprintPieces[i].Position = m_Sprites[i].transform.localPosition;
                     m_BlueprintPieces[i].Scale = m_Sprites[i].transform.localScale;
                     m_BlueprintPieces[i].EulerAngles = m_Sprites[i].transform.localEulerAngles;
@@ -315,12 +315,12 @@ namespace NorleRia.Dressup.Clothing.ClothingCreator
         }
 
         /// <summary>
-        /// Find out which AlriLix the sticker has been dropped on, by rendering the sprites' vertex info
+        /// Find out which AtlasSprite the sticker has been dropped on, by rendering the sprites' vertex info
         /// and counting the pixels of each sprite under the sticker.
         /// Reading back all the pixels can be a performance bottleneck,
         /// therefore this method should be executed on occasion such as offline editing mode
         /// </summary>
-        public AlriLix GetHitSprite(Renderer spriteRenderer)
+        public AtlasSprite GetHitSprite(Renderer spriteRenderer)
         {
             Bounds bounds = spriteRenderer.bounds;
             int prevLayer = spriteRenderer.gameObject.layer;
@@ -363,7 +363,7 @@ namespace NorleRia.Dressup.Clothing.ClothingCreator
                 }
             }
 
-            AlriLix hitSprite = null;
+            AtlasSprite hitSprite = null;
             int maxPixels = 0;
             for (int i = 0; i < spriteCount; i++)
             {
@@ -530,12 +530,12 @@ namespace NorleRia.Dressup.Clothing.ClothingCreator
         }
 
         /// <summary>
-        /// Attach the sticker gameobject to a new anchor point (AlriLix) when being released from touch
+        /// Attach the sticker gameobject to a new anchor point (AtlasSprite) when being released from touch
         /// </summary>
         protected void UpdateStickerAnchor(GameObject stickerObject)
         {
-            AlriLix prevSprite = stickerObject.GetComponentInParent<AlriLix>();
-            AlriLix hitSprite = GetHitSprite(stickerObject.GetComponentInChildren<Renderer>());
+            AtlasSprite prevSprite = stickerObject.GetComponentInParent<AtlasSprite>();
+            AtlasSprite hitSprite = GetHitSprite(stickerObject.GetComponentInChildren<Renderer>());
             DecorationAndStickerData data = SingletonComponent<CreationStudioPersistentData>.Instance.StickerGameObjectData[stickerObject];
             // When no piece lies under the sticker, it is dropped from Decoration, and
             // RefreshStickers then destroys it as unlisted.

@@ -159,7 +159,7 @@ namespace NorleRia.Dressup.Clothing.ClothingCreator
 				return;
 			}
 			m_ExistingIds.Add(spriteName);
-			m_Data.BlueprintPieces.Add(new AlriLixData(spriteName));
+			m_Data.BlueprintPieces.Add(new AtlasSpriteData(spriteName));
 			AddSpriteItem(spriteName);
 		}
 

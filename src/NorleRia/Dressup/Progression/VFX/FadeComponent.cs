@@ -40,7 +40,7 @@ namespace NorleRia.Dressup.Progression.VFX
 		/// List of sprites to affect
 		/// </summary>
 		[SerializeField]
-		private List<AlriLix> m_Sprites = new List<AlriLix>();
+		private List<AtlasSprite> m_Sprites = new List<AtlasSprite>();
 
 		/// <summary>
 		/// List of mesh renderers to affect
@@ -82,7 +82,7 @@ namespace NorleRia.Dressup.Progression.VFX
 			// When this is off, sprites keep their current colour until the first timer update.
 			if (m_InitWithStartColor)
 			{
-				foreach (AlriLix sprite in m_Sprites)
+				foreach (AtlasSprite sprite in m_Sprites)
 				{
 					sprite.color = m_StartColor;
 					CheckForZeroAlpha(sprite);
@@ -139,7 +139,7 @@ namespace NorleRia.Dressup.Progression.VFX
 		{
 			float ratio = GetRatio();
 			ratio = InterpolateValue.GetValue(m_EasingType, ratio, 1, 0); //Reverse the interpolation
-			foreach (AlriLix sprite in m_Sprites)
+			foreach (AtlasSprite sprite in m_Sprites)
 			{
 				sprite.color = Color.Lerp(m_StartColor, m_EndColor, ratio);
 				CheckForZeroAlpha(sprite);
@@ -169,7 +169,7 @@ namespace NorleRia.Dressup.Progression.VFX
 		/// Ensures the sprite is renderered once it starts fading in
 		/// </summary>
 		/// <param name="sprite">The sprite</param>
-		private void CheckForZeroAlpha(AlriLix sprite)
+		private void CheckForZeroAlpha(AtlasSprite sprite)
 		{
 			// Use MeshRenderer property here to disable memory allocation from Graphic.enabled
 			bool isNotTransparent = sprite.color.a > 0;

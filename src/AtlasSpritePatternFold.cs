@@ -8,7 +8,7 @@ using UnityEngine;
 /// across them as if they were one piece of fabric.
 /// </summary>
 [Serializable]
-public class AlriLixPatternFold
+public class AtlasSpritePatternFold
 {
     #region Constants
 
@@ -29,7 +29,7 @@ public class AlriLixPatternFold
     [SerializeField]
     private List<string> m_PartNames = new List<string>();
 
-    private List<AlriLix> m_Parts = new List<AlriLix>();
+    private List<AtlasSprite> m_Parts = new List<AtlasSprite>();
     private Material m_SharedMaterial;
 
     #endregion
@@ -69,7 +69,7 @@ public class AlriLixPatternFold
         m_Parts.Clear();
         for (int i = 0; i < parts.Length; i++)
         {
-            AlriLix part = parts[i].GetComponent<AlriLix>();
+            AtlasSprite part = parts[i].GetComponent<AtlasSprite>();
             if (part != null && m_PartNames.Contains(parts[i].name))
             {
                 m_Parts.Add(part);
@@ -95,7 +95,7 @@ public class AlriLixPatternFold
     /// <summary>
     /// The parts grouped with the given one; null when it is not in the group.
     /// </summary>
-    public AlriLix[] GetGroupedParts(AlriLix part)
+    public AtlasSprite[] GetGroupedParts(AtlasSprite part)
     {
         return m_Parts.Contains(part) ? m_Parts.ToArray() : null;
     }

@@ -4,7 +4,7 @@ using UnityEngine;
 /// A sprite taken from an atlas by name. It shows the sprite it was last switched to, through the
 /// material of that sprite on its MeshRenderer.
 /// </summary>
-public class AlriLix : MonoBehaviour
+public class AtlasSprite : MonoBehaviour
 {
     #region Fields
 
@@ -12,7 +12,7 @@ public class AlriLix : MonoBehaviour
     private string m_CurrentSprite = string.Empty;
 
     [SerializeField]
-    private AlriLixAtlasData m_AtlasData;
+    private AtlasSpriteAtlasData m_AtlasData;
 
     [SerializeField]
     private Color m_Color = Color.white;
@@ -24,7 +24,7 @@ public class AlriLix : MonoBehaviour
     [SerializeField]
     protected bool m_UsingOriginalMaterial = true;
 
-    protected AlriLixAtlasData.sSpriteData m_CurrentSpriteData;
+    protected AtlasSpriteAtlasData.sSpriteData m_CurrentSpriteData;
     protected string m_CurrentMaterialPath;
     protected Material m_CurrentMaterial;
 
@@ -45,7 +45,7 @@ public class AlriLix : MonoBehaviour
     /// <summary>
     /// The atlas the sprite is taken from; null until one is set.
     /// </summary>
-    public AlriLixAtlasData AtlasData
+    public AtlasSpriteAtlasData AtlasData
     {
         get { return m_AtlasData; }
         set { m_AtlasData = value; }
@@ -115,7 +115,7 @@ public class AlriLix : MonoBehaviour
     /// <summary>
     /// Takes the sprite of that name from another atlas.
     /// </summary>
-    public void SwitchCollectionAndSprite(AlriLixAtlasData atlasData, string spriteName)
+    public void SwitchCollectionAndSprite(AtlasSpriteAtlasData atlasData, string spriteName)
     {
         m_AtlasData = atlasData;
         SwitchSprite(spriteName);

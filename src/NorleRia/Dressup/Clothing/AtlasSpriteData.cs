@@ -8,14 +8,14 @@ namespace NorleRia.Dressup.Clothing
     /// transform.
     /// </summary>
     [System.Serializable]
-    public class AlriLixData : AddonData
+    public class AtlasSpriteData : AddonData
     {
         private const string ATLAS_KEY = "ATLAS_KEY";
 
         [SerializeField]
         protected string m_AlriLixAtlas;
 
-        public string AlriLixAtlas
+        public string AtlasName
         {
             get { return m_AlriLixAtlas; }
         }
@@ -36,7 +36,7 @@ namespace NorleRia.Dressup.Clothing
             }
         }
 
-        public AlriLixData(Hashtable serializedObject, int serializationVersion)
+        public AtlasSpriteData(Hashtable serializedObject, int serializationVersion)
             : base(serializedObject, serializationVersion)
         {
 
@@ -45,13 +45,13 @@ namespace NorleRia.Dressup.Clothing
         /// <summary>
         /// A piece showing that sprite, from the atlas the catalogue's items take it from.
         /// </summary>
-        public AlriLixData(string spriteId)
+        public AtlasSpriteData(string spriteId)
         {
             m_ID = spriteId;
             m_AlriLixAtlas = ClothingMap.GetAtlas(spriteId);
         }
 
-        public AlriLixData()
+        public AtlasSpriteData()
         {
 
         }

@@ -8,13 +8,13 @@ namespace NorleRia.Boutique.Payoff
     /// Container for all AnimationHelper objects
     /// </summary>
     [Serializable]
-    public class AlriLixHelperContainer : AnimationHelperContainer<AlriLixHelper, AlriLix>
+    public class AtlasSpriteHelperContainer : AnimationHelperContainer<AtlasSpriteHelper, AtlasSprite>
     {
         /// <summary>
         /// Blends the sprite's Alpha between the two keyframes, then sets its MeshRenderer's
         /// enabled state from the blended value.
         /// </summary>
-        protected override void SetValues(AlriLix objectToAffect, AlriLixHelper fromValue, AlriLixHelper toValue, float ratio)
+        protected override void SetValues(AtlasSprite objectToAffect, AtlasSpriteHelper fromValue, AtlasSpriteHelper toValue, float ratio)
         {
             objectToAffect.Alpha = Mathf.Lerp(fromValue.Alpha, toValue.Alpha, ratio);
 

@@ -9,7 +9,7 @@ namespace NorleRia.Boutique.Payoff
     /// on any game object
     /// </summary>
     [Serializable]
-    public class AlriLixHelper : AlphaHelper<AlriLix>
+    public class AtlasSpriteHelper : AlphaHelper<AtlasSprite>
     {
     }
 }

@@ -5,8 +5,8 @@ using UnityEngine;
 /// <summary>
 /// An atlas of sprites: its name, and for each sprite the material that shows it.
 /// </summary>
-[CreateAssetMenu(fileName = "AlriLixAtlasData", menuName = "ScriptableObjects/AlriLix/Atlas")]
-public class AlriLixAtlasData : ScriptableObject
+[CreateAssetMenu(fileName = "AtlasSpriteAtlasData", menuName = "ScriptableObjects/AtlasSprite/Atlas")]
+public class AtlasSpriteAtlasData : ScriptableObject
 {
     #region Types
 
