@@ -248,7 +248,7 @@ public class ClientSocialPostView : View
 
             if (m_HasPayoff)
             {
-                Singleton<FameManager>.Instance.FamePayoffParameters.Add("TEXT_MESH_PARAMETER", m_PostData.MessageTextMesh);
+                Singleton<FameManager>.Instance.FamePayoffParameters.Add(NorleRia.FamePayoff.TypeTextState.TEXT_MESH_PARAMETER, m_PostData.MessageTextMesh);
             }
         }
         else
@@ -256,7 +256,7 @@ public class ClientSocialPostView : View
             m_PostDataWide.SetData(requestData, isPayoff);
             if (m_HasPayoff)
             {
-                Singleton<FameManager>.Instance.FamePayoffParameters.Add("TEXT_MESH_PARAMETER", m_PostDataWide.MessageTextMesh);
+                Singleton<FameManager>.Instance.FamePayoffParameters.Add(NorleRia.FamePayoff.TypeTextState.TEXT_MESH_PARAMETER, m_PostDataWide.MessageTextMesh);
             }
         }
 
@@ -430,7 +430,7 @@ public class ClientSocialPostView : View
         Action atSymbolCallback = SetAtSymbolColour;
         // Added before Initialize so the context can recolour the mention once it has shown the
         // message.
-        Singleton<FameManager>.Instance.FamePayoffParameters.Add("AT_SYMBOL_CALLBACK_PARAMETER", atSymbolCallback);
+        Singleton<FameManager>.Instance.FamePayoffParameters.Add(NorleRia.FamePayoff.TypeTextState.AT_SYMBOL_CALLBACK_PARAMETER, atSymbolCallback);
         m_FamePayoffContext.Initialize(Singleton<FameManager>.Instance.FamePayoffParameters, false, true);
         m_ClientProfilePic.material.mainTexture = SingletonComponent<FlowManager>.Instance.SavedScreenshots[FlowManager.eScreenShotKey.CLIENT];
         m_ClientProfilePicWide.material.mainTexture = SingletonComponent<FlowManager>.Instance.SavedScreenshots[FlowManager.eScreenShotKey.CLIENT];

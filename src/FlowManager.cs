@@ -1624,10 +1624,10 @@ public partial class FlowManager : SingletonComponent<FlowManager>
     {
         string confirmButtonText = LocalizationManager.Instance.GetLocalizedString(CONFIRM_BUTTON_MSG_KEY);
         Dictionary<string, object> parameters = new Dictionary<string, object>();
-        parameters.Add("TITLE_PARAMETER", title);
-        parameters.Add("MESSAGE_PARAMETER", message);
-        parameters.Add("CLOSE_ACTION_PARAMTER", closeAction);
-        parameters.Add("CONFIRM_TEXT_PARAMETER", confirmButtonText);
+        parameters.Add(NorleRiaDialogPopup.TITLE_PARAMETER, title);
+        parameters.Add(NorleRiaDialogPopup.MESSAGE_PARAMETER, message);
+        parameters.Add(NorleRiaDialogPopup.CLOSE_ACTION_PARAMTER, closeAction);
+        parameters.Add(NorleRiaDialogPopup.CONFIRM_TEXT_PARAMETER, confirmButtonText);
         // Shown through a flow action, so it queues or fails like any other action while the
         // manager is busy.
         TriggerAction(GO_TO_NORLERIA_DIALOG_PROMPT, parameters);

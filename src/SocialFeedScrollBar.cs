@@ -211,11 +211,11 @@ public class SocialFeedScrollBar : UISlider
     {
         // Ratios within 0.003 of either end snap to that end. The base is only called when the
         // value actually changes.
-        if (ratio < 0.003f)
+        if (ratio < SCROLL_BAR_RATIO_EPISLON)
         {
             ratio = 0f;
         }
-        if (1f - ratio < 0.003f)
+        if (1f - ratio < SCROLL_BAR_RATIO_EPISLON)
         {
             ratio = 1f;
         }

@@ -64,9 +64,8 @@ public class SocialFeedView : View
         m_Overlay.enabled = false;
         m_Overlay.gameObject.SetActive(true);
         // The receiving view reads these keys, so their names must match on both sides.
-        parameters.Add("FeedScreenshot", this.m_Overlay);
-        System.Action value = new System.Action(HidePanel);
-        parameters.Add("FOCUS_LOST_CALLBACK", value);
+        parameters.Add(SCREENSHOT_PARAMETER_KEY, this.m_Overlay);
+        parameters.Add(FOCUS_LOST_CALLBACK_PARAMETER_KEY, new System.Action(HidePanel));
         base.LoseFocus(parameters);
     }
 
@@ -134,10 +133,10 @@ public class SocialFeedView : View
 
     private void TakeScreenshot()
     {
-        CameraUtilityParams cameraUtilityParams = new CameraUtilityParams(m_Camera, "SocialFeedView" + base.gameObject.name);
+        CameraUtilityParams cameraUtilityParams = new CameraUtilityParams(m_Camera, TEXTURE_NAME + base.gameObject.name);
         cameraUtilityParams.RootObject = m_BounceObject.transform;
         cameraUtilityParams.TargetRenderer = m_Overlay;
-        cameraUtilityParams.Layer = LayerMask.NameToLayer("Screenshot");
+        cameraUtilityParams.Layer = LayerMask.NameToLayer(PARAMETER_SCREENSHOT);
         CameraUtilities.TakeScreenshot(ref m_Texture, cameraUtilityParams);
     }
 
