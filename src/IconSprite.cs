@@ -234,7 +234,7 @@ public class IconSprite : AtlasSprite
     static float GetTextureSize(Texture tex)
     {
         var size = tex.width * tex.height;
-        return size / ((float)DIMENSION_PER_MB);
+        return size / DIMENSION_PER_MB;
     }
 
     void OnMaterialLoaded()

@@ -145,9 +145,9 @@ public class SteeredParticles : MonoBehaviour {
                 // remaining gives 0.75. Without curve offset it is eased instead, and 0.75 becomes
                 // 0.875.
                 if (m_UseCurveOffset) {
-                    m_ParticleLerpRatio[i] = 1 - (float)m_Particles[i].remainingLifetime / m_Particles[i].startLifetime;
+                    m_ParticleLerpRatio[i] = 1 - m_Particles[i].remainingLifetime / m_Particles[i].startLifetime;
                 } else {
-                    m_ParticleLerpRatio[i] = QuadInOutInterpolation(0, 1, 1 - (float)m_Particles[i].remainingLifetime / m_Particles[i].startLifetime);
+                    m_ParticleLerpRatio[i] = QuadInOutInterpolation(0, 1, 1 - m_Particles[i].remainingLifetime / m_Particles[i].startLifetime);
                 }
 
                 m_UpdatePosition = Vector3.Lerp(m_InitialParticlePositions[m_Particles[i].randomSeed], m_Target, m_ParticleLerpRatio[i]);
