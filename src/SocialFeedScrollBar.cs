@@ -138,29 +138,29 @@ public class SocialFeedScrollBar : UISlider
 
     public void Refresh()
     {
-        float num = 0f;
-        float num2 = 0f;
+        float scaledItemSize = 0f;
+        float itemSize = 0f;
         // No scroll data yet counts as an empty list.
         int count = 0;
         if (m_ScrollItemController.ScrollData != null && m_ScrollItemController.ScrollData.m_ComponentList.Count > 0)
         {
             count = m_ScrollItemController.ScrollData.m_ComponentList.Count;
             // The first item's width stands for every item, so items are taken to be equal width.
-            // num includes the item's local scale and num2 does not.
-            num = m_ScrollItemController.ScrollData.m_ComponentList[0].m_ItemCollider.bounds.size.x * m_ScrollItemController.ScrollData.m_ComponentList[0].m_ItemCollider.transform.localScale.x + m_ScrollItemController.PaddingPerItem;
-            num2 = m_ScrollItemController.ScrollData.m_ComponentList[0].m_ItemCollider.bounds.size.x + m_ScrollItemController.PaddingPerItem;
+            // scaledItemSize includes the item's local scale and itemSize does not.
+            scaledItemSize = m_ScrollItemController.ScrollData.m_ComponentList[0].m_ItemCollider.bounds.size.x * m_ScrollItemController.ScrollData.m_ComponentList[0].m_ItemCollider.transform.localScale.x + m_ScrollItemController.PaddingPerItem;
+            itemSize = m_ScrollItemController.ScrollData.m_ComponentList[0].m_ItemCollider.bounds.size.x + m_ScrollItemController.PaddingPerItem;
         }
-        m_ScollItemControllerLength = num;
+        m_ScollItemControllerLength = scaledItemSize;
         // Content length is (width × count + padding) × the controller's scale. For example, 3
         // items of 100 with 10 padding at scale 1 give 310.
         m_ScollItemControllerLength *= count;
         m_ScollItemControllerLength += m_ScrollItemController.PaddingPerItem;
         m_ScollItemControllerLength *= m_ScrollItemController.transform.localScale.x;
-        m_ScrollbarScrollerLength = num2;
+        m_ScrollbarScrollerLength = itemSize;
         m_ScrollbarScrollerLength *= count;
         m_ScrollbarScrollerLength += m_ScrollItemController.PaddingPerItem;
         m_ScrollbarScrollerLength *= m_ScrollItemController.transform.localScale.x;
-        m_ItemContainerSizeY = num;
+        m_ItemContainerSizeY = scaledItemSize;
         // When nothing can scroll, the component is disabled so Update stops, and the bar fills
         // the whole track.
         if (TotalDistanceToTravel <= 0f || !IsScrollable || float.IsNaN(DistanceTraveled))
@@ -171,8 +171,7 @@ public class SocialFeedScrollBar : UISlider
         }
         // Bar size is the visible fraction. For example, a 400 window over 1600 of content gives
         // 0.25.
-        float num3 = (m_ScrollItemController.EndClippingPoint.position.x - m_ScrollItemController.BeginClippingPoint.position.x) / m_ScollItemControllerLength;
-        m_SliderResize.UpdateSize(num3);
+        m_SliderResize.UpdateSize((m_ScrollItemController.EndClippingPoint.position.x - m_ScrollItemController.BeginClippingPoint.position.x) / m_ScollItemControllerLength);
         // Pulls both bounds inward by the bar size so the bar stays inside the track, each time
         // from the track's ends as they were before the first pull.
         if (!m_HasInitialized)
@@ -219,10 +218,9 @@ public class SocialFeedScrollBar : UISlider
         {
             ratio = 1f;
         }
-        float num = ratio;
-        if (num != m_Ratio)
+        if (ratio != m_Ratio)
         {
-            base.SetRatio(num);
+            base.SetRatio(ratio);
         }
     }
 

@@ -86,15 +86,15 @@ public class SocialFeedView : View
         // TriggerOpenTransition restores it.
         m_SavedPosition = m_BounceObject.transform.position;
         m_BounceObject.transform.position = m_OffscreenAnchor.position;
-        int num = 0;
-        while (num < m_Scrollbar.Count)
+        int i = 0;
+        while (i < m_Scrollbar.Count)
         {
             // Only active bars are measured; inactive ones keep their earlier values.
-            if (m_Scrollbar[num].gameObject.activeInHierarchy)
+            if (m_Scrollbar[i].gameObject.activeInHierarchy)
             {
-                m_Scrollbar[num].Refresh();
+                m_Scrollbar[i].Refresh();
             }
-            num++;
+            i++;
         }
     }
 
