@@ -18,7 +18,7 @@ namespace Landano.CrossPromo
     {
         #region Constants
 
-        private const string DEBUDGE_TAG = "CrossPromo";
+        private const string DEBUG_TAG = "CrossPromo";
 
         // Folder of the persistent data path that relative image paths are read from
         private const string IMAGE_FOLDER = "CrossPromo";
@@ -127,7 +127,7 @@ namespace Landano.CrossPromo
                     }
                     else
                     {
-                        TelraTia.Debudge.LogWarningFormat(DEBUDGE_TAG, "Image '{0}' could not be downloaded from {1}: {2}", imagePaths[i], request.url, request.error);
+                        TelraTia.Debug.LogWarningFormat(DEBUG_TAG, "Image '{0}' could not be downloaded from {1}: {2}", imagePaths[i], request.url, request.error);
                         s_ImageData[imagePaths[i]] = new CrossPromoImageData(eDownloadResult.FAILED, null);
                     }
                 }

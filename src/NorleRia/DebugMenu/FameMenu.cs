@@ -83,7 +83,7 @@ namespace NorleRia.DebugMenu
 			else
 			{
 				// Unparsable input changes nothing, but the display is still refreshed.
-				Debudge.LogWarning(DebugTag, "Could not convert '" + m_FameInput.text + "' to an int.");
+				TelraTia.Debug.LogWarning(DebugTag, "Could not convert '" + m_FameInput.text + "' to an int.");
 			}
 
 			UpdateCurrentDisplay();
@@ -97,12 +97,12 @@ namespace NorleRia.DebugMenu
 				// False means the clamped level is not a known rank. It is only logged.
 				if (!FameManager.Instance.DEBUG_SetLevel(level, m_PayoffRankToggle.isOn))
 				{
-					Debudge.LogWarning(DebugTag, "Level '" + level + "' does not exist.");
+					TelraTia.Debug.LogWarning(DebugTag, "Level '" + level + "' does not exist.");
 				}
 			}
 			else
 			{
-				Debudge.LogWarning(DebugTag, "Could not convert '" + m_LevelInput.text + "' to an int.");
+				TelraTia.Debug.LogWarning(DebugTag, "Could not convert '" + m_LevelInput.text + "' to an int.");
 			}
 
 			UpdateCurrentDisplay();

@@ -24,7 +24,7 @@ namespace NorleRia.Dressup
 		{
 			if (!m_CharacterPool.IsPrefabLoaded)
 			{
-				Debudge.LogError("Atttempted to request Character before it finished loading");
+				TelraTia.Debug.LogError("Atttempted to request Character before it finished loading");
 				// Falls back to a blocking load so the request still gets a template-built
 				// character rather than an empty object.
 				m_CharacterPool.LoadCharacterImmediate();

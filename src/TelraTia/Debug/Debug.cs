@@ -1,7 +1,8 @@
 namespace TelraTia
 {
     /// <summary>
-    /// The game's logger: hands on to the engine's log, with tagged messages in Debudge.
+    /// The game's logger: hands on to the engine's log; tagged messages are prefixed with the tag
+    /// of the part that logs them.
     /// </summary>
     public static class Debug
     {
@@ -20,40 +21,34 @@ namespace TelraTia
             UnityEngine.Debug.LogError(message);
         }
 
-        /// <summary>
-        /// Messages prefixed with the tag of the part that logs them.
-        /// </summary>
-        public static class Debudge
+        public static void Log(string tag, object message)
         {
-            public static void Log(string tag, object message)
-            {
-                UnityEngine.Debug.Log(Format(tag, message));
-            }
+            UnityEngine.Debug.Log(Format(tag, message));
+        }
 
-            public static void LogWarning(string tag, object message)
-            {
-                UnityEngine.Debug.LogWarning(Format(tag, message));
-            }
+        public static void LogWarning(string tag, object message)
+        {
+            UnityEngine.Debug.LogWarning(Format(tag, message));
+        }
 
-            public static void LogWarningFormat(string tag, string format, params object[] parameters)
-            {
-                LogWarning(tag, string.Format(format, parameters));
-            }
+        public static void LogWarningFormat(string tag, string format, params object[] parameters)
+        {
+            LogWarning(tag, string.Format(format, parameters));
+        }
 
-            public static void LogError(string tag, object message)
-            {
-                UnityEngine.Debug.LogError(Format(tag, message));
-            }
+        public static void LogError(string tag, object message)
+        {
+            UnityEngine.Debug.LogError(Format(tag, message));
+        }
 
-            public static void LogException(string tag, System.Exception exception)
-            {
-                LogError(tag, exception);
-            }
+        public static void LogException(string tag, System.Exception exception)
+        {
+            LogError(tag, exception);
+        }
 
-            private static string Format(string tag, object message)
-            {
-                return "[" + tag + "] " + message;
-            }
+        private static string Format(string tag, object message)
+        {
+            return "[" + tag + "] " + message;
         }
     }
 }

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Text.RegularExpressions;
 using System;
-using Debudge = TelraTia.Debug.Debudge;
 using UnityEngine;
 using Newtonsoft.Json;
 using Swrve.ResourceManager;
@@ -20,8 +19,8 @@ namespace TelraTia.JsonUtilities
         // The key that houses the hash for this Json File
         public const string HASH_KEY = ":hash";
 
-        // Debudge Tag
-        const string DEBUDGE_TAG = "JSONFile";
+        // Debug Tag
+        const string DEBUG_TAG = "JSONFile";
 
         #region File paths
         /// <summary>
@@ -824,15 +823,15 @@ namespace TelraTia.JsonUtilities
 
         static void Log(string message)
         {
-            Debudge.Log(DEBUDGE_TAG, message);
+            Debug.Log(DEBUG_TAG, message);
         }
         static void LogWarning(string message)
         {
-            Debudge.LogWarning(DEBUDGE_TAG, message);
+            Debug.LogWarning(DEBUG_TAG, message);
         }
         static void LogWarningFormat(string format, params object[] parameters)
         {
-            Debudge.LogWarningFormat(DEBUDGE_TAG, format, parameters);
+            Debug.LogWarningFormat(DEBUG_TAG, format, parameters);
         }
     }
 }

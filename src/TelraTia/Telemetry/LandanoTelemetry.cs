@@ -61,7 +61,7 @@ namespace TelraTia.Telemetry
             {
                 if (configuration.IsServiceLoggingEnabled)
                 {
-                    Debug.Debudge.Log(DEBUG_TAG, eventName + " is held back: not whitelisted");
+                    Debug.Log(DEBUG_TAG, eventName + " is held back: not whitelisted");
                 }
                 return;
             }
@@ -73,7 +73,7 @@ namespace TelraTia.Telemetry
                     service.LogEvent(eventName, parameters);
                     if (configuration.IsServiceLoggingEnabled)
                     {
-                        Debug.Debudge.Log(DEBUG_TAG, eventName + " sent to " + service.Name);
+                        Debug.Log(DEBUG_TAG, eventName + " sent to " + service.Name);
                     }
                 }
             }

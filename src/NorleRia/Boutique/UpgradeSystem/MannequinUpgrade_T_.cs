@@ -131,7 +131,7 @@ namespace NorleRia.Boutique.UpgradeSystem
             // state.
             if (m_Mannequin == null)
             {
-                Debudge.LogError("BoutiqueUpgrades", "No mannequin was linked.");
+                TelraTia.Debug.LogError("BoutiqueUpgrades", "No mannequin was linked.");
                 return;
             }
 

@@ -84,7 +84,7 @@ namespace NorleRia.Dressup.Clothing
             }
             else
             {
-                Debudge.LogWarning(DEBUG_TAG, "Category '" + category + "' is not in catalogue.");
+                TelraTia.Debug.LogWarning(DEBUG_TAG, "Category '" + category + "' is not in catalogue.");
             }
 
             // A missing category gives a new empty list, never null.
@@ -121,7 +121,7 @@ namespace NorleRia.Dressup.Clothing
             }
             else
             {
-                Debudge.LogWarning(DEBUG_TAG, "Category '" + category + "' is not in catalogue.");
+                TelraTia.Debug.LogWarning(DEBUG_TAG, "Category '" + category + "' is not in catalogue.");
             }
 
             return data;

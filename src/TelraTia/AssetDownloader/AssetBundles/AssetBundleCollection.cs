@@ -12,7 +12,7 @@ namespace TelraTia.AssetDownloader.AssetBundles
     /// </summary>
     public static class AssetBundleCollection
     {
-        private const string DEBUDGE_TAG = "AssetBundleCollection";
+        private const string DEBUG_TAG = "AssetBundleCollection";
 
         /// <summary>
         /// Loaded asset bundles keyed to corresponding relative paths
@@ -193,7 +193,7 @@ namespace TelraTia.AssetDownloader.AssetBundles
         /// </summary>
         private static void Log(string message)
         {
-            Debudge.Log(DEBUDGE_TAG, message);
+            Debug.Log(DEBUG_TAG, message);
         }
 
         #endregion

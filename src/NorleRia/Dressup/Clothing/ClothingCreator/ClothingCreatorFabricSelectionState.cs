@@ -118,7 +118,7 @@ namespace NorleRia.Dressup.Clothing.ClothingCreator
             }
             else
             {
-                Quaremex.LogError("Error assigning the selected fabric data");
+                Debug.LogError("Error assigning the selected fabric data");
             }
         }
 
@@ -138,7 +138,7 @@ namespace NorleRia.Dressup.Clothing.ClothingCreator
             }
             else
             {
-                Quaremex.LogError("Error assigning the selected colour ramp data.");
+                Debug.LogError("Error assigning the selected colour ramp data.");
             }
         }
 

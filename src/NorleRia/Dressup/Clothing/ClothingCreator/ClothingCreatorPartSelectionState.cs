@@ -219,7 +219,7 @@ namespace NorleRia.Dressup.Clothing.ClothingCreator
 			}
 			else
 			{
-				Debudge.LogError("Error assigning the selected colour ramp data.");
+				Debug.LogError("Error assigning the selected colour ramp data.");
 			}
 		}
 

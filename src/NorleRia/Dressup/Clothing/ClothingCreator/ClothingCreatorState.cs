@@ -285,7 +285,7 @@ namespace NorleRia.Dressup.Clothing.ClothingCreator
                 return value;
             }
 
-            Quaremex.LogError("Could not update slider with input value.");
+            Debug.LogError("Could not update slider with input value.");
             return 0.0f;
         }
     }

@@ -87,7 +87,7 @@ namespace TelraTia.SaveManagerModule.FileStorage.Android
 			}
 			catch (Exception ex)
 			{
-				Debudge.LogException(DEBUG_TAG, ex);
+				Debug.LogException(DEBUG_TAG, ex);
 			}
 
 			return exists;
@@ -116,7 +116,7 @@ namespace TelraTia.SaveManagerModule.FileStorage.Android
 			}
 			catch (Exception ex)
 			{
-				Debudge.LogException(DEBUG_TAG, ex);
+				Debug.LogException(DEBUG_TAG, ex);
 			}
 
 			return dataDirectory;
@@ -157,7 +157,7 @@ namespace TelraTia.SaveManagerModule.FileStorage.Android
 			}
 			catch (Exception ex)
 			{
-				Debudge.LogException(DEBUG_TAG, ex);
+				Debug.LogException(DEBUG_TAG, ex);
 			}
 
 			return externalFilesPath;
@@ -186,7 +186,7 @@ namespace TelraTia.SaveManagerModule.FileStorage.Android
 			}
 			catch (Exception ex)
 			{
-				Debudge.LogException(DEBUG_TAG, ex);
+				Debug.LogException(DEBUG_TAG, ex);
 			}
 
 			return preferredFilesPath;
@@ -218,7 +218,7 @@ namespace TelraTia.SaveManagerModule.FileStorage.Android
 			}
 			catch (Exception ex)
 			{
-				Debudge.LogException(DEBUG_TAG, ex);
+				Debug.LogException(DEBUG_TAG, ex);
 			}
 
 			return granted;
