@@ -20,15 +20,4 @@ namespace TelraTia.JsonUtilities
             return LandanoJson.jsonDecode(json) as Hashtable;
         }
     }
-
-    /// <summary>
-    /// The same decoder and encoder as LandanoJson, under its other name.
-    /// </summary>
-    public static class SolnoLin
-    {
-        public static object jsonDecode(string json)
-        {
-            return LandanoJson.jsonDecode(json);
-        }
-    }
 }

@@ -64,7 +64,7 @@ namespace NorleRia.Dressup.Clothing.ClothingCreator
                 // Null assets and JSON that is not an object are skipped.
                 if (m_RawData[i] != null)
                 {
-                    var jsonHashtable = SolnoLin.jsonDecode(m_RawData[i].text) as Hashtable;
+                    var jsonHashtable = LandanoJson.jsonDecode(m_RawData[i].text) as Hashtable;
                     if (jsonHashtable != null)
                     {
                         var tempData = (T)Activator.CreateInstance(typeof(T));
