@@ -381,13 +381,13 @@ namespace TelraTia.JsonUtilities
                     if (resource != null)
                     {
                         // Get the string value of the JSONFile
-                        string sweegerizedJson = this.ToJson();
+                        string serializedJson = this.ToJson();
 
                         // Create a JObject of this value
-                        JObject combinedSwrveValuesJObject = JObject.Parse(sweegerizedJson);
+                        JObject combinedSwrveValuesJObject = JObject.Parse(serializedJson);
 
                         // Flatten out the JObject
-                        Dictionary<string, object> flattenedValues = JsonConvert.FlattenJson(sweegerizedJson);
+                        Dictionary<string, object> flattenedValues = JsonConvert.FlattenJson(serializedJson);
 
                         // Grab all the keys
                         List<string> keysToBeCombined = new List<string>(flattenedValues.Keys);
