@@ -450,8 +450,7 @@ namespace TelraTia.JsonUtilities
             if (string.IsNullOrEmpty(jsonString))
             {
                 // Grab the string value
-                string returnValue = this.ToJson();
-                jsonString = returnValue;
+                jsonString = this.ToJson();
             }
 
 
