@@ -32,7 +32,7 @@ namespace Landano.CrossPromo
             invTextureDimensions.y = 1.0f / textureDimensions.y;
             for (int y = 0; y < destTex.height; ++y)
             {
-                int tmp = y * destTex.width;
+                int rowStart = y * destTex.width;
                 for (int x = 0; x < destTex.width; x++)
                 {
                     CalcOriginalUV.x = (float)x / (float)destTex.width;
@@ -94,7 +94,7 @@ namespace Landano.CrossPromo
                     Color bicubicSample = col0 + col1 + col2 + col3;
 
                     // 0.5 mixes the two samples equally.
-                    colors[tmp+x] = (Color32)Color.Lerp(NearestNeighbour, bicubicSample, BLEND_VALUE);
+                    colors[rowStart+x] = (Color32)Color.Lerp(NearestNeighbour, bicubicSample, BLEND_VALUE);
                 }
             }
             destTex.SetPixels32(colors);

@@ -691,7 +691,7 @@ public class CrossPromoController : MonoBehaviour
 	{
 		float newSpeed = scrollBehaviour.ScrollVelocity;
 		float time = 0f;
-		float iterator = (velocity - newSpeed) / timeToVelocity;
+		float acceleration = (velocity - newSpeed) / timeToVelocity;
 		bool forwardDirection = velocity >= 0;
 
 		while (time < timeToVelocity)
@@ -702,7 +702,7 @@ public class CrossPromoController : MonoBehaviour
 			}
 
 			time += Time.deltaTime;
-			newSpeed += iterator * Time.deltaTime;
+			newSpeed += acceleration * Time.deltaTime;
 			scrollBehaviour.ScrollLoop(newSpeed, forwardDirection);
 			yield return null;
 		}

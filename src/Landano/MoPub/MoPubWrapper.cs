@@ -98,8 +98,8 @@ namespace Landano.MoPub
 			// Unsubscribed first so the handler runs at most once per subscription.
 			MoPubManager.OnSdkInitializedEvent -= LoadMoPubPlugins;
 
-			List<string> iString = new List<string>();
-			List<string> rString = new List<string>();
+			List<string> interstitialAdUnits = new List<string>();
+			List<string> rewardAdUnits = new List<string>();
 			foreach (var item in m_Configuration.Locations)
 			{
 				// Empty ids are skipped, as Initialize skips them.
@@ -110,25 +110,25 @@ namespace Landano.MoPub
 						case Advertisements.AdConfig.AdType.Reward:
 							// Duplicate ids are skipped, so two locations sharing one ad unit load
 							// its plugin once.
-							if(!rString.Contains(item.Id))
-								rString.Add(item.Id);
+							if(!rewardAdUnits.Contains(item.Id))
+								rewardAdUnits.Add(item.Id);
 							break;
 						case Advertisements.AdConfig.AdType.Interstitial:
-							if (!iString.Contains(item.Id))
-								iString.Add(item.Id);
+							if (!interstitialAdUnits.Contains(item.Id))
+								interstitialAdUnits.Add(item.Id);
 							break;
 					}
 				}
 			}
 
-			if (rString.Count > 0)
+			if (rewardAdUnits.Count > 0)
 			{
-				MoPubAndroid.LoadRewardedVideoPluginsForAdUnits(rString.ToArray());
+				MoPubAndroid.LoadRewardedVideoPluginsForAdUnits(rewardAdUnits.ToArray());
 			}
 
-			if (iString.Count > 0)
+			if (interstitialAdUnits.Count > 0)
 			{
-				MoPubAndroid.LoadInterstitialPluginsForAdUnits(iString.ToArray());
+				MoPubAndroid.LoadInterstitialPluginsForAdUnits(interstitialAdUnits.ToArray());
 			}
 
 			// Marked complete even when no plugin list was sent.
