@@ -23,7 +23,7 @@ public partial class FlowManager : SingletonComponent<FlowManager>
     #endregion
 
     #region Constants
-    private const string DEBUDGE_TAG = "FlowManager"; // Debug tag.
+    private const string DEBUG_TAG = "FlowManager"; // Debug tag.
 
     public const string DEFAULT_FLOW_RESOURCE_PATH = "XML/Flow";
 
